@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using JalsaLia.ExternalAccess;
+using JalsaLia.ExternalAccess.Service.DoCmd;
+using JalsaLia.ExternalAccess.XmlAccessor.DoCmd;
+using JalsaLia.JALBEVIK.Document.Model;
+
+namespace JalsaLia.JALBEVIK.Document
+{
+    /// <summary>
+    /// 文書サービス。
+    /// </summary>
+    public class DocumentAccessService : AbstractDoCmdService
+    {
+        #region プロパティ・コンストラクタ
+
+        private const string SERVICE_NAME = "Document";
+        protected override string GetServiceName() { return SERVICE_NAME; }
+
+        #endregion
+
+        #region 仮想メソッド・オーバーライド
+
+        /// <summary>
+        /// Answers a stream request for one document. It reads the "documentid" parameter and
+        /// returns the path of that document's current revision file as the stream body.
+        /// </summary>
+        protected override IJalsaLiaDoCmdResponse DoCmdAnchorGetStreamImpl(IJalsaLiaAppUserInfo appUser, Dictionary<string, string> paramList)
+        {
+            IJalsaLiaDoCmdResponse resp = new DoCmdResponse(ResponseStatus.Ok);
+
+            try
+            {
+                //------------------------------------------
+                //パラメータ取得
+                //------------------------------------------
+                string documentid = paramList["documentid"];
+
+                //------------------------------------------
+                //ドキュメントファイルからデータを取得
+                //------------------------------------------
+                DocumentFileInfo docInfo = new DocumentFileInfo(documentid);
+                // This is empty when the inf file or the current revision file is missing.
+                string path = docInfo.GetRemoteFileName();
+
+                //------------------------------------------
+                //返信データ構築
+                //------------------------------------------
+                resp.SetStreamBody(path);
+            }
+            catch (Exception e)
+            {
+                // Any failure becomes an error response instead of propagating. That includes a
+                // request without the "documentid" key, where the dictionary indexer throws.
+                resp = new DoCmdResponseError(e);
+            }
+
+            return resp;
+        }
+        #endregion
+
+    }
+}

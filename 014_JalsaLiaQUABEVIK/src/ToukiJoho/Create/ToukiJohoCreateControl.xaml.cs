@@ -1,0 +1,23 @@
+using System.Windows;
+using System.Windows.Controls;
+using JalsaLia.QUABEVIK.ToukiJoho.DataModel;
+using JalsaLia.QUABEVIK.ToukiJoho.Util;
+using LG2BridgeCore;
+
+namespace JalsaLia.QUABEVIK.ToukiJoho.Create
+{
+    /// <summary>
+    /// ToukiJohoCreateControl.xaml の相互作用ロジック
+    /// </summary>
+    public partial class ToukiJohoCreateControl : UserControl
+    {
+        /// <summary>
+        /// Hosts only its XAML layout, which is an empty grid, so this control has no logic or
+        /// state of its own.
+        /// </summary>
+        public ToukiJohoCreateControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,85 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Xml.Linq;
+using JalsaLia.Util.Xml;
+
+namespace JalsaLia.NAuth.Model
+{
+    /// <summary>
+    /// A group entry. It has the same fields as an action entry, plus CommentAlways and an image
+    /// file name.
+    /// </summary>
+    public class GroupSetting
+    {
+        /// <summary>
+        /// リンクを組み立てる上で利用される文字列で、最終的には $(ActionKey) の形で展開する。
+        /// $(ActionKey)の変数は下記から算出される値になります。
+        ///  １） ﾀｲﾄﾙ
+        ///  ２） 説明
+        /// </summary>
+        public string Key { get; set; }
+        /// <summary>
+        /// アクションに対する表示用のタイトルのIDを格納します。現段階ではタイトルの文字列を直接格納します。
+        /// </summary>
+        public string Title { get; set; }
+        /// <summary>
+        /// アクションに対する補足情報。
+        /// </summary>
+        public string Comment { get; set; }
+        /// <summary>
+        /// 補足情報を常に表示する場合はtrue。(default : false)
+        /// </summary>
+        public bool CommentAlways { get; set; }
+        /// <summary>
+        /// グループに対応する画像リソース。$(ResourceDir)\Images\{0} で運用され、{0}の部分に該当する。
+        /// </summary>
+        public string Image { get; set; }
+    }
+    public class GroupSettingFolder
+    {
+        /// <summary>
+        /// A missing file leaves the current settings untouched. An existing file clears them
+        /// first, so a load that yields no root element ends with an empty table.
+        /// </summary>
+        public void Load(string file)
+        {
+            if (!File.Exists(file))
+                return;
+            _settings.Clear();
+
+            var elem = LXLinqExtentions.LoadByTransactStream(file);
+            if (elem == null)
+                return;
+            
+            foreach (var e in elem.Elements("Group"))
+            {
+                // When the element is absent, CommentAlways falls back to false.
+                GroupSetting s = new GroupSetting()
+                {
+                    Key = e.GetStringValue("Key"),
+                    Title = e.GetStringValue("Title"),
+                    Comment = e.GetStringValue("Comment"),
+                    CommentAlways = e.GetBoolValue("CommentAlways",false),
+                    Image = e.GetStringValue("Image"),
+                };
+                // Keys compare ignoring case. A later Group with the same key replaces the earlier
+                // one.
+                _settings[s.Key] = s;
+            }
+        }
+        /// <summary>
+        /// Returns null for an unknown key instead of throwing.
+        /// </summary>
+        public GroupSetting GetSetting(string key)
+        {
+            if (!_settings.ContainsKey(key))
+                return null;
+            return _settings[key];
+        }
+        
+        private Dictionary<string, GroupSetting> _settings = new Dictionary<string, GroupSetting>(StringComparer.OrdinalIgnoreCase);
+    }
+
+    
+}

@@ -1,0 +1,26 @@
+using JalsaLia.Util.Helper;
+using JalsaLia.Util.PropertyBind;
+using Legal.ToukiJouhouBox;
+using System.Windows;
+using System.Windows.Controls;
+using domain;
+using JalsaLia.UI.Core.Util;
+using Legal.TJBView.Shinsei;
+using JalsaLia.Util;
+using JalsaLia.File;
+using JalsaLia.File.Common;
+using JalsaLia.UI.Core.Controls;
+
+namespace Legal.TJBView.Fudousan.View
+{
+    /// <summary>
+    /// BukkenFooterView.xaml の相互作用ロジック
+    /// </summary>
+    public partial class BukkenFooterView : UserControl
+    {
+        public BukkenFooterView()
+        {            
+            InitializeComponent();
+        }
+    }
+}

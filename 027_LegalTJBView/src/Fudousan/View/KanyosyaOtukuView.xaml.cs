@@ -1,0 +1,20 @@
+using Legal.TJBView.Fudousan.DataModel;
+using System.Windows.Controls;
+using System.Windows;
+
+namespace Legal.TJBView.Fudousan.View
+{
+    /// <summary>
+    /// KanyosyaOtukuView.xaml の相互作用ロジック
+    /// </summary>
+    public partial class KanyosyaOtukuView : UserControl
+    {
+        /// <summary>
+        /// The code-behind only loads the XAML; no logic lives here.
+        /// </summary>
+        public KanyosyaOtukuView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using Legal.TJBView.Material.DataModel;
+using System.Windows;
+
+namespace Legal.TJBView.Material.View
+{
+    /// <summary>
+    /// DiffNextDialog.xaml の相互作用ロジック
+    /// </summary>
+    public partial class DiffNextDialog : Window
+    {
+       public DiffNextDialog()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Setting DialogResult closes the dialog; ShowDialog then returns true.
+        /// </summary>
+        private void OnOK(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = true;
+        }
+    }
+}

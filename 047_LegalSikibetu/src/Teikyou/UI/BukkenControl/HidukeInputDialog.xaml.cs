@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+using Legal.Sikibetu.Teikyou.BizLogic.Teikyou;
+using Legal.Sikibetu.Teikyou.BizLogic;
+
+namespace Legal.Sikibetu.Teikyou.UI.BukkenControl {
+    /// <summary>
+    /// 日付入力ダイアログ
+    /// </summary>
+    public partial class HidukeInputDialog : Window {
+        /// <summary>
+        /// Constructor only loads the XAML layout; this file attaches no handlers.
+        /// </summary>
+        public HidukeInputDialog() {
+            InitializeComponent();
+        }
+    }
+}

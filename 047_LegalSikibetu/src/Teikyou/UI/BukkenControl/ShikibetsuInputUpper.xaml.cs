@@ -1,0 +1,13 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Legal.Sikibetu.Teikyou.UI.BukkenControl {
+	public partial class ShikibetsuInputUpper : UserControl {
+		/// <summary>
+		/// Keys are named by row and column: b00 to b44, plus b50.
+		/// </summary>
+		public ShikibetsuInputUpper() {
+			InitializeComponent();
+		}
+	}
+}
