@@ -25,6 +25,7 @@ using Legal.ToukiJouhouService.DataModel.Toukibo;
 using Legal.ToukiJouhouService.UDC;
 using Legal.ToukiJouhouService.UI.Controls.Toukibo;
 using Legal.Util.PrintWin7;
+using PrintDocumentForWin7 = Legal.Util.PrintWin7.PrintDocumentForWin7;
 using Microsoft.Win32;
 using Path = System.IO.Path;
 
