@@ -1768,7 +1768,7 @@ namespace Legal.Sikibetu.Teikyou.VM
                 try
                 {
                     System.Globalization.CultureInfo ci = new System.Globalization.CultureInfo("ja-JP");
-                    date = DateTime.Parse(Next.Util.StringUtility.ZenkakuToHankaku(date), ci, System.Globalization.DateTimeStyles.AssumeLocal).ToString(@"yyyyMMdd");
+                    date = DateTime.Parse(JalsaLia.Util.StringUtility.ZenkakuToHankaku(date), ci, System.Globalization.DateTimeStyles.AssumeLocal).ToString(@"yyyyMMdd");
                 }
                 catch { };
             }
