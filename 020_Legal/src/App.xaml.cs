@@ -222,17 +222,17 @@ namespace Legal
                 if (pairProc != null)
                 {
                     //ウインドウが最小化されていた時はウインドウを元に戻す
-                    if (Next.Util.Win32.Win32API.IsIconic(pairProc.MainWindowHandle))
+                    if (JalsaLia.Util.Win32.Win32API.IsIconic(pairProc.MainWindowHandle))
                     {
                         // SetForegroundWindow alone does not restore a minimized window, so it is
                         // restored first.
-                        Next.Util.Win32.Win32API.ShowWindowAsync(
+                        JalsaLia.Util.Win32.Win32API.ShowWindowAsync(
                             pairProc.MainWindowHandle,
-                            Next.Util.Win32.Win32API.ShowWindowEnum.Restore);
+                            JalsaLia.Util.Win32.Win32API.ShowWindowEnum.Restore);
                     }
 
                     //プロセスを実行しているプロセスを手前に運ぶ
-                    result = Next.Util.Win32.Win32API.SetForegroundWindow(pairProc.MainWindowHandle);
+                    result = JalsaLia.Util.Win32.Win32API.SetForegroundWindow(pairProc.MainWindowHandle);
                 }
                 else
                 {

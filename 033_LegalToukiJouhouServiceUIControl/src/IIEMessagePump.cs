@@ -6,10 +6,7 @@ using Legal.ToukiJouhouService.DataModel;
 
 using Rs = Legal.ToukiJouhouService.UI.Controls.Properties.Resources;
 
-using JalsaLia.Util.Etc;
-using JalsaLia.Util.Log;
 using JalsaLia.Util.IO;
-using JalsaLia.Util.MessageSender;
 
 using JalsaLia.Dlg.SplashDlg;
 

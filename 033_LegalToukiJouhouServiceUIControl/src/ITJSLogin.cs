@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using JalsaLia.Util.Log;
 
 using Legal.ToukiJouhouService.DataModel;
 

@@ -1,4 +1,3 @@
-using JalsaLia.Util.Os;
 using Legal.ToukiJouhouService.DataModel;
 using Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc;
 using System.Security;

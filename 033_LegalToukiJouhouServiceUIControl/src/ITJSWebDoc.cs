@@ -1,9 +1,5 @@
 using System.Windows.Forms;
 
-using JalsaLia.Util.Os;
-using JalsaLia.Util.Log;
-using JalsaLia.Util.Etc;
-using JalsaLia.Util.Datastructure;
 
 using Rs = Legal.ToukiJouhouService.UI.Controls.Properties.Resources;
 using Cons = Legal.ToukiJouhouService.UI.Controls.Properties.UISyouhinConst;

@@ -3,8 +3,6 @@ using System;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 
-using JalsaLia.Util.Log;
-using JalsaLia.Util.Etc;
 
 using Legal.ToukiJouhouService.DataModel;
 using Legal.ToukiJouhouService.UI.Controls.Properties;
@@ -12,7 +10,6 @@ using Legal.ToukiJouhouService.UI.Controls.XmlParser;
 using JalsaLia.Util.IO;
 using Rs = Legal.ToukiJouhouService.UI.Controls.Properties.Resources;
 
-using JalsaLia.Util.MessageSender;
 
 namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
 {

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 
-using JalsaLia.Util.Etc;
 
 namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
 {

@@ -36,7 +36,7 @@ namespace LTokiGWApp
             {
                 string msg = "エラー：実行コンテキストが得られませんでした";
                 MessageBox.Show(msg);
-                Log.Write(LogSeverity.ERROR, msg);
+                Log.Write(LogSeverity.Error, msg);
                 Shutdown();
                 return;
             }
@@ -57,7 +57,7 @@ namespace LTokiGWApp
         {
             var exception = new Exception("未処理の例外が発生したため強制終了します。", e.Exception);
 
-            Log.Write(exception, "DispatcherUnhandledException", LogSeverity.ERROR);
+            Log.Write(exception, "DispatcherUnhandledException", LogSeverity.Error);
 
             // Marking the error handled stops WPF's default crash handling, so the user sees the
             // message box below before the process ends.

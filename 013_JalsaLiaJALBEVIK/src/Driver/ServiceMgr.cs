@@ -37,7 +37,7 @@ namespace JalsaLia.JALBEVIK.Driver
         public ServiceMgr()
         {
             //■デバッグ
-            _log.Write(LogSeverity.Message, "裁判事務AD ServiceMgr 生成");
+            _log.Write(LogSeverity.Info, "裁判事務AD ServiceMgr 生成");
             #region _services.Add()
 
             //--事件--
@@ -77,7 +77,7 @@ namespace JalsaLia.JALBEVIK.Driver
         public IJalsaLiaService GetService(string serviceName)
         {
             //■デバッグ
-            _log.Write(LogSeverity.Message, serviceName );
+            _log.Write(LogSeverity.Info, serviceName );
             
             if (StringUtility.IsBlank(serviceName))
             {
@@ -111,7 +111,7 @@ namespace JalsaLia.JALBEVIK.Driver
         public void Dispose()
         {
             //■デバッグ
-            _log.Write(LogSeverity.Message, "裁判事務AD ServiceMgr:Dispose");
+            _log.Write(LogSeverity.Info, "裁判事務AD ServiceMgr:Dispose");
             Dispose(true);
             GC.SuppressFinalize(this);
         }

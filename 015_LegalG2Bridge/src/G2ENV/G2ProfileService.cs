@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using JalsaLia.Util;
-using JalsaLia.Util.Profiles;
 
 namespace Legal.G2Bridge.G2ENV
 {

@@ -1,4 +1,3 @@
-using JalsaLia.Util.PropertyBind;
 using Legal.ToukiJouhouBox.Bukken;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -143,7 +143,7 @@ namespace Legal.TJSNavigator {
                         // Cancel or closing the dialog ends start-up with CancelException.
                         if (!result.GetValueOrDefault() || !result.HasValue)
                         {
-                            Log.Write(LogSeverity.Information, "パスワード変更キャンセル");
+                            Log.Write(LogSeverity.Info, "パスワード変更キャンセル");
                             throw new CancelException();
                         }
 
@@ -222,7 +222,7 @@ namespace Legal.TJSNavigator {
                     case TJSServiceKubun.Syougyou:
                         this.CheckPasswordModify(ctxFolder);
                         this._appCtx = new Legal.TJSNavigator.Syougyou.TJSSyougyouNavigatorAppCtx();
-                        Log.Write(LogSeverity.Information, "TJSSyougyouNavigatorAppCtx");
+                        Log.Write(LogSeverity.Info, "TJSSyougyouNavigatorAppCtx");
                         //任意アラートファイルの削除
                         try {
                             File.Delete(Path.Combine(Path.GetTempPath(), "Legal\\NavigatorCache\\Alert.xml"));

@@ -4,7 +4,6 @@ namespace Legal.TokiGWAppLib {
     using Legal.FENROBEX.TokiGW2;
     using JalsaLia.Util.Logging;
     using JalsaLia.UI.Core.Util;
-    using JalsaLia.Util.FileUtil;
     using global::Legal.FENROBEX.Site;
     using global::Legal.MS.IE;
     using global::Legal.ToukiJouhouService.DataModel;

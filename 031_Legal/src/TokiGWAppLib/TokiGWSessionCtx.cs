@@ -7,7 +7,6 @@ namespace Legal.TokiGWAppLib {
     using JalsaLia.Util.Xml;
     using JalsaLia.UI.Core.Util;
     using JalsaLia.Util.Logging;
-    using JalsaLia.Util.FileUtil;
     using Legal.ToukiJouhouService.DataModel;
 
     /// <summary>

@@ -2,7 +2,6 @@ namespace Legal.TokiGWAppLib {
     using Legal.FENROBEX.TokiGW2;
     using JalsaLia.Util.Logging;
     using JalsaLia.UI.Core.Util;
-    using JalsaLia.Util.FileUtil;
     using JalsaLia.Util.Xml;
 
     /// <summary>

@@ -7,7 +7,6 @@ using Legal.Util;
 using Legal.Util.ToukiJouhouService;
 using Legal.ToukiJouhouService.DataModel;
 using TJSNavigatorConfig = Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.TJSNavigatorConfig;
-using JalsaLia.Util.TextConv;
 using Legal.MS.IE.Cache;
 using JalsaLia.Util.IO;
 using System.IO;

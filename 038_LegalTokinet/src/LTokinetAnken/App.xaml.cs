@@ -12,7 +12,6 @@ using JalsaLia.DomainModel;
 using JalsaLia.Util;
 using JalsaLia.Database.LDADataAccessTokinetYoshi;
 using Legal.Tokinet.Anken;
-using JalsaLia.Util.Win;
 using Legal.G2Bridge.Tokinet.Server;
 using JalsaLia.Database.LDADataAccessNext;
 

@@ -13,7 +13,6 @@ using System.Windows;
 using JalsaLia.UI.Core.Util;
 using Legal.Tokinet.ToukiOnline;
 using Legal.Tokinet.ToukiOnline.YoshikiSelect;
-using JalsaLia.Util.Securities;
 
 #endregion Using Directives
 

@@ -225,7 +225,7 @@ namespace Legal.Tokinet.Exchanger.Shintaku
 
         private void ZipPress(string srcDir, string dstfile)
         {
-            Next.Util.Zip.ZipUtil.CreateZipFile932(dstfile, srcDir,string.Empty);
+            JalsaLia.Util.Zip.ZipUtil.CreateZipFile932(dstfile, srcDir,string.Empty);
         }
 
         /// <summary>
@@ -400,7 +400,7 @@ namespace Legal.Tokinet.Exchanger.Shintaku
             }
         private void UnZip(string zipPath, string outputDir)
         {
-            Next.Util.Zip.ZipUtil.ExtractZipAll(zipPath, outputDir);
+            JalsaLia.Util.Zip.ZipUtil.ExtractZipAll(zipPath, outputDir);
         }
 
     #endregion

@@ -105,7 +105,7 @@ namespace Legal.FENROBEX.Tokinet.DataModel
                     // An unknown tag is only logged and skipped, so a new tag in the rule file
                     // does not stop loading.
                     string ms = string.Format("未サポートのチェックルールタグ({0})を検出しました", el.Name.LocalName);
-                    Log.Write(LogSeverity.FATAL, ms);
+                    Log.Write(LogSeverity.Fatal, ms);
                 }
             }
         }

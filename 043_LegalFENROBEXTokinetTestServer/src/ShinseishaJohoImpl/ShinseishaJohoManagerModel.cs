@@ -4,8 +4,6 @@ using System.Text;
 using System.IO;
 using System.Xml.Linq;
 
-using JalsaLia.Util.Settings;
-using JalsaLia.Util.Passwords;
 using JalsaLia.Util.IO;
 
 namespace Legal.FENROBEX.Tokinet.TestServer.ShinseishaJohoImpl

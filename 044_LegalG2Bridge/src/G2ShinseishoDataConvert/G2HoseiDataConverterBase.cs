@@ -4,7 +4,6 @@ using System.Xml;
 using Legal.FENROBEX.Tokinet.DataModel;
 using JalsaLia.Util.Logging;
 using JalsaLia.Util.Xml;
-using JalsaLia.Util.Text;
 
 namespace Legal.G2Bridge.G2ShinseishoDataConvert
 {

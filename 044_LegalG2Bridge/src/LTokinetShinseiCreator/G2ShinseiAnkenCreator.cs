@@ -7,9 +7,7 @@ using System.Xml.Linq;
 using JalsaLia.Util.Xml;
 using Legal.G2Bridge.G2ShinseishoDataConvert;
 using Legal.FENROBEX.Tokinet.DataModel;
-using JalsaLia.Util.Linq;
 using Legal.G2Bridge.LFenrobexShinseishoCheck;
-using JalsaLia.Util.File;
 
 namespace Legal.G2Bridge.LTokinetShinseiCreator
 {

@@ -121,7 +121,7 @@ namespace JalsaLia.ExternalAccess.Driver.Provider
             string _appId = appId.ToLower();
             if (!_drivers.ContainsKey(_appId))
             {
-                Log.Write(LogSeverity.INFO, "ドライバがみつかりません:[" + _appId + "]");
+                Log.Write(LogSeverity.Info, "ドライバがみつかりません:[" + _appId + "]");
                 return null;
             }
 
@@ -138,7 +138,7 @@ namespace JalsaLia.ExternalAccess.Driver.Provider
             {
                 // SetProxy disposes the old proxy and stores a new one under the same key, so
                 // _drivers[_appId] is read again afterwards.
-                Log.Write(LogSeverity.INFO, "新しいドライバをロード:[" + _appId + "]");
+                Log.Write(LogSeverity.Info, "新しいドライバをロード:[" + _appId + "]");
                 //Configを更新
                 _drivers[_appId].DriverInfo.Reload();
                 //プロキシ再生成
@@ -151,13 +151,13 @@ namespace JalsaLia.ExternalAccess.Driver.Provider
             // a config change adds it again.
             if (driver == null)
             {
-                Log.Write(LogSeverity.ERROR, "ドライバが ExternalDriverProxyとして機能しません:[" + _appId + "]");
+                Log.Write(LogSeverity.Error, "ドライバが ExternalDriverProxyとして機能しません:[" + _appId + "]");
                 DeleteProxy(_appId);
                 return null;
             }
             else if (driver.Instance == null)
             {
-                Log.Write(LogSeverity.ERROR, "ドライバのインスタンスがありません:[" + _appId + "]");
+                Log.Write(LogSeverity.Error, "ドライバのインスタンスがありません:[" + _appId + "]");
                 DeleteProxy(_appId);
                 return null;
             }

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using JalsaLia.Util;
 using JalsaLia.Util.Xml;
 using JalsaLia.Util.IO;
-using JalsaLia.Util.Transaction;
 using JalsaLia.Database;
 using JalsaLia.Database.Entity;
 using JalsaLia.Database.Access;

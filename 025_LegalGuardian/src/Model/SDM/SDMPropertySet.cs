@@ -271,7 +271,7 @@ namespace Legal.Guardian.Model.SDM
                                     "PropertySet[{0}]はXMLエレメント[{1}]に対応するプロパティが定義されていません",
                                     ownerPSet.GetType().Name,
                                     elem.ElementName);
-                                Log.Write(LogSeverity.WRN, msg);
+                                Log.Write(LogSeverity.Warn, msg);
                             } catch {
                                 ;
                             }

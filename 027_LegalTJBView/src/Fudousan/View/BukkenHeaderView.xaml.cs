@@ -1,5 +1,3 @@
-using JalsaLia.Util.Helper;
-using JalsaLia.Util.PropertyBind;
 using Legal.ToukiJouhouBox;
 using System.Windows;
 using System.Windows.Controls;

@@ -7,7 +7,6 @@ namespace Legal.TokiGWAppLib.MOJOPS {
     using JalsaLia.Util.Logging;
     using JalsaLia.UI;
     using JalsaLia.UI.Core.Util;
-    using JalsaLia.Util.ComponentModel;
     using Legal.TJSNavigator.Fudousan.UI;
     using Legal.ToukiJouhouService.DataModel;
     using Legal.FENROBEX.TokiGW2;

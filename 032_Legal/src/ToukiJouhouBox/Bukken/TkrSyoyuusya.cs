@@ -60,7 +60,7 @@ namespace Legal.ToukiJouhouBox.Bukken
             {
                 // The share is converted to full-width first, so "1" and "１" both display as
                 // empty.
-                string str = Next.Util.StringUtility.HankakuToZenkaku(Mochibun);
+                string str = JalsaLia.Util.StringUtility.HankakuToZenkaku(Mochibun);
                 if (str.Equals("１")) str = String.Empty;
                 return str;
             }

@@ -1092,7 +1092,7 @@ namespace Legal.Tokinet.Anken.Shinsei
                             var src = System.IO.Path.Combine(ToukiOnline.AnkenUtility.Instance.AppResourcePath,  "Data\\KBetten_stylesheet.zip");
                             if (System.IO.File.Exists(src))
                             {
-                                Next.Util.Zip.ZipUtil.ExtractZipAll(src, target);
+                                JalsaLia.Util.Zip.ZipUtil.ExtractZipAll(src, target);
                                 _kyoutakuStylesheetCachePath = target;
                             }
                         }

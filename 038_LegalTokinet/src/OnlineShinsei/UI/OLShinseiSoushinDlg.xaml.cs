@@ -49,7 +49,7 @@ namespace Legal.Tokinet.OnlineShinsei.UI {
                 if (null != cmb) {
                     // The editable combo box's own text box is found in its visual tree; input
                     // method suspension is applied to it, not to the combo box.
-                    TextBox tb = Next.UI.Core.Util.WPFUIUtil.GetChildDependencyObject<TextBox>(cmb);
+                    TextBox tb = JalsaLia.UI.Core.Util.WPFUIUtil.GetChildDependencyObject<TextBox>(cmb);
                     if (null != tb) {
                         InputMethod.SetIsInputMethodSuspended(tb, true);
                     }

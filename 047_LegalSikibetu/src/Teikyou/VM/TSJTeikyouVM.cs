@@ -1007,7 +1007,7 @@ namespace Legal.Sikibetu.Teikyou.VM
                             string KobunshoZipPath = System.IO.Path.Combine(ankenFolder, @"Kobunsho.zip");
                             if (System.IO.File.Exists(KobunshoZipPath))
                             {
-                                Next.Util.Zip.ZipUtil.ExtractZipAll(KobunshoZipPath, kobunshoFolderPath);
+                                JalsaLia.Util.Zip.ZipUtil.ExtractZipAll(KobunshoZipPath, kobunshoFolderPath);
                                 zipflag = true;
                             }
                             
@@ -1768,7 +1768,7 @@ namespace Legal.Sikibetu.Teikyou.VM
                 try
                 {
                     System.Globalization.CultureInfo ci = new System.Globalization.CultureInfo("ja-JP");
-                    date = DateTime.Parse(Next.Util.StringUtility.ZenkakuToHankaku(date), ci, System.Globalization.DateTimeStyles.AssumeLocal).ToString(@"yyyyMMdd");
+                    date = DateTime.Parse(JalsaLia.Util.StringUtility.ZenkakuToHankaku(date), ci, System.Globalization.DateTimeStyles.AssumeLocal).ToString(@"yyyyMMdd");
                 }
                 catch { };
             }

@@ -12,7 +12,7 @@ namespace Legal.XDsigValidator.UI
     /// The list of analyzed cases. The selected case is the current item of the default collection
     /// view.
     /// </summary>
-    internal class ExportAnkenListVM : Next.UI.Core.Util.VMBase
+    internal class ExportAnkenListVM : JalsaLia.UI.Core.Util.VMBase
     {
         private AnalyzedResult _result;
         private List<ExportAnkenVM> _ankenList;
@@ -73,7 +73,7 @@ namespace Legal.XDsigValidator.UI
                 // Created once and reused for every binding.
                 if (_editCmd == null)
                 {
-                    _editCmd = new Next.UI.Core.Util.RelayCommand(new Action<object>(OnValidateCmd));
+                    _editCmd = new JalsaLia.UI.Core.Util.RelayCommand(new Action<object>(OnValidateCmd));
                 }
 
                 return _editCmd;

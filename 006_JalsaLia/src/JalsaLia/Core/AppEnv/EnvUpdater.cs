@@ -12,7 +12,7 @@ using Microsoft.Win32;
 
 using JalsaLia.Util;
 using JalsaLia.Util.Xml;
-using JalsaLia.Util.Net;
+using Legal.Guardian.AppUpdate.Net;
 using JalsaLia.Util.Logging;
 
 namespace JalsaLia.Core.AppEnv

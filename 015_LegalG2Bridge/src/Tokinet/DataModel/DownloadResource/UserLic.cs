@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using JalsaLia.Util.Xml;
-using JalsaLia.Util.Collections;
 using Legal.G2Bridge.G2ENV;
 using System.IO;
 

@@ -5,7 +5,7 @@ using JalsaLia.Util;
 
 namespace Legal.TJSNavigator.Fudousan.UI
 {
-  using Logging;
+  using JalsaLia.Util.Logging;
 
   /// <summary>
   /// Starts this same executable as a separate navigator process for one session file and raises

@@ -12,7 +12,7 @@ using System.ComponentModel;
 
 namespace Legal.TJSNavigator.Fudousan.UI
 {
-  using Logging;
+  using JalsaLia.Util.Logging;
   using Legal.TJSNavigator.UI.Controls;
 
   public class MOJOPSNaviPresenter : TJSNavigator.UI.AppMainPresenterBase

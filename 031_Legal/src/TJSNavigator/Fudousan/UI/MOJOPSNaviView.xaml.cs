@@ -4,7 +4,7 @@ using JalsaLia.Util;
 
 namespace Legal.TJSNavigator.Fudousan.UI
 {
-  using Logging;
+  using JalsaLia.Util.Logging;
 
   /// <summary>
   /// MOJOPSNaviView.xaml の相互作用ロジック

@@ -4,7 +4,6 @@ using Legal.G2Bridge.Tokinet.DataModel;
 using JalsaLia.UI.Core.Tools;
 using JalsaLia.UI.Core.Util;
 using JalsaLia.Util;
-using JalsaLia.Util.Authentication;
 using Legal.TJSNavigator.Dialogs;
 using System;
 using System.Collections.Generic;

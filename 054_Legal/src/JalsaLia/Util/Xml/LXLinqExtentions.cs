@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Xml.Linq;
+using JalsaLia.Util.IO;
 
 namespace JalsaLia.Util.Xml
 {
@@ -215,5 +217,26 @@ namespace JalsaLia.Util.Xml
             return null;
         }
 
+        /// <summary>
+        /// ファイルを他と取り合わずに読み込む
+        /// </summary>
+        public static XElement LoadByTransactStream(this string path)
+        {
+            using (Stream stream = IOUtils.OpenTransactStream(path, IOUtils.TransactStreamMode.Read))
+            {
+                return XElement.Load(stream);
+            }
+        }
+
+        /// <summary>
+        /// ファイルを他と取り合わずに書き込む
+        /// </summary>
+        public static void SaveByTransactStream(this XElement xe, string path)
+        {
+            using (Stream stream = IOUtils.OpenTransactStream(path, IOUtils.TransactStreamMode.Write))
+            {
+                xe.Save(stream);
+            }
+        }
     }
 }

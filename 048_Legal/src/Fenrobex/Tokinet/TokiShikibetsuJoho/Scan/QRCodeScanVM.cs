@@ -160,7 +160,7 @@ namespace Legal.Fenrobex.Tokinet.TokiShikibetsuJoho.Scan {
                             var analyzedData = AnalyzeBarcode(validatedBarcode, false);
                             if (analyzedData != null) {
                                 this.ScanedBarcode = validatedBarcode;
-                                Log.Write(LogSeverity.INFO, pdfFile + "のQRコードををスキャン");
+                                Log.Write(LogSeverity.Info, pdfFile + "のQRコードををスキャン");
                                 getValid = true;
                                 break;
                             }
@@ -208,7 +208,7 @@ namespace Legal.Fenrobex.Tokinet.TokiShikibetsuJoho.Scan {
                             var analyzedData = AnalyzeBarcode(validatedBarcode, false);
                             if (analyzedData != null) {
                                 analyzedDatas.Add(analyzedData);
-                                Log.Write(LogSeverity.INFO, pdfFile + "のQRコードををスキャン");
+                                Log.Write(LogSeverity.Info, pdfFile + "のQRコードををスキャン");
                             }
                         }
                         // Checking the count right after a possible add makes the inner loop stop
@@ -297,7 +297,7 @@ namespace Legal.Fenrobex.Tokinet.TokiShikibetsuJoho.Scan {
                         var analyzedData = AnalyzeBarcode(validatedBarcode, true);
                         if (analyzedData != null) {
                             this.ScanedBarcode = validatedBarcode;
-                            Log.Write(LogSeverity.INFO, imageFile + "のQRコードををスキャン");
+                            Log.Write(LogSeverity.Info, imageFile + "のQRコードををスキャン");
                             return true;
                         }
                     }
@@ -323,7 +323,7 @@ namespace Legal.Fenrobex.Tokinet.TokiShikibetsuJoho.Scan {
                         var analyzedData = AnalyzeBarcode(validatedBarcode, false);
                         if (analyzedData != null) {
                             analyzedDatas.Add(analyzedData);
-                            Log.Write(LogSeverity.INFO, imageFile + "のQRコードををスキャン");
+                            Log.Write(LogSeverity.Info, imageFile + "のQRコードををスキャン");
                         }
                     }
                     if (!multi && analyzedDatas.Count == 1) break;      //単一読みで、すでに1件読み込まれている場合、読み込みを中止する。
@@ -372,7 +372,7 @@ namespace Legal.Fenrobex.Tokinet.TokiShikibetsuJoho.Scan {
                 var analyzedData = AnalyzeBarcode(scanedCode, true);
                 if (analyzedData != null) {
                     this.ScanedBarcode = scanedCode;
-                    Log.Write(LogSeverity.INFO, "WebカメラのQRコードををスキャン");
+                    Log.Write(LogSeverity.Info, "WebカメラのQRコードををスキャン");
                     this.ExecOkCmd(this._scanDialog);
                 }
             }

@@ -1,4 +1,3 @@
-using JalsaLia.Util.Log;
 using System;
 using Legal.ToukiJouhouService.DataModel;
 using Legal.ToukiJouhouService.UI.Controls.Properties;

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using JalsaLia.Util.Logging;
 using JalsaLia.Util.IO;
-using JalsaLia.Util.Net;
 using Microsoft.Win32;
 
 namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator

@@ -1,5 +1,4 @@
 using JalsaLia.Util.IO;
-using JalsaLia.Util.Log;
 using Legal.ToukiJouhouService.DataModel;
 using Legal.ToukiJouhouService.UI.Controls.Properties;
 using Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms;
