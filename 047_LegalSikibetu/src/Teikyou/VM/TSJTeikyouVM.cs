@@ -1007,7 +1007,7 @@ namespace Legal.Sikibetu.Teikyou.VM
                             string KobunshoZipPath = System.IO.Path.Combine(ankenFolder, @"Kobunsho.zip");
                             if (System.IO.File.Exists(KobunshoZipPath))
                             {
-                                Next.Util.Zip.ZipUtil.ExtractZipAll(KobunshoZipPath, kobunshoFolderPath);
+                                JalsaLia.Util.Zip.ZipUtil.ExtractZipAll(KobunshoZipPath, kobunshoFolderPath);
                                 zipflag = true;
                             }
                             
