@@ -18,7 +18,9 @@ namespace JalsaLia.Database
 
         StringEqual,
         StringContains,
-        StringStartWith
+        StringStartWith,
+        StringLargerThan,
+        StringSmaller
     }
 
     public enum SortDirection
@@ -51,6 +53,10 @@ namespace JalsaLia.Database
             return exp;
         }
 
+        public QueryExpression AddExpression(string propName, QueryOperator op, string literal)
+        {
+            return this.AddExpression(propName, op, literal, false);
+        }
         public QueryExpression AddExpression(string propName, QueryOperator op, string literal, bool not)
         {
             QueryExpression exp = new QueryExpression();
@@ -299,6 +305,14 @@ namespace JalsaLia.Database
                 case QueryOperator.StringStartWith:
                     _op = "LIKE";
                     _literal = StringUtility.EnQuote(EscapeQuotes(this.Literal), "'", "%");
+                    break;
+                case QueryOperator.StringLargerThan:
+                    _op = ">=";
+                    _literal = StringUtility.EnQuote(EscapeQuotes(this.Literal), "'");
+                    break;
+                case QueryOperator.StringSmaller:
+                    _op = "<";
+                    _literal = StringUtility.EnQuote(EscapeQuotes(this.Literal), "'");
                     break;
             }
 

@@ -336,7 +336,7 @@ namespace JalsaLia.Database
             try
             {
                 string _type = element.GetAttribute("type");
-                if (!Next.Util.StringUtility.IsBlank(_type))
+                if (!JalsaLia.Util.StringUtility.IsBlank(_type))
                     _type = _type.ToUpper();
 
                 int _count = 0;

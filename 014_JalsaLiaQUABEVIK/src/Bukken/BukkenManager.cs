@@ -111,7 +111,7 @@ namespace JalsaLia.QUABEVIK.Bukken
 		{
             QueryExpression ex = new QueryExpression();
             ex.TargetProp = "bukkenid";
-            ex.Operator = QueryOperator.Equal;
+            ex.Operator = QueryOperator.NumEqual;
             ex.Literal = id;
             List<QueryExpression> expressions = new List<QueryExpression>();
             expressions.Add(ex);
@@ -248,10 +248,10 @@ namespace JalsaLia.QUABEVIK.Bukken
             {
                 List<string> bukkenNumbers = new List<string>();
                 List<QueryExpression> expressions = new List<QueryExpression>();
-                // Both conditions use the In operator with a single value; rows whose record can
+                // Both conditions match a single value exactly; rows whose record can
                 // no longer be read are skipped.
-                expressions.Add(new QueryExpression() { TargetProp = "objcategory", Literal = boxCategory, Operator = QueryOperator.In });
-                expressions.Add(new QueryExpression() { TargetProp = "objid", Literal = boxID, Operator = QueryOperator.In });
+                expressions.Add(new QueryExpression() { TargetProp = "objcategory", Literal = boxCategory, Operator = QueryOperator.StringEqual });
+                expressions.Add(new QueryExpression() { TargetProp = "objid", Literal = boxID, Operator = QueryOperator.StringEqual });
                 IKVBagList list = GetDataBase(TABLE_BOXLINK, expressions);
                 foreach (IKVBag bag in list)
                 {
@@ -283,7 +283,7 @@ namespace JalsaLia.QUABEVIK.Bukken
             {
                 BukkenAccessor result = new BukkenAccessor();
                 List<QueryExpression> expressions = new List<QueryExpression>();
-                expressions.Add(new QueryExpression() { TargetProp = "bukkenid", Literal = bukkenID, Operator = QueryOperator.Equal });
+                expressions.Add(new QueryExpression() { TargetProp = "bukkenid", Literal = bukkenID, Operator = QueryOperator.NumEqual });
                 IKVBagList list = GetDataBase(TABLE_BUKKEN, expressions);
                 // Only the first row for the ID is used.
                 foreach (IKVBag bag in list)
@@ -675,7 +675,7 @@ namespace JalsaLia.QUABEVIK.Bukken
                     // 物件マスター保存
                     // 対象の物件が存在しているのかをチェック
                     List<QueryExpression> expressions = new List<QueryExpression>();
-                    expressions.Add(new QueryExpression() { TargetProp = "bukkenid", Literal = result, Operator = QueryOperator.Equal });
+                    expressions.Add(new QueryExpression() { TargetProp = "bukkenid", Literal = result, Operator = QueryOperator.NumEqual });
                     IKVBagList valueBagList = GetDataBase(TABLE_BUKKEN, expressions);
                     if (valueBagList.Count > 0 )
                     {
@@ -733,7 +733,7 @@ namespace JalsaLia.QUABEVIK.Bukken
                     {
                         string ittouid = string.Empty;
                         expressions = new List<QueryExpression>();
-                        expressions.Add(new QueryExpression() { TargetProp = "bukkenid", Literal = result, Operator = QueryOperator.Equal });
+                        expressions.Add(new QueryExpression() { TargetProp = "bukkenid", Literal = result, Operator = QueryOperator.NumEqual });
                         IKVBagList ittoulist = GetDataBase(TABLE_ITTOULINK, expressions);
                         // The whole-building is resolved in three steps: an existing link row for
                         // this record, then a stored whole-building matching the entered location

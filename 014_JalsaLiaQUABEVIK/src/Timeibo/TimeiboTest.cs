@@ -4,7 +4,6 @@ using JalsaLia.Util;
 using System.Windows;
 using JalsaLia.Database;
 using Legal.G2Bridge.G2Storage.Provider;
-using JalsaLia.Database.Record;
 
 namespace JalsaLia.QUABEVIK.Timeibo
 {

@@ -589,7 +589,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho
 
             QueryCondition query = new QueryCondition();
             query.TableName = "bukken";
-            query.AddExpression("BukkenId", QueryOperator.Equal,bukkenID,false);
+            query.AddExpression("BukkenId", QueryOperator.NumEqual,bukkenID,false);
 
             IKVBagList list =  provider.Get(query);
 
@@ -620,7 +620,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho
 
             QueryCondition query = new QueryCondition();
             query.TableName = "LTjsCacheInfo";
-            query.AddExpression("g2id", QueryOperator.Equal, bukkenID, false);
+            query.AddExpression("g2id", QueryOperator.NumEqual, bukkenID, false);
 
             IKVBagList list = provider.Get(query);
 

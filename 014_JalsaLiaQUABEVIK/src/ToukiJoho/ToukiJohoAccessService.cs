@@ -796,22 +796,22 @@ namespace JalsaLia.QUABEVIK.ToukiJoho {
                         if (bukkenStartDate.HasValue) {
                             bukkenExprList.Add(new QueryExpression() {
                                 TargetProp = "AcqDate",
-                                Operator = QueryOperator.MoreOrEqualThen,
-                                Literal = "'" + bukkenStartDate.Value.ToString("yyyy/MM/dd") + "'"
+                                Operator = QueryOperator.StringLargerThan,
+                                Literal = bukkenStartDate.Value.ToString("yyyy/MM/dd")
                             });
                         }
                         //日付のみを文字列にして検索(未満)
                         if (bukkenEndDate.HasValue) {
                             bukkenExprList.Add(new QueryExpression() {
                                 TargetProp = "AcqDate",
-                                Operator = QueryOperator.LessThen,
-                                Literal = "'" + bukkenEndDate.Value.AddDays(1).ToString("yyyy/MM/dd") + "'"
+                                Operator = QueryOperator.StringSmaller,
+                                Literal = bukkenEndDate.Value.AddDays(1).ToString("yyyy/MM/dd")
                             });
                         }
 
                         // This rows with BukkenId 0 out of the query, so every listed entry
                         // carries a real property id that can be checked against the link table.
-                        bukkenExprList.Add(new QueryExpression() { TargetProp = "BukkenId", Operator = QueryOperator.Equal, Literal = "0", Not = true });
+                        bukkenExprList.Add(new QueryExpression() { TargetProp = "BukkenId", Operator = QueryOperator.NumEqual, Literal = "0", Not = true });
 
                         ToukiJohoFudousanManager toukiJohoManager = new ToukiJohoFudousanManager();
 
@@ -872,16 +872,16 @@ namespace JalsaLia.QUABEVIK.ToukiJoho {
                         if (syougyouStartDate.HasValue) {
                             syougyouExprList.Add(new QueryExpression() {
                                 TargetProp = "AcqDate",
-                                Operator = QueryOperator.MoreOrEqualThen,
-                                Literal = "'" + syougyouStartDate.Value.ToString("yyyy/MM/dd") + "'"
+                                Operator = QueryOperator.StringLargerThan,
+                                Literal = syougyouStartDate.Value.ToString("yyyy/MM/dd")
                             });
                         }
                         //日付のみを文字列にして検索(未満)
                         if (syougyouEndDate.HasValue) {
                             syougyouExprList.Add(new QueryExpression() {
                                 TargetProp = "AcqDate",
-                                Operator = QueryOperator.LessThen,
-                                Literal = "'" + syougyouEndDate.Value.AddDays(1).ToString("yyyy/MM/dd") + "'"
+                                Operator = QueryOperator.StringSmaller,
+                                Literal = syougyouEndDate.Value.AddDays(1).ToString("yyyy/MM/dd")
                             });
                         }
 
@@ -1028,7 +1028,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho {
                                 queryCondition.TableName = "TJSyoukaiF";
                                 // The id goes through ToIdLiteral, so a non-numeric G2CategoryId
                                 // gives an empty Syoukai list instead of a failing query.
-                                queryCondition.AddExpression(new QueryExpression { TargetProp = "BukkenId", Operator = QueryOperator.Equal, Literal = ToIdLiteral(g2CategoryId) });
+                                queryCondition.AddExpression(new QueryExpression { TargetProp = "BukkenId", Operator = QueryOperator.NumEqual, Literal = ToIdLiteral(g2CategoryId) });
 
                                 IKVBagList gTData = gTProvider.Get(queryCondition);
 
@@ -1071,7 +1071,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho {
                                     IDBProvider gTProvider2 = G2ConnectionPool.Instance.GetProvider("ToukiboDB");
                                     QueryCondition queryCondition2 = new QueryCondition();
                                     queryCondition2.TableName = "TJSyoukaiS";
-                                    queryCondition2.AddExpression(new QueryExpression { TargetProp = "MeiboId", Operator = QueryOperator.Equal, Literal = ToIdLiteral(g2CategoryId) });
+                                    queryCondition2.AddExpression(new QueryExpression { TargetProp = "MeiboId", Operator = QueryOperator.NumEqual, Literal = ToIdLiteral(g2CategoryId) });
 
                                     IKVBagList gTData2 = gTProvider2.Get(queryCondition2);
 

@@ -104,7 +104,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho
                 //テーブルを設定
                 condition.TableName = TABLE_NAME;
                 //パラメータを設定
-                condition.AddExpression("Id", QueryOperator.Eql, toukijohoID);
+                condition.AddExpression("Id", QueryOperator.NumEqual, toukijohoID);
                 //取得
                 IKVBagList retDatas = p.Get(condition);
                 //Output
@@ -153,9 +153,9 @@ namespace JalsaLia.QUABEVIK.ToukiJoho
                 //テーブルを設定
                 condition.TableName = TABLE_NAME;
                 //パラメータを設定
-                condition.AddExpression("FudousanKind", QueryOperator.Eql, src.FudousanKind);
-                condition.AddExpression("Syozai", QueryOperator.Eql, src.Syozai);
-                condition.AddExpression("ChibanOrKaoku", QueryOperator.Eql, src.ChibanOrKaoku);
+                condition.AddExpression("FudousanKind", QueryOperator.StringEqual, src.FudousanKind);
+                condition.AddExpression("Syozai", QueryOperator.StringEqual, src.Syozai);
+                condition.AddExpression("ChibanOrKaoku", QueryOperator.StringEqual, src.ChibanOrKaoku);
                 //取得
                 IKVBagList retDatas = p.Get(condition);
                 //Output

@@ -49,14 +49,14 @@ namespace Legal.G2Bridge.DBAccess
             List<QueryExpression> queExps = new List<QueryExpression>();
             // The type filter is always applied. A null or empty syozai or chiban drops that
             // filter, so both empty returns every record of the type.
-            queExps.Add(new QueryExpression() { TargetProp = "type", Operator = QueryOperator.Equal, Literal = ConvertBukkenTypeToString(type) });
+            queExps.Add(new QueryExpression() { TargetProp = "type", Operator = QueryOperator.StringEqual, Literal = ConvertBukkenTypeToString(type) });
             if (!string.IsNullOrEmpty(syozai))
             {
-                queExps.Add(new QueryExpression() { TargetProp = "syozai2", Operator = QueryOperator.Equal, Literal = syozai });
+                queExps.Add(new QueryExpression() { TargetProp = "syozai2", Operator = QueryOperator.StringEqual, Literal = syozai });
             }
             if (!string.IsNullOrEmpty(chiban))
             {
-                queExps.Add(new QueryExpression() { TargetProp = "bango", Operator = QueryOperator.Equal, Literal = chiban });
+                queExps.Add(new QueryExpression() { TargetProp = "bango", Operator = QueryOperator.StringEqual, Literal = chiban });
             }
 
             IKVBagList kvbs = null;

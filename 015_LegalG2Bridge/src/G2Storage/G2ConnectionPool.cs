@@ -57,12 +57,12 @@ namespace Legal.G2Bridge.G2Storage
                 // not cached, so settings are read again on the next call.
                 switch (StorageSetting.GetDBProviderType(connectionName))
                 {
-                case DBProviderType.Jet_Database:
+                case DBProviderType.DaoJet36:
                     // The Jet provider needs the context as IKVBag. The cast throws
                     // InvalidCastException for any other context.
                     provider = new JetDBProvider((IKVBag)ctx, schemaRepository);
                     break;
-                case DBProviderType.SQLServer_Database:
+                case DBProviderType.AdoSQL70:
                     provider = new SqlDBProvider(ctx, schemaRepository);
                     break;
                 default:

@@ -194,7 +194,7 @@ namespace JalsaLia.JALBEVIK.Attend.Model {
         /// </summary>
         public IList<QueryExpression> GetNotDeletedOption() {
             List<QueryExpression> expList = new List<QueryExpression>();
-            QueryExpression exp2 = QueryExpression.Create("AttendDelFlag", QueryOperator.Equal, "1", true);
+            QueryExpression exp2 = QueryExpression.Create("AttendDelFlag", QueryOperator.NumEqual, "1", true);
             expList.Add(exp2);
             return expList;
         }
@@ -204,7 +204,7 @@ namespace JalsaLia.JALBEVIK.Attend.Model {
         public IList<QueryExpression> GetJikenBaseOption(string baseid) {
             List<QueryExpression> expList = new List<QueryExpression>();
             // The ID is passed through as a string; an empty or null ID is not checked here.
-            QueryExpression exp1 = QueryExpression.Create("BaseID", QueryOperator.Equal, baseid);
+            QueryExpression exp1 = QueryExpression.Create("BaseID", QueryOperator.NumEqual, baseid);
             expList.Add(exp1);
             return expList;
         }
@@ -213,7 +213,7 @@ namespace JalsaLia.JALBEVIK.Attend.Model {
         /// </summary>
         public IList<QueryExpression> GetJikenSheetOption(string sheetid) {
             List<QueryExpression> expList = new List<QueryExpression>();
-            QueryExpression exp1 = QueryExpression.Create("SheetID", QueryOperator.Equal, sheetid);
+            QueryExpression exp1 = QueryExpression.Create("SheetID", QueryOperator.NumEqual, sheetid);
             expList.Add(exp1);
             return expList;
         }
@@ -222,7 +222,7 @@ namespace JalsaLia.JALBEVIK.Attend.Model {
         /// </summary>
         public IList<QueryExpression> GetSpecificIDOption(string attendid) {
             List<QueryExpression> expList = new List<QueryExpression>();
-            QueryExpression exp4 = QueryExpression.Create("AttendID", QueryOperator.Equal, attendid);
+            QueryExpression exp4 = QueryExpression.Create("AttendID", QueryOperator.NumEqual, attendid);
             expList.Add(exp4);
 
             return expList;

@@ -121,7 +121,7 @@ namespace JalsaLia.JALBEVIK.Attend.Model {
         /// </summary>
         public IList<QueryExpression> GetSpecificIDOption(string attlinkid) {
             List<QueryExpression> expList = new List<QueryExpression>();
-            QueryExpression exp4 = QueryExpression.Create("AttLinkID", QueryOperator.Equal, attlinkid);
+            QueryExpression exp4 = QueryExpression.Create("AttLinkID", QueryOperator.NumEqual, attlinkid);
             expList.Add(exp4);
 
             return expList;

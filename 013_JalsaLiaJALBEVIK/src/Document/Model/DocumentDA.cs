@@ -307,7 +307,7 @@ namespace JalsaLia.JALBEVIK.Document.Model
 			List<QueryExpression> result = new List<QueryExpression>();
 
 			// Get and GetBaseDocumentList both apply this same deletion filter.
-			QueryExpression exp = QueryExpression.Create( "DocumentDelFlag", QueryOperator.Equal, "1", true );
+			QueryExpression exp = QueryExpression.Create( "DocumentDelFlag", QueryOperator.NumEqual, "1", true );
 			result.Add( exp );
 
 			return result;
@@ -322,7 +322,7 @@ namespace JalsaLia.JALBEVIK.Document.Model
 		{
 			List<QueryExpression> result = new List<QueryExpression>();
 
-			QueryExpression exp = QueryExpression.Create( "DocumentID", QueryOperator.Equal, documentid );
+			QueryExpression exp = QueryExpression.Create( "DocumentID", QueryOperator.NumEqual, documentid );
 			result.Add( exp );
 
 			return result;
@@ -336,7 +336,7 @@ namespace JalsaLia.JALBEVIK.Document.Model
 		{
 			List<QueryExpression> result = new List<QueryExpression>();
 
-			QueryExpression exp = QueryExpression.Create( "BaseID", QueryOperator.Equal, baseid );
+			QueryExpression exp = QueryExpression.Create( "BaseID", QueryOperator.NumEqual, baseid );
 			result.Add( exp );
 
 			return result;

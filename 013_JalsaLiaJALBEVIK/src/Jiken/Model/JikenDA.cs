@@ -24,7 +24,7 @@ namespace JalsaLia.JALBEVIK.Jiken.Model
             IList<QueryExpression> queryWhereExps = new List<QueryExpression>();
             // The condition matches BaseDelFlag equal to "1"; the meaning of the last argument is
             // defined by QueryExpression.
-            queryWhereExps.Add(QueryExpression.Create("BaseDelFlag", QueryOperator.EQ, "1",true));
+            queryWhereExps.Add(QueryExpression.Create("BaseDelFlag", QueryOperator.NumEqual, "1",true));
             return queryWhereExps;
         }
 
@@ -33,7 +33,7 @@ namespace JalsaLia.JALBEVIK.Jiken.Model
         {
             IList<QueryExpression> queryWhereExps = new List<QueryExpression>();
             // The ID is compared as a string with EQ, so Get looks for an exact match.
-            queryWhereExps.Add(QueryExpression.Create("BaseID", QueryOperator.EQ, baseid));
+            queryWhereExps.Add(QueryExpression.Create("BaseID", QueryOperator.NumEqual, baseid));
             return queryWhereExps;
         }
 

@@ -142,28 +142,28 @@ namespace JalsaLia.JALBEVIK.Jiken.Model
 		public IList<QueryExpression> GetActiveCondition()
 		{
 			var result = new List<QueryExpression>();
-			result.Add(QueryExpression.Create("SheetActive", QueryOperator.Equal, "1"));
+			result.Add(QueryExpression.Create("SheetActive", QueryOperator.NumEqual, "1"));
 			return result;
 		}
 
 		public IList<QueryExpression> GetClosedCondition()
 		{
 			var result = new List<QueryExpression>();
-			result.Add(QueryExpression.Create("SheetActive", QueryOperator.Equal, "0"));
+			result.Add(QueryExpression.Create("SheetActive", QueryOperator.NumEqual, "0"));
 			return result;
 		}
 
 		public IList<QueryExpression> GetBaseCondition(string baseid)
 		{
 			var result = new List<QueryExpression>();
-			result.Add(QueryExpression.Create("BaseID", QueryOperator.Equal, baseid));
+			result.Add(QueryExpression.Create("BaseID", QueryOperator.NumEqual, baseid));
 			return result;
 		}
 
 		public IList<QueryExpression> NotDeletedCondition()
 		{
 			var result = new List<QueryExpression>();
-			result.Add(QueryExpression.Create("SheetDelFlag", QueryOperator.Equal, "1", true));
+			result.Add(QueryExpression.Create("SheetDelFlag", QueryOperator.NumEqual, "1", true));
 			return result;
 		}
 
@@ -175,9 +175,9 @@ namespace JalsaLia.JALBEVIK.Jiken.Model
 		{
 			var result = new List<QueryExpression>();
 
-			result.Add(QueryExpression.Create("開始日", QueryOperator.LessThanOrEqual, toDateField(end).ToString()));
-			QueryExpression qe = QueryExpression.Create("終結日", QueryOperator.GreaterThanOrEqual, toDateField(start).ToString());
-			qe.AddTrailer(QueryExpression.Create("終結日", QueryOperator.LessThanOrEqual, "0"));
+			result.Add(QueryExpression.Create("開始日", QueryOperator.NumSmallerThan, toDateField(end).ToString()));
+			QueryExpression qe = QueryExpression.Create("終結日", QueryOperator.NumLargerThan, toDateField(start).ToString());
+			qe.AddTrailer(QueryExpression.Create("終結日", QueryOperator.NumSmallerThan, "0"));
 			result.Add(qe);
 			return result;
 		}
@@ -206,7 +206,7 @@ namespace JalsaLia.JALBEVIK.Jiken.Model
 		{
 			var result = new List<QueryExpression>();
 			// Contains match, so the given type also matches any 事件詳細区分 value that includes it.
-			result.Add(QueryExpression.Create("事件詳細区分", QueryOperator.Contains, jikenType));
+			result.Add(QueryExpression.Create("事件詳細区分", QueryOperator.StringContains, jikenType));
 			return result;
 		}
 
@@ -214,8 +214,8 @@ namespace JalsaLia.JALBEVIK.Jiken.Model
 		{
 			List<QueryExpression> result = new List<QueryExpression>();
 			string wildcard = "*";
-			// "*" is the default wildcard, and "%" is used when the NgmMain provider is MySQL.
-			if (StorageSetting.GetDBProviderType("NgmMain") == DBProviderType.MySql)
+			// "*" is the default (Jet) wildcard, and "%" is used when the NgmMain provider is SQL Server.
+			if (StorageSetting.GetDBProviderType("NgmMain") == DBProviderType.AdoSQL70)
 				wildcard = "%";
 			keyword = keyword.Cannonicate();
 			string pattern = string.Empty;
@@ -232,18 +232,18 @@ namespace JalsaLia.JALBEVIK.Jiken.Model
 	
 			// The same pattern is tested against each listed column, chained as trailers on one
 			// expression.
-			QueryExpression qe = QueryExpression.Create("依頼者", QueryOperator.Approx, pattern);
-			qe.AddTrailer(QueryExpression.Create("紹介者", QueryOperator.Approx, pattern));
-			qe.AddTrailer(QueryExpression.Create("代理人", QueryOperator.Approx, pattern));
-			qe.AddTrailer(QueryExpression.Create("相手方", QueryOperator.Approx, pattern));
-			qe.AddTrailer(QueryExpression.Create("相手方代理人", QueryOperator.Approx, pattern));
-			qe.AddTrailer(QueryExpression.Create("関係人", QueryOperator.Approx, pattern));
-			qe.AddTrailer(QueryExpression.Create("ファイル番号", QueryOperator.Approx, pattern));
-			qe.AddTrailer(QueryExpression.Create("事件タイトル", QueryOperator.Approx, pattern));
-			qe.AddTrailer(QueryExpression.Create("事件番号", QueryOperator.Approx, pattern));
-			qe.AddTrailer(QueryExpression.Create("事件名", QueryOperator.Approx, pattern));
-			qe.AddTrailer(QueryExpression.Create("事件詳細メモ", QueryOperator.Approx, pattern));
-			qe.AddTrailer(QueryExpression.Create("結果", QueryOperator.Approx, pattern));
+			QueryExpression qe = QueryExpression.Create("依頼者", QueryOperator.StringContains, pattern);
+			qe.AddTrailer(QueryExpression.Create("紹介者", QueryOperator.StringContains, pattern));
+			qe.AddTrailer(QueryExpression.Create("代理人", QueryOperator.StringContains, pattern));
+			qe.AddTrailer(QueryExpression.Create("相手方", QueryOperator.StringContains, pattern));
+			qe.AddTrailer(QueryExpression.Create("相手方代理人", QueryOperator.StringContains, pattern));
+			qe.AddTrailer(QueryExpression.Create("関係人", QueryOperator.StringContains, pattern));
+			qe.AddTrailer(QueryExpression.Create("ファイル番号", QueryOperator.StringContains, pattern));
+			qe.AddTrailer(QueryExpression.Create("事件タイトル", QueryOperator.StringContains, pattern));
+			qe.AddTrailer(QueryExpression.Create("事件番号", QueryOperator.StringContains, pattern));
+			qe.AddTrailer(QueryExpression.Create("事件名", QueryOperator.StringContains, pattern));
+			qe.AddTrailer(QueryExpression.Create("事件詳細メモ", QueryOperator.StringContains, pattern));
+			qe.AddTrailer(QueryExpression.Create("結果", QueryOperator.StringContains, pattern));
 			result.Add(qe);
 			return result;
 		}

@@ -80,17 +80,17 @@ namespace JalsaLia.JALBEVIK.Staff.Model
         public IList<QueryExpression> GetNotDeletedOption()
         {
             List<QueryExpression> list = new List<QueryExpression>();
-            // A row counts as not deleted only when StaffDelFlag is null.
-            list.Add(QueryExpression.Create("StaffDelFlag",QueryOperator.IsNull ,"1",true));
+            // A row counts as not deleted unless StaffDelFlag is 1.
+            list.Add(QueryExpression.Create("StaffDelFlag",QueryOperator.NumEqual ,"1",true));
             return list;
         }
 
         public IList<QueryExpression> GetQualificationOption(string qualification)
         {
-            // The qualification text goes unchanged into a LIKE condition on the 資格 column.
+            // The qualification text must equal the 資格 column.
             List<QueryExpression> list = new List<QueryExpression>();
             //資格ではMATCHが使えない
-            list.Add(QueryExpression.Create("資格", QueryOperator.Like, qualification));
+            list.Add(QueryExpression.Create("資格", QueryOperator.StringEqual, qualification));
             return list;
         }
 

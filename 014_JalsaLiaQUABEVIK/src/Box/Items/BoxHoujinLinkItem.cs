@@ -18,7 +18,7 @@ namespace JalsaLia.QUABEVIK.Box.Items {
             IDBProvider provider = G2ConnectionPool.Instance.GetProvider("TkrDB");
             QueryCondition query = new QueryCondition();
             query.TableName = "R_BoxListHoujin";
-            query.AddExpression("lngBoxID", QueryOperator.EQUAL, boxId, false);            
+            query.AddExpression("lngBoxID", QueryOperator.NumEqual, boxId, false);            
             using (IDBRecordReader reader = provider.ExecuteQuery(query)) {
            
                 // Only the first matching record is copied; any further rows are ignored.

@@ -209,7 +209,7 @@ namespace JalsaLia.QUABEVIK.Box.Items
 			IDBProvider prov = G2ConnectionPool.Instance.GetProvider("TkrDB");
 			QueryCondition qc = new QueryCondition();
 			qc.TableName = "Box";
-			qc.AddExpression("lngBoxID", QueryOperator.eq, idstr, false);
+			qc.AddExpression("lngBoxID", QueryOperator.NumEqual, idstr, false);
 			using (var rdr = prov.ExecuteQuery(qc))
 			{
 				if (!rdr.IsEnd)
@@ -440,9 +440,9 @@ namespace JalsaLia.QUABEVIK.Box.Items
 			IDBProvider prov = G2ConnectionPool.Instance.GetProvider("TkrDB");
 			QueryCondition qc = new QueryCondition();
 			qc.TableName = "Jiken";
-			qc.AddExpression("lngBoxID", QueryOperator.eq, this.IDStr, false);
-			qc.AddExpression("bytDelFlag", QueryOperator.eq, "0", false);
-			qc.AddOrder("lngJikenNo", SortDirection.ASC);
+			qc.AddExpression("lngBoxID", QueryOperator.NumEqual, this.IDStr, false);
+			qc.AddExpression("bytDelFlag", QueryOperator.NumEqual, "0", false);
+			qc.AddOrder("lngJikenNo", SortDirection.Ascending);
 
 			using (IDBRecordReader rdr = prov.ExecuteQuery(qc))
 			{
@@ -627,10 +627,10 @@ namespace JalsaLia.QUABEVIK.Box.Items
 			IDBProvider prov = G2ConnectionPool.Instance.GetProvider("ToukiboDB");
 			QueryCondition qc = new QueryCondition();
 			qc.TableName = "box_kanyosya";
-			qc.AddExpression(tag_objcategory, QueryOperator.LIKE, "JK_BOX_J", false);
-			qc.AddExpression(tag_objid, QueryOperator.LIKE, boxid, false);
-			qc.AddExpression(tag_delflag, QueryOperator.eq, "0", false);
-			qc.AddOrder("id", SortDirection.ASC);
+			qc.AddExpression(tag_objcategory, QueryOperator.StringEqual, "JK_BOX_J", false);
+			qc.AddExpression(tag_objid, QueryOperator.StringEqual, boxid, false);
+			qc.AddExpression(tag_delflag, QueryOperator.NumEqual, "0", false);
+			qc.AddOrder("id", SortDirection.Ascending);
 
 			using (IDBRecordReader rdr = prov.ExecuteQuery(qc))
 			{

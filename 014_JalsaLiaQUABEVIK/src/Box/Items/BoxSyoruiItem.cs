@@ -76,9 +76,9 @@ namespace JalsaLia.QUABEVIK.Box.Items {
                     query.TableName = "QryJikenView";
                     break;
                 }
-                query.AddExpression("lngBoxId", QueryOperator.EQUAL, boxid, false);
-                query.AddExpression("bytDelFlag", QueryOperator.EQUAL, "0", false);
-                query.AddOrder("lngBoxId", SortDirection.ASC);
+                query.AddExpression("lngBoxId", QueryOperator.NumEqual, boxid, false);
+                query.AddExpression("bytDelFlag", QueryOperator.NumEqual, "0", false);
+                query.AddOrder("lngBoxId", SortDirection.Ascending);
 
                 using (IDBRecordReader reader = provider.ExecuteQuery(query)) {
                     if (reader == null) return null;

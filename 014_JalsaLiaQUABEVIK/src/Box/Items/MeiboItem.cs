@@ -141,7 +141,7 @@ namespace JalsaLia.QUABEVIK.Box.Items {
             IDBProvider provider = G2ConnectionPool.Instance.GetProvider("TkrDB");
             QueryCondition query = new QueryCondition();
             query.TableName = "DefaultMeiboItem";
-            query.AddExpression("bytMeiboType", QueryOperator.EQUAL, ((int)mtype).ToString("d"), false);
+            query.AddExpression("bytMeiboType", QueryOperator.NumEqual, ((int)mtype).ToString("d"), false);
             using (IDBRecordReader reader = provider.ExecuteQuery(query)) {
                 if (!reader.IsEnd) {
                     string meiboid = reader.GetValue("lngMeiboID");
@@ -183,7 +183,7 @@ namespace JalsaLia.QUABEVIK.Box.Items {
                 break;
             }
 
-            query.AddExpression("lngMeiboID", QueryOperator.EQUAL, idstr, false);
+            query.AddExpression("lngMeiboID", QueryOperator.NumEqual, idstr, false);
             using (IDBRecordReader reader = provider.ExecuteQuery(query)) {
                 if (!reader.IsEnd) {
                     this.DataPackage.AddFrom(reader.GetContent());

@@ -95,9 +95,9 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.Select
                 // The time part is dropped so the range starts at midnight of the start day.
                 DateTime sd = new DateTime(this.StartDate.Value.Year, this.StartDate.Value.Month, this.StartDate.Value.Day, 0, 0, 0);
                 string sdStr = ToukiJohoFudousan.ToDateTimeStr(sd);
-                // The date text is wrapped in single quotes so it goes into the query as a string
+                // The date text is compared as a string; the operator quotes it as a string
                 // literal.
-                exprs.Add(new QueryExpression() { TargetProp = name, Operator = QueryOperator.BiggerThanEqual, Literal = "'" + sdStr + "'", Not = false });
+                exprs.Add(new QueryExpression() { TargetProp = name, Operator = QueryOperator.StringLargerThan, Literal = sdStr, Not = false });
             }
             if (this.EndDate != null)
             {
@@ -106,7 +106,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.Select
                 // end day are included; for example, an end of 03-31 becomes < 04-01 00:00.
                 ed = ed.AddDays(1);
                 string edStr = ToukiJohoFudousan.ToDateTimeStr(ed);
-                exprs.Add(new QueryExpression() { TargetProp = name, Operator = QueryOperator.SmallerThan, Literal = "'" + edStr + "'", Not = false });
+                exprs.Add(new QueryExpression() { TargetProp = name, Operator = QueryOperator.StringSmaller, Literal = edStr, Not = false });
             }
 
             return exprs;

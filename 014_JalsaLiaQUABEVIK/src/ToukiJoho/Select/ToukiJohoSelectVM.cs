@@ -105,12 +105,12 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.Select
                 // still applies only the state filter.
                 if (string.IsNullOrEmpty(this.Syozai) == false)
                 {
-                    QueryExpression syozaiQuery = new QueryExpression() { TargetProp = "Syozai", Operator = QueryOperator.InSel, Literal = this.Syozai };
+                    QueryExpression syozaiQuery = new QueryExpression() { TargetProp = "Syozai", Operator = QueryOperator.StringContains, Literal = this.Syozai };
                     exprs.Add(syozaiQuery);
                 }
                 if (string.IsNullOrEmpty(this.Chiban) == false)
                 {
-                    QueryExpression chibanQuery = new QueryExpression() { TargetProp = "ChibanOrKaoku", Operator = QueryOperator.InSel, Literal = this.Chiban };
+                    QueryExpression chibanQuery = new QueryExpression() { TargetProp = "ChibanOrKaoku", Operator = QueryOperator.StringContains, Literal = this.Chiban };
                     exprs.Add(chibanQuery);
                 }
             }
@@ -120,14 +120,14 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.Select
                 case "未取得":
                     // 未取得 means neither 取得済 nor PDF取込, so both are excluded with two separate
                     // negated conditions.
-                    QueryExpression notshutokuQuery1 = new QueryExpression() { TargetProp = "State", Operator = QueryOperator.Equal, Literal = "取得済", Not = true };
+                    QueryExpression notshutokuQuery1 = new QueryExpression() { TargetProp = "State", Operator = QueryOperator.StringEqual, Literal = "取得済", Not = true };
                     exprs.Add(notshutokuQuery1);
-                    QueryExpression notshutokuQuery2 = new QueryExpression() { TargetProp = "State", Operator = QueryOperator.Equal, Literal = "PDF取込", Not = true };
+                    QueryExpression notshutokuQuery2 = new QueryExpression() { TargetProp = "State", Operator = QueryOperator.StringEqual, Literal = "PDF取込", Not = true };
                     exprs.Add(notshutokuQuery2);
                     break;
                 case "取得済":
-                    QueryExpression shutokuQuery1 = new QueryExpression() { TargetProp = "State", Operator = QueryOperator.Equal, Literal = "取得済", Not = false };
-                    QueryExpression shutokuQuery2 = new QueryExpression() { TargetProp = "State", Operator = QueryOperator.Equal, Literal = "PDF取込", Not = false };
+                    QueryExpression shutokuQuery1 = new QueryExpression() { TargetProp = "State", Operator = QueryOperator.StringEqual, Literal = "取得済", Not = false };
+                    QueryExpression shutokuQuery2 = new QueryExpression() { TargetProp = "State", Operator = QueryOperator.StringEqual, Literal = "PDF取込", Not = false };
                     // 取得済 covers both 取得済 and PDF取込; the second condition is attached to the first
                     // as a trailer and added as one expression.
                     shutokuQuery1.AddTrailer(shutokuQuery2);

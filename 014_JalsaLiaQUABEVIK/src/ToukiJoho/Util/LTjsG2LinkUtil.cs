@@ -148,9 +148,9 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.Util
                 throw new Exception("CategoryIDが指定されていません");
 
             List<QueryExpression> exps = new List<QueryExpression>();
-            var exp = QueryExpression.Create(FIELD_Category, QueryOperator.EqualsTo, getCategoryString(category));
+            var exp = QueryExpression.Create(FIELD_Category, QueryOperator.StringEqual, getCategoryString(category));
             exps.Add(exp);
-            exp = QueryExpression.Create(FIELD_LTjsID, QueryOperator.EqualsTo, tjsid);
+            exp = QueryExpression.Create(FIELD_LTjsID, QueryOperator.StringEqual, tjsid);
             exps.Add(exp);
 
             List<LTjsG2Item> ret = new List<LTjsG2Item>();
@@ -228,10 +228,10 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.Util
         public bool ExistsG2(CategoryType category, string g2id)
         {
             List<QueryExpression> exps = new List<QueryExpression>();
-            var exp = QueryExpression.Create(FIELD_Category, QueryOperator.EqualsTo, getCategoryString(category));
+            var exp = QueryExpression.Create(FIELD_Category, QueryOperator.StringEqual, getCategoryString(category));
             exps.Add(exp);
-            // LikeBeginning matches by prefix, so g2id "12" also matches stored IDs 120 or 1234.
-            exp = QueryExpression.Create(FIELD_G2ID, QueryOperator.LikeBeginning, g2id);
+            // StringStartWith matches by prefix, so g2id "12" also matches stored IDs 120 or 1234.
+            exp = QueryExpression.Create(FIELD_G2ID, QueryOperator.StringStartWith, g2id);
             exps.Add(exp);
 
             foreach (var item in Get(exps))

@@ -144,10 +144,10 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.Util
                 // 照会番号で検索
                 QueryCondition condition = new QueryCondition();
                 condition.TableName = tableName;
-                condition.AddExpression("SyoukaiNo", QueryOperator.EqualsTo, shoukaiBango, false);
+                condition.AddExpression("SyoukaiNo", QueryOperator.StringEqual, shoukaiBango, false);
                 // Prefix match on the owner ID, so a record of another owner whose ID starts with
                 // the same digits can be reused.
-                condition.AddExpression(bukkenIDKeyword, QueryOperator.LikeBeginning, g2Id, false);
+                condition.AddExpression(bukkenIDKeyword, QueryOperator.StringStartWith, g2Id, false);
                 var list = p.Get(condition);
 
                 if (list != null && list.Count > 0)

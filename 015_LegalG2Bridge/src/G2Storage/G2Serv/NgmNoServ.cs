@@ -3,6 +3,7 @@ using System.Data;
 
 using JalsaLia.Util;
 using JalsaLia.Util.Logging;
+using JalsaLia.Database;
 using Legal.G2Bridge.G2Storage.Provider;
 
 namespace Legal.G2Bridge.G2Storage.G2Serv

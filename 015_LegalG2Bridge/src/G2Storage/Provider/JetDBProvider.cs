@@ -171,21 +171,21 @@ namespace Legal.G2Bridge.G2Storage.Provider
                 foreach (var item in pkeys)
                 {
                     string val = kvb[item.Key];
-                    QueryOperator ope = QueryOperator.Equals;
+                    QueryOperator ope = QueryOperator.NumEqual;
 
-                    // Int and Long keys are compared with Equals, and every other key type with
-                    // Like, so text keys go through the wildcard conversion below.
+                    // Int and Long keys are compared as numbers, and every other key type as quoted
+                    // text.
                     switch (item.Value.FieldType)
                     {
-                        case SchemaFieldType.Int:
-                        case SchemaFieldType.Long:
+                        case SchemaFieldType.INT:
+                        case SchemaFieldType.LONG:
                             {
-                                ope = QueryOperator.Equals;
+                                ope = QueryOperator.NumEqual;
                                 break;
                             }
                         default:
                             {
-                                ope = QueryOperator.Like;
+                                ope = QueryOperator.StringEqual;
                                 break;
                             }
                     }

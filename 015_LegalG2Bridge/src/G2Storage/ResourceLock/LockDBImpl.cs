@@ -158,7 +158,7 @@ namespace Legal.G2Bridge.G2Storage.ResourceLock
                 QueryCondition condition = new QueryCondition();
                 condition.TableName = GetTableName(multi);
                 // Filters only on ResourceID, so the rows returned may belong to any installation.
-                condition.AddExpression("ResourceID", QueryOperator.Equal, id, false);
+                condition.AddExpression("ResourceID", QueryOperator.StringEqual, id, false);
                 return provider.Get(condition);
             }
             catch (Exception ex)

@@ -7,8 +7,6 @@ using JalsaLia.Util.Xml;
 using JalsaLia.Util.IO;
 using JalsaLia.Util.Transaction;
 using JalsaLia.Database;
-using JalsaLia.Database.Entity;
-using JalsaLia.Database.Access;
 using Legal.G2Bridge.Tokinet.BasicLib;
 
 

@@ -34,8 +34,8 @@ namespace JalsaLia.DataAccess.Calendar {
 			cond.TableName = TABLE_NAME;
 			// Ids are stored as 32 hex digits without hyphens ("N" format), so every lookup must
 			// use the same format to match.
-			cond.AddExpression( "schedule_id", QueryOperator.EqualsTo, schedule_id.ToString( "N" ) );
-			cond.AddExpression( "staff_id", QueryOperator.EqualsTo, staff_id.ToString( "N" ) );
+			cond.AddExpression( "schedule_id", QueryOperator.StringEqual, schedule_id.ToString( "N" ) );
+			cond.AddExpression( "staff_id", QueryOperator.StringEqual, staff_id.ToString( "N" ) );
 
 			Model.Calendar.AttendLink entity = new JalsaLia.Model.Calendar.AttendLink();
 			try {
@@ -93,7 +93,7 @@ namespace JalsaLia.DataAccess.Calendar {
 		public JalsaLia.Model.Calendar.IAttendLinkList GetList( System.Guid schedule_id ) {
 			QueryCondition cond = new QueryCondition();
 			cond.TableName = TABLE_NAME;
-			cond.AddExpression( "schedule_id", QueryOperator.EqualsTo, schedule_id.ToString( "N" ) );
+			cond.AddExpression( "schedule_id", QueryOperator.StringEqual, schedule_id.ToString( "N" ) );
 
 			IKVBagList propList = _provider.Get( cond );
 			Model.Calendar.IAttendLinkList list = new JalsaLia.Model.Calendar.AttendLinkList();
@@ -118,7 +118,7 @@ namespace JalsaLia.DataAccess.Calendar {
 			cond.TableName = TABLE_NAME;
 			cond.AddExpression(
 				"schedule_id",
-				QueryOperator.EqualsTo,
+				QueryOperator.StringEqual,
 				id.ToString("N") );
 
 			IKVBagList propList = _provider.Get(cond);

@@ -40,7 +40,7 @@ namespace JalsaLia.DataAccess.Calendar {
 			IDBProvider provider = G2ConnectionPool.Instance.GetProvider( CONNECTION_NAME );
 			QueryCondition cond = new QueryCondition();
 			cond.TableName = TABLE_NAME;
-			cond.AddExpression( "publication_id", QueryOperator.EqualsTo, publication_id.ToString( "N" ) );
+			cond.AddExpression( "publication_id", QueryOperator.StringEqual, publication_id.ToString( "N" ) );
 
 			GooglePub pub = new GooglePub();
 			try {
@@ -127,7 +127,7 @@ namespace JalsaLia.DataAccess.Calendar {
 			QueryCondition cond = new QueryCondition();
 			cond.TableName = TABLE_NAME;
 			// Excludes soft-deleted rows. GetFullList keeps them.
-			cond.AddExpression( "delete_flag", QueryOperator.NotEquals, "1", true );
+			cond.AddExpression( "delete_flag", QueryOperator.NumEqual, "1", true );
 			IKVBagList propList = provider.Get( cond );
 			IGooglePubList list = toGooglePubList( propList );
 			return list;
@@ -153,7 +153,7 @@ namespace JalsaLia.DataAccess.Calendar {
 
 			QueryCondition cond = new QueryCondition();
 			cond.TableName = TABLE_NAME;
-			cond.AddExpression( "update_date", QueryOperator.GreaterThanOrEqualsTo, digitMod.ToString() );
+			cond.AddExpression( "update_date", QueryOperator.NumLargerThan, digitMod.ToString() );
 
 			IKVBagList propList = provider.Get( cond );
 			IGooglePubList list = toGooglePubList( propList );

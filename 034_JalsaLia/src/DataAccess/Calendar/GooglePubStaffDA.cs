@@ -32,8 +32,8 @@ namespace JalsaLia.DataAccess.Calendar {
 		public IGooglePubStaffLink Get( System.Guid publication_id, System.Guid staff_id ) {
 			QueryCondition cond = new QueryCondition();
 			cond.TableName = TABLE_NAME;
-			cond.AddExpression( "publication_id", QueryOperator.EqualsTo, publication_id.ToString( "N" ) );
-			cond.AddExpression( "staff_id", QueryOperator.EqualsTo, staff_id.ToString( "N" ) );
+			cond.AddExpression( "publication_id", QueryOperator.StringEqual, publication_id.ToString( "N" ) );
+			cond.AddExpression( "staff_id", QueryOperator.StringEqual, staff_id.ToString( "N" ) );
 
 			GooglePubStaffLink entity = new GooglePubStaffLink();
 			try {
@@ -85,7 +85,7 @@ namespace JalsaLia.DataAccess.Calendar {
 		public IGooglePubStaffLinkList GetList( System.Guid publication_id ) {
 			QueryCondition cond = new QueryCondition();
 			cond.TableName = TABLE_NAME;
-			cond.AddExpression( "publication_id", QueryOperator.EqualsTo, publication_id.ToString( "N" ) );
+			cond.AddExpression( "publication_id", QueryOperator.StringEqual, publication_id.ToString( "N" ) );
 
 			IKVBagList propList = _provider.Get( cond );
 			IGooglePubStaffLinkList list = new GooglePubStaffLinkList();

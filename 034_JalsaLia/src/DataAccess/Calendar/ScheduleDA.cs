@@ -55,7 +55,7 @@ namespace JalsaLia.DataAccess.Calendar {
 			Schedule entity = new Schedule();
 			QueryCondition cond = new QueryCondition();
 			cond.TableName = VIEW_NAME;
-			cond.AddExpression( "schedule_id", QueryOperator.EqualsTo, id.ToString( "N" ) );
+			cond.AddExpression( "schedule_id", QueryOperator.StringEqual, id.ToString( "N" ) );
 
 			try {
 				// A missing row surfaces through the catch and yields null.
@@ -168,8 +168,8 @@ namespace JalsaLia.DataAccess.Calendar {
 
 			QueryCondition cond = new QueryCondition();
 			cond.TableName = VIEW_NAME;
-			cond.AddExpression( "end_time", QueryOperator.GreaterThanOrEqualsTo, digitStart.ToString() );
-			cond.AddExpression( "start_time", QueryOperator.LessThan, digitEnd.ToString() );
+			cond.AddExpression( "end_time", QueryOperator.NumLargerThan, digitStart.ToString() );
+			cond.AddExpression( "start_time", QueryOperator.NumSmaller, digitEnd.ToString() );
 			
 			IKVBagList propList = provider.Get(cond);
 			IScheduleList list = this.toScheduleList( propList );
@@ -186,12 +186,12 @@ namespace JalsaLia.DataAccess.Calendar {
 
 			QueryCondition cond = new QueryCondition();
 			cond.TableName = VIEW_NAME;
-			cond.AddExpression( "end_time", QueryOperator.GreaterThanOrEqualsTo, digitStart.ToString() );
-			cond.AddExpression( "start_time", QueryOperator.LessThan, digitEnd.ToString() );
+			cond.AddExpression( "end_time", QueryOperator.NumLargerThan, digitStart.ToString() );
+			cond.AddExpression( "start_time", QueryOperator.NumSmaller, digitEnd.ToString() );
 
 			// The final true argument is passed along with the soft-delete filter, and only rows
 			// with delete_flag "1" are excluded.
-			cond.AddExpression( "delete_flag", QueryOperator.NotEquals, "1", true );
+			cond.AddExpression( "delete_flag", QueryOperator.NumEqual, "1", true );
 			
 			IKVBagList propList = provider.Get(cond);
 			IScheduleList list = this.toScheduleList( propList );
@@ -208,10 +208,10 @@ namespace JalsaLia.DataAccess.Calendar {
 
 			QueryCondition cond = new QueryCondition();
 			cond.TableName = VIEW_NAME;
-			cond.AddExpression( "end_time", QueryOperator.GreaterThanOrEqualsTo, digitStart.ToString() );
-			cond.AddExpression( "start_time", QueryOperator.LessThan, digitEnd.ToString() );
+			cond.AddExpression( "end_time", QueryOperator.NumLargerThan, digitStart.ToString() );
+			cond.AddExpression( "start_time", QueryOperator.NumSmaller, digitEnd.ToString() );
 			// Inclusive cutoff. Deleted rows are not filtered, so sync callers see removals.
-			cond.AddExpression( "update_date", QueryOperator.GreaterThanOrEqualsTo, digitMod.ToString() );
+			cond.AddExpression( "update_date", QueryOperator.NumLargerThan, digitMod.ToString() );
 			cond.AddOrder( "start_time", SortDirection.Ascending );
 			
 			IKVBagList propList = provider.Get(cond);

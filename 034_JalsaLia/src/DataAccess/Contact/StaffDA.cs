@@ -48,7 +48,7 @@ namespace JalsaLia.DataAccess.Contact
             condition.TableName = TABLE_NAME;
             // Ids are stored as 32 hex digits with no dashes ("N" format), so the filter must use
             // the same format to match.
-            condition.AddExpression("staff_id", QueryOperator.Equal, id.ToString("N"), false);
+            condition.AddExpression("staff_id", QueryOperator.StringEqual, id.ToString("N"), false);
 
             Staff entity = new Staff();
 
@@ -137,7 +137,7 @@ namespace JalsaLia.DataAccess.Contact
         {
             QueryCondition condition = new QueryCondition();
             condition.TableName = "LTS_account_extension";
-            condition.AddExpression("staff_id", QueryOperator.Equal, staff_id.ToString("N"), false);
+            condition.AddExpression("staff_id", QueryOperator.StringEqual, staff_id.ToString("N"), false);
 
             IKVBagList list = _provider.Get(condition);
             if (list == null)
@@ -164,10 +164,10 @@ namespace JalsaLia.DataAccess.Contact
             condition.TableName = TABLE_NAME;
             // The last argument differs from the other filters, and it is kept as it is so that
             // rows with no flag are not dropped.
-            condition.AddExpression("delete_flag", QueryOperator.NotEqual, "1", true);
+            condition.AddExpression("delete_flag", QueryOperator.NumEqual, "1", true);
 
             QueryOrder order = new QueryOrder();
-            order.Sort = SortDirection.ASCENDING;
+            order.Sort = SortDirection.Ascending;
             order.TargetProp = "display_order";
 
             condition.AddOrder(order);
@@ -186,7 +186,7 @@ namespace JalsaLia.DataAccess.Contact
             condition.TableName = TABLE_NAME;
 
             QueryOrder order = new QueryOrder();
-            order.Sort = SortDirection.ASCENDING;
+            order.Sort = SortDirection.Ascending;
             order.TargetProp = "display_order";
 
             condition.AddOrder(order);
@@ -206,10 +206,10 @@ namespace JalsaLia.DataAccess.Contact
             long updateVal = CastUtility.TimeToDigit( since );
             QueryCondition condition = new QueryCondition();
             condition.TableName = TABLE_NAME;
-            condition.AddExpression( "update_date", QueryOperator.GreaterThan, updateVal.ToString() , false );
+            condition.AddExpression( "update_date", QueryOperator.NumLarger, updateVal.ToString() , false );
 
             QueryOrder order = new QueryOrder();
-            order.Sort = SortDirection.ASCENDING;
+            order.Sort = SortDirection.Ascending;
             order.TargetProp = "display_order";
 
             condition.AddOrder(order);

@@ -68,7 +68,7 @@ namespace JalsaLia.DataAccess.UserAccount
                 //계정정보
                 QueryCondition condition = new QueryCondition();
                 condition.TableName = TABLE_NAME;
-                condition.AddExpression( "account_id", QueryOperator.Equal, account_id, false );
+                condition.AddExpression( "account_id", QueryOperator.StringEqual, account_id, false );
 
                 IKVBag bag = provider.GetSingleRecord( condition );
                 // A missing main row is treated as a failure, and the catch then returns null.
@@ -77,24 +77,24 @@ namespace JalsaLia.DataAccess.UserAccount
                 //확장속성
                 condition = new QueryCondition();
                 condition.TableName = TABLE_EXT;
-                condition.AddExpression( "account_id", QueryOperator.Equal, account_id, false );
+                condition.AddExpression( "account_id", QueryOperator.StringEqual, account_id, false );
 
                 bag = provider.GetSingleRecord( condition );
                 entity.Extension.FromKVBag( bag );
 
                 condition = new QueryCondition();
                 condition.TableName = TABLE_AUTH;
-                condition.AddExpression( "account_id", QueryOperator.Equal, account_id, false );
+                condition.AddExpression( "account_id", QueryOperator.StringEqual, account_id, false );
                 // Soft-deleted role and rights rows are excluded so they do not come back on read.
-                condition.AddExpression( "delete_flag", QueryOperator.NotEqual, "1", true);
+                condition.AddExpression( "delete_flag", QueryOperator.NumEqual, "1", true);
 
                 IKVBagList bagList = provider.Get( condition );
                 entity.Authority.FromKVBagList( bagList );
 
                 condition = new QueryCondition();
                 condition.TableName = TABLE_RIGHTS;
-                condition.AddExpression("account_id", QueryOperator.Equal, account_id, false);
-                condition.AddExpression("delete_flag", QueryOperator.NotEqual, "1", true);
+                condition.AddExpression("account_id", QueryOperator.StringEqual, account_id, false);
+                condition.AddExpression("delete_flag", QueryOperator.NumEqual, "1", true);
 
                 bagList = provider.Get(condition);
                 entity.Licensee.FromKVBagList(bagList);
@@ -227,8 +227,8 @@ namespace JalsaLia.DataAccess.UserAccount
             QueryCondition condition = new QueryCondition();
             condition.TableName = TABLE_NAME;
 
-            condition.AddExpression("delete_flag", QueryOperator.NotEqual, "1", true);
-            condition.AddOrder("create_date", SortDirection.ASCENDING);
+            condition.AddExpression("delete_flag", QueryOperator.NumEqual, "1", true);
+            condition.AddOrder("create_date", SortDirection.Ascending);
 
             IKVBagList kvList = provider.Get(condition);
             IUserAccountList entityList = toAccountList(kvList);
@@ -243,9 +243,9 @@ namespace JalsaLia.DataAccess.UserAccount
             QueryCondition condition = new QueryCondition();
             condition.TableName = TABLE_NAME;
 
-            condition.AddExpression("delete_flag", QueryOperator.NotEqual, "1", true);
-            // Counts rows whose enable_flag is not "1" and whose delete_flag is not "1".
-            condition.AddExpression("enable_flag", QueryOperator.NotEqual, "1", false);
+            condition.AddExpression("delete_flag", QueryOperator.NumEqual, "1", true);
+            // Counts rows whose enable_flag is "1" and whose delete_flag is not "1".
+            condition.AddExpression("enable_flag", QueryOperator.NumEqual, "1", false);
 
             IKVBagList kvList = provider.Get(condition);
             if( kvList != null )
@@ -275,9 +275,9 @@ namespace JalsaLia.DataAccess.UserAccount
             QueryCondition condition = new QueryCondition();
             condition.TableName = TABLE_NAME;
 
-            condition.AddExpression("delete_flag", QueryOperator.NotEqual, "1", true);
-            condition.AddExpression( "update_date", QueryOperator.GreaterThan, modifyDate.ToString(), false );
-            condition.AddOrder( "update_date", SortDirection.ASCENDING );
+            condition.AddExpression("delete_flag", QueryOperator.NumEqual, "1", true);
+            condition.AddExpression( "update_date", QueryOperator.NumLarger, modifyDate.ToString(), false );
+            condition.AddOrder( "update_date", SortDirection.Ascending );
 
             IKVBagList kvList = provider.Get( condition );
             IUserAccountList entityList = toAccountList(kvList);
@@ -302,8 +302,8 @@ namespace JalsaLia.DataAccess.UserAccount
 
             long modifyDate = CastUtility.TimeToDigit(lastModified);
 
-            condition.AddExpression("update_date", QueryOperator.GreaterThan, modifyDate.ToString(), false);
-            condition.AddOrder("update_date", SortDirection.ASCENDING);
+            condition.AddExpression("update_date", QueryOperator.NumLarger, modifyDate.ToString(), false);
+            condition.AddOrder("update_date", SortDirection.Ascending);
 
             IKVBagList kvList = provider.Get(condition);
             IUserAccountList entityList = toAccountList(kvList);

@@ -45,10 +45,10 @@ namespace JalsaLia.Sync.IDMap
 			// Returns null for provider types other than JET or SQLSERVER.
 			switch( StorageSetting.GetDBProviderType( profileName ) )
 			{
-				case DBProviderType.JET:
+				case DBProviderType.DaoJet36:
 					idmap = new IDMapMdb( ctx );
 					break;
-				case DBProviderType.SQLSERVER:
+				case DBProviderType.AdoSQL70:
 					idmap = new IDMapSQL( ctx );
 					break;
 			}

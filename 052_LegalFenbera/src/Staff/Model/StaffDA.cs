@@ -92,7 +92,7 @@ namespace Legal.Fenbera.Staff.Model
       var ret = new List<QueryExpression>();
 
       // 削除フラグオフ（削除されていない）のレコード
-      ret.Add(QueryExpression.Create("StaffDelFlag", QueryOperator.EqualTo, "1", true));
+      ret.Add(QueryExpression.Create("StaffDelFlag", QueryOperator.NumEqual, "1", true));
 
       return ret;
     }
@@ -108,12 +108,12 @@ namespace Legal.Fenbera.Staff.Model
           break;
 
         case "その他":
-          ret.Add(QueryExpression.Create("資格", QueryOperator.NotEqualTo, "弁護士", true));
-          ret.Add(QueryExpression.Create("資格", QueryOperator.NotEqualTo, "事務員", true));
+          ret.Add(QueryExpression.Create("資格", QueryOperator.StringEqual, "弁護士", true));
+          ret.Add(QueryExpression.Create("資格", QueryOperator.StringEqual, "事務員", true));
           break;
 
         default:
-          ret.Add(QueryExpression.Create("資格", QueryOperator.NotEqualTo, qualification));
+          ret.Add(QueryExpression.Create("資格", QueryOperator.StringEqual, qualification));
           break;
       }
 
@@ -123,7 +123,7 @@ namespace Legal.Fenbera.Staff.Model
     public IList<QueryExpression> GetSpecificIDCondition(int id)
     {
       var ret = new List<QueryExpression>();
-      ret.Add(QueryExpression.Create("StaffID", QueryOperator.EqualTo, id.ToString()));
+      ret.Add(QueryExpression.Create("StaffID", QueryOperator.NumEqual, id.ToString()));
 
       return ret;
     }

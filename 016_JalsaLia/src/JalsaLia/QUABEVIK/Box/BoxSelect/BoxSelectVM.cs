@@ -144,19 +144,19 @@ namespace JalsaLia.QUABEVIK.Box.BoxSelect
             condition.TableName = "BOX";
             // This adds a lngBoxID = 0 expression whose last argument is true, unlike the other
             // filters.
-            condition.AddExpression("lngBoxID", QueryOperator.Equal, "0", true);
+            condition.AddExpression("lngBoxID", QueryOperator.NumEqual, "0", true);
             //有効データのみ
-            condition.AddExpression("bytDelFlag", QueryOperator.Equal, "0", false);
+            condition.AddExpression("bytDelFlag", QueryOperator.NumEqual, "0", false);
             //対象期間（開始）
-            condition.AddExpression("lngCreateDate", QueryOperator.GreaterOrEqual, this.SelectDate.StartDate.ToString("yyyyMMdd"), false);
+            condition.AddExpression("lngCreateDate", QueryOperator.NumLargerThan, this.SelectDate.StartDate.ToString("yyyyMMdd"), false);
             //対象期間（終了）
-            condition.AddExpression("lngCreateDate", QueryOperator.LessOrEqual, this.SelectDate.EndDate.ToString("yyyyMMdd"), false);
+            condition.AddExpression("lngCreateDate", QueryOperator.NumSmallerThan, this.SelectDate.EndDate.ToString("yyyyMMdd"), false);
             condition.AddOrder("lngBoxNo", SortDirection.Descending);
             // Unknown (0) means no type filter; any other value matches its numeric code, e.g. ETC
             // filters on 99.
             if (ToukiKubun != ToukiKubunValue.Unknown)
             {
-                condition.AddExpression(QueryExpression.Create("bytToukiKubun", QueryOperator.Equal, ((int)ToukiKubun).ToString(), false));
+                condition.AddExpression(QueryExpression.Create("bytToukiKubun", QueryOperator.NumEqual, ((int)ToukiKubun).ToString(), false));
             }
 
             IKVBagList retLst = dBProvider.Get(condition);

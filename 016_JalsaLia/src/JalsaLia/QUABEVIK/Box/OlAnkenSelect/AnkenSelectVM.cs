@@ -170,19 +170,19 @@ namespace JalsaLia.QUABEVIK.Box.OlAnkenSelect
             // which the context describes as showing everything.
             if (_ctx.BoxNo > 0)
             {
-                condition.AddExpression("BoxNo", QueryOperator.Equal, _ctx.BoxNo.ToString(), false);
+                condition.AddExpression("BoxNo", QueryOperator.NumEqual, _ctx.BoxNo.ToString(), false);
             }
             else
             {
-                condition.AddExpression("BoxNo", QueryOperator.Equal, "0", true);
+                condition.AddExpression("BoxNo", QueryOperator.NumEqual, "0", true);
             }
-            condition.AddExpression("DelFlag", QueryOperator.Equal, "0", false);
+            condition.AddExpression("DelFlag", QueryOperator.NumEqual, "0", false);
             // Limits the list to rows whose KobunsyoTuchi is 1 or more, the same test KobunsyoStr
             // uses to show "あり".
             if (this.IsKobunsyoTuchi)
             {
                 //甲Ｆ通知ありのみ
-                condition.AddExpression("KobunsyoTuchi", QueryOperator.GreaterOrEqual, "1", false);
+                condition.AddExpression("KobunsyoTuchi", QueryOperator.NumLargerThan, "1", false);
             }
             // The shown query sets no date range, so the list does not depend on the selected
             // period.
