@@ -304,7 +304,7 @@ namespace JalsaLia.Database
                     break;
                 case QueryOperator.StringStartWith:
                     _op = "LIKE";
-                    _literal = StringUtility.EnQuote(EscapeQuotes(this.Literal), "'", "%");
+                    _literal = StringUtility.EnQuote(EscapeQuotes(this.Literal), "'", "%'");
                     break;
                 case QueryOperator.StringLargerThan:
                     _op = ">=";
