@@ -6,8 +6,6 @@ using JalsaLia.Util;
 using JalsaLia.Util.Xml;
 using JalsaLia.Util.IO;
 using JalsaLia.Database;
-using JalsaLia.Database.Entity;
-using JalsaLia.Database.Access;
 using Legal.G2Bridge.Tokinet.BasicLib;
 
 
