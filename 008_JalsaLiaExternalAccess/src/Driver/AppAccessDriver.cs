@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using JalsaLia.ExternalAccess.Resource;
 using JalsaLia.ExternalAccess.Service;
 
 namespace JalsaLia.ExternalAccess.Driver

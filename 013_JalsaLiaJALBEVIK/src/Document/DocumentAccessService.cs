@@ -28,7 +28,7 @@ namespace JalsaLia.JALBEVIK.Document
         /// </summary>
         protected override IJalsaLiaDoCmdResponse DoCmdAnchorGetStreamImpl(IJalsaLiaAppUserInfo appUser, Dictionary<string, string> paramList)
         {
-            IJalsaLiaDoCmdResponse resp = new DoCmdResponse(ResponseStatus.Ok);
+            IJalsaLiaDoCmdResponse resp = new DoCmdResponse(ResponseStatus.OK);
 
             try
             {

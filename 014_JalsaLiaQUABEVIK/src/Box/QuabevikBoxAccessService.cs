@@ -106,7 +106,7 @@ namespace JalsaLia.QUABEVIK.Box
                 }
                 else
                 {
-                    resp = new DoCmdResponse(ResponseStatus.Cencel);
+                    resp = new DoCmdResponse(ResponseStatus.Cancel);
                 }
             }
             else
@@ -613,7 +613,7 @@ namespace JalsaLia.QUABEVIK.Box
                             {
                                 if (kubun == BoxSelectVM.ToukiKubunValue.Unknown)
                                 {
-                                    res = new DoCmdResponse(ResponseStatus.Cencel);
+                                    res = new DoCmdResponse(ResponseStatus.Cancel);
                                 }
                                 else
                                 {
@@ -629,7 +629,7 @@ namespace JalsaLia.QUABEVIK.Box
                                     }
                                     else
                                     {
-                                        res = new DoCmdResponse(ResponseStatus.Cencel);
+                                        res = new DoCmdResponse(ResponseStatus.Cancel);
                                     }
                                 }
                             }

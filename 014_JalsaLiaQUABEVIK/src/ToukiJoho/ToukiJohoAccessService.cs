@@ -688,7 +688,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho {
                                     //名簿が商業プロダクトが入ってないクライアントでもライセンスが取っているのでファイルの定義体化しているかを確認するかをチェック
                                     //名簿存在チェック
                                     if (string.IsNullOrEmpty(QuabevikSyougyouToukiboImpl.GetExistLinkMeiboID(categoryId2))) {
-                                        doCmdResponse = new DoCmdResponse(ResponseStatus.Ng);
+                                        doCmdResponse = new DoCmdResponse(ResponseStatus.NG);
                                     }
                                     else {
                                         doCmdResponse = new DoCmdResponse(ResponseStatus.Success);
@@ -702,7 +702,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho {
                                         doCmdResponse = new DoCmdResponse(ResponseStatus.Success);
                                     }
                                     else {
-                                        doCmdResponse = new DoCmdResponse(ResponseStatus.Ng);
+                                        doCmdResponse = new DoCmdResponse(ResponseStatus.NG);
                                     }
                                     break;
                                 default:
@@ -712,7 +712,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho {
                             }
                         }
                         else {
-                            doCmdResponse = new DoCmdResponse(ResponseStatus.Ng);
+                            doCmdResponse = new DoCmdResponse(ResponseStatus.NG);
                         }
                         break;
 

@@ -283,7 +283,7 @@ namespace JalsaLia.QUABEVIK.Box.Items {
             // Any exception, or a response that is not SUCCESS, gives false.
             try {
                 IJalsaLiaDoCmdResponse response = acc.Anchor.DoCmdGetStream();
-                if (response.Status == ResponseStatus.SUCCESS) {
+                if (response.Status == ResponseStatus.Success) {
                     using (Stream stream = response.GetStreamBody()) {
                         return KarteFileInBox.AddFile(category, boxId, acc, stream);
                     }

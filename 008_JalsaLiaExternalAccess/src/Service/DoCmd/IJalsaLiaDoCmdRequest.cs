@@ -1,0 +1,8 @@
+namespace JalsaLia.ExternalAccess.Service.DoCmd
+{
+    /// <summary>DoCmdサービスへのリクエストのインターフェース
+    /// </summary>
+    public interface IJalsaLiaDoCmdRequest : IJalsaLiaDoCmdData
+    {
+    }
+}
