@@ -260,7 +260,7 @@ namespace JalsaLia.UI.Core.Util
                         Size pagesize = new Size(pd.PrintTicket.PageMediaSize.Width.Value, pd.PrintTicket.PageMediaSize.Height.Value);
                         Thickness docMargin = new Thickness(70, 70, 70, 70);
                         doc.ColumnWidth = pagesize.Width - (docMargin.Left + docMargin.Right);
-                        paginator = new PD_DocumentPaginatorWrapper(paginator, pagesize, docMargin  );
+                        paginator = new Legal.TJBView.Material.DocumentPaginatorWrapper(paginator, pagesize, docMargin  );
                     }
                     // The dialog's own printing runs only when the workaround was not taken or
                     // threw.
