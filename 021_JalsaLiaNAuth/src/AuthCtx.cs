@@ -1,5 +1,4 @@
 using System.Windows;
-using JalsaLia.UI.Core.Models;
 
 namespace JalsaLia.NAuth
 {

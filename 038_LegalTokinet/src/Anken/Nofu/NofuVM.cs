@@ -9,7 +9,6 @@ using HtmlAgilityPack;
 using Legal.G2Bridge.Tokinet.DataModel;
 using Legal.FENROBEX.Tokinet.DataModel;
 using JalsaLia.UI.Core.Util;
-using JalsaLia.UI.Core.Util.WPF;
 using JalsaLia.Util;
 using Legal.Tokinet.UI;
 using Legal.Tokinet.Anken.HtmlPrint;

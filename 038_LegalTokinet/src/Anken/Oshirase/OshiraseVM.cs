@@ -10,7 +10,6 @@ using System.Windows.Input;
 using HtmlAgilityPack;
 using Legal.FENROBEX.Tokinet.DataModel;
 using JalsaLia.UI.Core.Util;
-using JalsaLia.UI.Core.Util.WPF;
 using JalsaLia.Util;
 using Legal.Tokinet.UI;
 using Legal.Tokinet.Anken.HtmlPrint;

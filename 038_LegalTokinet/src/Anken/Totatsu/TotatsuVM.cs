@@ -5,7 +5,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using Legal.FENROBEX.Tokinet.DataModel;
 using JalsaLia.UI.Core.Util;
-using JalsaLia.UI.Core.Util.WPF;
 using JalsaLia.Util;
 using Legal.Tokinet.UI;
 using Legal.Tokinet.Anken.DataModel;

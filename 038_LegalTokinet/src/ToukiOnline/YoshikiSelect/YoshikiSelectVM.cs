@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.ComponentModel;
 using JalsaLia.UI.Core.Util;
-using JalsaLia.UI.Core.UI;
 
 namespace Legal.Tokinet.ToukiOnline.YoshikiSelect
 {

@@ -6,7 +6,6 @@ using JalsaLia.Util;
 using Legal.Sikibetu.Util.Private;
 using Legal.Sikibetu.Teikyou.Enum;
 using Legal.Sinpu.Const;
-using JalsaLia.UI.App.Legal;
 using System.IO;
 using Legal.LG2Bridge.Net;
 using path = System.IO.Path;

@@ -1,6 +1,5 @@
 using JalsaLia.NAuth.Model;
 using JalsaLia.UI.Core.Util;
-using JalsaLia.UI.Util;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;

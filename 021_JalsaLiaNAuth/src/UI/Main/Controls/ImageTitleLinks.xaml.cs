@@ -7,7 +7,6 @@ using System.Windows.Documents;
 using JalsaLia.UI.Core.Util;
 
 using JalsaLia.UI.Core.Controls;
-using JalsaLia.UI.Core.Models;
 using JalsaLia.NAuth.Model;
 
 namespace JalsaLia.NAuth.UI.Main.Controls
@@ -88,10 +87,10 @@ namespace JalsaLia.NAuth.UI.Main.Controls
             // Hyperlink or ScrollBar are left alone so those keep working. Any other press is
             // re-raised as MouseDown from this control.
             var root = e.OriginalSource as DependencyObject;
-            var hyplerlink = UIUtil.getParentDependencyObject<Hyperlink>(root);
+            var hyplerlink = WPFUIUtil.GetParentDependencyObject<Hyperlink>(root);
             if (hyplerlink == null)
             {
-                var scrollbar = UIUtil.getParentDependencyObject<ScrollBar>(root);
+                var scrollbar = WPFUIUtil.GetParentDependencyObject<ScrollBar>(root);
                 if (scrollbar == null)
                 {
                     RaiseEvent(new MouseButtonEventArgs(Mouse.PrimaryDevice, 0, MouseButton.Left)

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Legal.G2Bridge.Tokinet.DataModel;
 using JalsaLia.UI.Core.Util;
-using JalsaLia.UI.WinFormsAdapter;
-using JalsaLia.UI.Core.MessageBoxes;
 using JalsaLia.UI.Core.Tools;
 using JalsaLia.Util;
 

@@ -1,4 +1,3 @@
-using JalsaLia.UI.WinFormsAdapter;
 using Legal.ToukiJouhouService.UI.Controls.TJSNavigator;
 using Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms;
 using Legal.TJSNavigator;

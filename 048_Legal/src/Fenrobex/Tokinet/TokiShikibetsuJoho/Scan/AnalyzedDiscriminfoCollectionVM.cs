@@ -8,7 +8,6 @@ using System.Windows.Documents;
 using System.Xml.Linq;
 using System.Windows.Input;
 using System.Windows;
-using JalsaLia.UI.Core.WPF;
 
 namespace Legal.Fenrobex.Tokinet.TokiShikibetsuJoho.Scan
 {

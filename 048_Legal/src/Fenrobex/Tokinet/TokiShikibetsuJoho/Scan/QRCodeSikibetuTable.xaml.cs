@@ -1,4 +1,3 @@
-using JalsaLia.UI.Core.Main;
 using LPS.Utility;
 using System.Windows;
 using System.Windows.Controls;
