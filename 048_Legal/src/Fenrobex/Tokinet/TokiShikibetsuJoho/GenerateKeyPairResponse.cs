@@ -2,6 +2,7 @@ using JalsaLia.Util.ECInterop;
 using System.Windows.Threading;
 using JalsaLia.Util;
 using System.Windows;
+using JalsaLia.UI.Core.G2Container;
 using JalsaLia.Util.Util;
 using JalsaLia.Util.Xml;
 
