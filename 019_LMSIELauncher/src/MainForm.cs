@@ -52,6 +52,27 @@ namespace LMSIELauncher
         }
 
         /// <summary>
+        /// 表示完了時: Internet Explorer を起動し、初回起動時の HTML を開く
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void MainForm_Shown(object sender, EventArgs e)
+        {
+            try
+            {
+                this._ieApp = new Legal.MS.TLB.IE.InternetExplorerClass();
+                this._ieApp.DocumentComplete += ieApp_DocumentComplete;
+                this._ieApp.WindowClosing += ieApp_WindowClosing;
+                this._ieApp.Visible = true;
+                this._ieApp.Navigate(StartHTMLFile, ref nullVal, ref nullVal, ref nullVal, ref nullVal);
+            }
+            catch (global::System.Exception ex)
+            {
+                WriteExceptionMessage(ex);
+            }
+        }
+
+        /// <summary>
         /// IE の エラーを書き込み
         /// </summary>
         /// <param name="ex"></param>

@@ -1,0 +1,7 @@
+namespace Legal.MS.HTML
+{
+	public interface IHtAnchorElement : IHtElement
+	{
+		string Href { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Legal.MS.HTML
+{
+	public interface IHtScriptElement : IHtElement
+	{
+		string Text { get; }
+	}
+}
