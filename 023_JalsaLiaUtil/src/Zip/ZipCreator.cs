@@ -58,7 +58,7 @@ namespace JalsaLia.Util.Zip
                 zos.Password = _param.Password;
                 foreach (var item in _items)
                 {
-                    var entry = new ZipEntry(item.Value) { DateTime = File.GetLastWriteTime(item.Key) };
+                    var entry = new ZipEntry(item.Value) { DateTime = File.GetLastWriteTime(item.Key), IsUnicodeText = false, Size = new FileInfo(item.Key).Length };
                     zos.PutNextEntry(entry);
                     using (var input = File.OpenRead(item.Key))
                     {
