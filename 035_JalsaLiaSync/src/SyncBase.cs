@@ -6,7 +6,6 @@ using System.Xml;
 using System.IO;
 using System.Xml.Linq;
 
-using JalsaLiaUtil.File;
 
 using JalsaLia.Util;
 using JalsaLia.Util.Xml;

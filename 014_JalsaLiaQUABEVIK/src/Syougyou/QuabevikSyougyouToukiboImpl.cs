@@ -15,7 +15,6 @@ using JalsaLia.ExternalAccess.Anchor;
 using JalsaLia.Util;
 using JalsaLia.Util.Xml;
 using JalsaLia.Util.Zip;
-using JalsaLia.Util.G2;
 using JalsaLia.QUABEVIK.Box;
 using JalsaLia.QUABEVIK.Box.Items;
 using JalsaLia.QUABEVIK.ToukiJoho.Util;
