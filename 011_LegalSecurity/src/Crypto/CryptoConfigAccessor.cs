@@ -135,19 +135,9 @@ namespace Legal.Security.Crypto {
 
             // 引数の検証を終えた後でロック取得する
             lock (InternalSyncObject) {
-
-                // CryptoConfigの内部ハッシュテーブルを取得
-                Hashtable defaultNameHT = GetDefaultNameHT();
-                if (defaultNameHT == null) {
-                    throw new System.Exception("Can't_GetDefaultNameHT");
-                }
-
-                // 登録ラウンド
-                foreach (String name in localNames) {
-                    // Indexer assignment replaces an existing mapping for the same name instead of
-                    // throwing on a duplicate.
-                    defaultNameHT[name] = algorithm;
-                }
+                // 登録ラウンド: CryptoConfig's own table (.NET 4.0 and later); a name registered
+                // again is replaced instead of throwing on a duplicate.
+                CryptoConfig.AddAlgorithm(algorithm, localNames);
             }
         }
         #endregion

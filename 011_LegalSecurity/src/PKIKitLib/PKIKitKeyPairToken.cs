@@ -14,7 +14,7 @@ namespace Legal.Security.PKIKitLib {
             PkiKeyPairToken pkt = pkiKit.selectKeyPairToken(null, hParentWnd);
             // Null when no token is selected.
             if (pkt == null) return null;
-            else return new PKIKitKeyPairToken(new PKIKitRSA(pkt, forSigning:true));
+            else return new PKIKitKeyPairToken(new PKIKitRSA(pkt, keyOwner:true));
         }
 
         private PKIKitKeyPairToken(PKIKitRSA rsaKey) {

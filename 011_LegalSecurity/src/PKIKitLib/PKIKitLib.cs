@@ -2,8 +2,6 @@ using Legal;
 using Legal.LibComWrapper;
 using Legal.LibComWrapper.PKI;
 using Legal.Security.Crypto;
-using Legal.Util.Log;
-using Legal.Util.Security;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

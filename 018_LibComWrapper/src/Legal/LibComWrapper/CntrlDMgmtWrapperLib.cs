@@ -2,19 +2,6 @@ using Legal.LibComWrapper;
 using Legal.LibComWrapper.PKI;
 using System;
 
-namespace Legal.LibComWrapper
-{
-    public interface ILCNVStrBag
-    {
-        string getNVStr(string pwszName);
-        void setNVStr(string pwszName, string pwszValue);
-        void clearAll();
-        int removeItem(string pwszName);
-        int getCount();
-        unsafe ILglNVStrSeq* GetILglNVStrSeqPtr();
-    }
-}
-
 namespace Legal.LibComWrapper.KWd
 {
     /// <summary>

@@ -5,6 +5,11 @@ namespace Legal.LibComWrapper
 {
 	public interface ILCNVStrBag: IDisposable
 	{
+		string getNVStr(string pwszName);
+		void setNVStr(string pwszName, string pwszValue);
+		void clearAll();
+		int removeItem(string pwszName);
+		int getCount();
 		unsafe ILglNVStrSeq* GetILglNVStrSeqPtr();
 	}
 
@@ -137,6 +142,54 @@ namespace Legal.LibComWrapper
 	}
 	public class NVStrBagSeq : WrapperBase, ILCNVStrBag
 	{
+		public unsafe NVStrBagSeq()
+		{
+			ILglNVStrSeq* p = null;
+			Check(LCMgr.CreateNVStrSeq(&p));
+			SetUnkHandle(Attach(p));
+		}
+
+		/// <summary>
+		/// Null when the bag holds no value under the name.
+		/// </summary>
+		public unsafe string getNVStr(string pwszName)
+		{
+			string value;
+			Check(GetILglNVStrSeqPtr()->getNVStr(pwszName, out value));
+			return value;
+		}
+
+		public unsafe void setNVStr(string pwszName, string pwszValue)
+		{
+			Check(GetILglNVStrSeqPtr()->setNVStr(pwszName, pwszValue));
+		}
+
+		public unsafe void clearAll()
+		{
+			Check(GetILglNVStrSeqPtr()->clearAll());
+		}
+
+		public unsafe int removeItem(string pwszName)
+		{
+			int hr = GetILglNVStrSeqPtr()->removeItem(pwszName);
+			Check(hr);
+			return hr;
+		}
+
+		public unsafe int getCount()
+		{
+			int count;
+			Check(GetILglNVStrSeqPtr()->getCount(out count));
+			return count;
+		}
+
+		public unsafe NVStrItem GetItemAt(int index)
+		{
+			NVStrItem item = new NVStrItem();
+			Check(GetILglNVStrSeqPtr()->getItemAt(index, out item.Name, out item.Value));
+			return item;
+		}
+
 		unsafe public virtual ILglNVStrSeq* GetILglNVStrSeqPtr()
 		{
 			return (ILglNVStrSeq*) this.GetUnkPtr();
