@@ -91,12 +91,6 @@ public unsafe struct ILglPkiKeySafeFolder
 		return HR.S_OK;
 	}
 
-	public int getFolderName(out string name)
-	{
-		name = Impl.F.Name;
-		return HR.S_OK;
-	}
-
 	public int getEnumDataToken(ILglPkiEnumDataToken** pp)
 	{
 		LglPkiKeySafeFolder f = Impl;
