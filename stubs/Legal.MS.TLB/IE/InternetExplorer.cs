@@ -14,11 +14,13 @@ namespace Legal.MS.TLB.IE
 
     public enum OLECMDID
     {
+        OLECMDID_PRINT = 6,
         OLECMDID_ZOOM = 19,
     }
 
     public enum OLECMDEXECOPT
     {
+        OLECMDEXECOPT_PROMPTUSER = 1,
         OLECMDEXECOPT_DONTPROMPTUSER = 2,
     }
 

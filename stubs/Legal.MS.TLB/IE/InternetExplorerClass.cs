@@ -82,7 +82,10 @@ namespace Legal.MS.TLB.IE
 
         public void ExecWB(OLECMDID cmdID, OLECMDEXECOPT cmdexecopt, ref object pvaIn, ref object pvaOut)
         {
-            // OLECMDID_ZOOM: pvaIn sets the zoom level when given, pvaOut returns it.
+            // OLECMDID_ZOOM: pvaIn sets the zoom level when given, pvaOut returns it. There is no
+            // printer behind this stand-in, so OLECMDID_PRINT does nothing.
+            if (cmdID != OLECMDID.OLECMDID_ZOOM)
+                return;
             if (pvaIn != null)
                 zoom = pvaIn;
             pvaOut = zoom;

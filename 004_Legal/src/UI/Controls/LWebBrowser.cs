@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Microsoft.Win32;
 using System.Runtime.InteropServices;
 using Legal.MS.TLB.IE;
 
@@ -72,6 +73,86 @@ namespace Legal.UI.Controls
         public bool Printing
         {
             get { return printing; }
+        }
+
+        /// <summary>
+        /// Page setup for the next print; null leaves IE's own value. Margins are in inches, as IE
+        /// keeps them.
+        /// </summary>
+        public string Header { get; set; }
+        public string Footer { get; set; }
+        public string MarginLeft { get; set; }
+        public string MarginTop { get; set; }
+        public string MarginRight { get; set; }
+        public string MarginBottom { get; set; }
+
+        /// <summary>
+        /// Prints the page with the page setup above and waits until IE has spooled it; IE's own
+        /// page setup is put back afterwards. A second call while printing does nothing.
+        /// </summary>
+        public void Print(bool showDialog)
+        {
+            if (printing)
+            {
+                return;
+            }
+            printing = true;
+            RegistryKey key = Registry.CurrentUser.CreateSubKey(strKey);
+            try
+            {
+                oldHeader = SetPageSetup(key, "header", Header);
+                oldFooter = SetPageSetup(key, "footer", Footer);
+                oldMarginLeft = SetPageSetup(key, "margin_left", MarginLeft);
+                oldMarginTop = SetPageSetup(key, "margin_top", MarginTop);
+                oldMarginRight = SetPageSetup(key, "margin_right", MarginRight);
+                oldMarginBottom = SetPageSetup(key, "margin_bottom", MarginBottom);
+
+                object waitForCompletion = PRINT_WAITFORCOMPLETION;
+                object dummy = null;
+                ((Legal.MS.TLB.IE.IWebBrowser2)axIWebBrowser2).ExecWB(Legal.MS.TLB.IE.OLECMDID.OLECMDID_PRINT,
+                    showDialog ? Legal.MS.TLB.IE.OLECMDEXECOPT.OLECMDEXECOPT_PROMPTUSER : Legal.MS.TLB.IE.OLECMDEXECOPT.OLECMDEXECOPT_DONTPROMPTUSER,
+                    ref waitForCompletion, ref dummy);
+            }
+            finally
+            {
+                RestorePageSetup(key, "header", Header, oldHeader);
+                RestorePageSetup(key, "footer", Footer, oldFooter);
+                RestorePageSetup(key, "margin_left", MarginLeft, oldMarginLeft);
+                RestorePageSetup(key, "margin_top", MarginTop, oldMarginTop);
+                RestorePageSetup(key, "margin_right", MarginRight, oldMarginRight);
+                RestorePageSetup(key, "margin_bottom", MarginBottom, oldMarginBottom);
+                key.Close();
+                printing = false;
+            }
+        }
+
+        // OLECMDID_PRINT's input flag that makes ExecWB return only when the print job is done.
+        private const int PRINT_WAITFORCOMPLETION = 2;
+
+        private static object SetPageSetup(RegistryKey key, string name, string value)
+        {
+            object old = key.GetValue(name);
+            if (value != null)
+            {
+                key.SetValue(name, value);
+            }
+            return old;
+        }
+
+        private static void RestorePageSetup(RegistryKey key, string name, string value, object old)
+        {
+            if (value == null)
+            {
+                return;
+            }
+            if (old != null)
+            {
+                key.SetValue(name, old);
+            }
+            else
+            {
+                key.DeleteValue(name, false);
+            }
         }
         #endregion Printing
 
