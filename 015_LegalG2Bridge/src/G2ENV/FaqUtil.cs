@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using Legal.G2Bridge.Tokinet.DataModel;
+using DownloadResource = Legal.G2Bridge.Tokinet.DataModel.DownloadResource;
 using System.Diagnostics;
 
 namespace Legal.G2Bridge.G2ENV
