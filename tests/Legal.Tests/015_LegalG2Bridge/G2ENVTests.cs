@@ -10,8 +10,10 @@ namespace Legal.Tests.LegalG2Bridge
 {
     /// <summary>
     /// The symbols of SymbolMap.xml resolve under this machine's user folders, which Mono takes
-    /// from XDG_DATA_HOME and XDG_CONFIG_HOME: each test points them at a folder of its own.
+    /// from XDG_DATA_HOME and XDG_CONFIG_HOME: each test points them at a folder of its own. Tests
+    /// that do the same join the collection "UserFolders", so that they do not run side by side.
     /// </summary>
+    [Collection("UserFolders")]
     public class G2ENVTests : IDisposable
     {
         private readonly string _root = Path.Combine(Path.GetTempPath(), "G2ENVTests_" + Guid.NewGuid().ToString("N"));
@@ -76,6 +78,19 @@ namespace Legal.Tests.LegalG2Bridge
             loaded = G2ProfileService.LoadProfile("Session.ini", "Jiken");
             Assert.Equal("shared", loaded["Mode"]);
             Assert.Equal("1", loaded["Count"]);
+        }
+
+        [Fact]
+        public void AdminPassword_IsStoredAsHashAndAuthenticates()
+        {
+            Assert.False(AdminAuthService.Instance.IsUsing);
+            AdminAuthService.Instance.SetPasswordHash(AdminAuthService.CreateHashString("secret"));
+
+            Assert.True(File.Exists(G2ConnectionPath.AdminSettingPath));
+            Assert.DoesNotContain("secret", File.ReadAllText(G2ConnectionPath.AdminSettingPath));
+            Assert.True(AdminAuthService.Instance.IsUsing);
+            Assert.True(AdminAuthService.Instance.Authenticate("secret"));
+            Assert.False(AdminAuthService.Instance.Authenticate("Secret"));
         }
 
         [Fact]
