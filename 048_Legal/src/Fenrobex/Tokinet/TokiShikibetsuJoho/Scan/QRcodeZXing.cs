@@ -33,8 +33,8 @@ namespace Legal.Fenrobex.Tokinet.TokiShikibetsuJoho.Scan
             // the cost of slower reads.
             reader.AutoRotate = true;    // 回転
             reader.TryInverted = true;  // 反転
-            reader.TryHarder = true;
-            reader.PossibleFormats = potentialBarcodeFormats;
+            reader.Options.TryHarder = true;
+            reader.Options.PossibleFormats = potentialBarcodeFormats;
             barcodeReader = reader;
                 resultPoints = new List<ResultPoint>();
             }
