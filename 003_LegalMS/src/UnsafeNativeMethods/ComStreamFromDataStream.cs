@@ -81,8 +81,7 @@ namespace UnsafeNativeMethods
 
         public void Revert()
         {
-            // Writes go straight to the data stream: there is no transaction to revert.
-            throw new COMException(null, STG_E_INVALIDFUNCTION);
+            // Writes go straight to the data stream (direct mode): there is nothing to revert.
         }
 
         public void LockRegion(long libOffset, long cb, int dwLockType)

@@ -18,7 +18,7 @@ namespace Legal.Tests.LegalMS
             InternetExplorerClass ie = new InternetExplorerClass();
             try
             {
-                IeShellWindows windows = IeShellWindows.CreateInstance();
+                using (IeShellWindows windows = IeShellWindows.CreateInstance())
                 using (INetExplorer browser = windows[windows.Count - 1])
                 {
                     Uri completed = null;

@@ -3,7 +3,6 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using LMSIELauncher;
 using Xunit;
@@ -25,12 +24,14 @@ namespace Legal.Tests.LMSIELauncherTests
         {
             Thread t = new Thread(() => Application.Run(form));
             t.SetApartmentState(ApartmentState.STA);
+            // A form that never closes must not keep the test run alive.
+            t.IsBackground = true;
             t.Start();
             return t.Join(timeoutMs);
         }
 
         [Fact]
-        public async Task PostFormIsSubmittedToItsActionAndTheFormCloses()
+        public void PostFormIsSubmittedToItsActionAndTheFormCloses()
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -42,13 +43,22 @@ namespace Legal.Tests.LMSIELauncherTests
                 listener.Prefixes.Add("http://127.0.0.1:" + port + "/pay/");
                 listener.Start();
                 string method = null, body = null;
-                Task server = Task.Run(() =>
+                ManualResetEventSlim received = new ManualResetEventSlim();
+                ThreadPool.QueueUserWorkItem(_ =>
                 {
-                    HttpListenerContext ctx = listener.GetContext();
-                    method = ctx.Request.HttpMethod;
-                    using (StreamReader r = new StreamReader(ctx.Request.InputStream))
-                        body = r.ReadToEnd();
-                    ctx.Response.Close();
+                    try
+                    {
+                        HttpListenerContext ctx = listener.GetContext();
+                        method = ctx.Request.HttpMethod;
+                        using (StreamReader r = new StreamReader(ctx.Request.InputStream))
+                            body = r.ReadToEnd();
+                        ctx.Response.Close();
+                        received.Set();
+                    }
+                    catch (Exception)
+                    {
+                        // The listener was closed before any request came.
+                    }
                 });
                 string page = WritePage("<form name=\"postForm\" method=\"post\" action=\"http://127.0.0.1:" + port + "/pay/\">"
                     + "<input type=\"hidden\" name=\"BILL\" value=\"a+b/c=\"><input type=\"hidden\" name=\"kind\" value=\"納付\"></form>");
@@ -56,7 +66,7 @@ namespace Legal.Tests.LMSIELauncherTests
                 MainForm form = new MainForm { StartHTMLFile = page };
                 bool closed = RunForm(form, 30000);
 
-                Assert.Same(server, await Task.WhenAny(server, Task.Delay(5000)));
+                Assert.True(received.Wait(5000));
                 Assert.Equal("POST", method);
                 Assert.Equal("BILL=a%2bb%2fc%3d&kind=%e7%b4%8d%e4%bb%98", body);
                 Assert.True(closed);
