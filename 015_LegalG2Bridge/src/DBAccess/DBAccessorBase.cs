@@ -14,13 +14,12 @@ namespace Legal.G2Bridge.DBAccess
         public static string CONNECTION_NAME = string.Empty;
 
         /// <summary>
-        /// A null expression list adds no conditions, so the whole table is read.
+        /// A null expression list adds no conditions, so the whole table is read. A derived class
+        /// passes its own CONNECTION_NAME; without one, DBAccessorBase.CONNECTION_NAME is used.
         /// </summary>
-        public static IKVBagList GetKVBagList(string tableName, List<QueryExpression> expressions)
+        public static IKVBagList GetKVBagList(string tableName, List<QueryExpression> expressions, string connectionName = null)
         {
-            // This always reads DBAccessorBase.CONNECTION_NAME. A derived class declaring its own
-            // CONNECTION_NAME hides it and does not change it.
-            IDBProvider provider = G2ConnectionPool.Instance.GetProvider(CONNECTION_NAME);
+            IDBProvider provider = G2ConnectionPool.Instance.GetProvider(connectionName ?? CONNECTION_NAME);
             QueryCondition qc = new QueryCondition();
             qc.TableName = tableName;
             if (expressions != null)

@@ -7,8 +7,7 @@ namespace Legal.G2Bridge.DBAccess
     public class ToukiboDBAccessor : DBAccessorBase
     {
         /// <summary>
-        /// This hides the base field rather than assigning it, so GetKVBagList never sees this
-        /// value.
+        /// This hides the base field; Get hands it to GetKVBagList.
         /// </summary>
         public static string CONNECTION_NAME = "ToukiboDB";
 
@@ -64,7 +63,7 @@ namespace Legal.G2Bridge.DBAccess
             // "lookup failed" and not as "no rows".
             try
             {
-                kvbs = DBAccessorBase.GetKVBagList("Bukken", queExps);
+                kvbs = DBAccessorBase.GetKVBagList("Bukken", queExps, CONNECTION_NAME);
             }
             catch (System.Exception)
             {

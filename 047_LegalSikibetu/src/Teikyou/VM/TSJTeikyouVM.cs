@@ -1306,12 +1306,12 @@ namespace Legal.Sikibetu.Teikyou.VM
                         // and as a condominium unit, and the results are merged.
                         if (bukkenvm.Syubetu == "土地")
                         {
-                            list = G2Bridge.DBAccess.ToukiboDBAccessor.Get(G2Bridge.DBAccess.ToukiboDBAccessor.BukkenType.土地, bukkenvm.Syozai, bukkenvm.TibanOrKaokuBangou);
+                            list = G2Bridge.DBAccess.ToukiboDBAccessor.Get(G2Bridge.DBAccess.ToukiboDBAccessor.BukkenType.Tochi, bukkenvm.Syozai, bukkenvm.TibanOrKaokuBangou);
                         }
                         else
                         {
                             list = new KVBagList();
-                            l = G2Bridge.DBAccess.ToukiboDBAccessor.Get(G2Bridge.DBAccess.ToukiboDBAccessor.BukkenType.建物, bukkenvm.Syozai, bukkenvm.TibanOrKaokuBangou);
+                            l = G2Bridge.DBAccess.ToukiboDBAccessor.Get(G2Bridge.DBAccess.ToukiboDBAccessor.BukkenType.Tatemono, bukkenvm.Syozai, bukkenvm.TibanOrKaokuBangou);
                             if (l != null)
                             {
                                 foreach (IKVBag ikv in l)
@@ -1319,7 +1319,7 @@ namespace Legal.Sikibetu.Teikyou.VM
                                     list.Add(ikv);
                                 }
                             }
-                            l = G2Bridge.DBAccess.ToukiboDBAccessor.Get(G2Bridge.DBAccess.ToukiboDBAccessor.BukkenType.区分建物, bukkenvm.Syozai, bukkenvm.TibanOrKaokuBangou);
+                            l = G2Bridge.DBAccess.ToukiboDBAccessor.Get(G2Bridge.DBAccess.ToukiboDBAccessor.BukkenType.Kubun, bukkenvm.Syozai, bukkenvm.TibanOrKaokuBangou);
                             if (l != null)
                             {
                                 foreach (IKVBag ikv in l)
