@@ -11,7 +11,8 @@ namespace Legal.Tests.LegalG2Bridge
     /// Points this machine's data folders (Mono reads them from XDG_DATA_HOME and XDG_CONFIG_HOME),
     /// and so SymbolMap's $(LocalApplicationData) and $(ApplicationData), at one folder under %TEMP%
     /// for the test run, and writes the settings files the tests need where SymbolMap puts them.
-    /// The tests that use it share the collection "G2Folders", as the folders are process-wide.
+    /// The folders are process-wide: the tests that use them share the collection "UserFolders"
+    /// and call Use first.
     /// </summary>
     internal static class G2Folders
     {
@@ -19,9 +20,13 @@ namespace Legal.Tests.LegalG2Bridge
 
         static G2Folders()
         {
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(Root, true); } catch (IOException) { } };
+        }
+
+        public static void Use()
+        {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "local"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "roaming"));
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(Root, true); } catch (IOException) { } };
         }
 
         /// <summary>The path of "$(Symbol)name" on this machine.</summary>

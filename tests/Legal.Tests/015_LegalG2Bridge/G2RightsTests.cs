@@ -12,7 +12,7 @@ namespace Legal.Tests.LegalG2Bridge
     /// LglRightsMgr reads CLic.ini once, when it is made; each case writes the files and makes a
     /// manager as Instance does.
     /// </summary>
-    [Collection("G2Folders")]
+    [Collection("UserFolders")]
     public class G2RightsTests
     {
         static string Record(params string[] nameValues)
@@ -35,8 +35,14 @@ namespace Legal.Tests.LegalG2Bridge
             }
         }
 
+        public G2RightsTests()
+        {
+            G2Folders.Use();
+        }
+
         static G2RightsTests()
         {
+            G2Folders.Use();
             G2Folders.Write(G2Folders.Eval("$(SysDataDir)Rights\\Grade.dat"),
                 Record("func", "FuncA", "level", "1") +
                 Record("func", "FuncOff", "level", "0") +

@@ -5,11 +5,17 @@ using Xunit;
 
 namespace Legal.Tests.LegalG2Bridge
 {
-    [Collection("G2Folders")]
+    [Collection("UserFolders")]
     public class G2StorageTests
     {
+        public G2StorageTests()
+        {
+            G2Folders.Use();
+        }
+
         static G2StorageTests()
         {
+            G2Folders.Use();
             G2Folders.WriteProfile("DataSet\\Config.ini", "ActiveDA", "DAConfig", "AdoSQL70");
             G2Folders.WriteProfile("DataAccess\\DARouter.ini", "ProviderMap", "TkrDB", "AdoSQL70", "LockDB", "DaoJet36", "NgmID", "DaoJet36");
             G2Folders.WriteProfile("DataAccess\\DARouter.ini", "ProviderMap.DaoJet36", "LCloud", "AdoSQL70");
