@@ -30,7 +30,17 @@ namespace Legal.ToukiJouhouService.DataModel
             /// <summary> 文字列を連結するとき、文字列の前後の空白文字を取り除く。 </summary>
             Trim = 3,
             /// <summary> 文字列を連結するとき、文字列の間で改行を挿入する。 </summary>
-            NewLine = 4
+            NewLine = 4,
+            /// <summary> 文字列を連結するとき、文字列の間に全角空白を挿入する。 </summary>
+            ZenkakuSpace = 8,
+            /// <summary> 全角の英数字・記号を半角にする（空白は除く）。 </summary>
+            Halve = 16,
+            /// <summary> 各行の行頭の字下げ（位置合わせの空白）を取り除く。 </summary>
+            IndentCount = 32,
+            /// <summary> 文字列を連結するとき、文字列の間に読点「、」を挿入する。 </summary>
+            Comma = 64,
+            /// <summary> 下線付きの文字（抹消された記録）を取り除く。 </summary>
+            UnderLineChar = 128
         }
 
         #endregion
@@ -171,7 +181,17 @@ namespace Legal.ToukiJouhouService.DataModel
                 // with a newline. For example, three lines give two separators.
                 if (i > 0 && ((opt & TJSCharText.ConcatOptions.NewLine) == TJSCharText.ConcatOptions.NewLine))
                     line.Append(Environment.NewLine);
+                if (i > 0 && ((opt & TJSCharText.ConcatOptions.ZenkakuSpace) == TJSCharText.ConcatOptions.ZenkakuSpace))
+                    line.Append("　");
+                if (i > 0 && ((opt & TJSCharText.ConcatOptions.Comma) == TJSCharText.ConcatOptions.Comma))
+                    line.Append("、");
                 TJSCharString current = _lines[i];
+                if ((opt & TJSCharText.ConcatOptions.UnderLineChar) == TJSCharText.ConcatOptions.UnderLineChar)
+                    current = new TJSCharString(current.Where(ch => !ch.Underline).ToArray());
+                if ((opt & TJSCharText.ConcatOptions.IndentCount) == TJSCharText.ConcatOptions.IndentCount)
+                    current = current.TrimStart();
+                if ((opt & TJSCharText.ConcatOptions.Halve) == TJSCharText.ConcatOptions.Halve)
+                    current = ToHalfWidth(current);
                 // This outer test passes for TrimEnd, Trim, or the unnamed bit 1.
                 if ((opt & TJSCharText.ConcatOptions.Trim) != 0)
                 {
@@ -185,6 +205,21 @@ namespace Legal.ToukiJouhouService.DataModel
                 line.Append(current);
             }
             return line;
+        }
+
+        private static TJSCharString ToHalfWidth(TJSCharString src)
+        {
+            TJSCharString dst = new TJSCharString();
+            foreach (TJSChar ch in src)
+            {
+                // Only plain characters in the full-width ASCII block (U+FF01 to U+FF5E) change.
+                char c = (ch is TJSNormalChar) ? ch.PlainChar : '\0';
+                if (c >= '\uFF01' && c <= '\uFF5E')
+                    dst.Append((char)(c - 0xFEE0), ch.Underline);
+                else
+                    dst.Append(ch);
+            }
+            return dst;
         }
 
         /// <summary> すべての行を区切り文字なしで1行に結合した文字列を返す。

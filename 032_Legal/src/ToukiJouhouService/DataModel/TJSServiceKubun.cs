@@ -13,7 +13,13 @@ namespace Legal.ToukiJouhouService.DataModel
         /// <summary>
         /// 建物
         /// </summary>
-        Tatemono
+        Tatemono,
+
+        TOCHI = Tochi,
+        TATEMONO = Tatemono,
+        FudousanSoshiki,
+        FudousanKatsujiki,
+        Syuugouteki
     };
 
     /// <summary>
@@ -49,7 +55,26 @@ namespace Legal.ToukiJouhouService.DataModel
         /// <summary>
         /// 建物図面
         /// </summary>
-        TatemonoZumen
+        TatemonoZumen,
+
+        /// <summary>
+        /// 登記情報提供制度による請求
+        /// </summary>
+        登記情報提供制度,
+
+        // The navigators name the same six kinds in their own words.
+        AllJikou = ZenbuJikou,
+        SyoyuusyaInfo = SyoyuusyaJikou,
+        Tizu = Chizu,
+        RokuzuOrKeisoku = Syozaizu,
+        Kyakuten = ChiekikenZumen,
+        Tatemonzu = TatemonoZumen,
+        ZENBU = ZenbuJikou,
+        SHOYUUSHA = SyoyuusyaJikou,
+        TIZU = Chizu,
+        SYOZAITIZU = Syozaizu,
+        TIIKIZU = ChiekikenZumen,
+        ZUMEN = TatemonoZumen
     };
 
     /// <summary>
@@ -70,7 +95,16 @@ namespace Legal.ToukiJouhouService.DataModel
         /// <summary>
         /// 現に効力を有するもの
         /// </summary>
-        Present
+        Present,
+
+        SEIKYU = Yes,
+        HI_SEIKYU = No,
+        Sitei = Yes,
+        SiteiGenzai = Present,
+        /// <summary>
+        /// 請求の有無を選んでいない
+        /// </summary>
+        NO_SHUDAN
     };
 
     /// <summary>
@@ -91,7 +125,16 @@ namespace Legal.ToukiJouhouService.DataModel
         /// <summary>
         /// 現に効力を有するもの
         /// </summary>
-        Present
+        Present,
+
+        SEIKYU = Yes,
+        HI_SEIKYU = No,
+        Sitei = Yes,
+        SiteiGenzai = Present,
+        /// <summary>
+        /// 請求の有無を選んでいない
+        /// </summary>
+        NO_SHUDAN
     };
 
     /// <summary>
@@ -110,7 +153,24 @@ namespace Legal.ToukiJouhouService.DataModel
         /// <summary>
         /// 解析前
         /// </summary>
-        Unknown = 2
+        Unknown = 2,
+        /// <summary>
+        /// 不動産の登記事項証明書（オンライン）
+        /// </summary>
+        WebFudousanShoumei_MitakuKiChizu = 3,
+        MOJOPS = WebFudousanShoumei_MitakuKiChizu,
+        TOUKIJIKKOU = WebFudousanShoumei_MitakuKiChizu,
+        法人 = WebFudousanShoumei_MitakuKiChizu,
+        Syougou = Syougyou,
+        ShougyouHoujin = Syougyou,
+        /// <summary>
+        /// サービスメニューの「不動産請求」
+        /// </summary>
+        T400F01 = Fudousan,
+        /// <summary>
+        /// サービスメニューの「商業・法人請求」
+        /// </summary>
+        T400F07 = Syougyou
     }
 
     /// <summary>
@@ -137,7 +197,20 @@ namespace Legal.ToukiJouhouService.DataModel
         /// <summary>
         /// 取得はできたけど、保存できなかった
         /// </summary>
-        SaveFail
+        SaveFail,
+
+        Waiting,
+        Running,
+        NaviStarted,
+        NavigatorWarning,
+        CancelByCancelButton,
+        Error,
+        Finish,
+        OK,
+        ResultStored,
+        WellDone,
+        None = Miseikyuu,
+        Failure = Fail
     }
 
     /// <summary>

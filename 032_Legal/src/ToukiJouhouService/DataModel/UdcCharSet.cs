@@ -6,8 +6,6 @@ namespace Legal.ToukiJouhouService.DataModel
 
     using System.Xml.Linq;
 
-    using Legal.Internals.Model;
-    using Legal.Internals.Utility;
 
     /// <summary>
     /// Enumerates in insertion order; only TJSBmpChar entries are ever stored.

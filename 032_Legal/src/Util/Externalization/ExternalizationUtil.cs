@@ -20,7 +20,7 @@ namespace Legal.Util.Externalization
         /// <param name="fileName">保存先のXMLファイル名</param>
         /// <param name="rootElementName">Xmlのルート名</param>
         /// <param name="indent">インデントを含むならばtrue, インデントなしならfalse</param>
-        public static void ExternalizeXmlTo(IXStreamable targetObject, string fileName, string rootElementName, bool indent)
+        public static void ExternalizeXmlTo(this IXStreamable targetObject, string fileName, string rootElementName, bool indent)
         {
             // The file stream is disposed only after the XML stream inside it is disposed, so the
             // writer is flushed before the file is closed.
@@ -105,7 +105,7 @@ namespace Legal.Util.Externalization
         /// <param name="target">対象</param>
         /// <param name="elementName">ターゲット名</param>
         /// <param name="value">ターゲット値</param>
-        public static void ExternalizeElement(IXExternalizeStreamElement target, string elementName, string value)
+        public static void ExternalizeElement(this IXExternalizeStreamElement target, string elementName, string value)
         {
             using (IXExternalizeStreamElement es = target.CreateElement(elementName))
             {
@@ -119,7 +119,7 @@ namespace Legal.Util.Externalization
         /// <param name="target">対象</param>
         /// <param name="elementName">ターゲット名</param>
         /// <param name="value">ターゲット値</param>
-        public static void ExternalizeElement(IXExternalizeStreamElement target, string elementName, bool value)
+        public static void ExternalizeElement(this IXExternalizeStreamElement target, string elementName, bool value)
         {
             using (IXExternalizeStreamElement es = target.CreateElement(elementName))
             {
@@ -133,7 +133,7 @@ namespace Legal.Util.Externalization
         /// <param name="target">対象</param>
         /// <param name="elementName">ターゲット名</param>
         /// <param name="value">値</param>
-        public static void ExternalizeElement(IXExternalizeStreamElement target, string elementName, IXStreamable value)
+        public static void ExternalizeElement(this IXExternalizeStreamElement target, string elementName, IXStreamable value)
         {
             // A null object writes no element at all. When read back, the matching property keeps
             // its default value, so null round-trips.
@@ -152,7 +152,7 @@ namespace Legal.Util.Externalization
         /// <param name="target">対象</param>
         /// <param name="elementName">名前</param>
         /// <param name="value">値</param>
-        public static void ExternalizeElement(IXExternalizeStreamElement target, string elementName, Enum value)
+        public static void ExternalizeElement(this IXExternalizeStreamElement target, string elementName, Enum value)
         {
             using (IXExternalizeStreamElement es = target.CreateElement(elementName))
             {
@@ -202,7 +202,7 @@ namespace Legal.Util.Externalization
         /// </summary>
         /// <param name="source"></param>
         /// <param name="cb"></param>
-        public static void ParseFrom(IXInternalizeStreamElement source, ExternalizationUtil.ParseFromCallback cb)
+        public static void ParseFrom(this IXInternalizeStreamElement source, ExternalizationUtil.ParseFromCallback cb)
         {
             // Reads child elements until ReadElement returns null. Each child is disposed after
             // the callback, so the callback must finish reading it before returning.

@@ -1,10 +1,8 @@
 using System;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using Legal.ToukiJouhouBox.Bukken.Models;
 
 using Legal;
-using Legal.Xml;
 using Legal.ToukiJouhouService.DataModel;
 using Legal.ToukiJouhouService.DataModel.Toukibo;
 

@@ -1,5 +1,4 @@
 using System;
-using Legal.Util.Text;
 
 namespace Legal.ToukiJouhouService.DataModel.Toukibo {
   /// <summary>

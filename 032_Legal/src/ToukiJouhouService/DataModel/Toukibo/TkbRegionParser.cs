@@ -1,4 +1,3 @@
-using Legal.Util.Text;
 
 namespace Legal.ToukiJouhouService.DataModel.Toukibo {
   /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
 
-using Legal.LPDFSharp;
 
 namespace Legal.ToukiJouhouService.DataModel.Toukibo
 {

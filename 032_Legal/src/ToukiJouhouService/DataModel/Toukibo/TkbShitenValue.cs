@@ -1,6 +1,5 @@
 using System;
 
-using Legal.LPDFSharp;
 
 namespace Legal.ToukiJouhouService.DataModel.Toukibo
 {

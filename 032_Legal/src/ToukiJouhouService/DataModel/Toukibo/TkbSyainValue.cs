@@ -1,4 +1,3 @@
-using Legal.LPDFSharp;
 
 namespace Legal.ToukiJouhouService.DataModel.Toukibo
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 
-using Legal.LPDFSharp;
 
 namespace Legal.ToukiJouhouService.DataModel.Toukibo
 {

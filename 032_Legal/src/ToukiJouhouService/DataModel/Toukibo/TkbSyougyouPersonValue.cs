@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-using Legal.LPDFSharp;
 
 namespace Legal.ToukiJouhouService.DataModel.Toukibo
 {

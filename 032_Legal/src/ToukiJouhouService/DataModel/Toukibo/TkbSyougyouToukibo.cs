@@ -1,5 +1,4 @@
 using System;
-using Legal.LPDFSharp;
 
 
 namespace Legal.ToukiJouhouService.DataModel.Toukibo

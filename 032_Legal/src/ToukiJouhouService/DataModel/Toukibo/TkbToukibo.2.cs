@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Legal.ToukiJouhouService.DataModel;
-using Legal.ToukiJouhouService.SearchEngine.TS3Sokuji;
 using System.Collections;
 
 namespace Legal.ToukiJouhouService.DataModel.Toukibo
