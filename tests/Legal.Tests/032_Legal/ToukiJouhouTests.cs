@@ -7,6 +7,7 @@ using Legal.ToukiJouhouBox;
 using Legal.ToukiJouhouBox.Syougyou;
 using Legal.ToukiJouhouService.DataModel;
 using Legal.ToukiJouhouService.DataModel.Toukibo;
+using Legal.ToukiJouhouService.UDC;
 using Xunit;
 
 namespace Legal.Tests.ToukiJouhou
@@ -63,7 +64,7 @@ namespace Legal.Tests.ToukiJouhou
             "┗━6┷━9━9━6┛",
         };
 
-        public static string Write(string dir, string kubun, string[] lines, string ymdhms)
+        public static string Write(string dir, string kubun, string[] lines, string ymdhms, string udc = "")
         {
             Directory.CreateDirectory(dir);
             string data = "&lt;DATA&gt;\\r\\n" + string.Join("\\r\\n", lines) + "\\r\\n&lt;/DATA&gt;";
@@ -77,7 +78,7 @@ namespace Legal.Tests.ToukiJouhou
                 "<param name=\"p_jiki\" value=\"1\">\n" +
                 "<param name=\"p_ymdhms\" value=\"" + ymdhms + "\">\n" +
                 "<param name=\"p_data\" value=\"" + data + "\">\n" +
-                "<param name=\"p_udc\" value=\"&lt;UDC&gt;\\r\\n&lt;/UDC&gt;\">\n" +
+                "<param name=\"p_udc\" value=\"&lt;UDC&gt;\\r\\n" + udc + "&lt;/UDC&gt;\">\n" +
                 "</applet></body></html>\n";
             string path = Path.Combine(dir, TJSConstants.ToukiJouhouDataFileName);
             File.WriteAllText(path, html, new UTF8Encoding(true));
@@ -112,6 +113,26 @@ namespace Legal.Tests.ToukiJouhou
             Assert.Equal(TjsPage.Tochi.Length, data.Text.Lines.Count);
             Assert.Equal("┏━━━━━━━━━┯━━━━━━━━━┓", data.Text.Lines[0].ToPlainVarLenString());
             Assert.Equal("┃１番１│宅地│１００：００│平成１０年１月１日┃", data.Text.Lines[8].ToPlainVarLenString());
+        }
+
+        [Fact]
+        public void GaijiInTextGetsItsGlyphBitmap()
+        {
+            ToukiJouhouData data = new ToukiJouhouData();
+            string udc = "&lt;0000A1B2100808FF00FF00FF00FF00&gt;\\r\\n";
+            data.ParseHtmlDocument(TjsPage.Write(TjsPage.NewDir(), "1", new[] { "┃甲&lt;0000A1B2&gt;乙┃" }, "", udc));
+
+            TJSCharString line = data.Text.Lines.Single();
+            Assert.Equal(5, line.Length);
+            Assert.True(line[2].IsUdcBmpChar);
+            Assert.Equal("0000A1B2", line[2].UdcCode);
+            using (System.Drawing.Bitmap bmp = UdcPatternBitmapConverter.CreateBitmap(data.UdcPattern.Udc24.GetPattern("0000A1B2").Data))
+            {
+                Assert.Equal(8, bmp.Width);
+                Assert.Equal(8, bmp.Height);
+                Assert.Equal(System.Drawing.Color.Black.ToArgb(), bmp.GetPixel(3, 0).ToArgb());
+                Assert.Equal(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(3, 1).ToArgb());
+            }
         }
 
         [Fact]
