@@ -29,7 +29,7 @@ namespace Legal.Tests.ToukiJouhou
             "┠─9┼─9┨",
             "┃①地番│②地目│③地積　㎡│原因及びその日付〔登記の日付〕┃",
             "┠─┼─┼─┼─┨",
-            "┃１番１│宅地│１００：００│平成１０年１月１日┃",
+            "┃１番１│宅地│　　１００：００│平成１０年１月１日┃",
             "┗━9┷━9┛",
             "┏━9┓",
             "┃権利部（甲区）（所有権に関する事項）┃",
@@ -112,7 +112,7 @@ namespace Legal.Tests.ToukiJouhou
             Assert.Equal("42", data.SeqNo);
             Assert.Equal(TjsPage.Tochi.Length, data.Text.Lines.Count);
             Assert.Equal("┏━━━━━━━━━┯━━━━━━━━━┓", data.Text.Lines[0].ToPlainVarLenString());
-            Assert.Equal("┃１番１│宅地│１００：００│平成１０年１月１日┃", data.Text.Lines[8].ToPlainVarLenString());
+            Assert.Equal("┃１番１│宅地│　　１００：００│平成１０年１月１日┃", data.Text.Lines[8].ToPlainVarLenString());
         }
 
         [Fact]
@@ -219,6 +219,27 @@ namespace Legal.Tests.ToukiJouhou
             ToukiJouhouAttachment main = m.GetMainAttachment();
             Assert.Equal(TJSConstants.ToukiJouhouDataFileName, main.LogicalFileName);
             Assert.True(File.Exists(main.GetFullPath()));
+        }
+
+        [Fact]
+        public void ImportedLandRecordIsWrittenBackIntoThePropertyData()
+        {
+            string tjsDir = TjsPage.NewDir();
+            TjsPage.Write(tjsDir, "1", TjsPage.Tochi, "20240115103000");
+            string boxDir = TjsPage.NewDir();
+            Directory.CreateDirectory(boxDir);
+            File.WriteAllText(Path.Combine(boxDir, "Bukken.xml"), "<bukken><key><type>土地</type><id>7</id></key><表題部/><甲区履歴/><乙区履歴/></bukken>");
+
+            Legal.ToukiJouhouBox.Bukken.BukkenBox box = new Legal.ToukiJouhouBox.Bukken.BukkenBox();
+            box.Load(boxDir);
+            box.ImportTJSDataAction(tjsDir);
+            box.Save();
+
+            Assert.Equal("TJS/Zenbujikou", box.Materials.Single().ContentType);
+            XElement key = XElement.Load(Path.Combine(boxDir, "BukkenWriteIn.xml")).Element("key");
+            Assert.Equal("千代田区一番町", key.Element("syozai").Value);
+            Assert.Equal("１番１", key.Element("bango").Value);
+            Assert.Equal("１００・００", XElement.Load(Path.Combine(boxDir, "BukkenWriteIn.xml")).Element("表題情報").Element("地積").Value);
         }
 
         [Fact]
