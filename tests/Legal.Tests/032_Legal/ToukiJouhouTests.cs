@@ -133,6 +133,11 @@ namespace Legal.Tests.ToukiJouhou
                 Assert.Equal(System.Drawing.Color.Black.ToArgb(), bmp.GetPixel(3, 0).ToArgb());
                 Assert.Equal(System.Drawing.Color.White.ToArgb(), bmp.GetPixel(3, 1).ToArgb());
             }
+
+            // The glyph file lookup builds the bitmap file from the page's pattern.
+            UdcImageFileManager files = new UdcImageFileManager();
+            files.UdcPatterns = data.UdcPattern.Udc24;
+            Assert.True(File.Exists(files.GetFilePath("0000A1B2")));
         }
 
         [Fact]
