@@ -179,15 +179,16 @@ namespace Legal.Guardian.AppUpdate
 
         private static string MakeLocalFullPath(string parentPath, string reletivePath)
         {
-            string pp = parentPath.Replace('/', '\\');
-            string rp = reletivePath.Replace('/', '\\');
+            char sep = System.IO.Path.DirectorySeparatorChar;
+            string pp = parentPath.Replace('/', sep).Replace('\\', sep);
+            string rp = reletivePath.Replace('/', sep).Replace('\\', sep);
             string fullPath = System.IO.Path.Combine(pp, rp);
 
             // 親フォルダの外を指すパスは受け付けない
             string baseDir = System.IO.Path.GetFullPath(string.IsNullOrEmpty(pp) ? "." : pp);
-            if (baseDir.EndsWith("\\") == false)
+            if (baseDir.EndsWith(sep.ToString()) == false)
             {
-                baseDir += "\\";
+                baseDir += sep;
             }
             if (System.IO.Path.GetFullPath(fullPath).StartsWith(baseDir, StringComparison.OrdinalIgnoreCase) == false)
             {

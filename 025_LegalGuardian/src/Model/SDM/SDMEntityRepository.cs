@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Legal.Guardian.Model.Externalization;
-using Legal.Guardian.Model.Domain;
 
 namespace Legal.Guardian.Model.SDM
 {

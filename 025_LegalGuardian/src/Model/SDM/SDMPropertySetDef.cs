@@ -10,7 +10,7 @@ namespace Legal.Guardian.Model.SDM
 		private ISDMPropertySetItemDef[] items;
 		private System.Type propSetType;
 		//
-		public SDMPropertySetDef(Type propSetType, ISDMPropertySetItemDef[] items)
+		public SDMPropertySetDef(Type propSetType, params ISDMPropertySetItemDef[] items)
 		{
 			if (propSetType == null)
 			{

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
-using Legal.G2Bridge.Galtavan.DataModel;
+using Legal.G2Bridge.Tokinet.DataModel;
 using Legal.Guardian.AppEnv;
 using Legal.Guardian.AppUpdate;
 using JalsaLia.UI.Core.Util;

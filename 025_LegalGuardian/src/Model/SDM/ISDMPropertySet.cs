@@ -1,0 +1,9 @@
+namespace Legal.Guardian.Model.SDM
+{
+    /// <summary>
+    /// プロパティセット値のインターフェース
+    /// </summary>
+    public interface ISDMPropertySet : ISDMValue, ISDMPropertySetAccess
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace JalsaLia.TemplateEngine
+{
+    /// <summary>
+    /// テンプレートエンジンに渡すデータソース
+    /// </summary>
+    public interface ITEDataSource
+    {
+    }
+}
