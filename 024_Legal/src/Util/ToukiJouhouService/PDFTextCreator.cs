@@ -5,6 +5,7 @@ using System.Xml.Serialization;
 using System.IO;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
+using iTextSharp.text.pdf.fonts.cmaps;
 using Legal.Util.iText;
 
 namespace Legal.Util.ToukiJouhouService

@@ -5,6 +5,7 @@ using System.IO;
 using System.Diagnostics;
 using System.Reflection;
 using iTextSharp.text.pdf;
+using iTextSharp.text.pdf.fonts.cmaps;
 
 namespace Legal.Util.iText
 {
@@ -126,7 +127,7 @@ namespace Legal.Util.iText
         /// </summary>
         public CMap GetCurrentCMap()
         {
-            PRIndirectReference fontRef = iTextFontUti.GetDocumentFontRefFromName(_reader, this.CurrentPage, this.CurrentFont.Replace("/", ""));
+            PrIndirectReference fontRef = iTextFontUti.GetDocumentFontRefFromName(_reader, this.CurrentPage, this.CurrentFont.Replace("/", ""));
             return iTextFontUti.GetCMapFromFontRef(fontRef);
         }
 

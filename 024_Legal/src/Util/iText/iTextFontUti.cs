@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using iTextSharp.text.pdf;
+using iTextSharp.text.pdf.fonts.cmaps;
 using System.IO;
 
 namespace Legal.Util.iText
@@ -20,7 +21,7 @@ namespace Legal.Util.iText
         /// <param name="pageNum"></param>
         /// <param name="fontObjName"></param>
         /// <returns></returns>
-        public static PRIndirectReference GetDocumentFontRefFromName(PdfReader reader, int pageNum, string fontObjName)
+        public static PrIndirectReference GetDocumentFontRefFromName(PdfReader reader, int pageNum, string fontObjName)
         {
             //指定されたページのフォントの辞書を取得
             // PDFXref -> root -> Pages -> PageRef[n] -> 
@@ -29,7 +30,7 @@ namespace Legal.Util.iText
 
             //指定されたフォント名をもとに、フォントの参照ポインタを取得
             PdfName onKey = new PdfName(fontObjName);
-            PRIndirectReference fontRef = (PRIndirectReference)fontCollection.GetAsIndirectObject(onKey);
+            PrIndirectReference fontRef = (PrIndirectReference)fontCollection.GetAsIndirectObject(onKey);
 
             return fontRef;
         }
@@ -57,7 +58,7 @@ namespace Legal.Util.iText
         /// </summary>
         /// <param name="fontRef"></param>
         /// <returns></returns>
-        public static CMap GetCMapFromFontRef(PRIndirectReference fontRef)
+        public static CMap GetCMapFromFontRef(PrIndirectReference fontRef)
         {
             //読み込まれたCMAP
             //
@@ -100,10 +101,10 @@ namespace Legal.Util.iText
             //          end-- 
             PdfDictionary cmapDic = (PdfDictionary)PdfReader.GetPdfObject(fontRef);
             // ToUnicode sits on the Type0 font itself, not on its descendant font.
-            PdfStream refStream = cmapDic.GetAsStream(PdfName.TOUNICODE);
+            PdfStream refStream = cmapDic.GetAsStream(PdfName.Tounicode);
 
             //CMAPをハッシュテーブル化
-            byte[] fontData = PdfReader.GetStreamBytes((PRStream)refStream);
+            byte[] fontData = PdfReader.GetStreamBytes((PrStream)refStream);
             CMapParser cmparser = new CMapParser();
             CMap cmap = cmparser.Parse(new MemoryStream(fontData));
 
@@ -134,7 +135,7 @@ namespace Legal.Util.iText
 
             // DescendantFonts の下にある FontDescriptor を得る
             PdfDictionary fontDescDic = GetFontDescriptor(fontDic);
-            PRStream fontStream = GetFontFileStream(fontDescDic);
+            PrStream fontStream = GetFontFileStream(fontDescDic);
 
             if (fontStream != null)
             {
@@ -190,12 +191,12 @@ namespace Legal.Util.iText
         /// <returns>戻した参照の、Type1かType0の下にある「FontDescriptor」があるプロパティディレクトリ</returns>
         private static PdfDictionary GetFontDescriptor(PdfDictionary fontDic)
         {
-            if (fontDic.Contains(PdfName.DESCENDANTFONTS))
+            if (fontDic.Contains(PdfName.Descendantfonts))
             {
                 // Font されたPdfDictionaryなら DescendantsFontを検索し descendantFontsArray にダウンキャスト
                 // GetPdfObject()にオブジェクトを通すとかならずDictionaryがかえってくる プロパティを読み取るのに便利
 
-                PdfArray descendantFontsArray = fontDic.GetAsArray(PdfName.DESCENDANTFONTS);
+                PdfArray descendantFontsArray = fontDic.GetAsArray(PdfName.Descendantfonts);
                 foreach (PdfObject descendantFontsPDFObj in descendantFontsArray.ArrayList)
                 {
                     // GetPdfObject resolves an indirect reference to the descendant's dictionary.
@@ -207,9 +208,9 @@ namespace Legal.Util.iText
                 return null;
 
             }
-            else if (fontDic.Contains(PdfName.FONTDESCRIPTOR))
+            else if (fontDic.Contains(PdfName.Fontdescriptor))
             {
-                PdfDictionary fontDescriptor = fontDic.GetAsDict(PdfName.FONTDESCRIPTOR);
+                PdfDictionary fontDescriptor = fontDic.GetAsDict(PdfName.Fontdescriptor);
                 return fontDescriptor;
             }
             else
@@ -262,9 +263,9 @@ namespace Legal.Util.iText
             //  PDFのページデータを取り出す
             PdfDictionary page = reader.GetPageN(pageNum);
             //ページデータから、FontResourceを取り出す
-            PdfDictionary fontResource = page.GetAsDict(PdfName.RESOURCES);
+            PdfDictionary fontResource = page.GetAsDict(PdfName.Resources);
             //FontResourceからFontCollectionを取り出す。
-            PdfDictionary fontCollection = fontResource.GetAsDict(PdfName.FONT);
+            PdfDictionary fontCollection = fontResource.GetAsDict(PdfName.Font);
             return fontCollection;
         }
 
@@ -273,26 +274,26 @@ namespace Legal.Util.iText
         /// </summary>
         /// <param name="fontDescDic">FontDescriptor が Dictionary に格納された状態で使用</param>
         /// <returns></returns>
-        private static PRStream GetFontFileStream(PdfDictionary fontDescDic)
+        private static PrStream GetFontFileStream(PdfDictionary fontDescDic)
         {
             // Ref["FontDescriptor"]["FontFile"]    <-  Type1 font program (PFB)
             //                ["FontFile2"]   <-  TrueType font program
             //                ["FontFile3"]   <-  other font program (/Subtype が必要)
             // 参考: http://www.adobe.com/devnet/acrobat/pdfs/PDF32000_2008.pdf
 
-            if (fontDescDic.Contains(PdfName.FONTFILE))
+            if (fontDescDic.Contains(PdfName.Fontfile))
             {
-                PRStream fontStream = (PRStream)fontDescDic.GetAsStream(PdfName.FONTFILE);
+                PrStream fontStream = (PrStream)fontDescDic.GetAsStream(PdfName.Fontfile);
                 return fontStream;
             }
-            else if (fontDescDic.Contains(PdfName.FONTFILE2))
+            else if (fontDescDic.Contains(PdfName.Fontfile2))
             {
-                PRStream fontStream = (PRStream)fontDescDic.GetAsStream(PdfName.FONTFILE2);
+                PrStream fontStream = (PrStream)fontDescDic.GetAsStream(PdfName.Fontfile2);
                 return fontStream;
             }
-            else if (fontDescDic.Contains(PdfName.FONTFILE3))
+            else if (fontDescDic.Contains(PdfName.Fontfile3))
             {
-                PRStream fontStream = (PRStream)fontDescDic.GetAsStream(PdfName.FONTFILE3);
+                PrStream fontStream = (PrStream)fontDescDic.GetAsStream(PdfName.Fontfile3);
                 return fontStream;
             }
             else
