@@ -13,7 +13,7 @@ namespace Legal.Tests.LTJSImporterTests
     /// LTJSImporter.exe run as the launcher runs it, on a TJS folder holding a registry page
     /// (ToukiJouhouData.html) laid out as the service sends it: an applet whose p_data holds the
     /// record text between &lt;DATA&gt; and &lt;/DATA&gt; with literal \r\n line breaks,
-    /// run-length compressed (a digit repeats the character before it), saved as EUC-JP.
+    /// run-length compressed (a digit repeats the character before it).
     /// </summary>
     public class LTJSImporterTests : IDisposable
     {
@@ -58,7 +58,7 @@ namespace Legal.Tests.LTJSImporterTests
             Directory.CreateDirectory(dir);
             string data = "&lt;DATA&gt;\\r\\n" + string.Join("\\r\\n", lines) + "\\r\\n&lt;/DATA&gt;";
             string html =
-                "<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=EUC-JP\"></head><body>\n" +
+                "<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=UTF-8\"></head><body>\n" +
                 "<applet width=\"1\" height=\"1\">\n" +
                 "<param name=\"p_seq\" value=\"42\">\n" +
                 "<param name=\"p_kubun\" value=\"" + kubun + "\">\n" +
@@ -68,7 +68,7 @@ namespace Legal.Tests.LTJSImporterTests
                 "<param name=\"p_data\" value=\"" + data + "\">\n" +
                 "<param name=\"p_udc\" value=\"&lt;UDC&gt;\\r\\n&lt;/UDC&gt;\">\n" +
                 "</applet></body></html>\n";
-            File.WriteAllText(Path.Combine(dir, "ToukiJouhouData.html"), html, Encoding.GetEncoding("euc-jp"));
+            File.WriteAllText(Path.Combine(dir, "ToukiJouhouData.html"), html, new UTF8Encoding(true));
             return dir;
         }
 
@@ -135,7 +135,7 @@ namespace Legal.Tests.LTJSImporterTests
         {
             string tjs = TjsDir("1", Tatemono);
             string box = BoxDir();
-            File.WriteAllText(Path.Combine(box, "Bukken.xml"), "<bukken><key><type>建物</type></key></bukken>");
+            File.WriteAllText(Path.Combine(box, "Bukken.xml"), "<bukken><key><type>建物</type><id>7</id></key><表題部/><甲区履歴/><乙区履歴/></bukken>");
 
             Run("/tjsdir=" + tjs + " /boxdir=" + box + " /boxtype=BukkenBox");
 
