@@ -22,7 +22,9 @@ namespace Legal.Tests.LTJSImporterTests
             "┃表題部（主である建物の表示）│調製│余白│不動産番号│１２３４５６７８９０１２４┃",
             "┠─9┼─9┨",
             "┃所在図番号│余白┃",
+            "┠─9┼─9┨",
             "┃所　在　│千代田区一番町　１番地１│余白┃",
+            "┠─9┼─9┨",
             "┃家屋番号│１番１│余白┃",
             "┠─9┼─9┨",
             "┃①種類│②構造│③床面積　㎡│原因及びその日付〔登記の日付〕┃",
@@ -143,9 +145,10 @@ namespace Legal.Tests.LTJSImporterTests
             XElement tjBox = XElement.Load(Path.Combine(box, "TJBox.xml"));
             Assert.Equal("BukkenBox", tjBox.Element("BoxType").Value);
             Assert.Single(tjBox.Element("Materials").Elements());
-            XElement writeIn = XElement.Load(Path.Combine(box, "BukkenWriteIn.xml"));
-            Assert.Contains("千代田区一番町", writeIn.ToString());
-            Assert.Contains("１番１", writeIn.ToString());
+            XElement hyoudai = XElement.Load(Path.Combine(box, "BukkenWriteIn.xml")).Element("表題情報");
+            Assert.Equal("千代田区一番町　１番地１", hyoudai.Element("所在").Value);
+            Assert.Equal("１番１", hyoudai.Element("家屋番号").Value);
+            Assert.Equal("木造瓦葺２階建", hyoudai.Element("構造").Value);
         }
 
         [Fact]
