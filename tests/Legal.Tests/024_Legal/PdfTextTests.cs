@@ -75,8 +75,9 @@ namespace Legal.Tests.Legal024
         [Fact]
         public void Gaiji_WithoutItsBitmapBecomesASquare()
         {
-            // U+014B has no Shift_JIS code; the bitmap converter exe is not beside the assembly,
-            // so no bitmap is made for it.
+            // U+014B has no Shift_JIS code, so it is a gaiji. No bitmap is had for it here: the
+            // converter exe is not beside the assembly (and under Mono the test-mode check before
+            // it already fails, as the system directory is empty), so the code falls back to a square.
             PDFTextCreator creator = new PDFTextCreator(WritePdf("\u014B", "x"));
 
             creator.Create();
