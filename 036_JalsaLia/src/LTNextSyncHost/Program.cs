@@ -316,7 +316,7 @@ namespace LTNextSyncHost
 
             // A non-empty string from EvalLTSLicense means the Calendar licence is unusable, and
             // the string is shown as the reason.
-            string msg = LicenseUtility.EvalLTSLicense(LicenseCategory.Calendar);
+            string msg = LicenseUtility.EvalLTSLicense(LicenseCategory.Schedule);
             if (msg != string.Empty)
             {
                 MessageBox.Show(msg, "リーガル・つながる・サービス", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -356,7 +356,7 @@ namespace LTNextSyncHost
             }
 
             // Same licence check as onCheckLTSLicense, run again before the reminder thresholds.
-            string result = LicenseUtility.EvalLTSLicense(LicenseCategory.Calendar);
+            string result = LicenseUtility.EvalLTSLicense(LicenseCategory.Schedule);
             if (result != string.Empty)
             {
                 MessageBox.Show(result, @"リーガル・つながる・サービス", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -369,7 +369,7 @@ namespace LTNextSyncHost
             if (owner_info == null)
                 return false;
 
-            ILicense license = owner_info.GetActiveLicense(LicenseCategory.Calendar);
+            ILicense license = owner_info.GetActiveLicense(LicenseCategory.Schedule);
             if (license == null)
                 return false;
             

@@ -210,7 +210,7 @@ namespace JalsaLia.Sync.Calendar
 				case "終日":
 					sc.DtStart = ToDateTime(kvb["開始日"]);
 					sc.DtEnd = ToDateTime(kvb["終了日"]);
-					sc.Status = ScheduleStatus.Fix;
+					sc.Status = ScheduleStatus.Confirmed;
 					sc.XAllday = true;
 					break;
 				case "(未定)":
@@ -222,7 +222,7 @@ namespace JalsaLia.Sync.Calendar
 				default:
 					sc.DtStart = ToDateTime(kvb["開始日"], kvb["開始時刻"]);
 					sc.DtEnd = ToDateTime(kvb["終了日"], kvb["終了時刻"]);
-					sc.Status = ScheduleStatus.Fix;
+					sc.Status = ScheduleStatus.Confirmed;
 					sc.XAllday = false;
 					break;
 			}
