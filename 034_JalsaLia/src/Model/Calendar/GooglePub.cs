@@ -263,9 +263,9 @@ namespace JalsaLia.Model.Calendar
     {
         #region Constants
         /// <summary>
-        /// Files use a sync root holding icalexport elements.
+        /// Files use a sync/icalexportlist root holding icalexport elements, as the sync requests do.
         /// </summary>
-        private const string XML_ROOT = "/sync/icalexport";
+        private const string XML_ROOT = "/sync/icalexportlist";
         #endregion
 
         #region Xml File

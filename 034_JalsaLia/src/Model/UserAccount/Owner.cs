@@ -188,13 +188,13 @@ namespace JalsaLia.Model.UserAccount
 
 			XmlCvtUtility.AddElementValue(nd, "result", this.Result.ToString().ToLower());
 
-			// Each "license" element is added under the node itself, not under "licenses", and
-			// every licence writes its fields into the same node.
-			XmlCvtUtility.AddElement(nd, "licenses");
+			// Each licence writes its fields into its own "license" element under "licenses",
+			// where FromXml reads them.
+			XmlNode licensesNd = XmlCvtUtility.AddElement(nd, "licenses");
 			foreach (ILicense license in _licenseList)
 			{
-				XmlCvtUtility.AddElement(nd, "license");
-				license.ToXml(nd);
+				XmlNode licenseNd = XmlCvtUtility.AddElement(licensesNd, "license");
+				license.ToXml(licenseNd);
 			}
 
 
