@@ -293,7 +293,7 @@ namespace JalsaLia.Util.Contact {
         public IUserAccount CreateAdminAccount() {
             var account = _accountDA.Create();
             // The first account is always made an administrator before the dialog is shown.
-            account.Authority.AddRole(AuthorityMember.ADMIN);
+            account.Authority.AddRole(AuthorityMember.ROLE_ADMIN);
             AccountInputDialog dialog = new AccountInputDialog();
             dialog.DataContext = new UserAccountVM(this, account);
             dialog.ShowDialog();

@@ -77,13 +77,13 @@ namespace JalsaLia.Util.Contact {
         /// </summary>
         public bool IsRoleAdmin {
             get {
-                return this.current.Authority.Role.Contains((AuthorityMember.ADMIN));
+                return this.current.Authority.Role.Contains((AuthorityMember.ROLE_ADMIN));
             }
             set {
                 if(value) {
-                    this.current.Authority.AddRole(AuthorityMember.ADMIN);
+                    this.current.Authority.AddRole(AuthorityMember.ROLE_ADMIN);
                 } else {
-                    this.current.Authority.RemoveRole(AuthorityMember.ADMIN);
+                    this.current.Authority.RemoveRole(AuthorityMember.ROLE_ADMIN);
                 }
 
             }
@@ -93,13 +93,13 @@ namespace JalsaLia.Util.Contact {
         /// </summary>
         public bool IsRoleUser {
             get {
-                return this.current.Authority.Role.Contains((AuthorityMember.SIMPLEUSER));
+                return this.current.Authority.Role.Contains((AuthorityMember.ROLE_USER));
             }
             set {
                 if(value) {
-                    this.current.Authority.AddRole(AuthorityMember.SIMPLEUSER);
+                    this.current.Authority.AddRole(AuthorityMember.ROLE_USER);
                 } else {
-                    this.current.Authority.RemoveRole(AuthorityMember.SIMPLEUSER);
+                    this.current.Authority.RemoveRole(AuthorityMember.ROLE_USER);
                 }
             }
         }
