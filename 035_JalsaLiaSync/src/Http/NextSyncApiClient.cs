@@ -1,7 +1,5 @@
 using System.Xml;
 
-using JalsaLia.Storage;
-using JalsaLia.Storage.Web;
 using JalsaLia.Util;
 
 

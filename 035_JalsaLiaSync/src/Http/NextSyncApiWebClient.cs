@@ -29,8 +29,8 @@ namespace JalsaLia.Sync.Http
         public NextSyncApiWebClient(string urlSyncAPI, WebClientUtility.ServiceName entityType, string ownerName, string password)
         {
             this.UrlSyncAPI = urlSyncAPI;
-            // ServiceName.none gives an empty service, so the URLs end at the verb.
-            this.Service = ((entityType != WebClientUtility.ServiceName.none) ? entityType.ToString() : string.Empty);
+            // ServiceName.Any gives an empty service, so the URLs end at the verb.
+            this.Service = ((entityType != WebClientUtility.ServiceName.Any) ? entityType.ToString() : string.Empty);
             this.OwnerName = ownerName;
             this.Password = password;
 

@@ -23,7 +23,7 @@ namespace JalsaLia.Sync.Http
         public NextTextDownloader(string syncUri, WebClientUtility.ServiceName entityType, string ownerName, string password)
         {
             this._syncUri = syncUri;
-            // ServiceName.none is not special here and becomes part of the URL.
+            // ServiceName.Any is not special here and becomes part of the URL.
             this.Service = entityType.ToString();
 
             this._template = new RestTemplate();
