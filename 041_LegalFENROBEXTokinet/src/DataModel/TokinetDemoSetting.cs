@@ -14,9 +14,12 @@ namespace Legal.FENROBEX.Tokinet.DataModel {
     public static string GetTokinetDemoSettingPath() {
       // c:\Legal\LTokinetDemoSetting.xml
       string sysFolder = Environment.GetFolderPath(Environment.SpecialFolder.System);
+      // No system folder outside Windows: the root of the temp folder's drive. The folder and
+      // file are combined apart so that the path holds this system's separator.
+      if (sysFolder.Length == 0) sysFolder = System.IO.Path.GetTempPath();
       // The file sits under the root of the drive that holds the system folder, so with Windows on
       // D: the path becomes D:\Legal\LTokinetDemoSetting.xml.
-      return System.IO.Path.Combine(System.IO.Path.GetPathRoot(sysFolder), @"Legal\LTokinetDemoSetting.xml");
+      return System.IO.Path.Combine(System.IO.Path.GetPathRoot(sysFolder), "Legal", "LTokinetDemoSetting.xml");
 
     }
     /// <summary>

@@ -59,7 +59,7 @@ namespace Legal.G2Bridge.Tokinet.DataModel
                 }
             }            
 
-            if (updateMode == DownloadResourceUpdateMode.Normal)
+            if (updateMode == DownloadResourceUpdateMode.Compare)
             {
                 // Normal mode skips the copy when local is as new or newer. The compare uses
                 // Updated, not Published, because the local feed is a copy of the shared one.
@@ -225,7 +225,7 @@ namespace Legal.G2Bridge.Tokinet.DataModel
                         return;
                     }
 
-                    if(updateMode == DownloadResourceUpdateMode.Normal)
+                    if(updateMode == DownloadResourceUpdateMode.Compare)
                     {
                         //更新があるかを確認し強制更新を行う
                         var isCangeVersion = true;

@@ -326,7 +326,7 @@ namespace Legal.G2Bridge.Tokinet.DataModel
             string args = "/Action=" + "更新" + " /SessionFile=\"" + savepath + "\"";
             Process p = new Process();
             p.StartInfo.Arguments = args;
-            p.StartInfo.FileName = "\"" + execFile + "\"";
+            p.StartInfo.FileName = execFile;
             // Exited is raised only when EnableRaisingEvents is true, so both are set together.
             if (exitHandler != null)
             {

@@ -61,7 +61,7 @@ namespace Legal.G2Bridge.Tokinet.DataModel.DownloadResource
         {
             get
             {
-                var folder = Path.Combine(Path.GetTempPath(), @"Legal\FenrobexResourceURL");
+                var folder = Path.Combine(Path.GetTempPath(), "Legal", "FenrobexResourceURL");
                 if (Directory.Exists(folder) == false)
                 {
                     Directory.CreateDirectory(folder);

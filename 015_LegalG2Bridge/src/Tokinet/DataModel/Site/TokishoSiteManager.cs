@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Legal.G2Bridge.Tokinet.DataModel.Services;
 using Legal.FENROBEX.Tokinet.DataModel;
 
 namespace Legal.G2Bridge.Tokinet.DataModel.Site

@@ -1,0 +1,163 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Legal.FENROBEX.Tokinet.DataModel;
+using Legal.G2Bridge.Tokinet.DataModel;
+using Legal.G2Bridge.Tokinet.DataModel.DownloadResource;
+using Xunit;
+
+namespace Legal.Tests.LegalG2Bridge
+{
+    public class TokinetDownloaderTests
+    {
+        private const string SiteCsv = "1,3,20240401,0,0,0\r\n1,0101,東京都,東京法務局,20000101,99999999,,\r\n";
+
+        /// <summary>
+        /// Serves from 127.0.0.1 the resource feed, whose entries point at this server, a good site
+        /// list (不動産, f.csv) and a broken one (商業, b.csv) until the listener stops; counts the
+        /// requests for the site lists.
+        /// </summary>
+        private static Thread Serve(HttpListener listener, string baseUrl, int[] siteRequests)
+        {
+            var t = new Thread(() =>
+            {
+                while (true)
+                {
+                    HttpListenerContext ctx;
+                    try { ctx = listener.GetContext(); } catch { return; }
+                    string body;
+                    if (ctx.Request.Url.AbsolutePath.EndsWith("/feed.xml"))
+                    {
+                        body = "<?xml version=\"1.0\" encoding=\"utf-8\"?><feed xmlns=\"http://www.w3.org/2005/Atom\">"
+                            + "<title>t</title><id>urn:t</id><updated>2024-04-01T00:00:00Z</updated>"
+                            + Entry("information_f", baseUrl + "f.csv") + Entry("information_b", baseUrl + "b.csv") + "</feed>";
+                    }
+                    else
+                    {
+                        Interlocked.Increment(ref siteRequests[0]);
+                        body = ctx.Request.Url.AbsolutePath.EndsWith("/f.csv") ? SiteCsv : "<html>maintenance</html>";
+                    }
+                    byte[] bytes = Encoding.GetEncoding(932).GetBytes(body);
+                    ctx.Response.ContentLength64 = bytes.Length;
+                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    ctx.Response.Close();
+                }
+            });
+            t.IsBackground = true;
+            t.Start();
+            return t;
+        }
+
+        private static string Entry(string name, string url)
+        {
+            return "<entry><id>http://www.legal.co.jp/id/Fenrobex/Resource/Site/" + name + "</id><title>" + name + "</title>"
+                + "<updated>2024-04-01T00:00:00Z</updated><link href=\"" + url + "\"/></entry>";
+        }
+
+        private static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// Points the resource feed setting at the local server for the length of the test.
+        /// </summary>
+        private static void WithFeedSetting(string feedUrl, Action body)
+        {
+            string path = TokinetDemoSetting.GetTokinetDemoSettingPath();
+            string dir = Path.GetDirectoryName(path);
+            bool madeDir = !Directory.Exists(dir);
+            string saved = File.Exists(path) ? File.ReadAllText(path) : null;
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(path, "<LTokinetDemoSetting><LegalFenrobexURL>" + feedUrl + "</LegalFenrobexURL></LTokinetDemoSetting>");
+            try { body(); }
+            finally
+            {
+                if (saved == null) File.Delete(path); else File.WriteAllText(path, saved);
+                if (madeDir) Directory.Delete(dir, true);
+            }
+        }
+
+        private static void Clear(ResourceInfo info)
+        {
+            foreach (var dir in new[] { info.ShareRootFolder, info.LocalRootFolder })
+            {
+                if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void DownloaderFetchesTheSiteListIntoTheResourceFolderAndTheLatestFolderIsFound()
+        {
+            int port = FreePort();
+            string baseUrl = "http://127.0.0.1:" + port + "/res/";
+            var info = ResourceUpdateManager.Instance.GetResouceInfo(DownloadResourceType.SiteFudosan);
+            Clear(info);
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(baseUrl);
+                listener.Start();
+                var requests = new int[1];
+                Serve(listener, baseUrl, requests);
+
+                WithFeedSetting(baseUrl + "feed.xml", () =>
+                {
+                    string folder = ResourceUpdateManager.Instance.GetLastestResouceFolder(DownloadResourceType.SiteFudosan);
+
+                    Assert.NotNull(folder);
+                    Assert.StartsWith(info.LocalRootFolder, folder);
+                    Assert.Equal(SiteCsv, File.ReadAllText(Path.Combine(folder, "site_information.csv"), Encoding.GetEncoding(932)));
+                    Assert.True(info.ShareFeed.Loaded);
+                    Assert.Equal(1, requests[0]);
+
+                    // Up to date now: asking again starts no download.
+                    Assert.Equal(folder, ResourceUpdateManager.Instance.GetLastestResouceFolder(DownloadResourceType.SiteFudosan));
+                    Assert.Equal(1, requests[0]);
+                });
+                listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void ABrokenSiteListIsRefusedAndReportedInTheSessionResult()
+        {
+            int port = FreePort();
+            string baseUrl = "http://127.0.0.1:" + port + "/res/";
+            var info = ResourceUpdateManager.Instance.GetResouceInfo(DownloadResourceType.SiteShogyo);
+            Clear(info);
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(baseUrl);
+                listener.Start();
+                Serve(listener, baseUrl, new int[1]);
+
+                WithFeedSetting(baseUrl + "feed.xml", () =>
+                {
+                    string resultFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+                    var done = new ManualResetEvent(false);
+                    ResourceUpdateManager.Instance.UpdateResouces(new[] { DownloadResourceType.SiteShogyo },
+                        DownloadResourceUpdateTarget.ShareLocal, DownloadResourceUpdateMode.Compare, (s, e) => done.Set(), resultFile, IntPtr.Zero);
+                    Assert.True(done.WaitOne(60000));
+
+                    var session = new UpdateRequestSession();
+                    session.LoadResult(resultFile);
+                    File.Delete(resultFile);
+
+                    var result = Assert.Single(session.Results);
+                    Assert.Equal(DownloadResourceType.SiteShogyo, result.ResourceType);
+                    Assert.Equal("構造が正しく無いため、ダウンロードを中止します", result.Message);
+                    Assert.False(info.ShareFeed.Loaded);
+                    Assert.Null(info.CurrentLocalResouceFolder);
+                });
+                listener.Stop();
+            }
+        }
+    }
+}
