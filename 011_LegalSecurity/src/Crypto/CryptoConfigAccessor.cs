@@ -18,78 +18,6 @@ namespace Legal.Security.Crypto {
         /// Lock target, created on first use. Read it only through InternalSyncObject.
         /// </summary>
         private static object s_InternalSyncObject;
-        #region [Method]GetDefaultNameHT
-        /// <summary>
-        /// CryptoConfigクラスにおけるアルゴリズム名(識別子)とアルゴリズムのマッピングテーブルを参照取得します。
-        /// </summary>
-        /// <returns></returns>
-        private static Hashtable GetDefaultNameHT() {
-            // Initialization runs before the table is read, so the table returned is the one
-            // CryptoConfig has built.
-            if (!IsInitialized()) {
-                //ハッシュテーブルが初期化前なら初期化する
-                InitializeConfigInfo();
-            }
-            Type type = typeof(System.Security.Cryptography.CryptoConfig);
-
-            //internal staticプロパティを参照
-            PropertyInfo pi = type.GetProperty(
-                "DefaultNameHT",
-                BindingFlags.Static | BindingFlags.NonPublic
-            );
-
-            Hashtable ht;
-            // The non-public property is looked up by name. If it is not found, null is returned
-            // and AddAlgorithm throws.
-            if (pi != null) {
-                //内部ハッシュテーブルを参照
-                ht = pi.GetValue(null, null) as Hashtable;
-            } else {
-                ht = null;
-            }
-            return ht;
-        }
-        #endregion
-        #region [Method]IsInitialized
-        /// <summary>
-        /// CryptoConfigが内部的に使うデフォルトハッシュテーブルが初期化済みかを調べます
-        /// </summary>
-        /// <returns></returns>
-        private static bool IsInitialized() {
-            Type type = typeof(System.Security.Cryptography.CryptoConfig);
-            //内部staticフィールド参照
-            FieldInfo fi = type.GetField(
-                "isInitialized",
-                BindingFlags.Static | BindingFlags.NonPublic
-            );
-            // A missing field counts as not initialized, so GetDefaultNameHT calls
-            // InitializeConfigInfo on every call.
-            if (fi != null) {
-                return (bool)fi.GetValue(null);
-            }else{
-                return false;
-            }
-        }
-        #endregion
-        #region [Method]InitializeConfigInfo
-        /// <summary>
-        /// CryptoConfigが内部的に使うデフォルトハッシュテーブルを初期化します。
-        /// </summary>
-        private static void InitializeConfigInfo() {
-            Type type = typeof(System.Security.Cryptography.CryptoConfig);
-
-            //staticメソッド呼び出し
-            MethodInfo mi = type.GetMethod(
-                "InitializeConfigInfo",
-                BindingFlags.Static | BindingFlags.NonPublic
-            );
-            // If the method is absent, nothing happens here and the caller still goes on to read
-            // the table.
-            if (mi != null) {
-                mi.Invoke(null, null);
-            }
-        }
-        #endregion
         #region [Method]AddSHA2Algorithms
         /// <summary>
         /// SHA-2(SHA-256, SHA-512)アルゴリズムをCryptoConfigに登録します。
@@ -135,19 +63,9 @@ namespace Legal.Security.Crypto {
 
             // 引数の検証を終えた後でロック取得する
             lock (InternalSyncObject) {
-
-                // CryptoConfigの内部ハッシュテーブルを取得
-                Hashtable defaultNameHT = GetDefaultNameHT();
-                if (defaultNameHT == null) {
-                    throw new System.Exception("Can't_GetDefaultNameHT");
-                }
-
-                // 登録ラウンド
-                foreach (String name in localNames) {
-                    // Indexer assignment replaces an existing mapping for the same name instead of
-                    // throwing on a duplicate.
-                    defaultNameHT[name] = algorithm;
-                }
+                // 登録ラウンド: CryptoConfig's own table (.NET 4.0 and later); a name registered
+                // again is replaced instead of throwing on a duplicate.
+                CryptoConfig.AddAlgorithm(algorithm, localNames);
             }
         }
         #endregion
