@@ -11,8 +11,28 @@ using Xunit;
 
 namespace Legal.Tests.LegalG2Bridge
 {
-    public class TokinetDownloaderTests
+    /// <summary>
+    /// The resource folders lie under the user's folders (SymbolMap.xml), pointed here at a folder
+    /// of the test's own (see G2ENVTests); the downloader that ResourceUpdateManager starts inherits
+    /// them.
+    /// </summary>
+    [Collection("UserFolders")]
+    public class TokinetDownloaderTests : IDisposable
     {
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "TokinetDownloaderTests_" + Guid.NewGuid().ToString("N"));
+        private readonly string _oldData = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+
+        public TokinetDownloaderTests()
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", _root);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", _oldData);
+            if (Directory.Exists(_root)) Directory.Delete(_root, true);
+        }
+
         private const string SiteCsv = "1,3,20240401,0,0,0\r\n1,0101,東京都,東京法務局,20000101,99999999,,\r\n";
 
         /// <summary>
@@ -85,21 +105,12 @@ namespace Legal.Tests.LegalG2Bridge
             }
         }
 
-        private static void Clear(ResourceInfo info)
-        {
-            foreach (var dir in new[] { info.ShareRootFolder, info.LocalRootFolder })
-            {
-                if (Directory.Exists(dir)) Directory.Delete(dir, true);
-            }
-        }
-
         [Fact]
         public void DownloaderFetchesTheSiteListIntoTheResourceFolderAndTheLatestFolderIsFound()
         {
             int port = FreePort();
             string baseUrl = "http://127.0.0.1:" + port + "/res/";
-            var info = ResourceUpdateManager.Instance.GetResouceInfo(DownloadResourceType.SiteFudosan);
-            Clear(info);
+            var info = ResourceInfo.Create(DownloadResourceType.SiteFudosan);
             using (var listener = new HttpListener())
             {
                 listener.Prefixes.Add(baseUrl);
@@ -112,7 +123,8 @@ namespace Legal.Tests.LegalG2Bridge
                     string folder = ResourceUpdateManager.Instance.GetLastestResouceFolder(DownloadResourceType.SiteFudosan);
 
                     Assert.NotNull(folder);
-                    Assert.StartsWith(info.LocalRootFolder, folder);
+                    Assert.StartsWith(Path.Combine(_root, "Legal"), info.LocalRootFolder);
+                    Assert.Equal(info.CurrentLocalResouceFolder, folder);
                     Assert.Equal(SiteCsv, File.ReadAllText(Path.Combine(folder, "site_information.csv"), Encoding.GetEncoding(932)));
                     Assert.True(info.ShareFeed.Loaded);
                     Assert.Equal(1, requests[0]);
@@ -130,8 +142,7 @@ namespace Legal.Tests.LegalG2Bridge
         {
             int port = FreePort();
             string baseUrl = "http://127.0.0.1:" + port + "/res/";
-            var info = ResourceUpdateManager.Instance.GetResouceInfo(DownloadResourceType.SiteShogyo);
-            Clear(info);
+            var info = ResourceInfo.Create(DownloadResourceType.SiteShogyo);
             using (var listener = new HttpListener())
             {
                 listener.Prefixes.Add(baseUrl);
