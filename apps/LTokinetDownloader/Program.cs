@@ -47,7 +47,7 @@ namespace LTokinetDownloader
             var result = new UpdateResult(request);
             try
             {
-                ResourceInfo info = ResourceUpdateManager.Instance.GetResouceInfo(request.ResourceType);
+                ResourceInfo info = ResourceInfo.Create(request.ResourceType);
                 result.Before = GetFeed(info, request.UpdateTarget);
                 try
                 {

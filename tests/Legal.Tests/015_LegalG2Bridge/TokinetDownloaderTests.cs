@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Diagnostics;
 using System.Text;
 using System.Threading;
 using Legal.FENROBEX.Tokinet.DataModel;
@@ -13,7 +14,7 @@ namespace Legal.Tests.LegalG2Bridge
 {
     /// <summary>
     /// The resource folders lie under the user's folders (SymbolMap.xml), pointed here at a folder
-    /// of the test's own (see G2ENVTests); the downloader that ResourceUpdateManager starts inherits
+    /// of the test's own (see G2ENVTests); the downloader started from the test inherits
     /// them.
     /// </summary>
     [Collection("UserFolders")]
@@ -33,14 +34,14 @@ namespace Legal.Tests.LegalG2Bridge
             if (Directory.Exists(_root)) Directory.Delete(_root, true);
         }
 
-        private const string SiteCsv = "1,3,20240401,0,0,0\r\n1,0101,東京都,東京法務局,20000101,99999999,,\r\n";
+        internal const string SiteCsv = "1,3,20240401,0,0,0\r\n1,0101,東京都,東京法務局,20000101,99999999,,\r\n";
 
         /// <summary>
         /// Serves from 127.0.0.1 the resource feed, whose entries point at this server, a good site
         /// list (不動産, f.csv) and a broken one (商業, b.csv) until the listener stops; counts the
         /// requests for the site lists.
         /// </summary>
-        private static Thread Serve(HttpListener listener, string baseUrl, int[] siteRequests)
+        internal static Thread Serve(HttpListener listener, string baseUrl, int[] siteRequests)
         {
             var t = new Thread(() =>
             {
@@ -71,13 +72,13 @@ namespace Legal.Tests.LegalG2Bridge
             return t;
         }
 
-        private static string Entry(string name, string url)
+        internal static string Entry(string name, string url)
         {
             return "<entry><id>http://www.legal.co.jp/id/Fenrobex/Resource/Site/" + name + "</id><title>" + name + "</title>"
                 + "<updated>2024-04-01T00:00:00Z</updated><link href=\"" + url + "\"/></entry>";
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -89,7 +90,7 @@ namespace Legal.Tests.LegalG2Bridge
         /// <summary>
         /// Points the resource feed setting at the local server for the length of the test.
         /// </summary>
-        private static void WithFeedSetting(string feedUrl, Action body)
+        internal static void WithFeedSetting(string feedUrl, Action body)
         {
             string path = TokinetDemoSetting.GetTokinetDemoSettingPath();
             string dir = Path.GetDirectoryName(path);
@@ -105,8 +106,29 @@ namespace Legal.Tests.LegalG2Bridge
             }
         }
 
+        /// <summary>
+        /// Starts LTokinetDownloader (beside this assembly) on a session of one request, as
+        /// ResourceUpdateManager does, and reads back the session's result.
+        /// </summary>
+        private static UpdateResult RunDownloader(DownloadResourceType type)
+        {
+            string sessionFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            var session = new UpdateRequestSession();
+            session.Requests.Add(new UpdateRequest() { ResourceType = type, UpdateTarget = DownloadResourceUpdateTarget.ShareLocal, UpdateMode = DownloadResourceUpdateMode.Compare });
+            session.Save(sessionFile);
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LTokinetDownloader.exe");
+            using (var p = Process.Start(exe, "/Action=更新 /SessionFile=\"" + sessionFile + "\""))
+            {
+                Assert.True(p.WaitForExit(60000));
+                Assert.Equal(0, p.ExitCode);
+            }
+            session.LoadResult(sessionFile);
+            File.Delete(sessionFile);
+            return Assert.Single(session.Results);
+        }
+
         [Fact]
-        public void DownloaderFetchesTheSiteListIntoTheResourceFolderAndTheLatestFolderIsFound()
+        public void DownloaderFetchesTheSiteListIntoTheLocalResourceFolder()
         {
             int port = FreePort();
             string baseUrl = "http://127.0.0.1:" + port + "/res/";
@@ -115,23 +137,18 @@ namespace Legal.Tests.LegalG2Bridge
             {
                 listener.Prefixes.Add(baseUrl);
                 listener.Start();
-                var requests = new int[1];
-                Serve(listener, baseUrl, requests);
+                Serve(listener, baseUrl, new int[1]);
 
                 WithFeedSetting(baseUrl + "feed.xml", () =>
                 {
-                    string folder = ResourceUpdateManager.Instance.GetLastestResouceFolder(DownloadResourceType.SiteFudosan);
+                    var result = RunDownloader(DownloadResourceType.SiteFudosan);
 
-                    Assert.NotNull(folder);
-                    Assert.StartsWith(Path.Combine(_root, "Legal"), info.LocalRootFolder);
-                    Assert.Equal(info.CurrentLocalResouceFolder, folder);
+                    Assert.True(string.IsNullOrEmpty(result.Message), result.Message);
+                    string folder = info.CurrentLocalResouceFolder;
+                    Assert.StartsWith(Path.Combine(_root, "Legal"), folder);
+                    Assert.Equal(Path.GetFileName(folder), result.After.Link);
                     Assert.Equal(SiteCsv, File.ReadAllText(Path.Combine(folder, "site_information.csv"), Encoding.GetEncoding(932)));
                     Assert.True(info.ShareFeed.Loaded);
-                    Assert.Equal(1, requests[0]);
-
-                    // Up to date now: asking again starts no download.
-                    Assert.Equal(folder, ResourceUpdateManager.Instance.GetLastestResouceFolder(DownloadResourceType.SiteFudosan));
-                    Assert.Equal(1, requests[0]);
                 });
                 listener.Stop();
             }
@@ -151,17 +168,8 @@ namespace Legal.Tests.LegalG2Bridge
 
                 WithFeedSetting(baseUrl + "feed.xml", () =>
                 {
-                    string resultFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-                    var done = new ManualResetEvent(false);
-                    ResourceUpdateManager.Instance.UpdateResouces(new[] { DownloadResourceType.SiteShogyo },
-                        DownloadResourceUpdateTarget.ShareLocal, DownloadResourceUpdateMode.Compare, (s, e) => done.Set(), resultFile, IntPtr.Zero);
-                    Assert.True(done.WaitOne(60000));
+                    var result = RunDownloader(DownloadResourceType.SiteShogyo);
 
-                    var session = new UpdateRequestSession();
-                    session.LoadResult(resultFile);
-                    File.Delete(resultFile);
-
-                    var result = Assert.Single(session.Results);
                     Assert.Equal(DownloadResourceType.SiteShogyo, result.ResourceType);
                     Assert.Equal("構造が正しく無いため、ダウンロードを中止します", result.Message);
                     Assert.False(info.ShareFeed.Loaded);

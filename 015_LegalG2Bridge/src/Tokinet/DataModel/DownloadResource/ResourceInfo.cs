@@ -13,9 +13,10 @@ namespace Legal.G2Bridge.Tokinet.DataModel.DownloadResource
         private const string FeedFileName = "Feed.xml";
         private const string LockFileName = "Lock";
 
+        private WebHeaderCollection _headers;
+
         private ResourceInfo()
         {
-            Headers = new WebHeaderCollection();
         }
 
         /// <summary>
@@ -49,9 +50,23 @@ namespace Legal.G2Bridge.Tokinet.DataModel.DownloadResource
         public string LocalRootFolder { get; private set; }
 
         /// <summary>
-        /// 要求時に送るヘッダ
+        /// 要求時に送るヘッダ。Xニュースには保守IDを送り、返ってきたLglUIDヘッダと比べる（WebResourceLegalNews）
         /// </summary>
-        public WebHeaderCollection Headers { get; private set; }
+        public WebHeaderCollection Headers
+        {
+            get
+            {
+                if (_headers == null)
+                {
+                    _headers = new WebHeaderCollection();
+                    if (ResourceType == DownloadResourceType.LegalNews)
+                    {
+                        _headers["LglUID"] = UserLic.HoshuID ?? string.Empty;
+                    }
+                }
+                return _headers;
+            }
+        }
 
         public string ShareFeedPath
         {
@@ -193,8 +208,6 @@ namespace Legal.G2Bridge.Tokinet.DataModel.DownloadResource
                     info.ShareFileName = "News.xml";
                     info.ShareRootFolder = G2ConnectionPath.DownloadResourceLegalNewsSharePath;
                     info.LocalRootFolder = G2ConnectionPath.DownloadResourceLegalNewsLocalPath;
-                    // 保守IDを送り、返ってきたLglUIDヘッダと比べる（WebResourceLegalNews）
-                    info.Headers["LglUID"] = UserLic.HoshuID ?? string.Empty;
                     break;
                 case DownloadResourceType.LegalPatch:
                     info.Title = "システムパッチ情報";
