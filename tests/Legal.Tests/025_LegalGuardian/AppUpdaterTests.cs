@@ -21,7 +21,7 @@ namespace Legal.Tests.LegalGuardianTests
     public class AppUpdaterTests : IDisposable
     {
         private readonly string root = Path.Combine(Path.GetTempPath(), "guardian-" + Guid.NewGuid().ToString("N"));
-        private readonly string appId = "GuardianTest" + Guid.NewGuid().ToString("N");
+        private static readonly string appId = "GuardianTest" + Guid.NewGuid().ToString("N");
         private readonly KitServer server = new KitServer();
         private readonly AppUpdateTargetEnv env = new AppUpdateTargetEnv();
 
