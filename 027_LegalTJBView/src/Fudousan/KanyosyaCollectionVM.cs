@@ -1,7 +1,6 @@
 using Legal.ToukiJouhouBox.Bukken;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using domain;
 using System.Windows.Input;
 using System.Collections.ObjectModel;
 using JalsaLia.UI.Core.Util;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Legal.G2Bridge.Ltk2Light;
 using JalsaLia.Util.IO;
 
 namespace Legal.TJBView.Material

@@ -1,7 +1,5 @@
 using JalsaLia.UI.Core.Util;
 using Ltkb = Legal.ToukiJouhouBox;
-using PDF = Legal.Print.AdobePDF;
-using LP = Legal.Print;
 
 namespace Legal.TJBView.Material
 {

@@ -2,7 +2,6 @@ using System.IO;
 using System.Xml.Linq;
 using JalsaLia.UI.Core.Util;
 using Ltkb = Legal.ToukiJouhouBox;
-using MLT = Microsoft.Legal.Odyssey.Tokino;
 
 namespace Legal.TJBView.Syougyou
 {

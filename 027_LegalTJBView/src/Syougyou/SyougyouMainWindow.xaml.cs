@@ -2,14 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-using LP = Legal.Print;
-using LPU = Legal.Print.Utility;
-using MLT = Microsoft.Legal.Odyssey.Tokino;
-using LRCR = Legal.Reg.CommonReceipt;
-using LRBM = Legal.Reg.Material;
-using LMN = Legal.Minoji;
 
-using La.Tokino.Tokisyo;
 
 
 namespace Legal.TJBView.Syougyou

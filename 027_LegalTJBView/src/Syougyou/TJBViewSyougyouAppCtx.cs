@@ -1,6 +1,5 @@
 using System.Windows;
 using Ltkb = Legal.ToukiJouhouBox;
-using LTokinetQueryWinService;
 
 namespace Legal.TJBView.Syougyou
 {

@@ -1,12 +1,8 @@
 using Legal.ToukiJouhouBox;
 using System.Windows;
 using System.Windows.Controls;
-using domain;
 using JalsaLia.UI.Core.Util;
-using Legal.TJBView.Shinsei;
 using JalsaLia.Util;
-using JalsaLia.File;
-using JalsaLia.File.Common;
 using JalsaLia.UI.Core.Controls;
 
 namespace Legal.TJBView.Fudousan.View

@@ -1,4 +1,3 @@
-using Legal.TJBView.Fudousan.Syukei;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,4 +1,3 @@
-using Legal.TJBView.Fudousan.DataModel;
 using System.Windows;
 
 namespace Legal.TJBView.Fudousan.View

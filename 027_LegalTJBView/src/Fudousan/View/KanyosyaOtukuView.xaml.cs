@@ -1,4 +1,3 @@
-using Legal.TJBView.Fudousan.DataModel;
 using System.Windows.Controls;
 using System.Windows;
 

@@ -1,4 +1,3 @@
-using Legal.TJBView.Material.DataModel;
 using System.Windows;
 
 namespace Legal.TJBView.Material.View

@@ -1,4 +1,3 @@
-using Legal.TJBView.Material.DataModel;
 using System.Windows;
 using JalsaLia.UI.Core.Util;
 using System.Windows.Controls;

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using LP = Legal.Print;
 
 namespace Legal.TJBView.Material.View
 {
