@@ -1,0 +1,124 @@
+using System;
+using System.IO;
+using System.Linq;
+using Legal.Tests.ToukiJouhou;
+using Legal.TJBView.Material;
+using Legal.ToukiJouhouBox;
+using Legal.ToukiJouhouBox.Syougyou;
+using Legal.ToukiJouhouService.UI.Controls.Toukibo;
+using Xunit;
+
+namespace Legal.Tests.TJBView
+{
+    public class MaterialCollectionTests
+    {
+        private static SyougyouBox NewBox()
+        {
+            string dir = TjsPage.NewDir();
+            Directory.CreateDirectory(dir);
+            SyougyouBox box = new SyougyouBox();
+            box.Load(dir);
+            return box;
+        }
+
+        private static string NewFile(string name, string text)
+        {
+            string dir = TjsPage.NewDir();
+            Directory.CreateDirectory(dir);
+            string path = Path.Combine(dir, name);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        [Fact]
+        public void DroppedFilesBecomeMaterialsOfTheBox()
+        {
+            SyougyouBox box = NewBox();
+            MaterialCollectionVM vm = new MaterialCollectionVM(box);
+
+            vm.ImportFiles(new[] { NewFile("登記済証.pdf", "%PDF-1.4"), NewFile("メモ.txt", "memo"), Path.Combine(TjsPage.NewDir(), "none.txt") });
+            box.Save();
+
+            Assert.Equal(2, vm.Items.Count);
+            Assert.IsType<MaterialPDFVM>(vm.Items[0]);
+            Assert.Same(vm.Items[1], vm.SelectedItem);
+            Assert.Equal("メモ", vm.SelectedItem.ExportFileName);
+
+            SyougyouBox loaded = new SyougyouBox();
+            loaded.Load(box.RootDirectry);
+            MaterialCollectionVM reloaded = new MaterialCollectionVM(loaded);
+            Assert.Equal(new[] { "登記済証", "メモ" }, reloaded.Items.Select(m => m.Name));
+            Assert.Equal("memo", File.ReadAllText(reloaded.Items[1].Contents.GetMainAttachment().GetFullPath()));
+        }
+
+        [Fact]
+        public void ReadOnlyBoxTakesNoFiles()
+        {
+            SyougyouBox box = NewBox();
+            MaterialCollectionVM vm = new MaterialCollectionVM(box);
+            vm.IsReadOnly = true;
+
+            vm.ImportFiles(new[] { NewFile("a.txt", "a") });
+
+            Assert.Empty(vm.Items);
+            Assert.Empty(box.Materials);
+        }
+
+        [Fact]
+        public void LastRecordIsTheNewestFullRecord()
+        {
+            SyougyouBox box = NewBox();
+            foreach (string ymdhms in new[] { "20230101090000", "20240115103000" })
+            {
+                string tjsDir = TjsPage.NewDir();
+                TjsPage.Write(tjsDir, "3", TjsPage.Kaisya, ymdhms);
+                box.ImportTJSDataAction(tjsDir);
+            }
+            MaterialCollectionVM vm = new MaterialCollectionVM(box);
+            Assert.Null(new MaterialCollectionVM(NewBox()).GetLastToukiJouhouMaterial());
+
+            vm.ImportFiles(new[] { NewFile("後.txt", "x") });
+
+            Assert.Equal(new DateTime(2024, 1, 15, 10, 30, 0), vm.GetLastToukiJouhouMaterial().Contents.Created);
+        }
+
+        [Fact]
+        public void FlowDocumentTextIsTheRecordLines()
+        {
+            SyougyouBox box = NewBox();
+            string tjsDir = TjsPage.NewDir();
+            TjsPage.Write(tjsDir, "3", TjsPage.Kaisya, "20240115103000");
+            ToukiJouhouMaterial material = box.ImportTJSDataAction(tjsDir);
+
+            string[] lines = ToukiboFlowDocumentCreator.GetLines(material);
+
+            Assert.Contains(lines, l => l.Contains("株式会社テスト商事"));
+            Assert.Contains(lines, l => l.Contains("千代田区一番町１番１号"));
+            Assert.Empty(ToukiboFlowDocumentCreator.GetLines(new ToukiJouhouMaterial(box)));
+        }
+    }
+
+    public class MaterialCacheTests
+    {
+        [Fact]
+        public void FoldersTwoDaysOldAreRemoved()
+        {
+            string root = MaterialCache.GetMaterialCacheDir();
+            string old = Path.Combine(root, DateTime.Today.AddDays(-2).ToString("yyyyMMdd") + "23595900");
+            string fresh = Path.Combine(root, DateTime.Today.AddDays(-1).ToString("yyyyMMdd") + "00000000");
+            string odd = Path.Combine(root, "x" + Guid.NewGuid().ToString("N"));
+            foreach (string d in new[] { old, fresh, odd })
+            {
+                Directory.CreateDirectory(d);
+                File.WriteAllText(Path.Combine(d, "f.pdf"), "x");
+            }
+
+            MaterialCache.CleanMarerialCache();
+
+            Assert.False(Directory.Exists(old));
+            Assert.True(Directory.Exists(fresh));
+            Assert.True(Directory.Exists(odd));
+            Directory.Delete(odd, true);
+        }
+    }
+}
