@@ -576,6 +576,35 @@ namespace Legal.TJBView.Material
             Print();
         }
 
+        private ICommand exportCmd;
+        public ICommand ExportCommand
+        {
+            get
+            {
+                if (exportCmd == null)
+                {
+                    exportCmd = new RelayCommand(new Action<object>(OnExport));
+                }
+                return exportCmd;
+            }
+        }
+        /// <summary>
+        /// Asks for an XPS file name and writes the record there, portrait unless the parameter is "yoko".
+        /// </summary>
+        private void OnExport(object parameter)
+        {
+            var sfd = new SaveFileDialog();
+            sfd.Title = "出力ファイル名を指定してください";
+            sfd.Filter = "XPSファイル(*.xps)|*.xps";
+            sfd.DefaultExt = "xps";
+            sfd.FileName = (null != this._parent) ? this._parent.ExportFileName : "登記情報";
+            sfd.OverwritePrompt = true;
+            if (sfd.ShowDialog() == true)
+            {
+                Export(sfd.FileName, !"yoko".Equals(parameter));
+            }
+        }
+
         #endregion
 
         #region 外字画像
