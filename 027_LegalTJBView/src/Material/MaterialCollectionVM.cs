@@ -1,6 +1,11 @@
 using System;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Windows;
+using System.Windows.Input;
+using JalsaLia.UI.Core.Util;
+using Legal.TJBView.Material.View;
+using Legal.ToukiJouhouService.UI.Controls.Toukibo;
 using Ltkb = Legal.ToukiJouhouBox;
 
 namespace Legal.TJBView.Material
@@ -96,6 +101,54 @@ namespace Legal.TJBView.Material
                 }
             }
             return last;
+        }
+
+        /// <summary>
+        /// 全部事項の登記情報を二つ選んで、新しい方と古い方を並べて見比べる
+        /// </summary>
+        private ICommand _diffCmd;
+        public ICommand DiffCommand
+        {
+            get
+            {
+                if (_diffCmd == null)
+                {
+                    _diffCmd = new RelayCommand(OnDiff);
+                }
+                return _diffCmd;
+            }
+        }
+
+        private void OnDiff(object parameter)
+        {
+            DiffSelectVM select = new DiffSelectVM();
+            foreach (MaterialVM vm in _items)
+            {
+                if (vm.IsToukiJouhou) select.Items.Add(new DiffSelectItemVM(vm));
+            }
+            DiffSelectDialog dialog = new DiffSelectDialog();
+            dialog.Owner = Application.Current.MainWindow;
+            dialog.DataContext = select;
+            if (dialog.ShowDialog() != true) return;
+            if (!select.Check())
+            {
+                MessageBox.Show("比較する登記情報を二つ選んでください。", "比較");
+                return;
+            }
+            DiffSelectItemVM[] pair = select.GetSelectedItems();
+            MaterialVM newer = pair[0].Material;
+            MaterialVM older = pair[1].Material;
+            if (newer.Contents.Created < older.Contents.Created)
+            {
+                newer = pair[1].Material;
+                older = pair[0].Material;
+            }
+            // 表示中の資料の文書は別のビューアに置けないので、比較用に作り直す
+            ToukiboFlowDocumentCreator creator = new ToukiboFlowDocumentCreator();
+            DiffViewDialog view = new DiffViewDialog();
+            view.Owner = Application.Current.MainWindow;
+            view.DataContext = new DiffVM(creator.Create(newer.Contents), creator.Create(older.Contents));
+            view.ShowDialog();
         }
     }
 }

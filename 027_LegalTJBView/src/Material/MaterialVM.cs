@@ -1,4 +1,8 @@
 using System.IO;
+using System.Windows;
+using System.Windows.Input;
+using JalsaLia.UI.Core.Util;
+using Legal.TJBView.Material.View;
 using Ltkb = Legal.ToukiJouhouBox;
 
 namespace Legal.TJBView.Material
@@ -10,6 +14,7 @@ namespace Legal.TJBView.Material
     {
         private Ltkb.ToukiJouhouBox _box;
         private FenrobexFlowDocumentVM _flowDoc;
+        private ICommand _renameCmd;
 
         public MaterialVM(Ltkb.ToukiJouhouBox box)
         {
@@ -66,6 +71,35 @@ namespace Legal.TJBView.Material
                     _flowDoc = new FenrobexFlowDocumentVM(this);
                 }
                 return _flowDoc;
+            }
+        }
+
+        /// <summary>
+        /// 資料名を変える（読み取り専用のときは何もしない）
+        /// </summary>
+        public ICommand RenameCommand
+        {
+            get
+            {
+                if (_renameCmd == null)
+                {
+                    _renameCmd = new RelayCommand(OnRename);
+                }
+                return _renameCmd;
+            }
+        }
+
+        private void OnRename(object parameter)
+        {
+            if (IsReadOnly || Contents == null) return;
+            MaterialNameDialog dialog = new MaterialNameDialog();
+            dialog.Owner = Application.Current.MainWindow;
+            dialog.Data = Contents.Name;
+            if (dialog.ShowDialog() == true && !string.IsNullOrEmpty(dialog.Data))
+            {
+                Contents.Name = dialog.Data;
+                OnPropertyChanged("Name");
+                OnPropertyChanged("ExportFileName");
             }
         }
     }
