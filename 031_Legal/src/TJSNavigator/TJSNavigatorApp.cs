@@ -9,8 +9,6 @@ using Legal.MS.IE;
 
 using Legal.ToukiJouhouService.UI.Controls.TJSNavigator;
 using Legal.ToukiJouhouService.DataModel;
-using Legal.TokiGWAppLib.mofmcns.UI.SlideView;
-using Legal.MojiKonGWApp.UI;
 using Legal.G2Bridge.Tokinet.DataModel;
 
 namespace Legal.TJSNavigator {

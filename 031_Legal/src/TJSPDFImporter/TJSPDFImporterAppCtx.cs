@@ -1,5 +1,4 @@
 using System;
-using JalsaLia.EnvironmentVariable;
 using Legal.Util.PDF;
 using Legal.ToukiJouhouService.DataModel;
 using JalsaLia.Util.Logging;

@@ -1,6 +1,4 @@
 using System.Windows;
-using JalsaLia.EnvironmentVariable;
-using JalsaLia.InternetAccess;
 using JalsaLia.UI.Core.Util;
 using Legal.TJSNavigator.Fudousan.UI;
 using Legal.ToukiJouhouService.DataModel;

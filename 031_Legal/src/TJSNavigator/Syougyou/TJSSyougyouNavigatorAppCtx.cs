@@ -1,22 +1,14 @@
 using System.Windows;
 
 using JalsaLia.Util.Logging;
-using JalsaLia.Engine.App;
 using JalsaLia.Util.IO;
 using JalsaLia.UI.Core.Util;
 
 using Legal.ToukiJouhouService.UI.Controls.TJSNavigator;
 using Legal.ToukiJouhouService.DataModel;
-using LTKBUILib;
 
-using Legal.MS.IE;
-using Legal.MS.IE.Events;
 
-using Legal.TJSNavigator.Fudousan.UI.Controls;
 using Legal.TJSNavigator.Syougyou.UI;
-using Legal.MS.IE.MsHtml;
-using Legal.MS.MSHTML.Stubs;
-using Legal.TokiFenrobexWrapLib.Webpnl.Shogyojohe;
 
 
 

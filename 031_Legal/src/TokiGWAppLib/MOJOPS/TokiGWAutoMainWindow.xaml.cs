@@ -1,27 +1,9 @@
-using LGLTKHuiLib.LTK.LGL;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 
-using LGLTKHuiLib.LTK.LGL;
-using LGLTKHuiLib.LTK.LGL.IE;
-using LGLTKHuiLib.LTK.LGL.SMJJAHT;
-using LGLTKHuiLib.LTK.LGL.JinRi;
-using LGLTKHuiLib.LTK.LGL.JinRi.DongTuUC;
-using LGLTKHuiLib.LTK.LGL.ChongZhi;
 
-using LGLTKHuiLib.LTK.YuanShi;
-using LGLTKHuiLib.LTK.YuanShi.LTKZhengFRM;
-using LGLTKHuiLib.LTK.Common;
-using LGLTKLib.LTK.Common;
-using LGLTKHuiLib.LTK.Common.DongTuWF;
-using LGLTKHuiLib.LTK.LGL.LGLDown;
-using LGLTKHuiLib.LTK.LGL.MDShenQingForms;
-using LGLTKHuiLib.LTK.BaoZun.LGLLeft;
-using LGLTKHuiLib.LTK.LGL.JinRi.DongTuUC;
 using System.Xaml;
-using LGLTKHuiLib.LTK.LGL.ZhiSongZhuShouForms;
-using LGLTKHuiLib.LTK.LGL.Settings;
 
 namespace Legal.TokiGWAppLib.MOJOPS
 {

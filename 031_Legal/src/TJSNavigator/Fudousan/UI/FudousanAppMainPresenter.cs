@@ -1,21 +1,15 @@
 using System;
 using System.Linq;
 using System.Windows;
-using Legal.TJSNavigator.Fudousan.Utility;
 using Legal.TJSNavigator.UI;
-using Legal.FudousanService.DataModel;
 using Legal.ToukiJouhouService.DataModel;
 using System.Collections.ObjectModel;
 using System.Windows.Data;
 using System.Windows.Input;
 using JalsaLia.UI.Core.Util;
-using Legal.PreNext.UI.Controls.Util;
-using Legal.TJSNavigator.UserData;
 using Legal.ToukiJouhouService.UI.Controls.TJSNavigator;
 using System.IO;
-using JalsaLia.Commons;
 using Legal.ToukiJouhouService.UI.Controls;
-using Legal.OTSSubSystem.DataModel;
 using JalsaLia.Util.Logging;
 
 namespace Legal.TJSNavigator.Fudousan.UI
@@ -133,7 +127,7 @@ namespace Legal.TJSNavigator.Fudousan.UI
                         // Seeded with the current AutoNavigate and RunFenrobexNavi before ImportFrom.
                         // These act as starting values that the imported params can overwrite, and
                         // the results are then copied back.
-                        _appParams = new UserData.TJSFudousanAppParamCtx();
+                        _appParams = new TJSFudousanAppParamCtx();
                         _appParams.AutoNavigate = this.AutoNavigate;
                         _appParams.RunFenrobexNavi = AppCtx.RunFenrobexNavi; 
                         _appParams.ImportFrom(ssn.AppParams);
@@ -662,7 +656,7 @@ namespace Legal.TJSNavigator.Fudousan.UI
             }
 
 
-            MOJOPSRunner runner = new Utility.MOJOPSRunner();
+            MOJOPSRunner runner = new MOJOPSRunner();
             runner.SeikyuuCtx.ServiceKubun = TJSServiceKubun.法人;
             // Reads CurrentCtxVM, so this must be called while the finished request is still
             // current.

@@ -5,9 +5,6 @@ using Legal.ToukiJouhouService.DataModel;
 using Legal.ToukiJouhouService.UI.Controls.TJSNavigator;
 using JalsaLia.Util;
 using System.IO;
-using Legal.ToukiJouhouService.UI.Controls.TJSNavigator.MOJOPS;
-using CorpOptions;
-using ExceptionHandlingLib;
 using System.ComponentModel;
 
 namespace Legal.TJSNavigator.Fudousan.UI

@@ -1,5 +1,3 @@
-using JalsaLia.InternetAccess;
-using JalsaLia.Navigator.UI;
 using JalsaLia.UI.Core.Util;
 using Legal.TJSNavigator.Fudousan.UI;
 using Legal.ToukiJouhouService.DataModel;

@@ -3,19 +3,13 @@ using System.Linq;
 using System.Windows;
 
 using JalsaLia.Util.Logging;
-using Legal.MS.IE;
 
 using Legal.ToukiJouhouService.UI.Controls.TJSNavigator;
 using Legal.ToukiJouhouService.DataModel;
 
 using Legal.TJSNavigator.UI;
-using Legal.MJSNavilib;
 
 
-using Legal.MS.IE.Events;
-using Legal.TokiFenrobexWrapLib.Webpnl.Shogyojohe;
-using Legal.MS.IE.MsHtml;
-using Legal.MS.MSHTML.Stubs;
 
 namespace Legal.TJSNavigator.Syougyou.UI {
     /// <summary>

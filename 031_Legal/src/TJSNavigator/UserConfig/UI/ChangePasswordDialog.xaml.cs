@@ -4,7 +4,6 @@ using System.Windows.Controls;
 
 using Legal.G2Bridge.Tokinet.DataModel;
 using JalsaLia.Util;
-using Legal.G2Bridge.Network;
 using Legal.G2Bridge.G2ENV;
 
 namespace Legal.TJSNavigator.UserConfig.UI

@@ -5,7 +5,6 @@ using JalsaLia.UI.Core.Util;
 using JalsaLia.UI.Core.Tools;
 using JalsaLia.Util;
 
-using Legal.G2Bridge.Network;
 using Legal.G2Bridge.G2ENV;
 
 namespace Legal.TJSNavigator.UserConfig.UI

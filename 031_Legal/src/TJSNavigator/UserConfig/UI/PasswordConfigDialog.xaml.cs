@@ -1,10 +1,8 @@
 using Legal.G2Bridge.G2ENV;
-using Legal.G2Bridge.Network;
 using Legal.G2Bridge.Tokinet.DataModel;
 using JalsaLia.UI.Core.Tools;
 using JalsaLia.UI.Core.Util;
 using JalsaLia.Util;
-using Legal.TJSNavigator.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.Linq;

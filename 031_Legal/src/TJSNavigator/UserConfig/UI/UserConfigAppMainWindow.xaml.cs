@@ -1,11 +1,7 @@
 namespace Legal.TJSNavigator.UserConfig.UI
 {
 	using System.Windows;
-	using Gate.Library.Common;
-	using Gate.Library.Common.Util;
 	using Legal.UI;
-	using Gate.Library.Common.Logging;
-	using Legal.TJSNavigator.TJSUtil;
 	
 	/// <summary>
 	/// UserConfigAppMainWindow.xaml の相互作用ロジック

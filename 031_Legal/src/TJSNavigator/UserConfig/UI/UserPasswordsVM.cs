@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
-using JalsaLia.AuthMgr;
 using JalsaLia.UI.Core.Tools;
 using JalsaLia.UI.Core.Util;
 using Legal.G2Bridge.Tokinet.DataModel;

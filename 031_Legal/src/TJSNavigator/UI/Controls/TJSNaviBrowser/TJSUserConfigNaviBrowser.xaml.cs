@@ -4,9 +4,6 @@ using Legal.TJSNavigator;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using Legal.TJSNavigator.DataModel;
-using Legal.G2Bridge.Network;
-using ECommonLib;
 
 namespace Legal.TJSNavigator.UI.Controls.TJSNaviBrowser
 {
