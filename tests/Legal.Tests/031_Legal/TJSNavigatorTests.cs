@@ -6,6 +6,7 @@ using System.Xml.Linq;
 using HtmlAgilityPack;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
+using Legal.TJSNavigator.Fudousan;
 using Legal.TJSPDFImporter;
 using Legal.TokiGWAppLib;
 using Legal.FENROBEX.TokiGW2;
@@ -163,6 +164,66 @@ namespace Legal.Tests.Legal031
             new TJSSeikyuuSessionFolder { RootDirectory = _dir }.SaveSeikyuuSession(session);
 
             Assert.Throws<NullReferenceException>(() => new TJSPDFImporterApp().Init(new[] { "/Folder=" + _dir }));
+        }
+    }
+
+    public class TJSFudousanAppParamTests
+    {
+        [Fact]
+        public void ParamsReachTheSubNavigatorThroughTheSessionFile()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "tjsparams-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                // The controller window hands its place, handle and switches to the sub navigator.
+                TJSFudousanAppParamCtx sent = new TJSFudousanAppParamCtx();
+                sent.RunFenrobexNavi = true;
+                sent.PosLeft = 100.5;
+                sent.PosTop = 20;
+                sent.PosRight = 900.5;
+                sent.PosBottom = 620;
+                sent.Handle = 0x12345678L;
+                TJSSeikyuuSession session = new TJSSeikyuuSession();
+                session.ServiceKubun = TJSServiceKubun.Fudousan;
+                session.AppParams = sent.MakeAppParams();
+                new TJSSeikyuuSessionFolder { RootDirectory = dir }.SaveSeikyuuSession(session);
+
+                TJSSeikyuuSession read = new TJSSeikyuuSessionFolder { RootDirectory = dir }.SeikyuuSession;
+                TJSFudousanAppParamCtx got = new TJSFudousanAppParamCtx();
+                got.AutoNavigate = true;
+                got.ImportFrom(read.AppParams);
+
+                Assert.True(got.RunFenrobexNavi);
+                Assert.False(got.AutoNavigate);
+                Assert.Equal(100.5, got.PosLeft);
+                Assert.Equal(800, got.PosRight - got.PosLeft);
+                Assert.Equal(600, got.PosBottom - got.PosTop);
+                Assert.Equal(0x12345678L, got.Handle);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void MissingOrUnreadableParamsKeepTheCurrentValues()
+        {
+            TJSAppParams pms = new TJSAppParams();
+            pms.SetValue("AutoNavigate", "yes");
+            pms.SetValue("PosLeft", "");
+            pms.SetValue("PosTop", "7");
+            TJSFudousanAppParamCtx ctx = new TJSFudousanAppParamCtx();
+            ctx.AutoNavigate = true;
+            ctx.PosLeft = 3;
+
+            ctx.ImportFrom(pms);
+
+            Assert.True(ctx.AutoNavigate);
+            Assert.Equal(3, ctx.PosLeft);
+            Assert.Equal(7, ctx.PosTop);
+            Assert.True(ctx.StopStart);
         }
     }
 
