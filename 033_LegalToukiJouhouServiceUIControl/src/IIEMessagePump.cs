@@ -8,9 +8,7 @@ using Rs = Legal.ToukiJouhouService.UI.Controls.Properties.Resources;
 
 using JalsaLia.Util.IO;
 
-using JalsaLia.Dlg.SplashDlg;
 
-using JalsaLia.Mjs.Jorei.ObjectModel;
 
 using Ct = Legal.ToukiJouhouService.UI.Controls.Properties.UISyouhinConst;
 

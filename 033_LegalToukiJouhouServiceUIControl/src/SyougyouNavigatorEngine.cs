@@ -83,10 +83,10 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
                                         if(ee.Reason == TJSDownloadExceptionReason.CapacityOver)
                                         {
                                             this._capacityover = true;
-                                            tjsCmd = this.CurrentWebDoc.GetCmd(Legal.ToukiJouhouService.DataModel.TJSCmdType.SubmitSeikyuu, this._seikyuuKakuninFormData);
+                                            tjsCmd = this.CurrentWebDoc.GetCmd(TJSCmdType.SubmitSeikyuu, this._seikyuuKakuninFormData);
                                         }else if( ee.Reason == TJSDownloadExceptionReason.Error)
                                         {
-                                            tjsCmd = this.CurrentWebDoc.GetCmd(Legal.ToukiJouhouService.DataModel.TJSCmdType.MoveToError, this._seikyuuKakuninFormData);
+                                            tjsCmd = this.CurrentWebDoc.GetCmd(TJSCmdType.MoveToError, this._seikyuuKakuninFormData);
                                         }else if(ee.Reason == TJSDownloadExceptionReason.Seikyuzumi){
                                             throw new TJSNavigationException(ee.Message, TJSNavigationFinishReason.SaveFail);
                                         }
@@ -112,7 +112,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
                         {
                             argument = 1;
                         }
-                        tjsCmd = this.CurrentWebDoc.GetCmd(Legal.ToukiJouhouService.DataModel.TJSCmdType.SubmitSeikyuu, argument);
+                        tjsCmd = this.CurrentWebDoc.GetCmd(TJSCmdType.SubmitSeikyuu, argument);
                         break;
                     case TJSWebDocType.TJWdCapacityOver:
                         // The confirmation is reset so the request must be confirmed again after
@@ -121,7 +121,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
                         var capacityoverKakunin = (ITJSWebDocSyogyoSeikyuuKakunin)this.CurrentWebDoc;
                         capacityoverKakunin.KakuteiHojin += new EventHandler(KakuteiHojin);
                         capacityoverKakunin.PumpMessage += new EventHandler(PumpMessage);
-                        tjsCmd = this.CurrentWebDoc.GetCmd(Legal.ToukiJouhouService.DataModel.TJSCmdType.SubmitSeikyuu, this._seikyuuKakuninFormData);
+                        tjsCmd = this.CurrentWebDoc.GetCmd(TJSCmdType.SubmitSeikyuu, this._seikyuuKakuninFormData);
                         // The saved data is cleared after building the command that uses it.
                         this._seikyuuKakuninFormData = null;
                         this._capacityover = false;
@@ -137,11 +137,11 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
                         else
                         {
                             this._capacityover = false;
-                            tjsCmd = this.CurrentWebDoc.GetCmd(Legal.ToukiJouhouService.DataModel.TJSCmdType.SubmitSeikyuu, null);
+                            tjsCmd = this.CurrentWebDoc.GetCmd(TJSCmdType.SubmitSeikyuu, null);
                             break;
                         }
                     case TJSWebDocType.TJWdUserConfig:
-                        tjsCmd = this.CurrentWebDoc.GetCmd(Legal.ToukiJouhouService.DataModel.TJSCmdType.MoveToMyPage, null);
+                        tjsCmd = this.CurrentWebDoc.GetCmd(TJSCmdType.MoveToMyPage, null);
                         break;
                     case TJSWebDocType.TJWdLogout:
                         this._cancel = true;

@@ -46,7 +46,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
       {
         try
         {
-          WinForms.TJSNavigatorConfig.Instance.DoWait();
+          TJSNavigatorConfig.Instance.DoWait();
         }
         catch 
         {

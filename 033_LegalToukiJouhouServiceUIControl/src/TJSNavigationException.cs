@@ -1,5 +1,4 @@
 using System;
-using Legal.ToukiJouhouService.Logger;
 
 namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
 {

@@ -1,4 +1,3 @@
-using Legal.ToukiJouhouService.UI.Controls.TJSBrowser.WinForms;
 
 namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
 {

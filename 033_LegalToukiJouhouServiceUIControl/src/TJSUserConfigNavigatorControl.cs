@@ -2,9 +2,7 @@ using System;
 
 using System.Windows.Forms;
 
-using Legal.Common;
 using Legal.MS.IE.WinForms;
-using Legal.ToukiJouhouService.UI.Controls.TJSBrowser.WinForms;
 
 namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
 {
@@ -19,7 +17,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
         /// Created only on first request and reset to null when it quits, so null means not yet
         /// created or already closed.
         /// </summary>
-        Legal.ToukiJouhouService.UI.Controls.TJSBrowser.WinForms.TJSHyoujiBrowser _tjsApWindowBrowser;
+        TJSHyoujiBrowser _tjsApWindowBrowser;
 
         UserConfigNavigatorEngine _engine;
 
@@ -90,7 +88,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
             }
         }
 
-        public Legal.ToukiJouhouService.UI.Controls.UserConfigNavigator.ITJSUserConfigNavigatorEngine Engine
+        public ITJSUserConfigNavigatorEngine Engine
         {
             get
             {
@@ -157,7 +155,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
             SetActiveBrowser(TjsBrowserId.WebSite);
         }
 
-        public override Configs.ITJSWebSiteBrowser WebSiteBrowser
+        public override ITJSWebSiteBrowser WebSiteBrowser
         {
             get { return tjsWSBrowser; }
         }

@@ -2,7 +2,6 @@
 
 using System;
 using JalsaLia.Util.Logging;
-using Legal.ToukiJouhouService.Core.WebDoc;
 using Legal.ToukiJouhouService.DataModel;
 using Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc;
 using System.Windows.Forms;

@@ -2,7 +2,6 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
 {
     using System;
     using System.Windows.Forms;
-    using Legal.ToukiJouhouService.Utilitys;
     using System.IO;
     using JalsaLia.Util.IO;
 

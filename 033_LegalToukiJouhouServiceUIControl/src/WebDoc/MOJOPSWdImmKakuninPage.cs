@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Collections.Specialized;
-using Legal.ToukiJouhouService.DataAccess.HTML.SingleSignOn;
 
 namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Legal.Common;
-using Legal.ToukiJouhouService.Document;
 
 namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
 {

@@ -6,11 +6,12 @@ using Legal.MS.IE.WinForms;
 using Legal.Util;
 using Legal.Util.ToukiJouhouService;
 using Legal.ToukiJouhouService.DataModel;
-using TJSNavigatorConfig = Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.TJSNavigatorConfig;
+using TJSNavigatorConfig = Legal.ToukiJouhouService.UI.Controls.TJSNavigator.TJSNavigatorConfig;
 using Legal.MS.IE.Cache;
 using JalsaLia.Util.IO;
 using System.IO;
 using System.Text.RegularExpressions;
+using Legal.ToukiJouhouService.UI.Controls.XmlParser;
 using System.Globalization;
 
 namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc

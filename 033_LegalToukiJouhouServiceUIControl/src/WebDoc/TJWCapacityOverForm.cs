@@ -1,6 +1,5 @@
 #region Imports
 
-using Legal.ToukiJouhouService.Core.WebDoc;
 using Legal.ToukiJouhouService.DataModel;
 using System.Windows.Forms;
 

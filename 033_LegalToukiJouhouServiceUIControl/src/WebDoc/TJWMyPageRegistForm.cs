@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Legal.ToukiJouhouService.UI.Web;
 
 namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
 {

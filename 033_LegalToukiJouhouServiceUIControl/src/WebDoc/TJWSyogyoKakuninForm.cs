@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Legal.ToukiJouhouService.UI.Web;
 
 namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
 {

@@ -1,6 +1,7 @@
 using System;
 using Legal.ToukiJouhouService.DataModel;
 using System.Text.RegularExpressions;
+using Legal.ToukiJouhouService.UI.Controls.XmlParser;
 
 namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator
 {
