@@ -160,7 +160,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
             get { return tjsWSBrowser; }
         }
 
-        public override Controls.ITJSHyoujiBrowser TJSContentsBrowser
+        public override ITJSHyoujiBrowser TJSContentsBrowser
         {
             // Reading this property creates the viewer if it does not exist.
             get { return ValidateApWindowBrowser(); }

@@ -40,7 +40,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
             bool isNavigating = false;
             try
             {
-                isNavigating = ((TJSNVBag)ctx.KeyInfoBag).GetValue("navigating").ToBool();
+                isNavigating = CastUtility.ToBool(((TJSNVBag)ctx.KeyInfoBag).GetValue("navigating"));
             }
             catch { }
             return isNavigating;
@@ -85,7 +85,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                                 // In random-change mode during navigation, the next password from
                                 // history is tried automatically, unless it was tried already;
                                 // this keeps automatic retries from looping.
-                                if (ToukiJouhouSafe.LoadPasswordConfig().Mode == PasswordChangeMode.RandomChange
+                                if (ToukiJouhouSafe.LoadPasswordConfig().Mode == PasswordChangeMode.AutoChange
                                     && IsNavigating(ctx))
                                 {
                                     ToukijouhouPassword nowpassword = null;

@@ -20,7 +20,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.Crawler
         private string _remain = string.Empty;
         private ITJSWebDoc _curDoc;
 
-        private FENROBEXSyozaiPageNavigatorState _state = FENROBEXSyozaiPageNavigatorState.BeforeNavigation;
+        private FENROBEXSyozaiPageNavigatorState _state = FENROBEXSyozaiPageNavigatorState.Init;
         private bool _isKakuninGamen;
         private bool _isYamachiKouchiSentakuGamen;
 
@@ -92,7 +92,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.Crawler
                         else
                         {
                             ITJWebDocFudousanSyozaiSentaku sendoc = (ITJWebDocFudousanSyozaiSentaku)this.CurrentWebDoc;
-                            bool isSentakuModoru = sendoc.SentakuMode;
+                            TJWdSyozaiSentakuMode isSentakuModoru = sendoc.SentakuMode;
                             TJSWdSyozaiLinkItem[] items = sendoc.GetLinkItems();
                             bool canSyuryou = sendoc.CanSentakuSyuuryou();
                             if (items != null && items.Length > 0)
