@@ -3,6 +3,8 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
+using Legal.ToukiJouhouService.DataModel;
+using Legal.ToukiJouhouService.UI.Controls.TJSNavigator;
 using Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms;
 using Xunit;
 
@@ -50,29 +52,42 @@ namespace Legal.Tests.TJSNavigator
             }
         }
 
-        [Fact]
-        public async Task LogoutReplaysTheCachedFormAndDropsTheCache()
+        /// <summary>
+        /// Serves one request on 127.0.0.1 and hands back its method, content type, body and cookie.
+        /// </summary>
+        private static Task<string[]> ServeOnce(HttpListener listener)
+        {
+            return Task.Run(() =>
+            {
+                HttpListenerContext ctx = listener.GetContext();
+                string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+                string[] got = { ctx.Request.HttpMethod, ctx.Request.ContentType, body, ctx.Request.Headers["Cookie"] };
+                ctx.Response.StatusCode = 200;
+                ctx.Response.Close();
+                return got;
+            });
+        }
+
+        private static HttpListener StartListener(out string url)
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            string url = "http://127.0.0.1:" + port + "/logout-confirm";
+            url = "http://127.0.0.1:" + port + "/logout-confirm";
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            return listener;
+        }
 
-            using (HttpListener listener = new HttpListener())
+        [Fact]
+        public async Task LogoutReplaysTheCachedFormAndDropsTheCache()
+        {
+            string url;
+            using (HttpListener listener = StartListener(out url))
             {
-                listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-                listener.Start();
-                Task<string[]> served = Task.Run(() =>
-                {
-                    HttpListenerContext ctx = listener.GetContext();
-                    string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
-                    string[] got = { ctx.Request.HttpMethod, ctx.Request.ContentType, body, ctx.Request.Headers["Cookie"] };
-                    ctx.Response.StatusCode = 200;
-                    ctx.Response.Close();
-                    return got;
-                });
-
+                Task<string[]> served = ServeOnce(listener);
                 File.WriteAllText(LogoutCachePath(), CacheXml(url));
                 Assert.True(LogoutCache.ExistCache());
                 LogoutCache cache = LogoutCache.Load();
@@ -88,6 +103,41 @@ namespace Legal.Tests.TJSNavigator
                 Assert.Contains("lang=ja", req[3]);
                 Assert.False(LogoutCache.ExistCache());
                 Assert.Null(LogoutCache.Load());
+            }
+        }
+
+        /// <summary>
+        /// The real-estate navigator as its window hosts it: a request runs with its own download
+        /// file, and closing the engine logs out of the site with the cached form.
+        /// </summary>
+        [Fact]
+        public async Task NavigatorEngineRunsARequestAndLogsOutOnTerminate()
+        {
+            string url;
+            using (HttpListener listener = StartListener(out url))
+            using (TJSFudousanNavigatorControl control = new TJSFudousanNavigatorControl())
+            {
+                ITJSFudousanNavigatorEngine engine = control.Engine;
+                engine.Init();
+                Assert.Equal(TJSNavigationFinishReason.NoInit, engine.NavigationFinishReason);
+
+                string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+                engine.DownloadContentsDirectory = dir;
+                engine.NavigationStartUrl = "about:blank";
+                TJSSeikyuuCtx ctx = new TJSSeikyuuCtx();
+                ctx.SeikyuuID = "R1";
+                ctx.FudousanJikou = new TJSFudousanSeikyuuJikou();
+                ctx.FudousanJikou.SyozaiCtx.SyozaiText = "東京都千代田区一番町";
+                engine.Navigate(ctx);
+                Assert.Equal(TJSNavigationFinishReason.InNavigation, engine.NavigationFinishReason);
+                Assert.Equal(Path.Combine(dir, "R1.pdf"), engine.DownloadedContentsFilePath);
+
+                Task<string[]> served = ServeOnce(listener);
+                File.WriteAllText(LogoutCachePath(), CacheXml(url));
+                engine.Terminate();
+                Assert.Same(served, await Task.WhenAny(served, Task.Delay(10000)));
+                Assert.Equal("teikyoToken=T1&k=a&k=b", (await served)[2]);
+                Assert.False(LogoutCache.ExistCache());
             }
         }
     }
