@@ -72,6 +72,23 @@ namespace Legal.Tests.TJSNavigator
         }
 
         [Fact]
+        public void GlyphImagesAndPrivateUseCharactersMatchTheirPlainForms()
+        {
+            // A character the site draws as an image is read from the image's file name.
+            SyozaiResolver r = Resolver("大阪府茨木市駅前");
+            r.GetPrefectureName();
+            TJSWdSyozaiLinkItem[] cities = { Link("271", "<img src=\"/gaiji/0000B0F101.jpg\" alt=\"\">木市"), Link("272", "高槻市") };
+            Assert.Equal(cities[0].HRef, r.GetSyozaiSentakuHref(cities, TJWdSyozaiSentakuMode.City, false));
+            Assert.Equal("駅前", r.RemainValue);
+
+            // A private-use glyph typed in the location text matches the site's plain character.
+            SyozaiResolver g = Resolver("兵庫県\uE363屋市");
+            g.GetPrefectureName();
+            TJSWdSyozaiLinkItem[] hyogo = { Link("281", "芦屋市"), Link("282", "西宮市") };
+            Assert.Equal(hyogo[0].HRef, g.GetSyozaiSentakuHref(hyogo, TJWdSyozaiSentakuMode.City, false));
+        }
+
+        [Fact]
         public void ParcelCodeMatchesByLinkCodeAndZerosEndTheSelection()
         {
             SyozaiResolver r = Resolver(null, "13101001000");
