@@ -82,8 +82,9 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
         }
 
         /// <summary>
-        /// The page has downloaded the informer file: it is copied to DownloadedContentsFilePath
-        /// and the navigation ends. The caller deletes its file afterwards.
+        /// The page has downloaded the informer file: it is kept as DownloadedContentsFilePath and
+        /// as the informer file handed to the host (which deletes the former), and the navigation
+        /// ends. The caller deletes its own file afterwards.
         /// </summary>
         public void InformerDownloadCompleted(string file)
         {
@@ -95,7 +96,10 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
                 if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir))
                     Directory.CreateDirectory(dir);
                 File.Copy(file, this.DownloadedContentsFilePath, true);
-                this._informerFilePath = this.DownloadedContentsFilePath;
+                string informer = Path.Combine(Path.GetTempPath(),
+                    string.Format("informerf{0:yyyyMMddHHmmss}.tmp", DateTime.Now));
+                File.Copy(file, informer, true);
+                this._informerFilePath = informer;
             }
             catch (Exception ee)
             {
