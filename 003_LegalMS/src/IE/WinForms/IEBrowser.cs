@@ -1,14 +1,17 @@
-// Stand-in for the Internet Explorer browser control: the embedded IE host is not here, so this is
-// a plain WebBrowser whose new-window request and teardown are raised as NewWindow2x and Quit.
 using System;
-using System.ComponentModel;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace Legal.MS.IE.WinForms
 {
+    /// <summary>
+    /// A WebBrowser that passes on IE's NewWindow2 (the caller can hand over the browser that shows
+    /// the new window) and raises Quit when a page closes its window.
+    /// </summary>
     public class IEBrowser : WebBrowser
     {
-        private bool _quitRaised;
+        private AxHost.ConnectionPointCookie _cookie;
+        private WebBrowserEventSink _sink;
 
         public IEBrowser()
             : base()
@@ -27,21 +30,31 @@ namespace Legal.MS.IE.WinForms
 
         public event EventHandler Quit;
 
-        /// <summary>
-        /// A new window that a handler takes over (IDispatchObject set) or cancels is not opened
-        /// as a separate IE window.
-        /// </summary>
-        protected override void OnNewWindow(CancelEventArgs e)
+        protected override void CreateSink()
         {
-            base.OnNewWindow(e);
+            base.CreateSink();
+            if (this.ActiveXInstance != null)
+            {
+                this._sink = new WebBrowserEventSink(this);
+                this._cookie = new AxHost.ConnectionPointCookie(this.ActiveXInstance, this._sink, typeof(DWebBrowserEvents2));
+            }
+        }
+
+        protected override void DetachSink()
+        {
+            if (this._cookie != null)
+            {
+                this._cookie.Disconnect();
+                this._cookie = null;
+            }
+            base.DetachSink();
+        }
+
+        protected virtual void OnNewWindow2x(NewWindow2xEventArgs e)
+        {
             EventHandler<NewWindow2xEventArgs> handler = this.NewWindow2x;
             if (handler != null)
-            {
-                NewWindow2xEventArgs args = new NewWindow2xEventArgs();
-                handler(this, args);
-                if (args.Cancel || args.IDispatchObject != null)
-                    e.Cancel = true;
-            }
+                handler(this, e);
         }
 
         protected virtual void OnQuit(EventArgs e)
@@ -51,14 +64,46 @@ namespace Legal.MS.IE.WinForms
                 handler(this, e);
         }
 
-        protected override void Dispose(bool disposing)
+        /// <summary>
+        /// IE's browser events, only those used here (by DISPID).
+        /// </summary>
+        [ComImport, Guid("34A715A0-6587-11D0-924A-0020AFC7AC4D"),
+        InterfaceType(ComInterfaceType.InterfaceIsIDispatch), TypeLibType(TypeLibTypeFlags.FHidden)]
+        public interface DWebBrowserEvents2
         {
-            if (disposing && !this._quitRaised)
+            [DispId(251)]
+            void NewWindow2([In, Out, MarshalAs(UnmanagedType.IDispatch)] ref object ppDisp, [In, Out] ref bool Cancel);
+
+            [DispId(263)]
+            void WindowClosing([In] bool IsChildWindow, [In, Out] ref bool Cancel);
+        }
+
+        [ClassInterface(ClassInterfaceType.None)]
+        private class WebBrowserEventSink : StandardOleMarshalObject, DWebBrowserEvents2
+        {
+            private readonly IEBrowser _browser;
+
+            public WebBrowserEventSink(IEBrowser browser)
             {
-                this._quitRaised = true;
-                OnQuit(EventArgs.Empty);
+                this._browser = browser;
             }
-            base.Dispose(disposing);
+
+            public void NewWindow2(ref object ppDisp, ref bool Cancel)
+            {
+                NewWindow2xEventArgs e = new NewWindow2xEventArgs();
+                e.IDispatchObject = ppDisp;
+                e.Cancel = Cancel;
+                this._browser.OnNewWindow2x(e);
+                ppDisp = e.IDispatchObject;
+                Cancel = e.Cancel;
+            }
+
+            public void WindowClosing(bool IsChildWindow, ref bool Cancel)
+            {
+                // The host decides what to do with the closed browser (its Quit handler disposes it).
+                Cancel = true;
+                this._browser.OnQuit(EventArgs.Empty);
+            }
         }
     }
 }
