@@ -152,6 +152,7 @@ namespace Legal.FENROBEX.Tokinet.DataModel {
         IndexRDF,
         Shinseisho,
         ShinseishoStylesheet,
+        AttachmentTop = 10,
         AttachmentAnnex = 11,
         AttachmentOffdoc = 12,
         AttachmentExfont = 13,

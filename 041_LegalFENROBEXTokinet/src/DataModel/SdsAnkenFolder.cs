@@ -1,5 +1,5 @@
 using System.IO;
-using TokinetResources;
+using static Legal.FENROBEX.Tokinet.DataModel.TokinetResources;
 using JalsaLia.Util.IO;
 using JalsaLia.Util.Zip;
 namespace Legal.FENROBEX.Tokinet.DataModel

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Legal.FENROBEX.Tokinet.DataModel.Rule;
 using System.Xml.Linq;
 using JalsaLia.Util.Logging;
-using Legal.FENROBEX.Tokinet.TetsuzukiInfo;
 
 namespace Legal.FENROBEX.Tokinet.DataModel
 {

@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using JalsaLia.Util.IO;
 using System.IO;
-using TokinetResources;
+using static Legal.FENROBEX.Tokinet.DataModel.TokinetResources;
 using JalsaLia.Util;
 using JalsaLia.Util.Zip;
 
-using Legal.FENROBEX.Tokinet.TetsuzukiInfo;
 namespace Legal.FENROBEX.Tokinet.DataModel
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using Legal.FENROBEX.Tokinet.VO;
 
 namespace Legal.FENROBEX.Tokinet.WSClient
 {

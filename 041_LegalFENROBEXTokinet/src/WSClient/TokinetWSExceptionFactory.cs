@@ -2,7 +2,6 @@ using System.Net;
 using System.ServiceModel;
 using System.ServiceModel.Security;
 
-using Legal.FENROBEX.Tokinet.VO;
 
 namespace Legal.FENROBEX.Tokinet.WSClient
 {

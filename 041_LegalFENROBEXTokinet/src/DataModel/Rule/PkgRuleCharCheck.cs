@@ -16,10 +16,10 @@ namespace Legal.FENROBEX.Tokinet.DataModel.Rule
             }
             
             //登記の場合は、文字制限を緩くするため
-            var tet = FENROBEX.Tokinet.TetsuzukiInfo.DaihyoTetsuzukiInfo.Get(ctx.ShinseiFolder.TetsuzukiID);
-            // Registration procedures (GyomuKubun.Tokyo) get a looser character rule, so the same
+            var tet = DaihyoTetsuzukiInfo.Get(ctx.ShinseiFolder.TetsuzukiID);
+            // Registration procedures (ShinseiGyomuKubun.Fudosan) get a looser character rule, so the same
             // text can pass for one procedure and fail for another.
-            bool isTokyo = (tet.GyomuKubun == GyomuKubun.Tokyo);
+            bool isTokyo = (tet.GyomuKubun == ShinseiGyomuKubun.Fudosan);
 
             // The form XML is checked first; when it fails, attachment names are not checked at
             // all, so only one message is ever returned.

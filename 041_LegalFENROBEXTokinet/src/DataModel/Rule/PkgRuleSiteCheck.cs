@@ -1,6 +1,5 @@
 using JalsaLia.Util.Xml;
 using JalsaLia.Util.Logging;
-using Legal.FENROBEX.Tokinet.TetsuzukiInfo;
 
 namespace Legal.FENROBEX.Tokinet.DataModel.Rule
 {

@@ -327,7 +327,7 @@ namespace Legal.FENROBEX.Tokinet.WSClient.Extension
                 throw new ArgumentNullException("request");
             }
 
-            if (request.State != SubmitAnkenRequest.StateType.BeforeSubmit)
+            if (request.State != SubmitAnkenRequest.StateType.Ready)
             {
                 throw new ArgumentException("既に送信中もしくは送信済みの案件は登録できません");
             }

@@ -11,7 +11,6 @@ namespace Legal.FENROBEX.Tokinet.WSClient.Extension
 	using JalsaLia.Util.Logging;
 	using JalsaLia.Util;
 
-	using Legal.FENROBEX.Tokinet.WSRef;
 
 	/// <summary>
 	/// Undocumented class

@@ -7,7 +7,6 @@ namespace Legal.FENROBEX.Tokinet.WSClient.Extension
 
 
 	using Legal.FENROBEX.Tokinet.DataModel;
-	using Legal.FENROBEX.Tokinet.WSRef;
 
 	using JalsaLia.Util;
 	using JalsaLia.Util.Logging;

@@ -112,7 +112,7 @@ namespace Legal.FENROBEX.Tokinet.WSClient.Extension
                 if (!TokinetDemoSetting.ExistTokinetDemoSetting())
                 {
                     ISdsKanriJoho joho = folder.ShinseiFolder.IndexRdf.KanriJoho;
-                    String TemplateVersion = TokinetResources.Resources.YoshikiManager.GetLatestYoshikiByTetsuzukiID(joho.TetsuzukiID);
+                    String TemplateVersion = TokinetResources.Resources.YoshikiManager.GetLatestTemplateVersionByTetsuzukiID(joho.TetsuzukiID);
 
                     // インデックス管理情報の様式バージョンが最新でない場合は送信できない               
 
@@ -522,72 +522,6 @@ namespace Legal.FENROBEX.Tokinet.WSClient.Extension
         {
             get { return _renkenBreak; }
             set { _renkenBreak = value; }
-        }
-
-        /// <summary>
-        /// Minimal check result used to add a fault to the package check context.
-        /// </summary>
-        private class PkgCheckItemResultBase : IPkgCheckItemResult
-        {
-            private string _tagName;
-
-            public PkgCheckItemResultBase(string tagName)
-            {
-                _tagName = tagName;
-            }
-
-            #region IPkgCheckItemResult メンバ
-
-            public string TagName
-            {
-                get { return _tagName; }
-            }
-
-            private PkgCheckItemResultStatus _resStatus;
-            public PkgCheckItemResultStatus ResultStatus
-            {
-                get { return _resStatus; }
-                set { _resStatus = value; }
-            }
-
-            public virtual string JpName
-            {
-                get { return SdsPackageRuleConstants.GetJpName(this.TagName); }
-            }
-
-            private string _msg = string.Empty;
-            public string Message
-            {
-                get { return _msg; }
-                set { _msg = value; }
-            }
-
-            #endregion IPkgCheckItemResult メンバ
-        }
-
-        private class PkgCheckFault : PkgCheckItemResultBase
-        {
-            private Exception _ex;
-
-            public PkgCheckFault(string tagName, Exception ex)
-                : base(tagName)
-            {
-                _ex = ex;
-                this.ResultStatus = PkgCheckItemResultStatus.Fail;
-            }
-            //0003355 ブロックチェックエラーメッセージ対応
-            public PkgCheckFault(string tagName, string message)
-                : base(tagName)
-            {
-                // This overload has no exception, so OccurredException stays null.
-                this.ResultStatus = PkgCheckItemResultStatus.Fail;
-                this.Message = message;
-            }
-
-            public Exception OccurredException
-            {
-                get { return _ex; }
-            }
         }
 
         /// <summary>
