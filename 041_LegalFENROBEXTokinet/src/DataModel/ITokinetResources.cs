@@ -31,6 +31,7 @@ namespace Legal.FENROBEX.Tokinet.DataModel {
         Zumen,
         ShogyoOtsugo,
         Kyoutaku,
+        HoteiSozokuJohoBango, // 法定相続情報番号
     }
 
     public interface ISiteDataRecord {
@@ -86,6 +87,7 @@ namespace Legal.FENROBEX.Tokinet.DataModel {
         Kosho = 4,
         Kyoutaku = 5,
         SKouken = 6,
+        Sozoku = 7, // 相続登記
     }
 
 

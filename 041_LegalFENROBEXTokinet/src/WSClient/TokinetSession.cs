@@ -10,7 +10,7 @@ namespace Legal.FENROBEX.Tokinet.WSClient
 {
     /// <summary>
     /// 登記・供託オンライン申請システムの Web サービスへの接続。1 ユーザ・1 接続先ごとに作り、使い終わったら Dispose する。
-    /// SOAP 1.1 (XmlSerializer) を HTTP(S) で送り、ユーザ名とパスワードは WS-Security の UsernameToken で渡す。
+    /// SOAP 1.1 (XmlSerializer) を HTTP(S) で送り、ユーザ名とパスワードは WS-Security の UsernameToken ヘッダで渡す。
     /// サーバの Cookie(セッション)は同じサービスの呼び出しの間で引き継ぐ。
     /// </summary>
     public class TokinetSession : IDisposable
@@ -64,22 +64,15 @@ namespace Legal.FENROBEX.Tokinet.WSClient
         #region 接続
         internal Binding CreateBinding()
         {
-            bool https = _endPoint.IsHttps();
-            var security = SecurityBindingElement.CreateUserNameOverTransportBindingElement();
-            security.IncludeTimestamp = false;
-            security.AllowInsecureTransport = !https;
-            security.EnableUnsecuredResponse = true;
-            security.MessageSecurityVersion = System.ServiceModel.MessageSecurityVersion.WSSecurity10WSTrustFebruary2005WSSecureConversationFebruary2005WSSecurityPolicy11BasicSecurityProfile10;
-
             var encoding = new TextMessageEncodingBindingElement(MessageVersion.Soap11, System.Text.Encoding.UTF8);
             encoding.ReaderQuotas = System.Xml.XmlDictionaryReaderQuotas.Max;
 
-            HttpTransportBindingElement transport = https ? new HttpsTransportBindingElement() : new HttpTransportBindingElement();
+            HttpTransportBindingElement transport = _endPoint.IsHttps() ? new HttpsTransportBindingElement() : new HttpTransportBindingElement();
             transport.AllowCookies = true;
             transport.MaxReceivedMessageSize = MAX_MESSAGE_SIZE;
             transport.MaxBufferPoolSize = MAX_MESSAGE_SIZE;
 
-            var binding = new CustomBinding(security, encoding, transport);
+            var binding = new CustomBinding(encoding, transport);
             binding.SendTimeout = TimeSpan.FromMinutes(10);
             binding.ReceiveTimeout = TimeSpan.FromMinutes(10);
             return binding;
@@ -93,8 +86,7 @@ namespace Legal.FENROBEX.Tokinet.WSClient
             {
                 var address = new EndpointAddress(_endPoint.GetEndPointUrl(serviceType));
                 T c = factory(this.CreateBinding(), address);
-                c.ClientCredentials.UserName.UserName = _userName;
-                c.ClientCredentials.UserName.Password = _password;
+                c.Endpoint.EndpointBehaviors.Add(new UserNameTokenEndpointBehavior(_userName, _password));
                 c.Endpoint.EndpointBehaviors.Add(new HttpUserAgentEndpointBehavior(USER_AGENT));
                 _clients.Add(c);
                 client = c;
@@ -134,6 +126,12 @@ namespace Legal.FENROBEX.Tokinet.WSClient
             }
             catch (FaultException fex)
             {
+                // WS-Security の認証失敗のフォールトは認証エラーとして扱う
+                var sub = fex.Code != null ? fex.Code.SubCode : null;
+                if (sub != null && (sub.Name == "FailedAuthentication" || sub.Name == "InvalidSecurityToken" || sub.Name == "InvalidSecurity"))
+                {
+                    TokinetWSExceptionFactory.HandleCommunicationException(new System.ServiceModel.Security.MessageSecurityException(fex.Message, fex), _userName);
+                }
                 throw new Exception(fex.Message, fex);
             }
             catch (CommunicationException cex)

@@ -22,15 +22,15 @@ namespace Legal.G2Bridge.Tokinet.DataModel.Site
             var info = DaihyoTetsuzukiInfo.Get(tetsuzukiId);
             switch (info.GyomuKubun)
             {
-                case ShinseiGyomuKubun.不動産登記:
-                    return GetSiteSetByKubun(TokishoSiteSetKubun.不動産登記);
-                case ShinseiGyomuKubun.商業登記:
+                case ShinseiGyomuKubun.Fudosan:
+                    return GetSiteSetByKubun(TokishoSiteSetKubun.Fudosan);
+                case ShinseiGyomuKubun.Shogyo:
                     if (info.IsOtsugo)
-                        return GetSiteSetByKubun(TokishoSiteSetKubun.商業登記乙号);
-                    return GetSiteSetByKubun(TokishoSiteSetKubun.商業登記);
+                        return GetSiteSetByKubun(TokishoSiteSetKubun.ShogyoOtsugo);
+                    return GetSiteSetByKubun(TokishoSiteSetKubun.Shogyo);
 
-                case ShinseiGyomuKubun.相続登記:  //相続登記
-                    return GetSiteSetByKubun(TokishoSiteSetKubun.法定相続情報番号);
+                case ShinseiGyomuKubun.Sozoku:  //相続登記
+                    return GetSiteSetByKubun(TokishoSiteSetKubun.HoteiSozokuJohoBango);
 
                 default:
                     throw new Exception("手続きに対応する登記所情報はありません");
