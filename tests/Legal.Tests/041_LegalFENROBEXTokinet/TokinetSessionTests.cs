@@ -12,43 +12,48 @@ using Xunit;
 namespace Legal.Tests.FENROBEXTokinet
 {
     /// <summary>
-    /// A one-request SOAP server on this machine at the test server's URL from the settings (code 12).
-    /// It records the request and answers with the given body inside a SOAP 1.1 envelope.
+    /// A SOAP server on this machine at the test server's URL from the settings (code 12).
+    /// It records the last request and answers each with the given body inside a SOAP 1.1 envelope.
     /// </summary>
-    internal sealed class OneShotSoapServer : IDisposable
+    internal sealed class TestSoapServer : IDisposable
     {
         readonly HttpListener _listener = new HttpListener();
         readonly Task _task;
         public string RequestBody;
         public string UserAgent;
 
-        public OneShotSoapServer(string url, string responseBody, int status = 200)
+        public TestSoapServer(string url, string responseBody, int status = 200)
         {
             _listener.Prefixes.Add(url.TrimEnd('/') + "/");
             _listener.Start();
             _task = Task.Run(() =>
             {
-                var ctx = _listener.GetContext();
-                using (var r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) RequestBody = r.ReadToEnd();
-                UserAgent = ctx.Request.UserAgent;
-                ctx.Response.StatusCode = status;
-                ctx.Response.ContentType = "text/xml; charset=utf-8";
-                byte[] b = Encoding.UTF8.GetBytes(
-                    "<?xml version=\"1.0\" encoding=\"UTF-8\"?><S:Envelope xmlns:S=\"http://schemas.xmlsoap.org/soap/envelope/\"><S:Body>"
-                    + responseBody + "</S:Body></S:Envelope>");
-                ctx.Response.ContentLength64 = b.Length;
-                ctx.Response.OutputStream.Write(b, 0, b.Length);
-                ctx.Response.Close();
+                while (true)
+                {
+                    HttpListenerContext ctx;
+                    try { ctx = _listener.GetContext(); } catch { return; }
+                    using (var r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) RequestBody = r.ReadToEnd();
+                    UserAgent = ctx.Request.UserAgent;
+                    ctx.Response.StatusCode = status;
+                    ctx.Response.ContentType = "text/xml; charset=utf-8";
+                    byte[] b = Encoding.UTF8.GetBytes(
+                        "<?xml version=\"1.0\" encoding=\"UTF-8\"?><S:Envelope xmlns:S=\"http://schemas.xmlsoap.org/soap/envelope/\"><S:Body>"
+                        + responseBody + "</S:Body></S:Envelope>");
+                    ctx.Response.ContentLength64 = b.Length;
+                    ctx.Response.OutputStream.Write(b, 0, b.Length);
+                    ctx.Response.Close();
+                }
             });
         }
 
         public void Dispose()
         {
-            try { _task.Wait(TimeSpan.FromSeconds(5)); } catch { }
             _listener.Close();
+            try { _task.Wait(TimeSpan.FromSeconds(5)); } catch { }
         }
     }
 
+    [Collection("Tokinet test server")]
     public class TokinetSessionTests
     {
         [Fact]
@@ -59,7 +64,7 @@ namespace Legal.Tests.FENROBEXTokinet
                 "<ns2:encryptNofuJohoResponse xmlns:ns2=\"http://ws.reception.tokinet.fenrobex.go.jp/\"><return>" +
                 "<encryptedNofuJokyo>0101ABC</encryptedNofuJokyo><nofuJokyo>1</nofuJokyo><nofuNichiji>2026-01-02T03:04:05</nofuNichiji>" +
                 "</return></ns2:encryptNofuJohoResponse>";
-            using (var server = new OneShotSoapServer(ep.GetEndPointUrl(WsTokinetServiceType.ShinseiKyotsuService), resp))
+            using (var server = new TestSoapServer(ep.GetEndPointUrl(WsTokinetServiceType.ShinseiKyotsuService), resp))
             {
                 TokinetEncryptedNofuJoho result;
                 using (var session = TokinetSession.Create(ep, "user01", "secret"))
