@@ -127,8 +127,7 @@ namespace Legal.FENROBEX.Tokinet.WSClient
             catch (FaultException fex)
             {
                 // WS-Security の認証失敗のフォールトは認証エラーとして扱う
-                var sub = fex.Code != null ? fex.Code.SubCode : null;
-                if (sub != null && (sub.Name == "FailedAuthentication" || sub.Name == "InvalidSecurityToken" || sub.Name == "InvalidSecurity"))
+                if (IsSecurityFault(fex.Code) || (fex.Code != null && IsSecurityFault(fex.Code.SubCode)))
                 {
                     TokinetWSExceptionFactory.HandleCommunicationException(new System.ServiceModel.Security.MessageSecurityException(fex.Message, fex), _userName);
                 }
@@ -143,6 +142,12 @@ namespace Legal.FENROBEX.Tokinet.WSClient
             {
                 throw new TokinetWSServiceUnavailableException("通信がタイムアウトしました。", _userName, tex);
             }
+        }
+
+        private static bool IsSecurityFault(FaultCode code)
+        {
+            return code != null && code.Namespace == UserNameTokenEndpointBehavior.WSSE_NS
+                && (code.Name == "FailedAuthentication" || code.Name == "InvalidSecurityToken" || code.Name == "InvalidSecurity");
         }
 
         private static DateTime? Spec(DateTime value, bool specified)

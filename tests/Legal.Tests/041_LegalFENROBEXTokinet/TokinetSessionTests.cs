@@ -13,7 +13,7 @@ namespace Legal.Tests.FENROBEXTokinet
 {
     /// <summary>
     /// A SOAP server on this machine at the test server's URL from the settings (code 12).
-    /// It records the last request and answers each with the given body inside a SOAP 1.1 envelope.
+    /// It records the last request and answers each with the given body inside a SOAP 1.1 envelope
     /// </summary>
     internal sealed class TestSoapServer : IDisposable
     {
@@ -86,6 +86,22 @@ namespace Legal.Tests.FENROBEXTokinet
                 Assert.Equal("user01", (string)req.Descendants(wsse + "Username").Single());
                 Assert.Equal("secret", (string)req.Descendants(wsse + "Password").Single());
                 Assert.Equal("pasoypmuutB31Gwf6", server.UserAgent);
+            }
+        }
+
+        [Fact]
+        public void A_refused_login_comes_back_as_an_authentication_error()
+        {
+            var ep = WsTokinetEndPoint.TestSite;
+            string url = ep.GetEndPointUrl(WsTokinetServiceType.ShinseiKyotsuService);
+            const string fault =
+                "<S:Fault xmlns:wsse=\"http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-secext-1.0.xsd\">" +
+                "<faultcode>wsse:FailedAuthentication</faultcode><faultstring>authentication failed</faultstring></S:Fault>";
+            using (new TestSoapServer(url, fault, 500))
+            using (var session = TokinetSession.Create(ep, "user01", "wrong"))
+            {
+                var ex = Assert.Throws<TokinetWSAuthException>(() => session.RetrieveShinseishaJoho());
+                Assert.Contains("user01", ex.Message);
             }
         }
     }
