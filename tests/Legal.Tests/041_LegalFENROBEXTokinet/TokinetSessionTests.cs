@@ -23,6 +23,14 @@ namespace Legal.Tests.FENROBEXTokinet
         public string UserAgent;
 
         public TestSoapServer(string url, string responseBody, int status = 200)
+            : this(url, request => responseBody, status)
+        {
+        }
+
+        /// <summary>
+        /// Answers each request with the body that respond makes from it.
+        /// </summary>
+        public TestSoapServer(string url, Func<string, string> respond, int status = 200)
         {
             _listener.Prefixes.Add(url.TrimEnd('/') + "/");
             _listener.Start();
@@ -34,6 +42,7 @@ namespace Legal.Tests.FENROBEXTokinet
                     try { ctx = _listener.GetContext(); } catch { return; }
                     using (var r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) RequestBody = r.ReadToEnd();
                     UserAgent = ctx.Request.UserAgent;
+                    string responseBody = respond(RequestBody);
                     ctx.Response.StatusCode = status;
                     ctx.Response.ContentType = "text/xml; charset=utf-8";
                     byte[] b = Encoding.UTF8.GetBytes(
