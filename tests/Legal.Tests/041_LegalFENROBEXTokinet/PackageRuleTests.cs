@@ -68,7 +68,7 @@ namespace Legal.Tests.FENROBEXTokinet
                 sb.AppendFormat("<添付書類属性情報><添付書類名称>添付</添付書類名称><添付書類ファイル名称>{0}</添付書類ファイル名称></添付書類属性情報>", f);
                 File.WriteAllBytes(Path.Combine(dir, f), new byte[] { 1, 2, 3 });
             }
-            sb.Append("</PackageResource></RDF>");
+            sb.Append("<署名情報/></PackageResource></RDF>");
             File.WriteAllText(Path.Combine(dir, "index.rdf"), sb.ToString(), new UTF8Encoding(false));
             File.WriteAllText(Path.Combine(dir, "shinsei.xml"),
                 "<?xml version=\"1.0\" encoding=\"UTF-8\"?><登記申請書><申請書情報>" + formText + "</申請書情報></登記申請書>", new UTF8Encoding(false));
@@ -144,6 +144,33 @@ namespace Legal.Tests.FENROBEXTokinet
             Assert.Null(rule.Correct);
 
             Assert.Throws<Exception>(() => SdsPackageRule.Open(ShinseiFolderMaker.Rule("<CharCheck/><CharCheck/>")));
+        }
+
+        [Fact]
+        public void Attachments_added_to_a_folder_are_registered_in_index_rdf_and_zipped_for_sending()
+        {
+            string dir = ShinseiFolderMaker.Make(FudosanKenri, "山田太郎");
+            string src = Path.Combine(Path.GetTempPath(), "p041-src-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(src, "OFF1"));
+            File.WriteAllText(Path.Combine(src, "ininjo.pdf"), "pdf");
+            File.WriteAllText(Path.Combine(src, "OFF1", "doc.xml"), "<doc/>");
+
+            var folder = SdsShinseiFolder.Open(dir);
+            folder.AddAnnexFile(Path.Combine(src, "ininjo.pdf"));
+            folder.AddOffDoc(Path.Combine(src, "OFF1"));
+            Assert.Throws<Exception>(() => folder.AddAnnexFile(Path.Combine(src, "ininjo.pdf")));
+
+            var reopened = SdsShinseiFolder.Open(dir);
+            var kinds = reopened.GetSubmitItems().Select(i => i.Shubetsu + ":" + i.RelPath + ":" + i.IsAttachment).ToArray();
+            Assert.Equal(new[] { "IndexRDF:index.rdf:False", "Shinseisho:shinsei.xml:False", "AttachmentAnnex:ininjo.pdf:True", "AttachmentOffdoc:OFF1:True" }, kinds);
+
+            string zip = Path.Combine(src, "Application.zip");
+            reopened.CreateSubmitZipFile(zip);
+            using (var z = System.IO.Compression.ZipFile.OpenRead(zip))
+            {
+                var names = z.Entries.Select(e => e.FullName.Replace('\\', '/')).Where(n => !n.EndsWith("/")).OrderBy(n => n, StringComparer.Ordinal).ToArray();
+                Assert.Equal(new[] { "OFF1/doc.xml", "index.rdf", "ininjo.pdf", "shinsei.xml" }, names);
+            }
         }
     }
 }
