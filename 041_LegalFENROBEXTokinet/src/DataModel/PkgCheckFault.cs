@@ -14,7 +14,6 @@ namespace Legal.FENROBEX.Tokinet.DataModel
         {
             _ex = ex;
             this.ResultStatus = PkgCheckItemResultStatus.Fail;
-            if (ex != null) this.Message = ex.Message;
         }
         //0003355 ブロックチェックエラーメッセージ対応
         public PkgCheckFault(string tagName, string message)

@@ -47,8 +47,7 @@ namespace Legal.FENROBEX.Tokinet.WSClient
         public static TokinetSession Create(WsTokinetEndPoint endPoint, string userName, string password)
         {
             if (endPoint == null) throw new ArgumentNullException("endPoint");
-            if (string.IsNullOrEmpty(userName)) throw new ArgumentNullException("userName");
-            return new TokinetSession(endPoint, userName, password ?? string.Empty);
+            return new TokinetSession(endPoint, userName ?? string.Empty, password ?? string.Empty);
         }
 
         public string UserName
