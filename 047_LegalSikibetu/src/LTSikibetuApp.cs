@@ -209,21 +209,21 @@ namespace Legal.Sikibetu
 	    /// </summary>
 	    public override void DoExec()
 	    {
-		    // Exit codes are Type11 = 0, Type20 = 1, Type21 = 2 and Unknown = 99, and any other
-		    // value leaves 0.
+		    // Exit codes are Humei (claim and rights-holder files) = 0, Old = 1, New = 2 and Error = 99,
+		    // and any other value leaves 0.
 		    SikibetuUtil.ShikibetsuVersionType ret = SikibetuUtil.CheckShikibetsuVersionType(_SessionPath);
 		    switch (ret)
 		    {
-          			case SikibetuUtil.ShikibetsuVersionType.Type11:
+          			case SikibetuUtil.ShikibetsuVersionType.Humei:
 				    _RetValue = 0;
 				    break;
-			    case SikibetuUtil.ShikibetsuVersionType.Type20:
+			    case SikibetuUtil.ShikibetsuVersionType.Old:
 				    _RetValue = 1;
 				    break;
-			    case SikibetuUtil.ShikibetsuVersionType.Type21:
+			    case SikibetuUtil.ShikibetsuVersionType.New:
 				    _RetValue = 2;
 				    break;
-			    case SikibetuUtil.ShikibetsuVersionType.Unknown:
+			    case SikibetuUtil.ShikibetsuVersionType.Error:
 				    _RetValue = 99;	//不明
 				    break;
 		    }

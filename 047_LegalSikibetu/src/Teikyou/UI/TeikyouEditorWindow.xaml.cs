@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using Legal.Sikibetu.Teikyou.BizLogic.Teikyou;
 using Legal.Sikibetu.Teikyou.UI.Main;
 using Legal.Sikibetu.Teikyou.UI.ToukiControl;
-using Legal.Sikibetu.Teikyou.Service;
 
 
 namespace Legal.Sikibetu.Teikyou.UI {

@@ -4,10 +4,7 @@ using System.Windows.Input;
 using JalsaLia.UI.Core.Util;
 using JalsaLia.Util;
 using Legal.Sikibetu.Util.Private;
-using Legal.Sikibetu.Teikyou.Enum;
-using Legal.Sinpu.Const;
 using System.IO;
-using Legal.LG2Bridge.Net;
 using path = System.IO.Path;
 
 namespace Legal.Sikibetu.Teikyou.VM {

@@ -3,12 +3,8 @@ using JalsaLia.UI.Core.Util;
 using System.Windows;
 using JalsaLia.Util;
 using Legal.Sikibetu.Teikyou.Model;
-using Legal.Pki;
-using Legal.Sinpu.Const;
 using Legal.Sikibetu.Util.Private;
-using Legal.Sikibetu.Teikyou.Enum;
 using System.IO;
-using Legal.LG2Bridge.Net;
 using path = System.IO.Path;
 using System.Security.Policy;
 

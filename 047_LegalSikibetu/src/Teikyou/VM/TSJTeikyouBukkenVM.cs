@@ -18,7 +18,6 @@ using Legal.Sikibetu.Teikyou.UI.KouOtuDialog;
 
 using Legal.ToukiJouhouBox;
 using Legal.ToukiJouhouBox.Bukken;
-using Legal.ToukiJouhouBox.UI.KouOtuTool;
 using Legal.Sikibetu.Util.Private;
 
 using System.IO;

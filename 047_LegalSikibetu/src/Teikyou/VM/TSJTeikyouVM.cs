@@ -939,10 +939,10 @@ namespace Legal.Sikibetu.Teikyou.VM
             // cancelling box selection, ends it with nothing selected.
             while (true)
             {
-                Next.QUABEVIK.Box.BoxSelect.BoxSelectDialog BoxSentakuDialog = new Next.QUABEVIK.Box.BoxSelect.BoxSelectDialog();
-                Next.QUABEVIK.Box.BoxSelect.BoxSelectVM viewModel;
-                viewModel = new Next.QUABEVIK.Box.BoxSelect.BoxSelectVM();
-                viewModel.ToukiKubun = Next.QUABEVIK.Box.BoxSelect.BoxSelectVM.ToukiKubunValue.登記識別情報ツール;
+                JalsaLia.QUABEVIK.Box.BoxSelect.BoxSelectDialog BoxSentakuDialog = new JalsaLia.QUABEVIK.Box.BoxSelect.BoxSelectDialog();
+                JalsaLia.QUABEVIK.Box.BoxSelect.BoxSelectVM viewModel;
+                viewModel = new JalsaLia.QUABEVIK.Box.BoxSelect.BoxSelectVM();
+                viewModel.ToukiKubun = JalsaLia.QUABEVIK.Box.BoxSelect.BoxSelectVM.ToukiKubunValue.登記識別情報ツール;
                 BoxSentakuDialog.DataContext = viewModel;
 
                 bool? ret = BoxSentakuDialog.ShowDialog();
@@ -952,11 +952,11 @@ namespace Legal.Sikibetu.Teikyou.VM
                     break;
                 }
 
-                Next.QUABEVIK.Box.BoxSelect.IBoxSummary boxsummary= viewModel.SelectedItem;
+                JalsaLia.QUABEVIK.Box.BoxSelect.IBoxSummary boxsummary= viewModel.SelectedItem;
 
 
                 wkitem = this.ShowOlAnkenList(boxsummary.BoxNo, viewModel);
-                if (wkitem is Next.QUABEVIK.Box.OlAnkenSelect.IBoxSummary)
+                if (wkitem is JalsaLia.QUABEVIK.Box.OlAnkenSelect.IBoxSummary)
                 {
                     break;
                 }
@@ -970,7 +970,7 @@ namespace Legal.Sikibetu.Teikyou.VM
 
             if (wkitem != null)
             {
-                Next.QUABEVIK.Box.OlAnkenSelect.IBoxSummary summary = wkitem as Next.QUABEVIK.Box.OlAnkenSelect.IBoxSummary;
+                JalsaLia.QUABEVIK.Box.OlAnkenSelect.IBoxSummary summary = wkitem as JalsaLia.QUABEVIK.Box.OlAnkenSelect.IBoxSummary;
                 if (summary != null)
                 {
                     //非同期リクエスト番号(=OL案件番号)
@@ -1135,15 +1135,15 @@ namespace Legal.Sikibetu.Teikyou.VM
         private object ShowOlAnkenList(int boxID,BoxSelectVM vm)
         {
 
-            Next.QUABEVIK.Box.OlAnkenSelect.AnkenSelectVMCtx ctx = new Next.QUABEVIK.Box.OlAnkenSelect.AnkenSelectVMCtx();
+            JalsaLia.QUABEVIK.Box.OlAnkenSelect.AnkenSelectVMCtx ctx = new JalsaLia.QUABEVIK.Box.OlAnkenSelect.AnkenSelectVMCtx();
             ctx.EnableBoxSelect = true;
             ctx.BoxNo = boxID;
 
             ctx.StartDate = vm.SelectDate.StartDate;
             ctx.EndDate = vm.SelectDate.EndDate;
             ctx.KobunshoTuchi = true;
-            Next.QUABEVIK.Box.OlAnkenSelect.AnkenSelectDialog dialog = new Next.QUABEVIK.Box.OlAnkenSelect.AnkenSelectDialog();
-            Next.QUABEVIK.Box.OlAnkenSelect.AnkenSelectVM ankenSelectVM = new Next.QUABEVIK.Box.OlAnkenSelect.AnkenSelectVM(ctx);
+            JalsaLia.QUABEVIK.Box.OlAnkenSelect.AnkenSelectDialog dialog = new JalsaLia.QUABEVIK.Box.OlAnkenSelect.AnkenSelectDialog();
+            JalsaLia.QUABEVIK.Box.OlAnkenSelect.AnkenSelectVM ankenSelectVM = new JalsaLia.QUABEVIK.Box.OlAnkenSelect.AnkenSelectVM(ctx);
             dialog.DataContext = ankenSelectVM; 
             bool? ret = dialog.ShowDialog();
 

@@ -85,14 +85,14 @@ namespace Legal.Sikibetu.Util.Private {
                         errmsg += "　受付番号が未入力です。\n";
                         ret = false;
                     } else {
-                        if (!SikibetuUtil.CheckStringValue(data.UketukeHonban, SikibetuUtil.CheckHanZenType.HANKAKU, SikibetuUtil.CheckStringType.ENGLISH_SUUJI)) {
+                        if (!SikibetuUtil.CheckStringValue(data.UketukeHonban, SikibetuUtil.CheckHanZenType.Hankaku, SikibetuUtil.CheckStringType.NumberEiji)) {
                             errmsg += "　受付番号（本番）が半角数値以外です。\n";
                             ret = false;
                         }
                     }
                     // The branch number is optional and is validated only when it is entered.
                     if (!string.IsNullOrEmpty(data.UketukeEdaban)) {
-                        if (!SikibetuUtil.CheckStringValue(data.UketukeEdaban, SikibetuUtil.CheckHanZenType.HANKAKU, SikibetuUtil.CheckStringType.ENGLISH_SUUJI)) {
+                        if (!SikibetuUtil.CheckStringValue(data.UketukeEdaban, SikibetuUtil.CheckHanZenType.Hankaku, SikibetuUtil.CheckStringType.NumberEiji)) {
                             errmsg += "　受付番号（枝番）が半角数値以外です。\n";
                             ret = false;
                         }

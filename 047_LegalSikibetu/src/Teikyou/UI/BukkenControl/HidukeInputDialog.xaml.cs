@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Legal.Sikibetu.Teikyou.BizLogic.Teikyou;
-using Legal.Sikibetu.Teikyou.BizLogic;
 
 namespace Legal.Sikibetu.Teikyou.UI.BukkenControl {
     /// <summary>

@@ -2,9 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Legal.Sikibetu.Teikyou.DataModel;
-using Legal.Sikibetu.Teikyou.BizLogic;
 using Legal.Security.Crypto;
-using Legal.Sikibetu.Teikyou.BizLogic.Teikyou;
 
 namespace Legal.Sikibetu.Teikyou.UI.KakuninDialog {
     /// <summary>

@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using Legal.Sikibetu.Teikyou.BizLogic;
-using Legal.Sikibetu.Teikyou.BizLogic.Teikyou;
 
 namespace Legal.Sikibetu.Teikyou.UI.KakuninDialog {
     /// <summary>

@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using Legal.Sikibetu.Teikyou.DataModel;
-using Legal.Sikibetu.Teikyou.BizLogic;
-using Legal.Sikibetu.Teikyou.BizLogic.Teikyou;
 
 namespace Legal.Sikibetu.Teikyou.UI.KakuninDialog {
     /// <summary>

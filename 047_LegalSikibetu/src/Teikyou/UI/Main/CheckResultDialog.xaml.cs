@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Legal.Sikibetu.Teikyou.BizLogic;
-using Legal.Sikibetu.Teikyou.BizLogic.Teikyou;
 
 
 namespace Legal.Sikibetu.Teikyou.UI.Main {

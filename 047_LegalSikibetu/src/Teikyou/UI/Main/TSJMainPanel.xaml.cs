@@ -5,8 +5,6 @@ using System.Windows.Media.Animation;
 using Legal.Sikibetu.Teikyou.DataModel;
 using Legal.Sikibetu.Teikyou.UI.ToukiControl;
 using Legal.Util;
-using Legal.Sikibetu.Teikyou.BizLogic;
-using Legal.Sikibetu.Teikyou.BizLogic.Teikyou;
 
 namespace Legal.Sikibetu.Teikyou.UI.Main {
     /// <summary>

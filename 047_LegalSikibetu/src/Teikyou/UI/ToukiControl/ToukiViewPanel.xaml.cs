@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Legal.Sikibetu.Teikyou.BizLogic.Toukon;
 using Legal.Util;
 
 namespace Legal.Sikibetu.Teikyou.UI.ToukiControl {

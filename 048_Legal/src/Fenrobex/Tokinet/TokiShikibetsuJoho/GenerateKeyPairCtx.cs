@@ -2,7 +2,6 @@ using System.Xml.Linq;
 using System.Windows.Threading;
 using JalsaLia.Util;
 using System.Windows;
-using JalsaLia.UI.Core.G2Container;
 using JalsaLia.Util.Xml;
 
 namespace Legal.Fenrobex.Tokinet.TokiShikibetsuJoho

@@ -1,7 +1,6 @@
 using System.Windows.Threading;
 using JalsaLia.Util;
 using System.Windows;
-using JalsaLia.UI.Core.G2Container;
 using JalsaLia.Util.Xml;
 
 namespace Legal.Fenrobex.Tokinet.TokiShikibetsuJoho

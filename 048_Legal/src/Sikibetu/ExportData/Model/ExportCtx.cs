@@ -158,14 +158,14 @@ namespace Legal.Sikibetu.ExportData.Model
             // ZIPファイル生成
             DateTime ds = DateTime.Now;
             // "hh" is the 12-hour clock, so a morning and an evening export can get the same name.
-            string destFileName = "export" + ds.ToString("yyyyMMddhhmmss") + ".zip";
-            string destPath2 = System.IO.Path.Combine(dir, destFileName);
+            string exportFileName = "export" + ds.ToString("yyyyMMddhhmmss") + ".zip";
+            string destPath2 = System.IO.Path.Combine(dir, exportFileName);
 
             ZipPress(exportdatadir, destPath2);
             try
             {
                 // ホームにコピーする
-                System.IO.File.Copy(destPath2, System.IO.Path.Combine(this._SessionDir, destFileName));
+                System.IO.File.Copy(destPath2, System.IO.Path.Combine(this._SessionDir, exportFileName));
             }
             catch
             {

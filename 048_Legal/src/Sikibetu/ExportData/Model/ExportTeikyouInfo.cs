@@ -73,7 +73,7 @@ namespace Legal.Sikibetu.ExportData.Model
             // Any timestamp that is not 14 characters long is replaced by the current date and
             // time.
             if (14 != filename.Length)
-                filename = SikibetuUtil.GetDateTimeStrDateAndTime();
+                filename = SikibetuUtil.GetDateTimeStrDateAndTime(DateTime.Now);
 
             Legal.Sikibetu.Teikyou.Model.TSJTeikyouData data = new Teikyou.Model.TSJTeikyouData();
             // The object created on the line above is replaced at once by the loaded offer form.

@@ -60,7 +60,7 @@ namespace Legal.Sikibetu.Util.Private
         /// </summary>
         public static string SikibetuYousikiFolder()
         {
-            string dataFolder = ResourceUpdateManager.Instance.GetLastestResouceFolder(DownloadResourceType.ServerResource);
+            string dataFolder = ResourceUpdateManager.Instance.GetLastestResouceFolder(DownloadResourceType.Yoshiki);
 
             if (!string.IsNullOrEmpty(dataFolder))
             {

@@ -12,6 +12,7 @@ using System.Windows.Xps.Packaging;
 using System.Windows.Xps.Serialization;
 using Legal.G2Bridge.G2ENV;
 using Legal.Sikibetu.Viewer.VM;
+using Legal.TJBView.Material;
 using Legal.Util.PrintWin7;
 
 namespace Legal.Sikibetu.Viewer.VM
@@ -24,7 +25,7 @@ namespace Legal.Sikibetu.Viewer.VM
 	{
 		/// <summary>
 		/// Cache for JisFontType. It is resolved from the ini file only while it still equals
-		/// Undefined.
+		/// Normal, the value it starts with.
 		/// </summary>
 		private FontEastAsianLanguage _fontType;
 
@@ -453,7 +454,7 @@ namespace Legal.Sikibetu.Viewer.VM
 		{
 			get
 			{
-				if (this._fontType == FontEastAsianLanguage.Undefined)
+				if (this._fontType == FontEastAsianLanguage.Normal)
 				{
 					string str = this.LoadFromINIValue(Path.Combine(G2ConnectionPath.LegalWinProfilePath, "LglWdCmd.ini"), "envdata", "jis2004");
 					if (str != null && (str == "" || str == "-1"))

@@ -1,14 +1,11 @@
 using Legal.Fenrobex.Tokinet.TokiShikibetsuJoho;
 using Legal.Fenrobex.Tokinet.TokiShikibetsuJoho.Scan;
-using Legal.Fenrobex.Tokinet.TokiShikibetsuJoho.ViewModels;
 using JalsaLia.UI.Core.Util;
 using JalsaLia.Util;
 using JalsaLia.Util.IO;
 using JalsaLia.Util.Logging;
 using Legal.Util.PDF;
-using LGCamChika;
 using Microsoft.Win32;
-using Shinkibetu;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -469,7 +466,7 @@ namespace Legal.Fenrobex.Tokinet.TokiShikibetsuJoho.Scan {
             AnalyzedDiscriminfo analyzedData = null;
             try {
                 analyzedData = analyzer.Analyze(barcode);
-                if (analyzedData.UketsukeJohoPattern == UketsukeJohoPattern.None) {
+                if (analyzedData.UketsukeJohoPattern == 0) {
                     if (canShowError) {
                         MessageBox.Show("スキャンしたQRコードは登記識別情報を含んでいません");
                     }

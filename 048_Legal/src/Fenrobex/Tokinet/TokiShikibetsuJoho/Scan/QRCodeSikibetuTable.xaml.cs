@@ -1,4 +1,3 @@
-using LPS.Utility;
 using System.Windows;
 using System.Windows.Controls;
 
