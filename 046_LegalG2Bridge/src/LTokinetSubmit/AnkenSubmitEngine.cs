@@ -235,7 +235,7 @@ namespace Legal.G2Bridge.LTokinetSubmit
 					Log.Write(ex);
 				}
 
-                if (req.State == SubmitAnkenRequest.StateType.Completed && req.IsSubmitSuccess)
+                if (req.State == SubmitAnkenRequest.StateType.Finished && req.IsSubmitSuccess)
                 {
                     XElement xResult = new XElement("Result", new object[]{
 							new XElement("AnkenID", req.AnkenID),
@@ -288,7 +288,7 @@ namespace Legal.G2Bridge.LTokinetSubmit
 			{
 				// Saving at each completion keeps earlier results on disk if a later request
 				// fails.
-				if (request.State == SubmitAnkenRequest.StateType.Completed)
+				if (request.State == SubmitAnkenRequest.StateType.Finished)
 				{
 					SaveSessionFile();
 				}

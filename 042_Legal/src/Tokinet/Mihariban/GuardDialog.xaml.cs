@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Legal.UI.ViewModels;
-using Legal.Mihariban.ViewModel;
 
 namespace Legal.Tokinet.Mihariban
 {

@@ -1,6 +1,4 @@
 using System;
-using Legal.Office;
-using Legal.Central;
 using System.Windows;
 using System.Windows.Interop;
 using System.IO;
@@ -11,9 +9,6 @@ using Legal.G2Bridge.G2ENV;
 
 using Legal.Tokinet.Mihariban;
 using Legal.Tokinet.Model.Mihariban;
-using Legal.Tokinet.Model.Mihariban.WebInfo;
-using Legal.Central.Launcher;
-using Legal.Tokinet.Model.WorkFolder;
 using Microsoft.Windows.Controls;
 
 namespace Legal.Tokinet.WhatsNew
@@ -256,7 +251,7 @@ namespace Legal.Tokinet.WhatsNew
                     }
                     else
                     {
-                        if (r.ResourceType == DownloadResourceType.PSPatch)
+                        if (r.ResourceType == DownloadResourceType.LegalPatch)
                         {
                             checkPatchResult(r);
                             // The version comparison runs only when checkPatchResult has not
@@ -328,7 +323,7 @@ namespace Legal.Tokinet.WhatsNew
         /// <param name="result"></param>
         private void checkPatchResult(UpdateResult result)
         {
-            if (result.ResourceType != DownloadResourceType.PSPatch)
+            if (result.ResourceType != DownloadResourceType.LegalPatch)
             {
                 return;
             }
@@ -343,7 +338,7 @@ namespace Legal.Tokinet.WhatsNew
             {
                 string errorMessage = string.Empty;
 
-                ResourceInfo info = ResourceInfo.Create(DownloadResourceType.PSPatch);
+                ResourceInfo info = ResourceInfo.Create(DownloadResourceType.LegalPatch);
                 string localpath = info.CurrentLocalResouceFolder;
                 if (!string.IsNullOrEmpty(localpath) && System.IO.Directory.Exists(localpath))
                 {

@@ -210,7 +210,7 @@ namespace Legal.G2Bridge.LTokinetIshikakunin.UI
             SdsAnkenFolder anken = item.AnkenFolderObject;
             // The endpoint, user name and application number all come from the submission record
             // in the target folder's trace.
-            ShinseiAnkenTrace trace = ShinseiAnkenTrace.CreateFile(anken.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OpenWithoutOverwrite);
+            ShinseiAnkenTrace trace = ShinseiAnkenTrace.CreateFile(anken.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OPEN_EXISTING);
             if (trace.SubmitInformation == null)
             {
                 throw new Exception("送信時の情報(SubmitInformation)が得られませんでした");
@@ -527,7 +527,7 @@ namespace Legal.G2Bridge.LTokinetIshikakunin.UI
             try
             {
                 SdsAnkenFolder ankenFolder = SdsAnkenFolder.Open(this.RequestAnkenFolder);
-                ShinseiAnkenTrace trace = ShinseiAnkenTrace.CreateFile(ankenFolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OpenWithoutOverwrite);
+                ShinseiAnkenTrace trace = ShinseiAnkenTrace.CreateFile(ankenFolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OPEN_EXISTING);
                 rkLinks = trace.SubmitInformation.RenkenLinks;
             }
             catch (Exception inEx)
@@ -552,7 +552,7 @@ namespace Legal.G2Bridge.LTokinetIshikakunin.UI
                 try
                 {
                     SdsAnkenFolder anken = SdsAnkenFolder.Open(MakeValidFolder(item.OriginalAnkenFolder));
-                    ShinseiAnkenTrace trans = ShinseiAnkenTrace.CreateFile(anken.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OpenWithoutOverwrite);
+                    ShinseiAnkenTrace trans = ShinseiAnkenTrace.CreateFile(anken.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OPEN_EXISTING);
                     int state = trans.GetLastJokyo().ShoriJokyo;
                     if (53 != state)
                     {

@@ -71,14 +71,14 @@ namespace Legal.G2Bridge.LTokinetSubmit.UI
                 {
                     switch (_req.State)
                     {
-                        case SubmitAnkenRequest.StateType.beforepost:
+                        case SubmitAnkenRequest.StateType.Ready:
                             // A filing that was never posted but is marked as a broken linked
                             // batch counts as failed, not as unsent.
                             if (_req.IsRenkenBreak) return "失敗";
                             return "未送信";
-                        case SubmitAnkenRequest.StateType.posting:
+                        case SubmitAnkenRequest.StateType.InProcess:
                             return "送信中";
-                        case SubmitAnkenRequest.StateType.postfinished:
+                        case SubmitAnkenRequest.StateType.Finished:
                             if (_req.IsSubmitSuccess) return "成功";
                             return "失敗";
                     }
@@ -123,10 +123,10 @@ namespace Legal.G2Bridge.LTokinetSubmit.UI
                     {
                         switch (_req.State)
                         {
-                            case SubmitAnkenRequest.StateType.beforepost:
+                            case SubmitAnkenRequest.StateType.Ready:
                                 if (_req.IsRenkenBreak) return "連件送信失敗";
                                 break;
-                            case SubmitAnkenRequest.StateType.postfinished:
+                            case SubmitAnkenRequest.StateType.Finished:
                                 string info = String.Empty;
                                 // The server's status text takes priority over a local exception
                                 // message. If neither is present, the text is empty.

@@ -409,28 +409,28 @@ namespace Legal.Tokinet.Model.Mihariban
                 // パッチがある(見張り番から起動の時）場合は、
                 if (patch)
                 {
-                    resourceType.Add(DownloadResourceType.ToolPatch);
+                    resourceType.Add(DownloadResourceType.LegalPatch);
                 }
 
                 if (!LglTopicsService.Instance.IsNikon)
                 {
-                    resourceType.Add(DownloadResourceType.Legal);
+                    resourceType.Add(DownloadResourceType.LegalNews);
                 }
 
                 // 見張り番WEB情報取得
                 if (this.MiharibanOption.WebCheck)
                 {
                     // 見張り番WEB情報取得オプションチェックありの場合
-                    ResourceUpdateManager.Instance.UpdateResouces(resourceType.ToArray(), DownloadResourceUpdateTarget.Mihariban,
-                        DownloadResourceUpdateMode.FeedAndUpdate,
+                    ResourceUpdateManager.Instance.UpdateResouces(resourceType.ToArray(), DownloadResourceUpdateTarget.ShareLocal,
+                        DownloadResourceUpdateMode.Compare,
                         exitProcessHandler, resultfile,
                         hWnd);
                 }
                 else
                 {
                     // 見張り番WEB情報取得オプションチェックなしの場合
-                    ResourceUpdateManager.Instance.UpdateResouces(resourceType.ToArray(), DownloadResourceUpdateTarget.Interruption,
-                        DownloadResourceUpdateMode.FeedAndUpdate,
+                    ResourceUpdateManager.Instance.UpdateResouces(resourceType.ToArray(), DownloadResourceUpdateTarget.Local,
+                        DownloadResourceUpdateMode.Compare,
                         exitProcessHandler, resultfile,
                         hWnd);
                 }
@@ -733,7 +733,7 @@ namespace Legal.Tokinet.Model.Mihariban
                     {
                         // Same fallback as JuyoOsirase, applied to the Legal resource folder.
                         string directory = Directory.GetFiles(
-                            ResourceUpdateManager.Instance.GetLastestResouceFolder(DownloadResourceType.Legal)
+                            ResourceUpdateManager.Instance.GetLastestResouceFolder(DownloadResourceType.LegalNews)
                             ).First();
                         this._legalNews.Load(directory);
                     }

@@ -1,0 +1,135 @@
+using System;
+using System.Threading;
+using System.Windows;
+using System.Windows.Input;
+using Legal.G2Bridge.Tokinet.DataModel;
+using Legal.Tokinet.Model.Mihariban;
+
+namespace Legal.Tokinet.Mihariban
+{
+    /// <summary>
+    /// 見張り番のビューモデル. Start runs one check at once and then one every
+    /// MiharibanOption.CommunicateTime (hh:mm): the processing-status inquiry
+    /// (MiharibanManager.RefreshWebInfo), then, when something new is there, the notice dialog
+    /// (GuardDialog); its OK opens the What's New view (DetailCmd).
+    /// </summary>
+    public class GuardVM
+    {
+        private readonly MiharibanManager _manager;
+        private Timer _timer;
+        private int _checking;
+
+        public GuardVM(MiharibanManager manager)
+        {
+            _manager = manager;
+            DetailCmd = new DetailCommand(this);
+        }
+
+        public string Title
+        {
+            get { return MiharibanFinder.GuardTitle; }
+        }
+
+        public Window MainWindow { get; set; }
+
+        public ICommand DetailCmd { get; private set; }
+
+        public void Start()
+        {
+            TimeSpan period;
+            if (!TimeSpan.TryParse(_manager.MiharibanOption.CommunicateTime, out period) || period <= TimeSpan.Zero)
+            {
+                period = TimeSpan.FromHours(1);
+            }
+            _manager.IsStop = false;
+            _timer = new Timer(OnTimer, null, TimeSpan.Zero, period);
+        }
+
+        public void Close()
+        {
+            _manager.IsStop = true;
+            if (_timer != null)
+            {
+                _timer.Dispose();
+                _timer = null;
+            }
+        }
+
+        private void OnTimer(object state)
+        {
+            // A check still running (the inquiry program has not ended) skips this tick.
+            if (Interlocked.CompareExchange(ref _checking, 1, 0) != 0)
+            {
+                return;
+            }
+            try
+            {
+                _manager.RefreshWebInfo(new EventHandler(OnWebInfoRefreshed));
+            }
+            catch
+            {
+                _checking = 0;
+            }
+        }
+
+        private void OnWebInfoRefreshed(object sender, EventArgs e)
+        {
+            try
+            {
+                _manager.RefreshInfo();
+                if (_manager.GetConfirmStatus(MiharibanManager.MiharibanConfirmType.Syorijokyo)
+                    || _manager.GetConfirmStatus(MiharibanManager.MiharibanConfirmType.JuyoOsirase)
+                    || _manager.GetConfirmStatus(MiharibanManager.MiharibanConfirmType.LegalNews))
+                {
+                    Window win = MainWindow;
+                    if (win != null)
+                    {
+                        win.Dispatcher.Invoke(new Action(ShowNotice));
+                    }
+                }
+            }
+            catch
+            {
+            }
+            finally
+            {
+                _checking = 0;
+            }
+        }
+
+        private void ShowNotice()
+        {
+            var dlg = new GuardDialog();
+            dlg.Title = Title;
+            if (dlg.ShowDialog() == true && DetailCmd.CanExecute(null))
+            {
+                DetailCmd.Execute(null);
+            }
+        }
+
+        /// <summary>
+        /// 詳細（What's New 画面）を開く
+        /// </summary>
+        private class DetailCommand : ICommand
+        {
+            private readonly GuardVM _vm;
+
+            public DetailCommand(GuardVM vm)
+            {
+                _vm = vm;
+            }
+
+            public event EventHandler CanExecuteChanged { add { } remove { } }
+
+            public bool CanExecute(object parameter)
+            {
+                return !_vm._manager.IsStop;
+            }
+
+            public void Execute(object parameter)
+            {
+                MiharibanExecutor.ExecWhatsNewView();
+            }
+        }
+    }
+}
