@@ -1,5 +1,8 @@
 using System;
+using System.Text;
 using System.Threading;
+using H.NotifyIcon;
+using H.NotifyIcon.Core;
 using System.Windows;
 using System.Windows.Input;
 using Legal.G2Bridge.Tokinet.DataModel;
@@ -10,8 +13,8 @@ namespace Legal.Tokinet.Mihariban
     /// <summary>
     /// 見張り番のビューモデル. Start runs one check at once and then one every
     /// MiharibanOption.CommunicateTime (hh:mm): the processing-status inquiry
-    /// (MiharibanManager.RefreshWebInfo), then, when something new is there, the notice dialog
-    /// (GuardDialog); its OK opens the What's New view (DetailCmd).
+    /// (MiharibanManager.RefreshWebInfo), then, when something new is there, a balloon tip of the
+    /// tray icon; clicking it, or the icon's menu 詳細, opens the What's New view (DetailCmd).
     /// </summary>
     public class GuardVM
     {
@@ -97,14 +100,32 @@ namespace Legal.Tokinet.Mihariban
             }
         }
 
+        /// <summary>
+        /// 新着を通知する: a balloon tip of the tray icon; clicking it runs DetailCmd
+        /// (GuardMainWindow.NotifyIcon_TrayBalloonTipClicked).
+        /// </summary>
         private void ShowNotice()
         {
-            var dlg = new GuardDialog();
-            dlg.Title = Title;
-            if (dlg.ShowDialog() == true && DetailCmd.CanExecute(null))
+            var icon = MainWindow != null ? MainWindow.FindName("NotifyIcon") as TaskbarIcon : null;
+            if (icon == null)
             {
-                DetailCmd.Execute(null);
+                return;
             }
+            var sb = new StringBuilder();
+            int count = _manager.GetConfirmnSyorijokyoCount().Count;
+            if (count > 0)
+            {
+                sb.AppendLine(string.Format("処理状況が更新された申請が{0}件あります。", count));
+            }
+            if (_manager.GetConfirmStatus(MiharibanManager.MiharibanConfirmType.JuyoOsirase))
+            {
+                sb.AppendLine("新しい重要なお知らせがあります。");
+            }
+            if (_manager.GetConfirmStatus(MiharibanManager.MiharibanConfirmType.LegalNews))
+            {
+                sb.AppendLine("新しいニュースがあります。");
+            }
+            icon.ShowNotification(Title, sb.ToString().TrimEnd(), NotificationIcon.Info);
         }
 
         /// <summary>
