@@ -40,7 +40,8 @@ namespace Legal.Tokinet.Mihariban
         public static void AllClose()
         {
             IntPtr hWnd;
-            while ((hWnd = FindWindow(null, GuardTitle)) != IntPtr.Zero)
+            // A window that does not close within about ten seconds is left open.
+            for (int i = 0; i < 50 && (hWnd = FindWindow(null, GuardTitle)) != IntPtr.Zero; i++)
             {
                 PostMessage(hWnd, WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
                 System.Threading.Thread.Sleep(200);
