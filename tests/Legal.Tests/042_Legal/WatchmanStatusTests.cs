@@ -85,12 +85,14 @@ namespace Legal.Tests.Legal042
         {
             var vm = new WhatsNewVM(_manager);
             Assert.True(vm.IsExistNewInfo);
+            Assert.Equal("処理状況が更新された申請が1件あります。" + Environment.NewLine + "申請情報が存在しない申請が1件あります。", vm.NewInfo);
 
             vm.OnClosing(null, new System.ComponentModel.CancelEventArgs());
             _manager.RefreshInfo();
 
             Assert.False(vm.IsExistNewInfo);
             Assert.Empty(_manager.GetConfirmnSyorijokyoCount());
+            Assert.Equal("", vm.NewInfo);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Text;
 using System.Threading;
 using H.NotifyIcon;
 using H.NotifyIcon.Core;
@@ -7,6 +6,7 @@ using System.Windows;
 using System.Windows.Input;
 using Legal.G2Bridge.Tokinet.DataModel;
 using Legal.Tokinet.Model.Mihariban;
+using Legal.Tokinet.WhatsNew;
 
 namespace Legal.Tokinet.Mihariban
 {
@@ -111,21 +111,7 @@ namespace Legal.Tokinet.Mihariban
             {
                 return;
             }
-            var sb = new StringBuilder();
-            int count = _manager.GetConfirmnSyorijokyoCount().Count;
-            if (count > 0)
-            {
-                sb.AppendLine(string.Format("処理状況が更新された申請が{0}件あります。", count));
-            }
-            if (_manager.GetConfirmStatus(MiharibanManager.MiharibanConfirmType.JuyoOsirase))
-            {
-                sb.AppendLine("新しい重要なお知らせがあります。");
-            }
-            if (_manager.GetConfirmStatus(MiharibanManager.MiharibanConfirmType.LegalNews))
-            {
-                sb.AppendLine("新しいニュースがあります。");
-            }
-            icon.ShowNotification(Title, sb.ToString().TrimEnd(), NotificationIcon.Info);
+            icon.ShowNotification(Title, new WhatsNewVM(_manager).NewInfo, NotificationIcon.Info);
         }
 
         /// <summary>

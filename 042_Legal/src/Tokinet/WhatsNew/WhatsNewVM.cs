@@ -1,4 +1,7 @@
+using System;
 using System.ComponentModel;
+using System.Text;
+using Legal.Tokinet.Mihariban.AplForm.View;
 using Legal.Tokinet.Model.Mihariban;
 
 namespace Legal.Tokinet.WhatsNew
@@ -63,7 +66,14 @@ namespace Legal.Tokinet.WhatsNew
         public string Status
         {
             get { return _status; }
-            set { _status = value; OnPropertyChanged("Status"); }
+            set
+            {
+                // The status is set once the check has ended: what is new is read again then.
+                _status = value;
+                OnPropertyChanged("Status");
+                OnPropertyChanged("NewInfo");
+                OnPropertyChanged("AplFormInfo");
+            }
         }
 
         /// <summary>
@@ -80,6 +90,36 @@ namespace Legal.Tokinet.WhatsNew
         }
 
         /// <summary>
+        /// 新着の内容 (one line for each kind that is new; empty when nothing is)
+        /// </summary>
+        public string NewInfo
+        {
+            get
+            {
+                var sb = new StringBuilder();
+                int count = _manager.GetConfirmnSyorijokyoCount().Count;
+                if (count > 0)
+                {
+                    sb.AppendLine(string.Format("処理状況が更新された申請が{0}件あります。", count));
+                }
+                int unExist = _manager.GetUnExistSyorijokyoCount().Count;
+                if (unExist > 0)
+                {
+                    sb.AppendLine(string.Format("申請情報が存在しない申請が{0}件あります。", unExist));
+                }
+                if (_manager.GetConfirmStatus(MiharibanManager.MiharibanConfirmType.JuyoOsirase))
+                {
+                    sb.AppendLine("新しい重要なお知らせがあります。");
+                }
+                if (_manager.GetConfirmStatus(MiharibanManager.MiharibanConfirmType.LegalNews))
+                {
+                    sb.AppendLine("新しいニュースがあります。");
+                }
+                return sb.ToString().TrimEnd();
+            }
+        }
+
+        /// <summary>
         /// バージョンアップの案内（未適用パッチ）があるか
         /// </summary>
         public bool IsExistVupNavigate
@@ -88,9 +128,36 @@ namespace Legal.Tokinet.WhatsNew
         }
 
         /// <summary>
-        /// 次回からバージョンアップの案内を表示しない
+        /// バージョンアップの案内を閉じてよいか (the guidance is always shown here)
         /// </summary>
         public bool IsNextCloseVupNavigate { get; set; }
+
+        /// <summary>
+        /// 公署リスト・競売物件地図・サービスセンターの情報 (AplFormInfoView); Date is the newest
+        /// update of the three.
+        /// </summary>
+        public AplFormInfoVM AplFormInfo
+        {
+            get
+            {
+                var info = new AplFormInfoVM()
+                {
+                    KoshoList = _manager.KoshoList,
+                    SiteKyoutaku = _manager.SiteKyoutaku,
+                    ServiceCenter = _manager.ServiceCenter,
+                };
+                DateTime date = DateTime.MinValue;
+                foreach (var feed in new[] { info.KoshoList, info.SiteKyoutaku, info.ServiceCenter })
+                {
+                    if (feed != null && feed.Updated > date)
+                    {
+                        date = feed.Updated;
+                    }
+                }
+                info.Date = date;
+                return info;
+            }
+        }
 
         /// <summary>
         /// 画面を閉じる時: the shown processing statuses and news count as confirmed.
