@@ -2,9 +2,6 @@ using JalsaLia.Database;
 using Legal.Tokinet.ToukiOnline.YoshikiSelect;
 using Legal.Tokinet.OnlineShinsei;
 using Legal.Tokinet.OnlineShinsei.Shinsei;
-using Legal.Tokinet.Conf.ToukiOnline;
-using Legal.Tokinet.Misc.DatabaseDefinition;
-using Legal.Tokinet.Misc.ToukiOnline;
 
 namespace Legal.Tokinet.Anken
 {

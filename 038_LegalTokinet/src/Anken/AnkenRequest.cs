@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Legal.G2Bridge.Tokinet.DataModel;
-using Legal.G2Bridge.Tokinet.DataModel.Login;
 using JalsaLia.UI.Core.Util;
 using JalsaLia.Util;
 using Legal.G2Bridge.Tokinet.DataModel.Anken;

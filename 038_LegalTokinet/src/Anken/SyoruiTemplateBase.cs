@@ -5,7 +5,6 @@ using System.IO;
 using JalsaLia.Util.IO;
 
 using Legal.G2Bridge.G2ENV;
-using Legal.G2Bridge.Tokinet.Connect.Anken;
 using System.Windows.Input;
 using JalsaLia.UI.Core.Util;
 using System.Windows;

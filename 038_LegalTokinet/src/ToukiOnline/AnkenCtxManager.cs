@@ -5,7 +5,6 @@ using System.Xml.Linq;
 
 
 using Legal.Tokinet.OnlineShinsei.Shinsei;
-using Legal.Tokinet.OnlineShinsei.Shinsei.ShinseiIchiran;
 using System.Xml.XPath;
 using JalsaLia.Util.Logging;
 using Legal.Tokinet.ToukiOnline.YoshikiSelect;

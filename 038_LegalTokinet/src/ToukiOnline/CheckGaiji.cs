@@ -1,4 +1,3 @@
-using Legal.Config;
 
 using Legal.G2Bridge.Tokinet.DataModel;
 using Legal.G2Bridge.G2ENV;

@@ -1,6 +1,5 @@
 using Legal.G2Bridge;
 using Legal.G2Bridge.G2ENV;
-using Legal.G2Bridge.G2File;
 using Legal.Tokinet;
 using Legal.Tokinet.OnlineShinsei.Shinsei;
 using System;

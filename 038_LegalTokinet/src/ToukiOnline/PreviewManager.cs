@@ -2,14 +2,10 @@ using Legal.G2Bridge.Tokinet.DataModel;
 using JalsaLia.Util.Logging;
 using Legal.Tokinet.Anken;
 using Legal.Tokinet.OnlineShinsei.Shinsei;
-using Legal.Tokinet.Meisai;
-using Legal.Tokinet.ToukiOnline.Shinsei;
 using Legal.Tokinet.ToukiOnline.ShinseiEditor;
-using Legal.Tokinet.Toukishoshinsei;
 using JalsaLia.Util.IO;
 using System;
 using System.IO;
-using Legal.Tokinet.Tokinet;
 
 namespace Legal.Tokinet.ToukiOnline
 {

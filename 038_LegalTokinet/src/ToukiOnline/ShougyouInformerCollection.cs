@@ -6,9 +6,7 @@ using System.Windows;
 using System.Xml.Linq;
 using System.Drawing.Imaging;
 using Legal.ToukiJouhouService.DataModel;
-using Legal.Tokinet.LGBridge.Base.LGDataSet.LGKensakuJouhouDataSet;
 using Legal.ToukiJouhouService.UDC;
-using BaseLib;
 
 namespace Legal.Tokinet.ToukiOnline
 {

@@ -11,12 +11,9 @@ using HtmlAgilityPack;
 using Legal.FENROBEX.Tokinet.DataModel;
 using JalsaLia.UI.Core.Util;
 using JalsaLia.Util;
-using Legal.Tokinet.UI;
 using Legal.Tokinet.Anken.HtmlPrint;
-using Legal.Tokinet.Anken.RtfPrint;
 using Legal.UI.Util;
 using Legal.UI.Util.Print.Html;
-using Legal.UI.Util.Print.Rtf;
 namespace Legal.Tokinet.Anken.Oshirase
 {
     /// <summary>

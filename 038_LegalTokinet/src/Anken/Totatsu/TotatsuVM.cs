@@ -6,8 +6,6 @@ using System.Windows.Input;
 using Legal.FENROBEX.Tokinet.DataModel;
 using JalsaLia.UI.Core.Util;
 using JalsaLia.Util;
-using Legal.Tokinet.UI;
-using Legal.Tokinet.Anken.DataModel;
 using Legal.Tokinet.Anken.HtmlPrint;
 using Legal.UI.Util.Print.Html;
 namespace Legal.Tokinet.Anken.Totatsu

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Legal.FENROBEX.Tokinet.DataModel;
 using Legal.Tokinet.Anken.Shinsei;
 using System.Reflection;
-using Legal.FENROBEX.Tokinet.DataModel.Shinsei;
 using HtmlAgilityPack;
 
 namespace Legal.Tokinet.Anken.Yoshiki

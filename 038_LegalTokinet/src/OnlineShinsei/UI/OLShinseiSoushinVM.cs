@@ -9,8 +9,6 @@ using System.Windows.Input;
 using Legal.G2Bridge.G2ENV;
 using Legal.G2Bridge.LTokinetSubmit;
 using Legal.G2Bridge.Tokinet.DataModel;
-using JalsaLia.DB;
-using JalsaLia.DB.TableClass.Specific;
 using JalsaLia.Tokinet;
 using JalsaLia.UI.Core.Util;
 using JalsaLia.Util.Logging;

@@ -1,6 +1,3 @@
-using Legal.Tokinet.OnlineShinsei.Common;
-using Legal.Tokinet.OnlineShinsei.Entity;
-using LG2BridgeCore;
 using System;
 using System.Windows;
 

@@ -1,6 +1,3 @@
-using Legal.Tokinet.ToukiOnline.XmlConstructs;
-using Legal.Tokinet.ToukiOnline.XmlConstructs.DCList;
-using Legal.Tokinet.ToukiOnline.XmlConstructs.Shintaku;
 
 namespace Legal.Tokinet.ToukiOnline.ShinseiEditor
 {

@@ -1,12 +1,8 @@
 using System;
 using System.Windows;
 using JalsaLia.Database;
-using Legal.Tokinet.ToukiOnline.XmlConstructs.DBListItems;
-using Legal.Tokinet.ToukiOnline.XmlConstructs.DCList;
 using Legal.Tokinet.Anken;
 using Legal.Tokinet.OnlineShinsei.Shinsei;
-using Legal.Tokinet.ToukiOnline.Koshotsuki.Adaptor.Json;
-using Legal.Tokinet.ToukiOnline.XmlConstructs.Shintaku;
 
 namespace Legal.Tokinet.ToukiOnline.ShinseiEditor
 {

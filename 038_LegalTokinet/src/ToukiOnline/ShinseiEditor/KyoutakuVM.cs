@@ -3,8 +3,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Input;
 using JalsaLia.UI.Core.Util;
-using Legal.Tokinet.Core.Util;
-using Legal.Tokinet.ToukiOnline.Oa.Util;
 using HtmlAgilityPack;
 using Legal.UI.Controls;
 

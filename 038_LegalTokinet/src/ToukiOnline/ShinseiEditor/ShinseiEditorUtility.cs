@@ -12,7 +12,6 @@ using Legal.FENROBEX.Tokinet.DataModel;
 using JalsaLia.Util.Logging;
 using JalsaLia.Util.IO;
 using Legal.Tokinet.OnlineShinsei.Shinsei;
-using Legal.Tokinet.ToukiOnline.Shinsei.Ctl;
 using Legal.Tokinet.ToukiOnline.ShinseiEditor;
 
 namespace Legal.Tokinet.ToukiOnline.ShinseiEditor

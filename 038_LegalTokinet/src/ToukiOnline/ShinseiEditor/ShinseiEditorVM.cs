@@ -13,8 +13,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Xml.Linq;
 using System.Xml.XPath;
-using WPFToolkit;
-using WPFToolkit.MessageDlg;
 
 namespace Legal.Tokinet.ToukiOnline.ShinseiEditor
 {

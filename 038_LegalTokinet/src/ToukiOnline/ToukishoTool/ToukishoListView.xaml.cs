@@ -1,12 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Legal.Tokinet.ToukiOnline.SeikyuSho.Common;
-using Legal.Controls;
-using Legal.Tokinet.ToukiOnline.MainWindow;
 using Legal.FENROBEX.Tokinet.DataModel;
 using Legal.G2Bridge.Tokinet.DataModel;
-using Legal.Tokinet.ToukiOnline.Message;
 
 namespace Legal.Tokinet.ToukiOnline.ToukishoTool
 {

@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Legal.Tokinet.ToukiOnline.SeikyuSho.Common;
-using Legal.Tokinet.ToukiOnline.MainWindow;
 
 
 namespace Legal.Tokinet.ToukiOnline.ToukishoTool

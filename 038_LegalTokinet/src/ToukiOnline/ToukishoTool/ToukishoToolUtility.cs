@@ -1,5 +1,4 @@
 using JalsaLia.Util.Logging;
-using Legal.Tokinet.ToukiOnline.SeikyuSho.Common;
 using System;
 using System.Windows;
 using Legal.G2Bridge.Tokinet.DataModel;

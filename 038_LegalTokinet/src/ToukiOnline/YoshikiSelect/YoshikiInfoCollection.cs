@@ -2,7 +2,6 @@ using System.Xml.Linq;
 using System;
 using System.IO;
 using System.Collections.Generic;
-using Legal.Tokinet.Util;
 
 namespace Legal.Tokinet.ToukiOnline.YoshikiSelect
 {

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Legal.UI.Util.DocumentCreator;
 using HtmlAgilityPack;
 using Legal.UI.Util.Print.Html;
 using System.Xml.Linq;

@@ -1,10 +1,7 @@
 using Legal.G2Bridge.Tokinet.DataModel;
 using Legal.FENROBEX.Tokinet.DataModel;
 using JalsaLia.UI.Core.Util;
-using Legal.Tokinet.Next.UtilPKI;
-using Legal.Tokinet.Next.UtilPKI.Common;
 using Legal.Tokinet.OnlineShinsei.Shinsei;
-using Legal.Tokinet.OnlineShinsei.Shinsei.Engine.Model;
 using System;
 using System.Collections.Generic;
 using System.Collections;

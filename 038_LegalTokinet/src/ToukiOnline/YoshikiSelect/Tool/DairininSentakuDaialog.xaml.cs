@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Windows.Controls;
-using Legal.Tokinet.ToukiOnline.MainWindow;
 using Legal.G2Bridge.Tokinet.DataModel;
 
 namespace Legal.Tokinet.ToukiOnline.YoshikiSelect.Tool

@@ -1,12 +1,5 @@
-using Legal.Tokinet.DataModel;
-using Legal.YoshikiBase.Shinsei;
 using Legal.FENROBEX.Tokinet.DataModel;
-using Legal.YoshikiBase.Shinsei.VinculumSchema;
-using Legal.Tokinet.LGBridge.Base.ToukenTouroku;
-using Legal.Tokinet.Common;
 using System.Xml.Linq;
-using Legal.Tokinet.LGBridge.Base.LGDataSet.LGGaikokugaisyaKappojouhouDataSet;
-using BaseLib;
 
 namespace Legal.Tokinet.ToukiOnline.YoshikiSelect.Tool
 {
