@@ -39,7 +39,7 @@ namespace Legal.Tokinet.Anken
                     // The trace file must already exist (OpenExisting).
                     SdsAnkenFolder ankenFolder = SdsAnkenFolder.Open(anken.AnkenFolder);
                    
-                    ShinseiAnkenTrace shinsei_anken_trace = ShinseiAnkenTrace.CreateFile(ankenFolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OpenExisting);
+                    ShinseiAnkenTrace shinsei_anken_trace = ShinseiAnkenTrace.CreateFile(ankenFolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OPEN_EXISTING);
                     if(System.IO.Directory.Exists(shinsei_anken_trace.KobunshoExpandDirFullPath))
                     {
                         KobunshoDataSetInfoCollection dataSetInfoCollection = KobunshoArchive.GetKobunshoDataSetCollection(shinsei_anken_trace.KobunshoExpandDirFullPath);

@@ -31,7 +31,7 @@ namespace Legal.Tokinet.Anken
                 foreach (AnkenRequest ankenreq in Session.Requests)
                 {
                     SdsAnkenFolder ankenfolder = SdsAnkenFolder.Open(ankenreq.AnkenFolder);
-                    ShinseiAnkenTrace trace = ShinseiAnkenTrace.CreateFile(ankenfolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OpenExisting);
+                    ShinseiAnkenTrace trace = ShinseiAnkenTrace.CreateFile(ankenfolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OPEN_EXISTING);
                     // A request whose documents have not been expanded yet is skipped, so the next
                     // request is tried.
                     if (System.IO.Directory.Exists(trace.KobunshoExpandDirFullPath) == false)

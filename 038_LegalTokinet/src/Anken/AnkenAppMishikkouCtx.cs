@@ -32,7 +32,7 @@ namespace Legal.Tokinet.Anken
 
                     SdsAnkenFolder ankenFolder = SdsAnkenFolder.Open(anken.AnkenFolder);
                     
-                    ShinseiAnkenTrace shinsei_anken_trace = ShinseiAnkenTrace.CreateFile(ankenFolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OpenExisting);
+                    ShinseiAnkenTrace shinsei_anken_trace = ShinseiAnkenTrace.CreateFile(ankenFolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OPEN_EXISTING);
                     if(shinsei_anken_trace.Mishikkou!=null)
                     {
                         vm = new MishikkouVM(anken,shinsei_anken_trace.Mishikkou);
@@ -69,7 +69,7 @@ namespace Legal.Tokinet.Anken
 
                         SdsAnkenFolder ankenFolder = SdsAnkenFolder.Open(anken.AnkenFolder);
                         
-                        ShinseiAnkenTrace shinsei_anken_trace = ShinseiAnkenTrace.CreateFile(ankenFolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OpenExisting);
+                        ShinseiAnkenTrace shinsei_anken_trace = ShinseiAnkenTrace.CreateFile(ankenFolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OPEN_EXISTING);
                         if (shinsei_anken_trace.Mishikkou != null)
                         {
                             vm.Collection.Add(new MishikkouVM(anken, shinsei_anken_trace.Mishikkou));

@@ -26,7 +26,7 @@ namespace Legal.Tokinet.Anken
                 {
                     int numberNofu = 0;
                     SdsAnkenFolder ankenfolder = SdsAnkenFolder.Open(ankenreq.AnkenFolder);
-                    ShinseiAnkenTrace trace = ShinseiAnkenTrace.CreateFile(ankenfolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OpenExisting);
+                    ShinseiAnkenTrace trace = ShinseiAnkenTrace.CreateFile(ankenfolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OPEN_EXISTING);
                     foreach (ShinseiAnkenNofuJohoResponse nr in trace.NofuJohoResponses)
                     {
                         // numberNofu is 1-based and counts responses, not entries. For example,

@@ -42,7 +42,7 @@ namespace Legal.Tokinet.Anken
                 foreach (AnkenRequest ankenreq in Session.Requests)
                 {
                     SdsAnkenFolder ankenfolder = SdsAnkenFolder.Open(ankenreq.AnkenFolder);
-                    ShinseiAnkenTrace trace = ShinseiAnkenTrace.CreateFile(ankenfolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OpenExisting);
+                    ShinseiAnkenTrace trace = ShinseiAnkenTrace.CreateFile(ankenfolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OPEN_EXISTING);
                     foreach (ShinseiAnkenOshirase oshirase in trace.Oshirases)
                     {
                         vm.Collection.Add(new OshiraseVM(ankenreq, trace, oshirase));

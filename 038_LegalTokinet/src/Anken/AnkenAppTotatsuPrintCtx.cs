@@ -28,7 +28,7 @@ namespace Legal.Tokinet.Anken
                     {
                         SdsAnkenFolder ankenfolder = SdsAnkenFolder.Open(ankenreq.AnkenFolder);
                         // OpenExisting means each request must already have its trace file.
-                        ShinseiAnkenTrace trace = ShinseiAnkenTrace.CreateFile(ankenfolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OpenExisting);
+                        ShinseiAnkenTrace trace = ShinseiAnkenTrace.CreateFile(ankenfolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OPEN_EXISTING);
 
                         vm.Collection.Add(new TotatsuVM(ankenreq, trace.TotatsuJoho, trace.GetTotatsuTsuchiFullPath()));
                     }

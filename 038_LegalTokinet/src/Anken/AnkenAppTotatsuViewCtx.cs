@@ -29,7 +29,7 @@ namespace Legal.Tokinet.Anken
                     {
                         SdsAnkenFolder ankenfolder = SdsAnkenFolder.Open(ankenreq.AnkenFolder);
                         // OpenExisting means the request must already have its trace file.
-                        ShinseiAnkenTrace trace = ShinseiAnkenTrace.CreateFile(ankenfolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OpenExisting);
+                        ShinseiAnkenTrace trace = ShinseiAnkenTrace.CreateFile(ankenfolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OPEN_EXISTING);
 
                         vm = new TotatsuVM(ankenreq, trace.TotatsuJoho, trace.GetTotatsuTsuchiFullPath());
                         break;

@@ -53,7 +53,7 @@ namespace Legal.Tokinet.Anken.Shinsei
             // call on this instance.
             if (_trace == null)
             {
-                _trace = ShinseiAnkenTrace.CreateFile(_ankenFolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OpenAlways);
+                _trace = ShinseiAnkenTrace.CreateFile(_ankenFolder.ShinseiAnkenTraceFullPath, ShinseiAnkenTrace.CreationDisposition.OPEN_ALWAYS);
             }
 
             try

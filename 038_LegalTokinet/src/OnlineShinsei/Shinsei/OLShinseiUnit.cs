@@ -845,12 +845,12 @@ namespace Legal.Tokinet.OnlineShinsei.Shinsei
 		/// <returns>様式選択ダイアログを呼び出すための申請書式</returns>
 		private ShinseiType resolveShinseiType(OLShinseiType type)
 		{
-			var ret = ShinseiType.NoSelect;
+			var ret = Legal.Tokinet.ToukiOnline.ShinseiType.NoSelect;
 			switch (type)
 			{
-				case OLShinseiType.Otsugou: ret = ShinseiType.Otsugou; break;
-				case OLShinseiType.Kyoutaku: ret = ShinseiType.Kyoutaku; break;
-				case OLShinseiType.SKouken: ret = ShinseiType.SKouken; break;
+				case OLShinseiType.Otsugou: ret = Legal.Tokinet.ToukiOnline.ShinseiType.Otsugou; break;
+				case OLShinseiType.Kyoutaku: ret = Legal.Tokinet.ToukiOnline.ShinseiType.Kyoutaku; break;
+				case OLShinseiType.SKouken: ret = Legal.Tokinet.ToukiOnline.ShinseiType.SKouken; break;
 			}
 			return ret;
 		}

@@ -345,8 +345,7 @@ namespace Legal.Tokinet.OnlineShinsei.UI
 									case AnkenPreviewResult.Next:
 										breakFlag = false;
 										break;
-									case AnkenPreviewResult.CacelForm:
-									case AnkenPreviewResult.Cancel:
+									case AnkenPreviewResult.Closed:
 										break;
 								}
 

@@ -250,7 +250,7 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor
         }
         // The form type is inferred from the ID prefix: HM09 is Kyoutaku and HM07 is SKouken.
         // Anything else stays None and uses OtsugouVM.
-        if (ctx.Type == ShinseiType.None)
+        if (ctx.Type == ShinseiType.NoSelect)
         {
           var tetsudId = ctx.TetsudukiId;
           if (tetsudId.StartsWith("HM09", StringComparison.OrdinalIgnoreCase))
@@ -1423,7 +1423,7 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor
           return false;
         }
 
-        if (ctx.Type == ShinseiType.None)
+        if (ctx.Type == ShinseiType.NoSelect)
         {
           var tetsudId = ctx.TetsudukiId;
           if (tetsudId.StartsWith("HM09", StringComparison.OrdinalIgnoreCase))
@@ -1844,7 +1844,7 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor
         // AddMonths clamps to the shorter month's last day.
         args.Add("/Cond=\"(【Credate】>='" + DateTime.Now.AddMonths(-1).ToString("yyyy/MM/dd") + "')\""); 
 
-        Shinsei.LShinseiUtility.Instance.LglTopicsDoCmdService(stDoCmd, args.ToArray());
+        LShinseiUtility.Instance.LglTopicsDoCmdService(stDoCmd, args.ToArray());
 
         DoCmdXDocument doCmdResult = new DoCmdXDocument();
         doCmdResult.Load(sessionFile);
@@ -1946,7 +1946,7 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor
         }
         args.Add("/Session=\"" + sessionFile + "\"");
         args.Add("/Cond=\"(【Credate】>='" + DateTime.Now.AddMonths(-1).ToString("yyyy/MM/dd") + "')\"");
-        Shinsei.LShinseiUtility.Instance.LglTopicsDoCmdService(stDoCmd, args.ToArray());
+        LShinseiUtility.Instance.LglTopicsDoCmdService(stDoCmd, args.ToArray());
 
         DoCmdXDocument doCmdResult = new DoCmdXDocument();
         doCmdResult.Load(sessionFile);
@@ -2042,7 +2042,7 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor
         XElement reqElement = new XElement("Request", new XElement("Command", doCmdName));
         root.Add(reqElement);
 
-        string rootFolder = Shinsei.OLShinseiIchiranUtility.GetOLShinseiTempFolder();
+        string rootFolder = OLShinseiIchiranUtility.GetOLShinseiTempFolder();
         rootFolder = Path.Combine(rootFolder, Guid.NewGuid().ToString("N"));
 
         if (!Directory.Exists(rootFolder))

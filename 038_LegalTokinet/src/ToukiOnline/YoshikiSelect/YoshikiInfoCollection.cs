@@ -14,7 +14,7 @@ namespace Legal.Tokinet.ToukiOnline.YoshikiSelect
         public bool IsExpanded {get;set;}
 
         /// <summary>
-        /// Passing ShinseiType.未設定 loads the forms of every List element without filtering.
+        /// Passing ShinseiType.NoSelect loads the forms of every List element without filtering.
         /// </summary>
         public YoshikiInfoCollection(ShinseiType shinseitype)
         {
@@ -25,7 +25,7 @@ namespace Legal.Tokinet.ToukiOnline.YoshikiSelect
             {
                 // A List whose Type attribute is missing or not a ShinseiType name is skipped when
                 // filtering.
-                if (shinseitype != ShinseiType.未設定)
+                if (shinseitype != ShinseiType.NoSelect)
                 {
                     try
                     {
