@@ -6,15 +6,15 @@ namespace Legal.Tokinet.Anken
     public static class SyoriJokyoUtility
     {
         /// <summary>
-        /// 納付状況（0：未納付、1：納付済）の表示文字列を返します。それ以外のコードはそのまま返します。
+        /// 納付状況（1：未納付（電子納付できる）、2：納付済（領収年月日あり））の表示文字列を返します。それ以外のコードはそのまま返します。
         /// </summary>
         public static string GetNofuJokyoString(int nofuJokyo)
         {
             switch (nofuJokyo)
             {
-                case 0:
-                    return "未納付";
                 case 1:
+                    return "未納付";
+                case 2:
                     return "納付済";
                 default:
                     return nofuJokyo.ToString();

@@ -1,0 +1,44 @@
+using System;
+using System.ComponentModel;
+using System.Windows;
+
+namespace Legal.Tokinet.Anken.Totatsu
+{
+    /// <summary>
+    /// TotatsuDialog.xaml の相互作用ロジック
+    /// </summary>
+    public partial class TotatsuDialog : Window
+    {
+        public TotatsuDialog()
+        {
+            InitializeComponent();
+        }
+
+        private void OkButtonClick(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
+
+        private void MenuItem_Click(object sender, RoutedEventArgs e)
+        {
+            this.browser.Print(true);
+        }
+
+        private void Window_Closed(object sender, EventArgs e)
+        {
+            this.browser.Dispose();
+        }
+
+        /// <summary>
+        /// 印刷中は閉じません。
+        /// </summary>
+        private void Window_Closing(object sender, CancelEventArgs e)
+        {
+            if (this.browser.Printing)
+            {
+                MessageBox.Show("印刷中です");
+                e.Cancel = true;
+            }
+        }
+    }
+}
