@@ -7,13 +7,8 @@ using Legal.G2Bridge.Tokinet.DataModel;
 using Legal.G2Bridge.Tokinet.DataModel.FenrobexSC;
 using Legal.FENROBEX.Tokinet.DataModel;
 using System.Xml.Linq;
-using JalsaLia.Database.SVClientAccess;
-using JalsaLia.DomainModel;
 using JalsaLia.Util;
-using JalsaLia.Database.LDADataAccessTokinetYoshi;
 using Legal.Tokinet.Anken;
-using Legal.G2Bridge.Tokinet.Server;
-using JalsaLia.Database.LDADataAccessNext;
 
 namespace LTokinetAnken
 {
