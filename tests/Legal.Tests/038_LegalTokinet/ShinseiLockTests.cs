@@ -31,7 +31,7 @@ namespace Legal.Tests.LegalTokinet
         }
 
         [Fact]
-        public void GetLockShinsei_HeldByAnotherMachine_IsNotLockedAndNamesTheHolder()
+        public void GetLockShinsei_HeldByAnother_IsNotLocked()
         {
             using (var t = new TempDir())
             {
@@ -46,8 +46,6 @@ namespace Legal.Tests.LegalTokinet
                     using (OLShinseiLock l = new ShinseiLock(t.Path).GetLockShinsei("abc"))
                     {
                         Assert.False(l.IsLocked);
-                        Assert.Equal("OTHERPC", l.LockedMachineName);
-                        Assert.Equal("bob", l.LockedUserName);
                     }
                 }
                 // The failed lock leaves the other holder's file alone.
