@@ -107,7 +107,7 @@ namespace Legal.Tokinet.ToukiOnline
                 {
                     Legal.FENROBEX.Tokinet.DataModel.ITokishoSiteSet site =
                         Legal.G2Bridge.Tokinet.DataModel.G2TokinetResourceManager.Resources.TokishoSiteManager.GetSiteSetByKubun(
-                        Legal.FENROBEX.Tokinet.DataModel.TokishoSiteSetKubun.TokishoShougyou);
+                        Legal.FENROBEX.Tokinet.DataModel.TokishoSiteSetKubun.Shogyo);
 
                     if (site != null)
                     {

@@ -188,15 +188,15 @@ namespace Legal.Tokinet.ToukiOnline.ToukishoTool
             {
                 switch (kubun)
                 {
-                    case TokishoSiteSetKubun.Fudousan:
+                    case TokishoSiteSetKubun.Fudosan:
                         return "不動産";
-                    case TokishoSiteSetKubun.TokishoShougyou:
+                    case TokishoSiteSetKubun.Shogyo:
                         return "商業";
-                    case TokishoSiteSetKubun.ChizuBumen:
+                    case TokishoSiteSetKubun.Chizu:
                         return "地図";
-                    case TokishoSiteSetKubun.TokishoZumen:
+                    case TokishoSiteSetKubun.Zumen:
                         return "図面";
-                    case TokishoSiteSetKubun.OtsuTouki:
+                    case TokishoSiteSetKubun.ShogyoOtsugo:
                         return "乙号";
                     case TokishoSiteSetKubun.Kyoutaku:
                         return "供託";
