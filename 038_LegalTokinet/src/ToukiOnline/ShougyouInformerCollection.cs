@@ -6,9 +6,7 @@ using System.Windows;
 using System.Xml.Linq;
 using System.Drawing.Imaging;
 using Legal.ToukiJouhouService.DataModel;
-using Legal.Tokinet.LGBridge.Base.LGDataSet.LGKensakuJouhouDataSet;
 using Legal.ToukiJouhouService.UDC;
-using BaseLib;
 
 namespace Legal.Tokinet.ToukiOnline
 {
@@ -109,7 +107,7 @@ namespace Legal.Tokinet.ToukiOnline
                 {
                     Legal.FENROBEX.Tokinet.DataModel.ITokishoSiteSet site =
                         Legal.G2Bridge.Tokinet.DataModel.G2TokinetResourceManager.Resources.TokishoSiteManager.GetSiteSetByKubun(
-                        Legal.FENROBEX.Tokinet.DataModel.TokishoSiteSetKubun.TokishoShougyou);
+                        Legal.FENROBEX.Tokinet.DataModel.TokishoSiteSetKubun.Shogyo);
 
                     if (site != null)
                     {
