@@ -107,10 +107,10 @@ namespace Legal.G2Bridge.Tokinet.DataModel {
             File.WriteAllText(tempPath, content, System.Text.Encoding.UTF8);
 
             // IEランチャーを起動する
-            Assembly thisAssembly = Assembly.GetEntryAssembly();
+            Assembly thisAssembly = Assembly.GetEntryAssembly() ?? typeof(WebPayment).Assembly;
             string thisAssemblyPath = thisAssembly.Location;
-            // The launcher is looked up next to the entry assembly, not this library, so it must
-            // ship beside the host executable.
+            // The launcher is looked up next to the entry assembly, so it must ship beside the host
+            // executable; under a host with no managed entry assembly, next to this library.
             string lmsieLauncherPath = Path.Combine(Path.GetDirectoryName(thisAssemblyPath), "LMSIELauncher.exe");
 
             string args = string.Format("/StartHTMLFile=\"{0}\"", tempPath);
@@ -125,7 +125,7 @@ namespace Legal.G2Bridge.Tokinet.DataModel {
         /// <returns>納付連携テンプレート</returns>
         private static string GetPaymentPosterHTML() {
             try {
-                Assembly thisAssembly = Assembly.GetEntryAssembly();
+                Assembly thisAssembly = Assembly.GetEntryAssembly() ?? typeof(WebPayment).Assembly;
                 string thisAssemblyPath = thisAssembly.Location;
                 string templatePath = Path.Combine(Path.GetDirectoryName(thisAssemblyPath), "WPTemplate.html");
                 string content = File.ReadAllText(templatePath);
