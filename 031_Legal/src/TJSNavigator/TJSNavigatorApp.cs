@@ -254,9 +254,9 @@ namespace Legal.TJSNavigator {
         /// </remarks>
         private void CheckPasswordModify(TJSSeikyuuSessionFolder sessionFolder) {
             var passConfig = ToukiJouhouSafe.LoadPasswordConfig();
-            // Skipped when the mode is Nothing, when there are no requests, or when the first
+            // Skipped when the mode is Normal (manual), when there are no requests, or when the first
             // request has no ID or password.
-            if (passConfig.Mode == PasswordChangeMode.Nothing) return;
+            if (passConfig.Mode == PasswordChangeMode.Normal) return;
 
             TJSSeikyuuCtx firstCtx = null;
             try {
@@ -301,7 +301,7 @@ namespace Legal.TJSNavigator {
                 // "navigating", so it returns here when done.
                 var prm = QuoteArgument("/ID=" + firstCtx.UserAccount.UserID) + " /ChangePassword=navigating";
 
-                if ((passConfig.Mode == PasswordChangeMode.AutoMode) && (autoModePassword != null))
+                if ((passConfig.Mode == PasswordChangeMode.AutoChange) && (autoModePassword != null))
                 {
                     prm += " /PW=ok " + QuoteArgument("/NewPassword=" + autoModePassword.Password);
                 }

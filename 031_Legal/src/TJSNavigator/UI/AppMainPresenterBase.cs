@@ -349,14 +349,14 @@ namespace Legal.TJSNavigator.UI
             string msg;
             switch (e.Reason)
             {
-                case TJSNavigationFinishReason.CrashNavigation:
+                case TJSNavigationFinishReason.NavigationError:
                     {
                         // A crash reports only the engine's own message, while other failures are
                         // prefixed with the reason code.
                         msg = Engine.ErrorMessage;
                         break;
                     }
-                case TJSNavigationFinishReason.Canceled:
+                case TJSNavigationFinishReason.CancelSeikyuu:
                     {
                         msg = "キャンセルされました";
                         break;

@@ -75,6 +75,11 @@ namespace Legal.G2Bridge.Tokinet.DataModel
             get { return _current.ToukisyoName; }
         }
 
+        public string Prefecture
+        {
+            get { return _current.Prefecture; }
+        }
+
         public SiteDataRecord GetCloneRecord()
         {
             return _current.MakeClone();

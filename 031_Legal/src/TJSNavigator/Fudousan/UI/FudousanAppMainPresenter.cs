@@ -426,7 +426,7 @@ namespace Legal.TJSNavigator.Fudousan.UI
 
             try
             {
-                if (e.Reason == TJSNavigationFinishReason.Nomal)
+                if (e.Reason == TJSNavigationFinishReason.Success)
                 {
                     // Stays true only for a normal finish whose results were saved. It gates
                     // clearing the error message and launching the FENROBEX tool.
@@ -463,9 +463,9 @@ namespace Legal.TJSNavigator.Fudousan.UI
                 }
                 else
                 {
-                    // ProcessError needs user action and is marked Failure. Every other abnormal
+                    // SeikyuuError needs user action and is marked Failure. Every other abnormal
                     // reason is marked Error.
-                    if (e.Reason == TJSNavigationFinishReason.ProcessError)
+                    if (e.Reason == TJSNavigationFinishReason.SeikyuuError)
                     {
                         // ユーザー確認が必要なケース
                         ctxVM.SetProgress(TJSSeikyuuCtxState.Failure);

@@ -147,9 +147,9 @@ namespace Legal.TJSNavigator.Fudousan.UI
     {
       try
       {
-        // Only the Last reason counts as success; every other reason marks the request as Error
+        // Only the Success reason counts as success; every other reason marks the request as Error
         // and shows the message.
-        if (e.Reason == TJSNavigationFinishReason.Last)
+        if (e.Reason == TJSNavigationFinishReason.Success)
         {
           _targetCtx.State = TJSSeikyuuCtxState.Finish;
           // Records the saved file path on the runner so the caller can read it through

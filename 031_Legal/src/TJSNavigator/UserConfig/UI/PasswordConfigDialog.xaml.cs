@@ -50,9 +50,9 @@ namespace Legal.TJSNavigator.UserConfig.UI
                 if (_passwordModeList == null)
                 {
                     _passwordModeList = new List<ComboItemVM<PasswordChangeMode>>();
-                    _passwordModeList.Add(new ComboItemVM<PasswordChangeMode>() { Title = "手動更新", Mode = PasswordChangeMode.Handle });
+                    _passwordModeList.Add(new ComboItemVM<PasswordChangeMode>() { Title = "手動更新", Mode = PasswordChangeMode.Normal });
                     _passwordModeList.Add(new ComboItemVM<PasswordChangeMode>() { Title = "自動アラート表示", Mode = PasswordChangeMode.Alert });
-                    _passwordModeList.Add(new ComboItemVM<PasswordChangeMode>() { Title = "自動パスワード更新", Mode = PasswordChangeMode.Auto });
+                    _passwordModeList.Add(new ComboItemVM<PasswordChangeMode>() { Title = "自動パスワード更新", Mode = PasswordChangeMode.AutoChange });
                 }
                 return _passwordModeList;
             }
@@ -75,7 +75,7 @@ namespace Legal.TJSNavigator.UserConfig.UI
 
                 // The history choice is shown only in Handle mode, so other modes reset it to
                 // saving history.
-                if (_config.Mode != PasswordChangeMode.Handle)
+                if (_config.Mode != PasswordChangeMode.Normal)
                 {
                     _config.NotSaveRireki = false;
                 }
@@ -152,7 +152,7 @@ namespace Legal.TJSNavigator.UserConfig.UI
         {
             get
             {
-                if ( _config.Mode == PasswordChangeMode.Handle )
+                if ( _config.Mode == PasswordChangeMode.Normal )
                     return System.Windows.Visibility.Visible;
                 return System.Windows.Visibility.Collapsed;
             }
@@ -176,7 +176,7 @@ namespace Legal.TJSNavigator.UserConfig.UI
         {
             get
             {
-                if (_config.Mode != PasswordChangeMode.Handle)
+                if (_config.Mode != PasswordChangeMode.Normal)
                     return System.Windows.Visibility.Visible;
                 return System.Windows.Visibility.Collapsed;
             }
@@ -340,7 +340,7 @@ namespace Legal.TJSNavigator.UserConfig.UI
             // パスワード変更モードが自動変更なら処理を行う
             var sel = this.SelectedPasswordMode;
  
-            if ( sel != null && sel.Mode == PasswordChangeMode.Auto )
+            if ( sel != null && sel.Mode == PasswordChangeMode.AutoChange )
             {
                 // 自動パスワード更新のときは、システム管理者の既存確認
                 bool isCheckAdmin = true;

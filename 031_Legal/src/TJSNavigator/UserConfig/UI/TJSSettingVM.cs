@@ -156,7 +156,7 @@ namespace Legal.TJSNavigator.UserConfig.UI
                             // When a change policy is active, fewer than four stored passwords
                             // prompts the user to add more; passing false to the command skips a
                             // second input check.
-                            if (config.Mode != PasswordChangeMode.None && ToukiJouhouSafe.GetUserPasswords(u_info.UserName, false).Length < 4)
+                            if (config.Mode != PasswordChangeMode.Normal && ToukiJouhouSafe.GetUserPasswords(u_info.UserName, false).Length < 4)
                             {
                                 DispatcherHelper.DoEvents();
                                 if (MessageBox.Show("管理パスワードを４つ以上登録して下さい。パスワードを追加しますか？", "パスワード管理",MessageBoxButton.YesNo) == MessageBoxResult.Yes)

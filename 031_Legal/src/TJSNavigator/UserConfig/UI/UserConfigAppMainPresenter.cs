@@ -59,7 +59,7 @@ namespace Legal.TJSNavigator.UserConfig.UI
         {
             try
             {
-                if (e.Reason == TJSNavigationFinishReason.NaviNormal)
+                if (e.Reason == TJSNavigationFinishReason.Success)
                 {
                     // Shown on any normal finish; in manual mode the flow stops here and the
                     // window stays open.
@@ -73,8 +73,8 @@ namespace Legal.TJSNavigator.UserConfig.UI
 
                         TkjPasswordConfig pwConfig = ToukiJouhouSafe.LoadPasswordConfig();
                         bool aes = false;
-                        // Only AES mode lets the user untick the save option in the dialog.
-                        if (pwConfig.Mode == PasswordChangeMode.AES)
+                        // Only Normal mode lets the user untick the save option in the dialog.
+                        if (pwConfig.Mode == PasswordChangeMode.Normal)
                         {
                             aes = true;
                         }

@@ -20,15 +20,15 @@ namespace Legal.TJSNavigator.UI.Controls.TJSNaviBrowser
             // Any other mode leaves the XAML title and an empty label.
             switch( mode )
             {
-                case TJWdSyozaiSentakuMode.Sityoson:
+                case TJWdSyozaiSentakuMode.City:
                     this.Title = "市町村選択" ;
                     this.Comment.Content = "市町村を選択してください" ;
                     break;
-                case TJWdSyozaiSentakuMode.Ootaza:
+                case TJWdSyozaiSentakuMode.Town:
                     this.Title = "町名・大字選択" ;
                     this.Comment.Content = "町名・大字を選択してください" ;
                     break;
-                case TJWdSyozaiSentakuMode.Azatyoume:
+                case TJWdSyozaiSentakuMode.Street:
                     this.Title = "丁目・字選択" ;
                     this.Comment.Content = "丁目・字を選択してください" ;
                     break;
