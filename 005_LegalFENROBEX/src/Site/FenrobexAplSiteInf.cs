@@ -139,7 +139,7 @@ namespace Legal.FENROBEX.Site
         /// サイトレコード
         /// </summary>
         private Dictionary<string, Legal.G2Bridge.Tokinet.DataModel.Site.SiteDataRecord> _sites 
-            = new Dictionary<string,Legal.G2Bridge.Tokinet.DataModel.Site.SiteDataRecord>(
+            = new Dictionary<string, Legal.G2Bridge.Tokinet.DataModel.Site.SiteDataRecord>(
                 StringComparer.OrdinalIgnoreCase);
     }
 
