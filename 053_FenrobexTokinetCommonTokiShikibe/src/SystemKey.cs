@@ -10,7 +10,7 @@ namespace Fenrobex.Tokinet.Common.TokiShikibetsuJoho
         public static RSACryptoServiceProvider GetRSACryptoServiceProvider()
         {
             string exePath = new System.Uri(Path.GetDirectoryName(Assembly.GetExecutingAssembly().EscapedCodeBase)).LocalPath;
-            StreamReader sr = new StreamReader(exePath + "\\" + Properties.Resources.publicKeyFile, Encoding.GetEncoding("utf-8"));
+            StreamReader sr = new StreamReader(Path.Combine(exePath, Properties.Resources.publicKeyFile), Encoding.GetEncoding("utf-8"));
             string xmlPublicKey = sr.ReadToEnd();
             sr.Close();
             RSACryptoServiceProvider RSA = new RSACryptoServiceProvider();

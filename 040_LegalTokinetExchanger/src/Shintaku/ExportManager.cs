@@ -106,7 +106,7 @@ namespace Legal.Tokinet.Exchanger.Shintaku
                     RenkeiInfoCtx infCtx = inf.Ctx;
                     infCtx.MokurokuKubun = RenkeiMokurokuKubun.ShintakuMokuroku;
 
-                    infCtx.ShoriJokyoKubun =Args.Contains("添済") ? RenkeiShoriJokyoKubun.ShomeiZumi : RenkeiShoriJokyoKubun.SakuseiZumi;
+                    infCtx.ShoriJokyoKubun =Args.Contains("添済") ? RenkeiShoriJokyoKubun.TempuZumi : RenkeiShoriJokyoKubun.SakuseiZumi;
                     infCtx.Kemmei = Args.Contains("件名") ? GetKemmeiArgs() : "信託目録";
                     foreach (var bmp in bmpInfoFullPathList)
                     {
@@ -125,7 +125,7 @@ namespace Legal.Tokinet.Exchanger.Shintaku
                     }
 
 
-                     infCtx.ShomeiUmuFlag = Args.Contains("署済") ? RenkeiShomeiUmu.Shomei : RenkeiShomeiUmu.NonShomei;
+                     infCtx.ShomeiUmuFlag = Args.Contains("署済") ? RenkeiShomeiUmu.Signed : RenkeiShomeiUmu.None;
 
                     //時間取得
                     string tdstr = Path.GetFileName(xmlInfoFullPath).ToLower();

@@ -346,7 +346,7 @@ namespace Legal.Tokinet.Exchanger.DataModel.Exchange {
                     try {
                         foreach (SdsSubmitItemInfo info in this.AnkenFolder.ShinseiFolder.GetSubmitItems()) {
                             switch (info.Shubetsu) {
-                                case SdsSubmitItemShubetsu.Attachment:
+                                case SdsSubmitItemShubetsu.AttachmentAnnex:
                                     // The prefix test runs on the lower-cased relative path, in
                                     // this order, so a path containing more than one prefix takes
                                     // the first match.
@@ -364,12 +364,12 @@ namespace Legal.Tokinet.Exchanger.DataModel.Exchange {
                                     break;
 
                                 // 公文書添付ファイル
-                                case SdsSubmitItemShubetsu.OfDocAttachment:
+                                case SdsSubmitItemShubetsu.AttachmentOffdoc:
                                     _tempuFiles.AddOffDoc(info.RelPath);
                                     break;
 
                                 //外字BMP
-                                case SdsSubmitItemShubetsu.ExfontBMP:
+                                case SdsSubmitItemShubetsu.AttachmentExfont:
                                     _tempuFiles.AddGaijiBMP(info.RelPath);
                                     break;
                             }

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 using Legal.FENROBEX.Tokinet.DataModel;
-using Legal.Tokinet.Exchanger.DataModel.Items;
 using Legal.Tokinet.Exchanger.DataModel.Util;
 using Legal.Security.Crypto;
 using JalsaLia.Util.Logging;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using JalsaLia.Util.Zip;
-using Legal.FENROBEX.Tokinet.DataModel.TokinetResources.Resources;
+using Legal.FENROBEX.Tokinet.DataModel;
 using System.IO;
 using Legal.Sikibetu.Util;
 using Legal.Sikibetu.ExportData.Model;
@@ -514,7 +514,7 @@ namespace Legal.Tokinet.Exchanger.DataModel.Exchange
         }
         private string SikibetuYousikiFolder()
         {
-            return Path.Combine(YoshikiManager.GetLastestResouceFolder(),@"様式\登識");
+            return Path.Combine(TokinetResources.Resources.YoshikiManager.GetLastestResouceFolder(),@"様式\登識");
         }
 
         private void SaveInfoXml(string savePath)

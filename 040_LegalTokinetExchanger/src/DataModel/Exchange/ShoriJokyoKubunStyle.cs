@@ -6,6 +6,8 @@ namespace Legal.Tokinet.Exchanger.DataModel.Exchange
     public enum ShoriJokyoKubunStyle:int
     {
         SakuseiZumi = 0,
-        TenpuZumi = 1
+        TenpuZumi = 1,
+        // Keeps the status each file's own info carries (ShikibetsuItemExporter's default branch).
+        Sequence = 2
     }
 }
