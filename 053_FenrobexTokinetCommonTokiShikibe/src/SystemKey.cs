@@ -9,7 +9,7 @@ namespace Fenrobex.Tokinet.Common.TokiShikibetsuJoho
     {
         public static RSACryptoServiceProvider GetRSACryptoServiceProvider()
         {
-            string exePath = new System.Uri(Path.GetDirectoryName(Assembly.GetExecutingAssembly().EscapedCodeBase)).LocalPath;
+            string exePath = Path.GetDirectoryName(new System.Uri(Assembly.GetExecutingAssembly().EscapedCodeBase).LocalPath);
             StreamReader sr = new StreamReader(Path.Combine(exePath, Properties.Resources.publicKeyFile), Encoding.GetEncoding("utf-8"));
             string xmlPublicKey = sr.ReadToEnd();
             sr.Close();
