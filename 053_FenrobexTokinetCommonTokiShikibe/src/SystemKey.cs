@@ -9,8 +9,8 @@ namespace Fenrobex.Tokinet.Common.TokiShikibetsuJoho
     {
         public static RSACryptoServiceProvider GetRSACryptoServiceProvider()
         {
-            string exePath = new System.Uri(Path.GetDirectoryName(Assembly.GetExecutingAssembly().EscapedCodeBase)).LocalPath;
-            StreamReader sr = new StreamReader(exePath + "\\" + Properties.Resources.publicKeyFile, Encoding.GetEncoding("utf-8"));
+            string exePath = Path.GetDirectoryName(new System.Uri(Assembly.GetExecutingAssembly().EscapedCodeBase).LocalPath);
+            StreamReader sr = new StreamReader(Path.Combine(exePath, Properties.Resources.publicKeyFile), Encoding.GetEncoding("utf-8"));
             string xmlPublicKey = sr.ReadToEnd();
             sr.Close();
             RSACryptoServiceProvider RSA = new RSACryptoServiceProvider();
