@@ -4,7 +4,6 @@ using System.Linq;
 using System.ComponentModel;
 using JalsaLia.UI.Core.Util;
 
-using JalsaLia.LibraryMgr;
 using JalsaLia.DataAccess;
 using JalsaLia.DataAccess.Contact;
 using JalsaLia.DataAccess.UserAccount;
@@ -19,7 +18,6 @@ using System.Windows.Input;
 using System.Windows;
 
 using JalsaLia.Model.Contact;
-using JalsaLia.Pcsp.Help;
 
 namespace Legal.LCloud.UserAccount
 {
@@ -100,7 +98,7 @@ namespace Legal.LCloud.UserAccount
                 bool admin = false;
                 // Role is read through LoginUser.Authority, so a logged-in user whose Authority is
                 // null makes this getter throw.
-                if (LoginUser != null && LoginUser.Authority.Role.Contains(AuthorityMember.ADMIN))
+                if (LoginUser != null && LoginUser.Authority.Role.Contains(AuthorityMember.ROLE_ADMIN))
                 {
                     admin = true;
                 }
@@ -720,7 +718,7 @@ namespace Legal.LCloud.UserAccount
                 }
             }
             var v = new JalsaLia.Util.Validate.AccountValidateUtil();
-            var ok = v.Validate(ctx.Account, ref errMessage);
+            var ok = v.Validate(ctx.Account, out errMessage);
             if (ok == false)
             {
                 err = errMessage;
@@ -890,13 +888,13 @@ namespace Legal.LCloud.UserAccount
         {
             get
             {
-                return current.Authority.Role.Contains(AuthorityMember.ADMIN);
+                return current.Authority.Role.Contains(AuthorityMember.ROLE_ADMIN);
             }
             set
             {
                 if (value)
                 {
-                    current.Authority.AddRole(AuthorityMember.ADMIN);
+                    current.Authority.AddRole(AuthorityMember.ROLE_ADMIN);
                 }
                 else
                 {
@@ -905,7 +903,7 @@ namespace Legal.LCloud.UserAccount
                     if (managevm.IsChangeAdminRole)
                     {
                         // 管理者ロールを外せる状態
-                        current.Authority.RemoveRole(AuthorityMember.ADMIN);
+                        current.Authority.RemoveRole(AuthorityMember.ROLE_ADMIN);
                     }
                     OnPropertyChanged("IsRoleAdmin");
                 }
@@ -915,17 +913,17 @@ namespace Legal.LCloud.UserAccount
         {
             get
             {
-                return current.Authority.Role.Contains(AuthorityMember.USER);
+                return current.Authority.Role.Contains(AuthorityMember.ROLE_USER);
             }
             set
             {
                 if (value)
                 {
-                    current.Authority.AddRole(AuthorityMember.USER);
+                    current.Authority.AddRole(AuthorityMember.ROLE_USER);
                 }
                 else
                 {
-                    current.Authority.RemoveRole(AuthorityMember.USER);
+                    current.Authority.RemoveRole(AuthorityMember.ROLE_USER);
                 }
             }
         }

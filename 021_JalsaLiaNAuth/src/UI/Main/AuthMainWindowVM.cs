@@ -97,7 +97,7 @@ namespace JalsaLia.NAuth.UI.Main
                 {
                     try
                     {
-                        using (var nvbag = new LibComWrapper.NVStrBagSeq())
+                        using (var nvbag = new Legal.LibComWrapper.NVStrBagSeq())
                         {
                             if (PkiKit.Instance.doPkiKitCmd("LibComバージョン取得", nvbag, IntPtr.Zero) == 0)
                             {
@@ -151,7 +151,7 @@ namespace JalsaLia.NAuth.UI.Main
                 {
                     Dictionary<string, string> params1 = new Dictionary<string, string>();
 
-                    using (var nvbag = new LibComWrapper.NVStrBagSeq())
+                    using (var nvbag = new Legal.LibComWrapper.NVStrBagSeq())
                     {
                         if (PkiKit.Instance.doPkiKitCmd("プラグインバージョンアップチェック", nvbag, IntPtr.Zero) == 0)
                         {

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Windows.Input;
 using JalsaLia.Model;
-using JalsaLia.NAuth.Alert.MessageBox;
 using JalsaLia.NAuth.Model;
 using JalsaLia.UI.Core.Util;
 using JalsaLia.Util.Logging;
