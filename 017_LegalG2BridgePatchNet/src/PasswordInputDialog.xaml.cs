@@ -85,6 +85,13 @@ namespace Legal.G2Bridge.Patch.Net
         // パスワード入力ボックスからフォーカスが外れたとき
         private void PasswordBox_LostFocus(object sender, RoutedEventArgs e)
         {
+            // 入力されたパスワードを接続に使うため ViewModel に渡す
+            PasswordBox box = sender as PasswordBox;
+            var viewModel = this.DataContext as NetworkConnectionVM;
+            if (box != null && viewModel != null)
+            {
+                viewModel.Password = box.Password;
+            }
             _passwordValue = string.Empty;
         }
 

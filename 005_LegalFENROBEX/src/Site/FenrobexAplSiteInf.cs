@@ -138,8 +138,8 @@ namespace Legal.FENROBEX.Site
         /// <summary>
         /// サイトレコード
         /// </summary>
-        private Dictionary<string, SiteDataRecord> _sites 
-            = new Dictionary<string,SiteDataRecord>(
+        private Dictionary<string, Legal.G2Bridge.Tokinet.DataModel.Site.SiteDataRecord> _sites 
+            = new Dictionary<string, Legal.G2Bridge.Tokinet.DataModel.Site.SiteDataRecord>(
                 StringComparer.OrdinalIgnoreCase);
     }
 
@@ -445,16 +445,16 @@ namespace Legal.FENROBEX.Site
         {
             // Fudousan is the default, so any kind not matched below, including Fudousan itself,
             // uses the Fudousan resource set.
-            var kb = TokishoSiteSetKubun.Fudousan;
+            var kb = TokishoSiteSetKubun.Fudosan;
 
             if (kubun.Equals(SiteInformationKubun.Syougyou))
             {
-                kb = TokishoSiteSetKubun.Syougyou;
+                kb = TokishoSiteSetKubun.Shogyo;
             }
             else if (kubun.Equals(SiteInformationKubun.SyougyouOtsugou))
             {
-                // The Otsugou submission kind maps to the SyougyouSanjyoshouFude resource set.
-                kb = TokishoSiteSetKubun.SyougyouSanjyoshouFude;
+                // The Otsugou submission kind maps to the ShogyoOtsugo resource set.
+                kb = TokishoSiteSetKubun.ShogyoOtsugo;
             }
             else if (kubun.Equals(SiteInformationKubun.Chizu))
             {

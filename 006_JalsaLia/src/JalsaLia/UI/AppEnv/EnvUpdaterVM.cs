@@ -12,7 +12,7 @@ namespace JalsaLia.UI.AppEnv
     /// <summary>
     /// 環境更新用のViewModel
     /// </summary>
-    class EnvUpdaterVM : VMBase
+    public class EnvUpdaterVM : VMBase
     {
         private EnvUpdater _updater;
         private string _message = string.Empty;

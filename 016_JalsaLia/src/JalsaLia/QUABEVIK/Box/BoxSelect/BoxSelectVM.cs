@@ -240,6 +240,11 @@ namespace JalsaLia.QUABEVIK.Box.BoxSelect
             Saiban = 4,
 
             /// <summary>
+            /// 登記識別情報ツール（登記識別情報は不動産登記で通知されるため不動産登記のBOXを選ぶ）
+            /// </summary>
+            登記識別情報ツール = Fudousan,
+
+            /// <summary>
             /// ETC
             /// </summary>
             ETC = 99,
