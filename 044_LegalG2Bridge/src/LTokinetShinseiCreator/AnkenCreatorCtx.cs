@@ -5,7 +5,7 @@ using System.IO;
 using Legal.FENROBEX.Tokinet.DataModel;
 using Legal.G2Bridge.LFenrobexShinseishoCheck;
 using Legal.FENROBEX.Tokinet.DataModel.Common;
-using Legal.FENROBEX.Tokinet.DataModel.TokinetResources;
+using static Legal.FENROBEX.Tokinet.DataModel.TokinetResources;
 
 namespace Legal.G2Bridge.LTokinetShinseiCreator
 {

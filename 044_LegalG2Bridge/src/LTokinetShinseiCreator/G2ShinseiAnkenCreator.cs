@@ -15,7 +15,7 @@ namespace Legal.G2Bridge.LTokinetShinseiCreator
     /// Creates one filing package per Run from a request session file and writes a single Result
     /// element back into it. It also acts as the exfont resolver for the package folder.
     /// </summary>
-    class G2ShinseiAnkenCreator : ISdsExfontFileResolver
+    public class G2ShinseiAnkenCreator : ISdsExfontFileResolver
     {
         #region スクリプトに渡すessionファイルのタグ名
 
@@ -189,7 +189,7 @@ namespace Legal.G2Bridge.LTokinetShinseiCreator
                 throw new ArgumentNullException("データファイルが指定されていません");
             }
 
-            G2ShinseishoDataConverter c;
+            IG2ShinseishoDataConverter c;
             if (CreateCtx.IsHosei)
             {
                 c = G2ShinseishoDataConverterFactory.CreateHoseiConverter(
@@ -271,7 +271,7 @@ namespace Legal.G2Bridge.LTokinetShinseiCreator
                     {
                         switch (tip.Shubetsu)
                         {
-                            case SdsSubmitItemShubetsu.Annex:
+                            case SdsSubmitItemShubetsu.AttachmentAnnex:
                                 // Items the index RDF already references by the same RelPath are
                                 // not added twice. Other kinds are ignored.
                                 if (!fd.IndexRdf.ExistsAttachmentResource(tip.RelPath))
@@ -279,7 +279,7 @@ namespace Legal.G2Bridge.LTokinetShinseiCreator
                                     fd.AddAnnexFile(tip.FullPath);
                                 }
                                 break;
-                            case SdsSubmitItemShubetsu.OffDoc:
+                            case SdsSubmitItemShubetsu.AttachmentOffdoc:
                                 if (!fd.IndexRdf.ExistsAttachmentResource(tip.RelPath))
                                 {
                                     fd.AddOffDoc(tip.FullPath);
@@ -331,7 +331,7 @@ namespace Legal.G2Bridge.LTokinetShinseiCreator
 
             // Only Invalid adds error items. Any other total result leaves the error list
             // unchanged.
-            if (checkCtx.TotalResult == PkgCheckItemResultStatus.Invalid)
+            if (checkCtx.TotalResult == PkgCheckItemResultStatus.Fail)
             {
                 foreach (var errItem in checkCtx.GetErrorItemResults())
                 {
@@ -519,16 +519,16 @@ namespace Legal.G2Bridge.LTokinetShinseiCreator
                             var documentType = "resource";
                             switch (fileInfo.Shubetsu)
                             {
-                                case SdsSubmitItemShubetsu.Main:
+                                case SdsSubmitItemShubetsu.Shinseisho:
                                     documentType = "main";
                                     break;
-                                case SdsSubmitItemShubetsu.Annex:
+                                case SdsSubmitItemShubetsu.AttachmentAnnex:
                                     documentType = "annex";
                                     break;
-                                case SdsSubmitItemShubetsu.ExFont :
+                                case SdsSubmitItemShubetsu.AttachmentExfont:
                                     documentType = "exfont";
                                     break;
-                                case SdsSubmitItemShubetsu.OffDoc:
+                                case SdsSubmitItemShubetsu.AttachmentOffdoc:
                                     documentType = "offdoc";
                                     break;
                                 default:
@@ -624,7 +624,7 @@ namespace Legal.G2Bridge.LTokinetShinseiCreator
                     foreach (var tipFile in CreateCtx.ShokaiSubmitItems.GetAllFileInfo())
                     {
                         // Here the match is on RelPath and ignores case.
-                        if (tipFile.Shubetsu == SdsSubmitItemShubetsu.ExFont &&
+                        if (tipFile.Shubetsu == SdsSubmitItemShubetsu.AttachmentExfont &&
                             tipFile.RelPath.Equals(bmpFileName, StringComparison.OrdinalIgnoreCase))
                         {
                             var dstFile = Path.Combine(copyTargetDir, bmpFileName);

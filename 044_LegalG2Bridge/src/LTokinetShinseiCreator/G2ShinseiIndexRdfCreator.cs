@@ -6,6 +6,7 @@ using System.Xml;
 using System.Xml.Linq;
 using JalsaLia.Util.Xml;
 using Legal.FENROBEX.Tokinet.DataModel;
+using Legal.FENROBEX.Tokinet.DataModel.Common;
 using System.Windows.Forms;
 using JalsaLia.Util.Logging;
 
@@ -257,7 +258,7 @@ namespace Legal.G2Bridge.LTokinetShinseiCreator
                     {
                         switch (subitem.Shubetsu)
                         {
-                            case SdsSubmitItemShubetsu.Annex:
+                            case SdsSubmitItemShubetsu.AttachmentAnnex:
                                 // Files of the correction target are matched by relative path.
                                 // Anything already registered is skipped so the same resource is
                                 // not added twice.
@@ -266,7 +267,7 @@ namespace Legal.G2Bridge.LTokinetShinseiCreator
                                     sdsShinseiFolder.AddAnnexFile(subitem.FullPath);
                                 }
                                 break;
-                            case SdsSubmitItemShubetsu.OffDoc:
+                            case SdsSubmitItemShubetsu.AttachmentOffdoc:
                                 if (!sdsShinseiFolder.IndexRdf.ExistsAttachmentResource(subitem.RelPath))
                                 {
                                     sdsShinseiFolder.AddOffDoc(subitem.FullPath);
@@ -316,13 +317,13 @@ namespace Legal.G2Bridge.LTokinetShinseiCreator
         {
             SdsPackageRuleChecker checker
                 = new SdsPackageRuleChecker(CreateCtx.ShinseiFolder,
-                SdsPackageRuleCheckCtxStateType.EofficeEnv, WsTokinetEndPoint.FenrobexHonbanSite);
+                SdsPackageRuleCheckCtxStateType.Sakusei, WsTokinetEndPoint.FenrobexHonbanSite);
             IPkgCheckCtx ctx = checker.DoCheck();
             // The check context is kept even when nothing failed. SaveSessionFile reads its
             // SubmitItems to write FileInfos.
             CreateCtx.CheckCtx = ctx;
             // Individual results are copied only when the overall result is Error.
-            if (ctx.TotalResult == PkgCheckItemResultStatus.Error)
+            if (ctx.TotalResult == PkgCheckItemResultStatus.Fail)
             {
                 foreach (IPkgCheckItemResult itemResult in ctx.GetErrorItemResults())
                 {
@@ -538,13 +539,13 @@ namespace Legal.G2Bridge.LTokinetShinseiCreator
                             string docType = "resource";
                             switch (item.Shubetsu)
                             {
-                                case SdsSubmitItemShubetsu.Main:
+                                case SdsSubmitItemShubetsu.Shinseisho:
                                     docType = "main"; break;
-                                case SdsSubmitItemShubetsu.Annex:
+                                case SdsSubmitItemShubetsu.AttachmentAnnex:
                                     docType = "annex"; break;
-                                case SdsSubmitItemShubetsu.ExFontFile:
+                                case SdsSubmitItemShubetsu.AttachmentExfont:
                                     docType = "exfont"; break;
-                                case SdsSubmitItemShubetsu.OffDoc:
+                                case SdsSubmitItemShubetsu.AttachmentOffdoc:
                                     docType = "offdoc"; break;
                             }
                             fileInfo.Add(new XAttribute("Size", item.Size.ToString()));
@@ -634,7 +635,7 @@ namespace Legal.G2Bridge.LTokinetShinseiCreator
                 {
                     foreach(var subItem in CreateCtx.ShokaiSubmitItems.GetAllFileInfo())
                     {
-                        if (subItem.Shubetsu == SdsSubmitItemShubetsu.ExFontFile && subItem.RelPath.Equals(bmpFileName, StringComparison.OrdinalIgnoreCase))
+                        if (subItem.Shubetsu == SdsSubmitItemShubetsu.AttachmentExfont && subItem.RelPath.Equals(bmpFileName, StringComparison.OrdinalIgnoreCase))
                         {
                             string copyTargetPath = Path.Combine(copyTargetDir, bmpFileName);
                             File.Copy(subItem.FullPath, copyTargetPath);

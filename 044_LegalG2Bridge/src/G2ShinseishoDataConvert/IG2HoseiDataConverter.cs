@@ -1,0 +1,9 @@
+namespace Legal.G2Bridge.G2ShinseishoDataConvert
+{
+    /// <summary>
+    /// G2申請データから補正申請書データを作成する処理
+    /// </summary>
+    public interface IG2HoseiDataConverter : IG2ShinseishoDataConverter
+    {
+    }
+}
