@@ -5,7 +5,6 @@ using System.Linq;
 using System.Data.SqlClient;
 using System.Xml.XPath;
 using Legal.FENROBEX.Tokinet.DataModel;
-using Legal.FENROBEX.Tokinet.Service;
 
 namespace Legal.FENROBEX.Tokinet.TestServer
 {

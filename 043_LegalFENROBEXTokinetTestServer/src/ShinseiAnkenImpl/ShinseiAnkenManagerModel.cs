@@ -12,7 +12,6 @@ using System.Threading;
 using System.Xml.Linq;
 
 using Legal.FENROBEX.Tokinet.DataModel;
-using Legal.FENROBEX.Tokinet.WebPAnkenMan;
 using JalsaLia.Util.IO;
 
 #endregion

@@ -50,7 +50,7 @@ namespace Legal.FENROBEX.Tokinet.TestServer.UI
 
 		private void OnManagerStateChanged(WPAnkenManagerEvent e)
 		{
-			if(e.Action == WPAnkenManagerEvent.ACTION.ADDED)
+			if(e.Action == WPAnkenManagerEvent.AnkenAction.AddNew)
 			{
 				AddShinseiAneken(e.Anken);
 			}

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using JalsaLia.Util.Logging;
 using System.ComponentModel;
-using Legal.Tokinet.Server.ProxyToClient;
 
 namespace Legal.FENROBEX.Tokinet.TestServer.UI
 {

@@ -47,10 +47,10 @@ namespace Legal.FENROBEX.Tokinet.TestServer.WServer
         /// 呼び出し側の情報を取得する
         /// </summary>
         /// <returns></returns>
-        protected DataModel.MtsRequestCtx GetRequestCtx()
+        protected MtsRequestCtx GetRequestCtx()
         {
             //ユーザ情報取得
-            return new DataModel.MtsRequestCtx() { UserName = GetCurrentUserName() };
+            return new MtsRequestCtx() { UserName = GetCurrentUserName() };
         }
 
         #endregion

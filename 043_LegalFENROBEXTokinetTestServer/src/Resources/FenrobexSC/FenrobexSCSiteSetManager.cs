@@ -29,8 +29,8 @@ namespace Legal.FENROBEX.Tokinet.TestServer.Resources.FenrobexSC
         {
             switch (kubun)
             {
-                case TokishoSiteSetKubun.IR_C1:
-                case TokishoSiteSetKubun.LA_ChizaiGyomu:
+                case TokishoSiteSetKubun.Shogyo:
+                case TokishoSiteSetKubun.Fudosan:
                     return "information_sc";
 
                 default:
@@ -47,11 +47,11 @@ namespace Legal.FENROBEX.Tokinet.TestServer.Resources.FenrobexSC
             DaihyoTetsuzukiInfo info = DaihyoTetsuzukiInfo.Get(tetsuzukiId);
             switch (info.GyomuKubun)
             {
-                case ShinseiGyomuKubun.LA_学校法人:
-                    return GetSiteSetByKubun(TokishoSiteSetKubun.LA_ChizaiGyomu);
+                case ShinseiGyomuKubun.Fudosan:
+                    return GetSiteSetByKubun(TokishoSiteSetKubun.Fudosan);
 
-                case ShinseiGyomuKubun.MI_商業登記:
-                    return GetSiteSetByKubun(TokishoSiteSetKubun.IR_C1);
+                case ShinseiGyomuKubun.Shogyo:
+                    return GetSiteSetByKubun(TokishoSiteSetKubun.Shogyo);
 
                 default:
                     throw new Exception("手続きに対応する登記所情報はありません");

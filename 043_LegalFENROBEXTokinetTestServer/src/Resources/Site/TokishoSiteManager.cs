@@ -30,22 +30,22 @@ namespace Legal.FENROBEX.Tokinet.TestServer.Resources.Site
         {
             switch (kubun)
             {
-                case TokishoSiteSetKubun.ObsoleteF:
+                case TokishoSiteSetKubun.Fudosan:
                     return "information_f";
 
-                case TokishoSiteSetKubun.Bukken:
+                case TokishoSiteSetKubun.Shogyo:
                     return "information_b";
 
-                case TokishoSiteSetKubun.Hojin:
+                case TokishoSiteSetKubun.Chizu:
                     return "information_m";
 
-                case TokishoSiteSetKubun.Den:
+                case TokishoSiteSetKubun.Zumen:
                     return "information_d";
 
-                case TokishoSiteSetKubun.OsakaHouleagal:
+                case TokishoSiteSetKubun.ShogyoOtsugo:
                     return "information_o";
 
-                case TokishoSiteSetKubun.KanagawaHouleagal:
+                case TokishoSiteSetKubun.Kyoutaku:
                     return "information_k";
 
                 default:
@@ -63,11 +63,11 @@ namespace Legal.FENROBEX.Tokinet.TestServer.Resources.Site
 
             switch (info.GyomuKubun)
             {
-                case ShinseiGyomuKubun.Hoki:
-                    return GetSiteSetByKubun(TokishoSiteSetKubun.ObsoleteF);
+                case ShinseiGyomuKubun.Fudosan:
+                    return GetSiteSetByKubun(TokishoSiteSetKubun.Fudosan);
 
-                case ShinseiGyomuKubun.Chusho:
-                    return GetSiteSetByKubun(TokishoSiteSetKubun.Bukken);
+                case ShinseiGyomuKubun.Shogyo:
+                    return GetSiteSetByKubun(TokishoSiteSetKubun.Shogyo);
 
                 default:
                     throw new Exception("手続きに対応する登記所情報はありません");

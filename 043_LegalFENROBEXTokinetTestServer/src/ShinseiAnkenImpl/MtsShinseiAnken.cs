@@ -1,0 +1,6 @@
+namespace Legal.FENROBEX.Tokinet.TestServer
+{
+    public class MtsShinseiAnken
+    {
+    }
+}
