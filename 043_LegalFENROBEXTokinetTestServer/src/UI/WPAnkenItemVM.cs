@@ -443,7 +443,7 @@ namespace Legal.FENROBEX.Tokinet.TestServer.UI
             {
                 var dtInfo = DaihyoTetsuzukiInfo.Get(Anken.TetsuzukiID);
                 // Only for LT_SAISAN procedures, below status 49.
-                if(dtInfo.GyomuKubun == ShinseiGyomuKubun.Kyoutaku)
+                if(dtInfo.GyomuKubun == ShinseiGyomuKubun.Fudosan)
                     if (Anken.ShoriJokyo < 49
                         && Anken.ShoriJokyo != 33)
                         return Visibility.Visible;
@@ -658,7 +658,7 @@ namespace Legal.FENROBEX.Tokinet.TestServer.UI
             {
                 var dtInfo = DaihyoTetsuzukiInfo.Get(Anken.TetsuzukiID);
                 // Only for LT_SAISAN procedures, status 31 to 42 inclusive, which includes 33.
-                if (dtInfo.GyomuKubun == ShinseiGyomuKubun.Kyoutaku)
+                if (dtInfo.GyomuKubun == ShinseiGyomuKubun.Fudosan)
                 {
                     if (Anken.ShoriJokyo <= 42
                         && Anken.ShoriJokyo >= 31)
