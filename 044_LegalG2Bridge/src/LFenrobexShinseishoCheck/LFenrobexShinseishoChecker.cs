@@ -34,9 +34,14 @@ namespace Legal.G2Bridge.LFenrobexShinseishoCheck
             bool completed = false;
             _browser.DocumentCompleted += (s, e) => completed = true;
             _browser.Navigate(new Uri(System.IO.Path.GetFullPath(ShinseishoXmlPath)));
+            // A page that does not load within the limit gives no result (null).
+            DateTime limit = DateTime.Now.AddSeconds(60);
             while (!completed)
             {
+                if (DateTime.Now > limit)
+                    return;
                 Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
             }
             ValidationResult = new JSValidationExecutor(_browser);
         }
