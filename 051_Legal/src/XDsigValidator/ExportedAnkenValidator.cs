@@ -1,10 +1,7 @@
 using JalsaLia.Util.IO;
 using JalsaLia.Util.Logging;
-using JalsaLia.XDSig.Utility;
 using Legal.Tokinet.Exchanger;
 using Legal.XDsigValidator.UI;
-using Legal.XDSig.Utility;
-using Legal.XDSig.VerifyWithModel;
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,5 @@
 using Legal.G2Bridge;
+using G2ENV = Legal.G2Bridge.G2ENV;
 using Legal.Fenbera.Staff.Model;
 using JalsaLia.Util;
 using JalsaLia.Util.Logging;

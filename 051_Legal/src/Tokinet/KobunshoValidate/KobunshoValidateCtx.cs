@@ -1,6 +1,5 @@
 using JalsaLia.Util.IO;
 using JalsaLia.Util.Logging;
-using JalsaLia.XDSig.Utility;
 using Legal.Tokinet.Exchanger;
 using Legal.Tokinet.KobunshoValidate;
 using System;

@@ -3,10 +3,7 @@ using System.Text;
 using System.Security.Cryptography.X509Certificates;
 using JalsaLia.UI.Core.Util;
 using Legal.Tokinet.Exchanger;
-using Legal.XDSig.Utility;
 using System.Windows;
-using Legal.XDSig.VerifyWithModel;
-using JalsaLia.XDSig.Utility;
 
 namespace Legal.XDsigValidator.UI
 {

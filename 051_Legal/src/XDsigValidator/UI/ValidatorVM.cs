@@ -448,7 +448,7 @@ namespace Legal.XDsigValidator.UI
 
                         using(var s=TokinetSession.Create(endpoint, this._vm.UserID, this._vm.UserPassword))
                         {
-                            var result=s.VerifyCertificate(this._sigCert.RawData);
+                            var result=s.VerifyCertificate(this._sigCert);
 
                             // The accessor is replaced so that later reads of the check result and
                             // date include this result.
