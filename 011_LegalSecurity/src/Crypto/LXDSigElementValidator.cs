@@ -104,7 +104,8 @@ namespace Legal.Security.Crypto {
                 // exception gives null.
                 if (DoCheckSignature() && _signingKey != null) {
                     foreach (X509Certificate2 cert in GetCerts()) {
-                        bool same = cert.PublicKey.Key.Equals(_signingKey);
+                        // GetCerts builds new certificates, so the keys are compared by value.
+                        bool same = cert.PublicKey.Key.ToXmlString(false) == _signingKey.ToXmlString(false);
                         if (same) {
                             return cert;
                         }
