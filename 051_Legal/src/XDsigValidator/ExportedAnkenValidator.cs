@@ -1,4 +1,5 @@
 using JalsaLia.Util.IO;
+using FilePath = Legal.Guardian.AppUpdate.Net.FilePath;
 using JalsaLia.Util.Logging;
 using Legal.Tokinet.Exchanger;
 using Legal.XDsigValidator.UI;

@@ -5,6 +5,7 @@ using JalsaLia.NAuth.UI.Util;
 using JalsaLia.UI.Core.Util;
 using JalsaLia.Util;
 using JalsaLia.Util.IO;
+using FilePath = Legal.Guardian.AppUpdate.Net.FilePath;
 using JalsaLia.Util.Logging;
 using System;
 using System.Collections.Generic;

@@ -8,6 +8,11 @@ namespace Legal.Guardian.AppUpdate.Net {
     public class FilePath {
         private string mPath;
 
+        /// <summary>一時フォルダ</summary>
+        public static string WinTempDir {
+            get { return Path.GetTempPath(); }
+        }
+
         public FilePath(string path) {
             if (path == null) throw new ArgumentNullException("path");
             this.mPath = path;
