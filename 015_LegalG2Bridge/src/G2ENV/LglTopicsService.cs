@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using JalsaLia.ExternalAccess.Util;
 
 namespace Legal.G2Bridge.G2ENV
@@ -13,7 +14,7 @@ namespace Legal.G2Bridge.G2ENV
     ///   (AppID, PSVersion and DSVersion are the kit's; empty and 0.0.0 without a kit manifest, as in
     ///   a standalone start), with no patch applied, no data-store upgrade running and no product
     ///   variant (Bellerio, Nikon, no online application).
-    /// - The host calls (Run, Show, NavigateTopic, DoCmdBag, GetSyorijokyoSession, UpdateSyorijokyo)
+    /// - The host calls (Run and its Process overload, Show, NavigateTopic, DoCmdBag, GetSyorijokyoSession, UpdateSyorijokyo)
     ///   go to the host window through G2ExtAction. The stand-in has no host window, so no call is
     ///   accepted: DoCmdBag returns -1 and the others throw.
     /// </summary>
@@ -156,6 +157,17 @@ namespace Legal.G2Bridge.G2ENV
             info.Add("Args", string.Join(" ", args));
             info.Add("Wait", waitProcess ? "1" : "0");
             Request(ExtActionType.DoCmd, command, info);
+        }
+
+        /// <summary>
+        /// ホストのコマンドを別プロセスで実行し、その終了を exited で知らせる
+        /// STAND-IN: the host would hand back the process that runs the command; with no host window
+        /// the request is refused and this throws, as Run does.
+        /// </summary>
+        public Process Run(string command, string[] args, EventHandler exited)
+        {
+            Run(command, args, false);
+            throw new InvalidOperationException("G2アプリケーションがプロセスを返しませんでした: " + command);
         }
 
         /// <summary>

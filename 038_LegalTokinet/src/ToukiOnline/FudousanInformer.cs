@@ -72,7 +72,7 @@ namespace Legal.Tokinet.ToukiOnline
                     if (!string.IsNullOrEmpty(Sitecode))
                     {
 
-                        ITokishoSiteSet siteSet = G2TokinetResourceManager.Resources.TokishoSiteManager.GetSiteSetByKubun(TokishoSiteSetKubun.SKJKubun);
+                        ITokishoSiteSet siteSet = G2TokinetResourceManager.Resources.TokishoSiteManager.GetSiteSetByKubun(TokishoSiteSetKubun.Fudosan);
                         if (siteSet != null)
                         {
                             _toukisho = siteSet.GetDataByCode(Sitecode);

@@ -32,6 +32,14 @@ namespace Legal.FENROBEX.Tokinet.DataModel {
         ShogyoOtsugo,
         Kyoutaku,
         HoteiSozokuJohoBango, // 法定相続情報番号
+        // The members below come after the ones above, so those keep their values.
+        None, // 区分なし (an office kind the editor's page does not name)
+        TochiKen, // the editor page's office kinds "2" to "5" (ObjHandler.ShowTokishoJosho)
+        TatemonoKen,
+        TatemonoKanri,
+        Kikyuu,
+        SERVICECENTER_SHOGYO, // 商業登記のサービスセンター
+        SERVICECENTER_HOJIN, // 法人登記のサービスセンター
     }
 
     public interface ISiteDataRecord {

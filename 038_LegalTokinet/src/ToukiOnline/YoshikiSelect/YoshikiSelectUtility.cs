@@ -163,11 +163,11 @@ namespace Legal.Tokinet.ToukiOnline.YoshikiSelect
                         // SaveOtsugouInitData.
                         if (yoshikiInfo.TetsudukiId.StartsWith("HM05", StringComparison.OrdinalIgnoreCase))
                         {
-                            otsugouInitKohoVM.Kubun = TokishoSiteSetKubun.Otsugou;
+                            otsugouInitKohoVM.Kubun = TokishoSiteSetKubun.ShogyoOtsugo;
                         }
                         else
                         {
-                            otsugouInitKohoVM.Kubun = TokishoSiteSetKubun.Shougyou;
+                            otsugouInitKohoVM.Kubun = TokishoSiteSetKubun.Shogyo;
                         }
                         otsugouInitKohoDialog.DataContext = otsugouInitKohoVM;
 
@@ -197,7 +197,7 @@ namespace Legal.Tokinet.ToukiOnline.YoshikiSelect
                         // 供託書式の場合
                         KyoutakuInitKohoDialog kyoutakuInitKohoDialog = new KyoutakuInitKohoDialog();
                         KyoutakuInitKohoVM kyoutakuInitKohoVM = new KyoutakuInitKohoVM();
-                        kyoutakuInitKohoVM.Kubun = TokishoSiteSetKubun.KyoutakuReceipt;
+                        kyoutakuInitKohoVM.Kubun = TokishoSiteSetKubun.Kyoutaku;
                         kyoutakuInitKohoVM.TetsudukiId = tetsudukiID;
                         kyoutakuInitKohoDialog.DataContext = kyoutakuInitKohoVM;
 

@@ -36,7 +36,7 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor.Tool
                 if (this.toukishoMei != value)
                 {
                     ITokishoSiteSet siteSet =
-                        G2TokinetResourceManager.Resources.TokishoSiteManager.GetSiteSetByKubun(TokishoSiteSetKubun.KobetujohoServiceDatabase);
+                        G2TokinetResourceManager.Resources.TokishoSiteManager.GetSiteSetByKubun(TokishoSiteSetKubun.Fudosan);
                     foreach (ISiteDataRecord record in siteSet)
                     {
                         if (record.ToukisyoName == value)

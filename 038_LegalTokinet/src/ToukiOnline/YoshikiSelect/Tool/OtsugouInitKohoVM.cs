@@ -264,7 +264,7 @@ namespace Legal.Tokinet.ToukiOnline.YoshikiSelect.Tool
                         // stays.
                         if (!string.IsNullOrEmpty(this.ToukishoMei))
                         {
-                            var tsList = Legal.G2Bridge.Tokinet.DataModel.G2TokinetResourceManager.Resources.TokishoSiteManager.GetSiteSetByKubun(TokishoSiteSetKubun.SaibanTsuujou);
+                            var tsList = Legal.G2Bridge.Tokinet.DataModel.G2TokinetResourceManager.Resources.TokishoSiteManager.GetSiteSetByKubun(TokishoSiteSetKubun.Kyoutaku);
 
                             foreach (ISiteDataRecord item in tsList)
                             {
