@@ -9,7 +9,7 @@ namespace Legal.Tokinet.Anken
     /// Opens the form print dialog for every request in the session. AppType must be set before
     /// Run, because it decides which forms are listed.
     /// </summary>
-    internal class AnkenAppYoushikiPrintCtx : IAnkenAppCtx
+    public class AnkenAppYoushikiPrintCtx : IAnkenAppCtx
     {
         public AnkenSession Session
         {
