@@ -13,7 +13,7 @@ namespace Legal.Util.PDF {
 
         /// <summary>
         /// PDF の各ページの画像をファイルに書き出す。ファイル名は prefix + ページ番号(3桁) + "_" + 画像番号(3桁)。
-        /// DCT(JPEG) の画像はそのまま .jpg、8ビットの RGB / グレーの画像は .png にする。その他の画像は書き出さない。
+        /// DCT(JPEG) の画像はそのまま .jpg、RGB / グレー / 色番号の画像は .png にする。その他の画像は書き出さない。
         /// </summary>
         /// <param name="pdfFile">PDF ファイル</param>
         /// <param name="outputDir">出力フォルダ</param>
@@ -58,24 +58,53 @@ namespace Legal.Util.PDF {
                 return true;
             }
 
-            PdfNumber bpc = stream.GetAsNumber(PdfName.Bitspercomponent);
+            PdfNumber bpcNumber = stream.GetAsNumber(PdfName.Bitspercomponent);
+            int bpc = bpcNumber == null ? 0 : bpcNumber.IntValue;
             PdfObject colorSpace = PdfReader.GetPdfObject(stream.Get(PdfName.Colorspace));
-            int components = PdfName.Devicergb.Equals(colorSpace) ? 3 : PdfName.Devicegray.Equals(colorSpace) ? 1 : 0;
-            if (components == 0 || bpc == null || bpc.IntValue != 8) return false;
+            byte[] palette = null;
+            int components = GetComponents(colorSpace);
+            PdfArray indexed = colorSpace as PdfArray;
+            if (components == 0 && indexed != null && indexed.Size == 4 && PdfName.Indexed.Equals(PdfReader.GetPdfObject(indexed[0]))) {
+                // 色番号の画像：色の表は文字列かストリーム
+                int baseComponents = GetComponents(PdfReader.GetPdfObject(indexed[1]));
+                PdfObject lookup = PdfReader.GetPdfObject(indexed[3]);
+                palette = lookup is PrStream ? PdfReader.GetStreamBytes((PrStream)lookup) : lookup is PdfString ? ((PdfString)lookup).GetBytes() : null;
+                if (baseComponents == 0 || palette == null) return false;
+                if (baseComponents == 1) {
+                    byte[] rgb = new byte[palette.Length * 3];
+                    for (int j = 0; j < palette.Length; j++) rgb[j * 3] = rgb[j * 3 + 1] = rgb[j * 3 + 2] = palette[j];
+                    palette = rgb;
+                }
+                components = 1;
+            }
+            if (components == 0 || (bpc != 1 && bpc != 2 && bpc != 4 && bpc != 8)) return false;
 
             int width = stream.GetAsNumber(PdfName.Width).IntValue;
             int height = stream.GetAsNumber(PdfName.Height).IntValue;
             byte[] data = PdfReader.GetStreamBytes(stream);
+            int rowBytes = (width * components * bpc + 7) / 8;
+            int max = (1 << bpc) - 1;
             using (Bitmap bmp = new Bitmap(width, height, PixelFormat.Format24bppRgb)) {
                 BitmapData bits = bmp.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);
                 byte[] row = new byte[bits.Stride];
+                byte[] rgb = new byte[3];
                 for (int y = 0; y < height; y++) {
                     for (int x = 0; x < width; x++) {
-                        int src = (y * width + x) * components;
+                        for (int c = 0; c < components; c++) {
+                            int bit = (x * components + c) * bpc;
+                            int sample = (data[y * rowBytes + bit / 8] >> (8 - bpc - bit % 8)) & max;
+                            rgb[c] = (byte)(palette != null ? sample : sample * 255 / max);
+                        }
+                        if (palette != null) {
+                            int p = rgb[0] * 3;
+                            rgb[0] = palette[p]; rgb[1] = palette[p + 1]; rgb[2] = palette[p + 2];
+                        } else if (components == 1) {
+                            rgb[1] = rgb[2] = rgb[0];
+                        }
                         // BGR の順
-                        row[x * 3 + 2] = data[src];
-                        row[x * 3 + 1] = data[src + (components == 3 ? 1 : 0)];
-                        row[x * 3] = data[src + (components == 3 ? 2 : 0)];
+                        row[x * 3 + 2] = rgb[0];
+                        row[x * 3 + 1] = rgb[1];
+                        row[x * 3] = rgb[2];
                     }
                     Marshal.Copy(row, 0, new IntPtr(bits.Scan0.ToInt64() + (long)y * bits.Stride), bits.Stride);
                 }
@@ -83,6 +112,22 @@ namespace Legal.Util.PDF {
                 bmp.Save(path + ".png", ImageFormat.Png);
             }
             return true;
+        }
+
+        /// <summary>
+        /// 色空間の成分の数（グレー 1、RGB 3）。それ以外は 0。
+        /// </summary>
+        private static int GetComponents(PdfObject colorSpace) {
+            PdfArray array = colorSpace as PdfArray;
+            PdfObject name = array != null && array.Size > 0 ? PdfReader.GetPdfObject(array[0]) : colorSpace;
+            if (PdfName.Devicergb.Equals(name) || PdfName.Calrgb.Equals(name)) return 3;
+            if (PdfName.Devicegray.Equals(name) || PdfName.Calgray.Equals(name)) return 1;
+            if (PdfName.Iccbased.Equals(name) && array.Size > 1) {
+                PdfDictionary icc = PdfReader.GetPdfObject(array[1]) as PdfDictionary;
+                PdfNumber n = icc == null ? null : icc.GetAsNumber(PdfName.N);
+                if (n != null && (n.IntValue == 1 || n.IntValue == 3)) return n.IntValue;
+            }
+            return 0;
         }
     }
 }
