@@ -721,7 +721,7 @@ namespace JalsaLia.QUABEVIK.Box
                             {
                                 g2Id = items[0].G2ID.ToString();
                                 List<string> args = new List<string>();
-                                if (catType == LTjsG2Link.CategoryType.BukkenBox)
+                                if (catType == ToukiJoho.Util.LTjsG2Link.CategoryType.BukkenBox)
                                 {
                                     args.Add("事件：不動産,T" + g2Id);
                                 }

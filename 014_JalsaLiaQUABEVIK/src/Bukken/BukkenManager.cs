@@ -92,10 +92,10 @@ namespace JalsaLia.QUABEVIK.Bukken
         /// <param name="ctype">カテゴリタイプ</param>
         /// <param name="cid">カテゴリ固有ID</param>
         /// <returns>判定結果</returns>
-        public bool ExistsByBukkenLink(LTjsG2Link.CategoryType ctype, string cid)
+        public bool ExistsByBukkenLink(ToukiJoho.Util.LTjsG2Link.CategoryType ctype, string cid)
         {
             // Only the first linked item is checked; an empty link list means false.
-            foreach (LTjsG2Link.LTjsG2Item item in LTjsG2LinkUtil.Instance.Get(ctype, cid))
+            foreach (ToukiJoho.Util.LTjsG2Link.LTjsG2Item item in LTjsG2LinkUtil.Instance.Get(ctype, cid))
             {
                 return ExistsBukkenValue(item.G2ID.ToString());
             }

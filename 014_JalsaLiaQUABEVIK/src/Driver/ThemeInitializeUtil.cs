@@ -1,14 +1,11 @@
 using System.Data.SqlTypes;
 using System.Windows.Controls;
 using System.Windows.Media.Effects;
-using Legal.G2Bridge.G2Driver;
 using System.Windows;
 using Legal.G2Bridge.G2Storage;
 using Legal.G2Bridge.G2Touki;
-using Legal.G2Bridge.G2Word;
 using Legal.G2Bridge.G2Storage.G2Serv;
 using Legal.G2Bridge.G2ENV;
-using JalsaLia.UIControl;
 
 namespace JalsaLia.QUABEVIK.Driver {
     class ThemeInitializeUtil {

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Windows;
 
 using Legal.G2Bridge.G2ENV;
-using Legal.G2Bridge.Util;
 using JalsaLia.ExternalAccess;
 using JalsaLia.ExternalAccess.XmlAccessor;
 using JalsaLia.ExternalAccess.XmlAccessor.DoCmd;

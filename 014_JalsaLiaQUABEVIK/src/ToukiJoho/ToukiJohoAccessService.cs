@@ -1466,6 +1466,13 @@ namespace JalsaLia.QUABEVIK.ToukiJoho {
         }
 
         /// <summary>
+        /// データバインドを生成するXML取得（登記情報には対象がない）
+        /// </summary>
+        protected override IJalsaLiaDoCmdResponse DoCmdAnchorGetStreamImpl(IJalsaLiaAppUserInfo appUser, Dictionary<string, string> paramList) {
+            return new DoCmdResponse(ResponseStatus.NotSupport);
+        }
+
+        /// <summary>
         /// アンカー情報を提供先に追加する処理の実体
         /// </summary>
         /// <param name="appUser">アプリケーションユーザー情報</param>

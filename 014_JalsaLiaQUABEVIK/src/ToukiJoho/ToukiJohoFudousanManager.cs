@@ -23,7 +23,6 @@ using Legal.G2Bridge.G2Storage.Provider;
 using JalsaLia.Database;
 using JalsaLia.Util.Logging;
 using Legal.G2Bridge.G2Storage.ResourceLock;
-using Legal.G2Bridge.CommonPath;
 
 namespace JalsaLia.QUABEVIK.ToukiJoho
 {

@@ -1,7 +1,6 @@
 using Legal.G2Bridge;
 using Legal.G2Bridge.G2ENV;
 using Legal.G2Bridge.G2Storage;
-using JalsaLia.Driver.G2.Plugin;
 using JalsaLia.Util;
 
 namespace JalsaLia.QUABEVIK.Box.Items {

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using JalsaLia.QUABEVIK.ToukiJoho.DataModel;
 using JalsaLia.QUABEVIK.ToukiJoho.Util;
-using LG2BridgeCore;
 
 namespace JalsaLia.QUABEVIK.ToukiJoho.Create
 {
