@@ -89,7 +89,7 @@ namespace JalsaLia.QUABEVIK.Box
         {
             IJalsaLiaDoCmdResponse resp;
             LglRightsMgr rMgr = LglRightsMgr.Instance;
-            if (rMgr.getRights("“権”") == TagRIGHTS.NORMAL)
+            if (rMgr.getRights("“権”") == TagRIGHTS.RIGHTS_OK)
             {
                 string cKubun = string.Empty;
                 parameter.Items.TryGetValue("kubun", out cKubun);
@@ -139,7 +139,7 @@ namespace JalsaLia.QUABEVIK.Box
         protected override IJalsaLiaDoCmdResponse DoCmdAnchorGetStatusImpl(IJalsaLiaAppUserInfo appUser, Dictionary<string, string> paramList)
         {
             var status = new AnchorStatusAccessor();
-            status.Status = AnchorTargetStatus.Unknown;
+            status.Status = AnchorTargetStatus.UnKnown;
             DoCmdResponse res = new DoCmdResponse(ResponseStatus.Error);
             try
             {
@@ -151,7 +151,7 @@ namespace JalsaLia.QUABEVIK.Box
                     var box = new BoxItem(boxId.ToString());
                     if (boxId == box.ID)
                     {
-                        status.Status = box.Deleted ? AnchorTargetStatus.Deleted : AnchorTargetStatus.Enable;
+                        status.Status = box.Deleted ? AnchorTargetStatus.Deleted : AnchorTargetStatus.Editable;
                     }
                 }
             }
@@ -344,7 +344,7 @@ namespace JalsaLia.QUABEVIK.Box
         {
             //  権のライセンスチェック
             LglRightsMgr rMgr = LglRightsMgr.Instance;
-            if (rMgr.getRights("“権”") == TagRIGHTS.NORMAL)
+            if (rMgr.getRights("“権”") == TagRIGHTS.RIGHTS_OK)
             {
                 try
                 {
@@ -607,7 +607,7 @@ namespace JalsaLia.QUABEVIK.Box
                             BoxSelectVM.ToukiKubunValue kubun = BoxSelectVM.ToukiKubunValue.Unknown;
                             if (category.ToLower().Equals("bukkenbox"))
                             {
-                                kubun = BoxSelectVM.ToukiKubunValue.Hudousan;
+                                kubun = BoxSelectVM.ToukiKubunValue.Fudousan;
                             }
                             try
                             {

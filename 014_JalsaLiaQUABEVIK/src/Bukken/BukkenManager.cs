@@ -291,13 +291,13 @@ namespace JalsaLia.QUABEVIK.Bukken
                     switch (bag["type"])
                     {
                         case "土地":
-                            result.Type = BukkenType.Tochi;
+                            result.Type = BukkenType.Toti;
                             break;
                         case "建物":
                             result.Type = BukkenType.Tatemono;
                             break;
                         case "区分":
-                            result.Type = BukkenType.KuibunTatemono;
+                            result.Type = BukkenType.Kubun;
                             break;
                         default:
                             // An unknown type string falls back to the enum default, and the XML
@@ -328,7 +328,7 @@ namespace JalsaLia.QUABEVIK.Bukken
                     XDocument doc = XDocument.Load(Path.Combine(filePath, bukkenID + ".xml"));
                     switch (result.Type)
                     {
-                        case BukkenType.Tochi:
+                        case BukkenType.Toti:
                             result.Timoku = ToukiJohoXLinqUtil.Instance.GetXPathValue(doc, "/bukken/表題部/地目");
                             result.Tiseki = ToukiJohoXLinqUtil.Instance.GetXPathValue(doc, "/bukken/表題部/地積");
                             result.Yukamenseki = ConvertToTYGaiji(ToukiJohoXLinqUtil.Instance.GetXPathValue(doc, "/bukken/表題部/床面積"));
@@ -350,7 +350,7 @@ namespace JalsaLia.QUABEVIK.Bukken
                                 }
                             }
                             break;
-                        case BukkenType.KuibunTatemono:
+                        case BukkenType.Kubun:
                             result.Syurui = ToukiJohoXLinqUtil.Instance.GetXPathValue(doc, "/bukken/表題部/種類");
                             result.Kozo = ToukiJohoXLinqUtil.Instance.GetXPathValue(doc, "/bukken/表題部/構造");
                             result.Yukamenseki = ConvertToTYGaiji(ToukiJohoXLinqUtil.Instance.GetXPathValue(doc, "/bukken/表題部/床面積"));
@@ -881,7 +881,7 @@ namespace JalsaLia.QUABEVIK.Bukken
                         string xPathP = parentPath + "/表題部";
                         switch (acsBukken.Type)
                         {
-                            case BukkenType.Tochi:
+                            case BukkenType.Toti:
                                 // The data date is always today's date at save time, not a date
                                 // from the entered data.
                                 util.SetXPathValue(doc, xPathP + "/データ日付", DateTime.Today.ToString("yyyy/MM/dd"));
@@ -951,7 +951,7 @@ namespace JalsaLia.QUABEVIK.Bukken
                                     }
                                 }
                                 break;
-                            case BukkenType.KuibunTatemono:
+                            case BukkenType.Kubun:
                                 util.SetXPathValue(doc, xPathP + "/データ日付", DateTime.Today.ToString("yyyy/MM/dd"));
                                 util.SetXPathValue(doc, xPathP + "/不動産番号", (acsBukken.FudosanBango));
                                 util.SetXPathValue(doc, xPathP + "/所在", StringUtility.HankakuToZenkaku(acsBukken.Syozai));
@@ -1192,9 +1192,9 @@ namespace JalsaLia.QUABEVIK.Bukken
 			try
 			{
                 IKVBag kv = new KVBag();
-                kv.Add("objcategory", category);
-                kv.Add("objid", boxID);
-                kv.Add("bukkenid", bukkenID);
+                kv.SetValue("objcategory", category);
+                kv.SetValue("objid", boxID);
+                kv.SetValue("bukkenid", bukkenID);
                 // Each call writes a new link row through the provider; the same box and record
                 // can be linked again.
                 return UpdateDataBase(TABLE_BOXLINK, kv);
@@ -1219,13 +1219,13 @@ namespace JalsaLia.QUABEVIK.Bukken
 
 			switch (acsBukken.Type)
 			{
-				case BukkenType.Tochi:
+				case BukkenType.Toti:
 					type = "土地";
 					break;
 				case BukkenType.Tatemono:
 					type = "建物";
 					break;
-				case BukkenType.KuibunTatemono:
+				case BukkenType.Kubun:
 					type = "区分";
 					break;
 				default:
@@ -1335,7 +1335,7 @@ namespace JalsaLia.QUABEVIK.Bukken
             {
                 // NumberToLetter is used when the profile is missing or holds a value other than
                 // 0, 1 or 2.
-                MensekiFormat format = MensekiFormat.NumberToLetter;
+                MensekiFormat format = MensekiFormat.CenterUnit;
                 //設定情報
                 IKVBag ikvb = G2DataConnectUtil.LoadProfile("Touki\\Toukibo\\ToukiboOption.ini", "変換形式");
                 if (ikvb != null)
@@ -1344,13 +1344,13 @@ namespace JalsaLia.QUABEVIK.Bukken
                     switch (menseki)
                     {
                         case "0":
-                            format = MensekiFormat.Number;
+                            format = MensekiFormat.NoneUnit;
                             break;
                         case "1":
-                            format = MensekiFormat.Normaru;
+                            format = MensekiFormat.EndUnit;
                             break;
                         case "2":
-                            format = MensekiFormat.LetterToNumber;
+                            format = MensekiFormat.EndUnitJP;
                             break;
                     }
                 }

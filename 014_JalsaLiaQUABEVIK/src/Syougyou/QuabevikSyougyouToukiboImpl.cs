@@ -288,7 +288,7 @@ namespace JalsaLia.QUABEVIK.Syougyou
                     {
                         // Any failure while filling the client details leaves the body without a
                         // party and the folder is still created.
-                        var kanyosyaTag = new KanyosyaAccessor(KanyosyaType.HOUJIN);
+                        var kanyosyaTag = new KanyosyaAccessor(KanyosyaType.Hojin);
                         kanyosyaTag.Name = boxMeibo["strName"];
                         kanyosyaTag.Address = boxMeibo["strAdrsH"];
                         kanyosyaTag.Tel = boxMeibo["strTel"];

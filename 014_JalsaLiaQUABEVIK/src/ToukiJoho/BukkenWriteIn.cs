@@ -457,7 +457,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho
                 {
                     case "土地":
                     case "tochi":
-                        accessor.Type = BukkenType.Tochi;
+                        accessor.Type = BukkenType.Toti;
                         break;
                     case "建物":
                     case "tatemono":
@@ -468,7 +468,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho
                         accessor.Type = BukkenType.Kubun;
                         break;
                     default:
-                        accessor.Type = BukkenType.No;
+                        accessor.Type = BukkenType.None;
                         break;
                 }
                 accessor.Syozai = data.Syozai;

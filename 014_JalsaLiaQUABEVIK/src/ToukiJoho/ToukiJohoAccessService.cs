@@ -58,7 +58,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho {
             paramList[ANCHOR_KEY_NAME] = data.Id;
 
             return new ExternalAnchor(
-                    G2Bridge.G2ENV.LglTopicsService.Instance.KitManifestAppID,
+                    Legal.G2Bridge.G2ENV.LglTopicsService.Instance.KitManifestAppID,
                     _serviceName,
                     paramList
             );
@@ -108,12 +108,12 @@ namespace JalsaLia.QUABEVIK.ToukiJoho {
             try {
                 // The licence passes if either right is AVAIL, and fails only when neither is. A
                 // null manager, or any exception while reading rights, ends in true.
-                G2Bridge.G2Rights.LglRightsMgr mgr = G2Bridge.G2Rights.LglRightsMgr.Instance;
+                Legal.G2Bridge.G2Rights.LglRightsMgr mgr = Legal.G2Bridge.G2Rights.LglRightsMgr.Instance;
                 if (mgr != null) {
                     string[] rightsName = new string[] { "?不動産書類", "?商業書類" };
                     bool flg = false;
                     foreach( string _rightsName in rightsName ){
-                        if (mgr.getRights(_rightsName) == G2Bridge.G2Rights.TagRIGHTS.AVAIL) {
+                        if (mgr.getRights(_rightsName) == Legal.G2Bridge.G2Rights.TagRIGHTS.RIGHTS_OK) {
                             flg = true;
                             break;
                         }
@@ -621,12 +621,12 @@ namespace JalsaLia.QUABEVIK.ToukiJoho {
                                         // acquisition timestamp for the cache table. maxKouLastUpd
                                         // is always 14 characters here because it was written with
                                         // yyyyMMddHHmmss.
-                                        updBag.Add("tjdate", maxKouLastUpd.Substring(0, 8));
+                                        updBag.SetValue("tjdate", maxKouLastUpd.Substring(0, 8));
                                         BukkenWriteIn.Instance.updateBukkenTable(retBukkenId, updBag);
 
                                         updBag = new KVBag();
-                                        updBag.Add("g2id", RetG2id.ToString());
-                                        updBag.Add("shutokudate", maxKouLastUpd.Substring(0, 14));
+                                        updBag.SetValue("g2id", RetG2id.ToString());
+                                        updBag.SetValue("shutokudate", maxKouLastUpd.Substring(0, 14));
                                         BukkenWriteIn.Instance.updateLTjsCacheTable(retBukkenId, updBag);
                                     }
 
@@ -1415,7 +1415,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho {
                         // Imported records report NeedsCreate, so the host asks for a new entry
                         // rather than editing the imported one. Others report NeedsEdit. A failed
                         // lock overrides both with NowEditting.
-                        aStatus.Status = AnchorTargetStatus.NotFound;
+                        aStatus.Status = AnchorTargetStatus.None;
                         if (toukijoho.IsImported) {
                             aStatus.Status = AnchorTargetStatus.NeedsCreate;
                         }
@@ -1428,10 +1428,10 @@ namespace JalsaLia.QUABEVIK.ToukiJoho {
 
                         // The lock is only tried and then released by the using block. The status
                         // reflects the moment of the call and holds nothing for the caller.
-                        using (var lockObject = G2Bridge.G2Storage.ResourceLock.G2ResourceLockMgr.Instance.GetEditLockObject(lockKey, lockKey)) {
+                        using (var lockObject = Legal.G2Bridge.G2Storage.ResourceLock.G2ResourceLockMgr.Instance.GetEditLockObject(lockKey, lockKey)) {
                             //ロックが取得できない場合は編集中とする
                             if (lockObject.LockResource() == false) {
-                                aStatus.Status = AnchorTargetStatus.NowEditting;
+                                aStatus.Status = AnchorTargetStatus.Locked;
                             }
                         }
 

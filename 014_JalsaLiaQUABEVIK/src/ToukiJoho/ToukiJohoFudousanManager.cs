@@ -659,17 +659,17 @@ namespace JalsaLia.QUABEVIK.ToukiJoho
                     TkrBukkenData bd = tjsdata.BukkenData;
 
                     // An unknown BukkenType string falls back to land (TOCHI).
-                    BukkenType bukkenType = BukkenType.TOCHI;
+                    BukkenType bukkenType = BukkenType.Toti;
                     switch (bd.Key.BukkenType)
                     {
                         case "土地":
-                            bukkenType = BukkenType.TOCHI;
+                            bukkenType = BukkenType.Toti;
                             break;
                         case "建物":
-                            bukkenType = BukkenType.TATEMONO;
+                            bukkenType = BukkenType.Tatemono;
                             break;
                         case "区分":
-                            bukkenType = BukkenType.KUBUN;
+                            bukkenType = BukkenType.Kubun;
                             break;
                     }
 
@@ -682,7 +682,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho
                         //所在
                         Syozai = bd.Hyoudaibu.Syozai,
                         //地番or家屋番号
-                        Bango = (bukkenType == BukkenType.TOCHI) ? bd.Hyoudaibu.Chiban : bd.Hyoudaibu.KaokuBangou,
+                        Bango = (bukkenType == BukkenType.Toti) ? bd.Hyoudaibu.Chiban : bd.Hyoudaibu.KaokuBangou,
                         //評価額
                         Hyokagaku = ConvertToMoneyDecimal(bd.Hyoudaibu.Hyoukagaku),
                         //地目
@@ -757,7 +757,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho
                         acBukken.Hyokagaku = hyokagaku;
                     }
                     //区分建物の場合は一棟情報を使用
-                    if (bukkenType == BukkenType.KUBUN)
+                    if (bukkenType == BukkenType.Kubun)
                     {
                         // For unit buildings, bd.Ittou is read without a null check; if the
                         // building data is missing, the exception falls to the catch below and the

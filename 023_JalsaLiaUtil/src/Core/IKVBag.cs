@@ -14,6 +14,8 @@ namespace JalsaLia.Util
 
         int Count { get; }
 
+        ICollection<string> Keys { get; }
+
         ICollection<string> Values { get; }
 
         bool ContainsKey(string key);

@@ -38,6 +38,11 @@ namespace JalsaLia.Util
             get { return _map.Count; }
         }
 
+        public ICollection<string> Keys
+        {
+            get { return _map.Keys; }
+        }
+
         public ICollection<string> Values
         {
             get { return _map.Values; }

@@ -34,5 +34,17 @@ namespace JalsaLia.ExternalAccess.XmlAccessor.DoCmd
         /// 不明
         /// </summary>
         UnKnown,
+        /// <summary>
+        /// 新規作成が必要（014 登記情報: 取込済み）
+        /// </summary>
+        NeedsCreate,
+        /// <summary>
+        /// 編集が必要（014 登記情報）
+        /// </summary>
+        NeedsEdit,
+        /// <summary>
+        /// 状態取得の失敗（014 登記情報: 対象なし）
+        /// </summary>
+        Error,
     }
 }

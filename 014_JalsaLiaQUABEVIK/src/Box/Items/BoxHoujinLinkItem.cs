@@ -23,7 +23,7 @@ namespace JalsaLia.QUABEVIK.Box.Items {
            
                 // Only the first matching record is copied; any further rows are ignored.
                 if (!reader.IsEnd) {
-                    DataPackage.AddFrom(reader.GetContent());
+                    DataPackage.CopyFrom(reader.GetContent());
                 }
             }
         }

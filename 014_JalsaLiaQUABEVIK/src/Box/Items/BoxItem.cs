@@ -214,14 +214,14 @@ namespace JalsaLia.QUABEVIK.Box.Items
 			{
 				if (!rdr.IsEnd)
 				{
-					this.DataPackage.AddFrom(rdr.GetContent());
+					this.DataPackage.CopyFrom(rdr.GetContent());
 				}
 			}
 		}
 
 		public BoxItem(IKVBag initdata)
 		{
-			this.DataPackage.AddFrom(initdata);
+			this.DataPackage.CopyFrom(initdata);
 		}
 
         public Dictionary<string, string> GetDataDictionary()
@@ -643,7 +643,7 @@ namespace JalsaLia.QUABEVIK.Box.Items
 						anc = new KanyosyaAccessor();
 					}
 
-					anc.Type = (kanyo.Type == "自然人" ? KanyosyaType.自然人 : KanyosyaType.法人);
+					anc.Type = (kanyo.Type == "自然人" ? KanyosyaType.Kojin : KanyosyaType.Hojin);
 					anc.Name = kanyo.Name;
 					anc.Address = TateyokoGAIJI.TateyokoToNormal(kanyo.Address);
 					anc.DaihyoName = kanyo.DaihyouName;
@@ -688,12 +688,12 @@ namespace JalsaLia.QUABEVIK.Box.Items
 				{
 					if (name.IndexOf(hz) >= 0)
 					{
-						return KanyosyaType.法人;
+						return KanyosyaType.Hojin;
 					}
 				}
-				return KanyosyaType.自然人;
+				return KanyosyaType.Kojin;
 			}
-			return KanyosyaType.Unknown;
+			return KanyosyaType.UnKnown;
 		}
 		#endregion
 
@@ -719,7 +719,7 @@ namespace JalsaLia.QUABEVIK.Box.Items
 
 		public KanyosyaItem(IKVBag initdata)
 		{
-			this.DataPackage.AddFrom(initdata);
+			this.DataPackage.CopyFrom(initdata);
 		}
 
 		public string IDStr
@@ -812,7 +812,7 @@ namespace JalsaLia.QUABEVIK.Box.Items
 			kanyosyaXEle = anc.XmlContent;
 
 			KanyosyaType kType = anc.Type;
-			if (kType == KanyosyaType.法人)
+			if (kType == KanyosyaType.Hojin)
 			{
 				this.Type = "法人";
 			}

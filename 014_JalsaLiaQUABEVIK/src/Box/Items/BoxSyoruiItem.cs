@@ -83,7 +83,7 @@ namespace JalsaLia.QUABEVIK.Box.Items {
                 using (IDBRecordReader reader = provider.ExecuteQuery(query)) {
                     if (reader == null) return null;
                     while (!reader.IsEnd) {
-                        KVBag bag = reader.GetContent();
+                        IKVBag bag = reader.GetContent();
                         var jid = bag["strSyoruiID"];
                         // Word-processor rows may have no strSyoruiID, so the file name is used as
                         // the folder id.
@@ -266,7 +266,7 @@ namespace JalsaLia.QUABEVIK.Box.Items {
             IKVBag bag = new KVBag();
             try {
                 foreach (XElement info in infoListNode.Descendants("info")) {
-                    bag.Add(info.Element("name").Value, info.Element("value").Value);
+                    bag.SetValue(info.Element("name").Value, info.Element("value").Value);
                 }
             } catch {
             }

@@ -186,7 +186,7 @@ namespace JalsaLia.QUABEVIK.Box.Items {
             query.AddExpression("lngMeiboID", QueryOperator.NumEqual, idstr, false);
             using (IDBRecordReader reader = provider.ExecuteQuery(query)) {
                 if (!reader.IsEnd) {
-                    this.DataPackage.AddFrom(reader.GetContent());
+                    this.DataPackage.CopyFrom(reader.GetContent());
                 }
             }
         }

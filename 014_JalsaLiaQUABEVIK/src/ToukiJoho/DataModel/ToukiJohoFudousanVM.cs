@@ -997,7 +997,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.DataModel
         {
             BukkenAccessor ba = new BukkenAccessor();
             // Every kind other than Tochi, including Kubun and None, is sent as a building.
-            ba.Type = (FudousanKindKey == enumFudousanKind.Tochi ? BukkenType.Tochi : BukkenType.Tatemono);
+            ba.Type = (FudousanKindKey == enumFudousanKind.Tochi ? BukkenType.Toti : BukkenType.Tatemono);
             ba.Syozai = this.Syozai;
             ba.Bango = this.ChibanOrKaoku;
             CommonDataAccessor tmp = new CommonDataAccessor();

@@ -135,7 +135,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.Select
                     break;
             }
 
-            IList<ToukiJohoFudousan> floList = this.toukijohovm.GetToukiJohoFudousanList(exprs);
+            var floList = this.toukijohovm.GetToukiJohoFudousanList(exprs);
             foreach (ToukiJohoFudousan flo in floList)
             {
                 fudousanVMList.Add(new ToukiJohoFudousanVM(flo));

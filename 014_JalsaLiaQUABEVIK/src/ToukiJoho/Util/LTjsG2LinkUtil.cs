@@ -88,10 +88,10 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.Util
         private IKVBag toKvbag(LTjsG2Item item)
         {
             var ret = new KVBag();
-            ret.Add(FIELD_Category, getCategoryString(item.Category));
-            ret.Add(FIELD_LTjsID, item.LTjsID);
-            ret.Add(FIELD_G2ID, item.G2ID.ToString());
-            ret.Add(FIELD_LTjsDate, item.LTjsDate);
+            ret.SetValue(FIELD_Category, getCategoryString(item.Category));
+            ret.SetValue(FIELD_LTjsID, item.LTjsID);
+            ret.SetValue(FIELD_G2ID, item.G2ID.ToString());
+            ret.SetValue(FIELD_LTjsDate, item.LTjsDate);
             return ret;
         }
 

@@ -11,11 +11,11 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.Util
         {
             switch (type)
             {
-                case BukkenType.Land:
+                case BukkenType.Toti:
                     return "土地";
-                case BukkenType.Building:
+                case BukkenType.Tatemono:
                     return "建物";
-                case BukkenType.Ryouiki:
+                case BukkenType.Kubun:
                     return "区分";
                 default:
                     return string.Empty;
