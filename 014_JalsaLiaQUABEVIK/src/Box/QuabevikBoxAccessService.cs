@@ -530,12 +530,12 @@ namespace JalsaLia.QUABEVIK.Box
                                     {
                                         // 先頭の物件でBOXを生成し、残りの物件はそのBOXにリンクする
                                         string boxId = string.Empty;
-                                        LTjsG2Link.CategoryType catType = LTjsG2LinkUtil.Instance.ConvertCategory(category);
+                                        ToukiJoho.Util.LTjsG2Link.CategoryType catType = LTjsG2LinkUtil.Instance.ConvertCategory(category);
                                         Dictionary<string, string> keys = request.GetDictioaryBody();
                                         foreach (string key in keys.Values)
                                         {
                                             string g2Id = "";
-                                            LTjsG2Link.LTjsG2Item[] items = LTjsG2LinkUtil.Instance.Get(catType, key);
+                                            ToukiJoho.Util.LTjsG2Link.LTjsG2Item[] items = LTjsG2LinkUtil.Instance.Get(catType, key);
                                             if (items.Length > 0)
                                             {
                                                 g2Id = items[0].G2ID.ToString();
@@ -663,7 +663,7 @@ namespace JalsaLia.QUABEVIK.Box
                             Dictionary<string, string> keys = request.GetDictioaryBody();
                             foreach (string key in keys.Values)
                             {
-                                LTjsG2Link.LTjsG2Item[] items = LTjsG2LinkUtil.Instance.Get(LTjsG2Link.CategoryType.BukkenBox, key);
+                                ToukiJoho.Util.LTjsG2Link.LTjsG2Item[] items = LTjsG2LinkUtil.Instance.Get(ToukiJoho.Util.LTjsG2Link.CategoryType.BukkenBox, key);
                                 if (items.Length == 0)
                                 {
                                     continue;
@@ -714,9 +714,9 @@ namespace JalsaLia.QUABEVIK.Box
                             {
                                 categoryId = string.Empty;
                             }
-                            LTjsG2Link.CategoryType catType = LTjsG2LinkUtil.Instance.ConvertCategory(category);
+                            ToukiJoho.Util.LTjsG2Link.CategoryType catType = LTjsG2LinkUtil.Instance.ConvertCategory(category);
                             string g2Id = string.Empty;
-                            LTjsG2Link.LTjsG2Item[] items = LTjsG2LinkUtil.Instance.Get(catType, categoryId);
+                            ToukiJoho.Util.LTjsG2Link.LTjsG2Item[] items = LTjsG2LinkUtil.Instance.Get(catType, categoryId);
                             if (items.Length > 0)
                             {
                                 g2Id = items[0].G2ID.ToString();

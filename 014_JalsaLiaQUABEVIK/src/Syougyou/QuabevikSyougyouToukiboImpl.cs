@@ -12,6 +12,7 @@ using JalsaLia.ExternalAccess.Service;
 using JalsaLia.ExternalAccess.Service.DoCmd;
 using JalsaLia.ExternalAccess.Anchor;
 using JalsaLia.Util;
+using JalsaLia.Util.G2;
 using JalsaLia.Util.Xml;
 using JalsaLia.Util.Zip;
 using JalsaLia.QUABEVIK.Box;

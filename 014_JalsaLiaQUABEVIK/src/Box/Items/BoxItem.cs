@@ -226,7 +226,7 @@ namespace JalsaLia.QUABEVIK.Box.Items
 
         public Dictionary<string, string> GetDataDictionary()
         {
-            return new Dictionary<string, string>(this.DataPackage, StringComparer.OrdinalIgnoreCase);
+            return this.DataPackage.ToDictionary(kv => kv.Key, kv => kv.Value, StringComparer.OrdinalIgnoreCase);
         }
 
 		private string tag_lngBoxID = "lngBoxID";
