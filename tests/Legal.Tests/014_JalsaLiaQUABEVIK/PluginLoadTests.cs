@@ -6,6 +6,7 @@ using JalsaLia.ExternalAccess;
 using JalsaLia.ExternalAccess.Anchor;
 using JalsaLia.ExternalAccess.Driver;
 using JalsaLia.ExternalAccess.Service.DoCmd;
+using JalsaLia.ExternalAccess.Service.DoCmd.Anchor;
 using JalsaLia.ExternalAccess.XmlAccessor.DoCmd;
 using Xunit;
 
@@ -30,7 +31,7 @@ namespace Legal.Tests.JalsaLiaQUABEVIK
                 new XElement("AppId", "QUABEVIK"),
                 new XElement("Version", "12.0"),
                 new XElement("DataStoreVersion", "1.0")).Save(Path.Combine(folder, "KitManifest.xml"));
-            var plugin = typeof(JalsaLia.QUABEVIK.Driver.ServiceMgr).Assembly.Location;
+            var plugin = typeof(global::JalsaLia.QUABEVIK.Driver.ServiceMgr).Assembly.Location;
             Assert.Equal("AlvaLio.QUABEVIK.dll", Path.GetFileName(plugin));
             new XElement("kvbag",
                 new XElement("item", new XAttribute("key", "assemblyFileName"), plugin),
