@@ -89,7 +89,7 @@ namespace JalsaLia.QUABEVIK.Box
         {
             IJalsaLiaDoCmdResponse resp;
             LglRightsMgr rMgr = LglRightsMgr.Instance;
-            if (rMgr.getRights("“権”") == TagRIGHTS.NORMAL)
+            if (rMgr.getRights("“権”") == TagRIGHTS.RIGHTS_OK)
             {
                 string cKubun = string.Empty;
                 parameter.Items.TryGetValue("kubun", out cKubun);
@@ -139,7 +139,7 @@ namespace JalsaLia.QUABEVIK.Box
         protected override IJalsaLiaDoCmdResponse DoCmdAnchorGetStatusImpl(IJalsaLiaAppUserInfo appUser, Dictionary<string, string> paramList)
         {
             var status = new AnchorStatusAccessor();
-            status.Status = AnchorTargetStatus.Unknown;
+            status.Status = AnchorTargetStatus.UnKnown;
             DoCmdResponse res = new DoCmdResponse(ResponseStatus.Error);
             try
             {
@@ -151,7 +151,7 @@ namespace JalsaLia.QUABEVIK.Box
                     var box = new BoxItem(boxId.ToString());
                     if (boxId == box.ID)
                     {
-                        status.Status = box.Deleted ? AnchorTargetStatus.Deleted : AnchorTargetStatus.Enable;
+                        status.Status = box.Deleted ? AnchorTargetStatus.Deleted : AnchorTargetStatus.Editable;
                     }
                 }
             }
@@ -344,7 +344,7 @@ namespace JalsaLia.QUABEVIK.Box
         {
             //  権のライセンスチェック
             LglRightsMgr rMgr = LglRightsMgr.Instance;
-            if (rMgr.getRights("“権”") == TagRIGHTS.NORMAL)
+            if (rMgr.getRights("“権”") == TagRIGHTS.RIGHTS_OK)
             {
                 try
                 {
@@ -530,12 +530,12 @@ namespace JalsaLia.QUABEVIK.Box
                                     {
                                         // 先頭の物件でBOXを生成し、残りの物件はそのBOXにリンクする
                                         string boxId = string.Empty;
-                                        LTjsG2Link.CategoryType catType = LTjsG2LinkUtil.Instance.ConvertCategory(category);
+                                        ToukiJoho.Util.LTjsG2Link.CategoryType catType = LTjsG2LinkUtil.Instance.ConvertCategory(category);
                                         Dictionary<string, string> keys = request.GetDictioaryBody();
                                         foreach (string key in keys.Values)
                                         {
                                             string g2Id = "";
-                                            LTjsG2Link.LTjsG2Item[] items = LTjsG2LinkUtil.Instance.Get(catType, key);
+                                            ToukiJoho.Util.LTjsG2Link.LTjsG2Item[] items = LTjsG2LinkUtil.Instance.Get(catType, key);
                                             if (items.Length > 0)
                                             {
                                                 g2Id = items[0].G2ID.ToString();
@@ -607,7 +607,7 @@ namespace JalsaLia.QUABEVIK.Box
                             BoxSelectVM.ToukiKubunValue kubun = BoxSelectVM.ToukiKubunValue.Unknown;
                             if (category.ToLower().Equals("bukkenbox"))
                             {
-                                kubun = BoxSelectVM.ToukiKubunValue.Hudousan;
+                                kubun = BoxSelectVM.ToukiKubunValue.Fudousan;
                             }
                             try
                             {
@@ -663,7 +663,7 @@ namespace JalsaLia.QUABEVIK.Box
                             Dictionary<string, string> keys = request.GetDictioaryBody();
                             foreach (string key in keys.Values)
                             {
-                                LTjsG2Link.LTjsG2Item[] items = LTjsG2LinkUtil.Instance.Get(LTjsG2Link.CategoryType.BukkenBox, key);
+                                ToukiJoho.Util.LTjsG2Link.LTjsG2Item[] items = LTjsG2LinkUtil.Instance.Get(ToukiJoho.Util.LTjsG2Link.CategoryType.BukkenBox, key);
                                 if (items.Length == 0)
                                 {
                                     continue;
@@ -714,14 +714,14 @@ namespace JalsaLia.QUABEVIK.Box
                             {
                                 categoryId = string.Empty;
                             }
-                            LTjsG2Link.CategoryType catType = LTjsG2LinkUtil.Instance.ConvertCategory(category);
+                            ToukiJoho.Util.LTjsG2Link.CategoryType catType = LTjsG2LinkUtil.Instance.ConvertCategory(category);
                             string g2Id = string.Empty;
-                            LTjsG2Link.LTjsG2Item[] items = LTjsG2LinkUtil.Instance.Get(catType, categoryId);
+                            ToukiJoho.Util.LTjsG2Link.LTjsG2Item[] items = LTjsG2LinkUtil.Instance.Get(catType, categoryId);
                             if (items.Length > 0)
                             {
                                 g2Id = items[0].G2ID.ToString();
                                 List<string> args = new List<string>();
-                                if (catType == LTjsG2Link.CategoryType.BukkenBox)
+                                if (catType == ToukiJoho.Util.LTjsG2Link.CategoryType.BukkenBox)
                                 {
                                     args.Add("事件：不動産,T" + g2Id);
                                 }

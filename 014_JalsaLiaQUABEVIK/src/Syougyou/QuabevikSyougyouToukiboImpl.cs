@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Windows;
 
 using Legal.G2Bridge.G2ENV;
-using Legal.G2Bridge.Util;
 using JalsaLia.ExternalAccess;
 using JalsaLia.ExternalAccess.XmlAccessor;
 using JalsaLia.ExternalAccess.XmlAccessor.DoCmd;
@@ -13,6 +12,7 @@ using JalsaLia.ExternalAccess.Service;
 using JalsaLia.ExternalAccess.Service.DoCmd;
 using JalsaLia.ExternalAccess.Anchor;
 using JalsaLia.Util;
+using JalsaLia.Util.G2;
 using JalsaLia.Util.Xml;
 using JalsaLia.Util.Zip;
 using JalsaLia.QUABEVIK.Box;
@@ -289,7 +289,7 @@ namespace JalsaLia.QUABEVIK.Syougyou
                     {
                         // Any failure while filling the client details leaves the body without a
                         // party and the folder is still created.
-                        var kanyosyaTag = new KanyosyaAccessor(KanyosyaType.HOUJIN);
+                        var kanyosyaTag = new KanyosyaAccessor(KanyosyaType.Hojin);
                         kanyosyaTag.Name = boxMeibo["strName"];
                         kanyosyaTag.Address = boxMeibo["strAdrsH"];
                         kanyosyaTag.Tel = boxMeibo["strTel"];
