@@ -58,6 +58,57 @@ namespace JalsaLia.JALBEVIK.Document
 
             return resp;
         }
+
+        // 文書サービスが扱うのはストリーム取得のみです。その他の要求は未実装を返します。
+        protected override IJalsaLiaDoCmdResponse DoCmdCreateAnchorTargetImpl(IJalsaLiaAppUserInfo appUser, IJalsaLiaDoCmdParameter parameter, CommonDataAccessor commonData)
+        {
+            return new DoCmdResponse(ResponseStatus.NotImplemented);
+        }
+
+        protected override IJalsaLiaDoCmdResponse DoCmdSelectAnchorTargetImpl(IJalsaLiaAppUserInfo appUser, IJalsaLiaDoCmdParameter parameter)
+        {
+            return new DoCmdResponse(ResponseStatus.NotImplemented);
+        }
+
+        protected override IJalsaLiaDoCmdResponse DoCmdSelectAnchorTargetListImpl(IJalsaLiaAppUserInfo appUser, IJalsaLiaDoCmdParameter parameter)
+        {
+            return new DoCmdResponse(ResponseStatus.NotImplemented);
+        }
+
+        protected override IJalsaLiaDoCmdResponse DoCmdGetCommonFormatDatasImpl(IJalsaLiaAppUserInfo appUser, Dictionary<string, string> paramList, string[] formats)
+        {
+            return new DoCmdResponse(ResponseStatus.NotImplemented);
+        }
+
+        protected override IJalsaLiaDoCmdResponse DoCmdAddCommonFormatDatasImpl(IJalsaLiaAppUserInfo appUser, Dictionary<string, string> paramList, CommonDataAccessor commonData)
+        {
+            return new DoCmdResponse(ResponseStatus.NotImplemented);
+        }
+
+        protected override IJalsaLiaDoCmdResponse DoCmdAnchorEditTargetImpl(IJalsaLiaAppUserInfo appUser, Dictionary<string, string> paramList, IntPtr hParentWnd, bool modeless, Dictionary<string, string> options)
+        {
+            return new DoCmdResponse(ResponseStatus.NotImplemented);
+        }
+
+        protected override IJalsaLiaDoCmdResponse DoCmdAnchorDeleteTargetImpl(IJalsaLiaAppUserInfo appUser, Dictionary<string, string> paramList)
+        {
+            return new DoCmdResponse(ResponseStatus.NotImplemented);
+        }
+
+        protected override IJalsaLiaDoCmdResponse DoCmdAnchorCanDeleteTargetImpl(IJalsaLiaAppUserInfo appUser, Dictionary<string, string> paramList)
+        {
+            return new DoCmdResponse(ResponseStatus.NotImplemented);
+        }
+
+        protected override IJalsaLiaDoCmdResponse DoCmdAnchorGetStatusImpl(IJalsaLiaAppUserInfo appUser, Dictionary<string, string> paramList)
+        {
+            return new DoCmdResponse(ResponseStatus.NotImplemented);
+        }
+
+        protected override IJalsaLiaDoCmdResponse DoCmdImpl(string command, IJalsaLiaAppUserInfo appUser, IJalsaLiaDoCmdParameter parameter, IJalsaLiaDoCmdRequest request)
+        {
+            return new DoCmdResponse(ResponseStatus.NotImplemented);
+        }
         #endregion
 
     }

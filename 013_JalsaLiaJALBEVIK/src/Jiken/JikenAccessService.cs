@@ -514,9 +514,9 @@ namespace JalsaLia.JALBEVIK.Jiken
                         switch (acc.Type)
                         {
                             //individual
-                            case KanyosyaType.Individual: attendType = "個人"; break;
+                            case KanyosyaType.Kojin: attendType = "個人"; break;
                             //corporation
-                            case KanyosyaType.Corporation: attendType = "法人"; break;
+                            case KanyosyaType.Hojin: attendType = "法人"; break;
                             //default
                             default:
                                 attendType = "個人"; break;
@@ -598,7 +598,7 @@ namespace JalsaLia.JALBEVIK.Jiken
         protected override IJalsaLiaDoCmdResponse DoCmdAnchorGetStatusImpl(IJalsaLiaAppUserInfo appUser, Dictionary<string, string> paramList)
         {
             AnchorStatusAccessor status = new AnchorStatusAccessor();
-            status.Status = AnchorTargetStatus.Unknown;
+            status.Status = AnchorTargetStatus.UnKnown;
 
             //アクセスの返却用のDoCmd-ResponseをNGステータスで作る
             DoCmdResponse response = new DoCmdResponse(ResponseStatus.NG);
@@ -611,7 +611,7 @@ namespace JalsaLia.JALBEVIK.Jiken
                 JikenDA da = new JikenDA();
                 JikenEntity js = da.Get(baseid);
                 response.Status = ResponseStatus.OK;
-                status.Status = (js.Deleted) ? AnchorTargetStatus.Deleted : AnchorTargetStatus.Normal;
+                status.Status = (js.Deleted) ? AnchorTargetStatus.Deleted : AnchorTargetStatus.Editable;
             }
             catch (Exception e)
             {

@@ -22,6 +22,8 @@ namespace JalsaLia.Util
 
         void SetValue(string key, string value);
 
+        void Add(string key, string value);
+
         /// <summary>
         /// 他のバッグの全ての組を上書きで取り込む
         /// </summary>

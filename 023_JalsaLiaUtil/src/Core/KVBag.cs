@@ -58,6 +58,11 @@ namespace JalsaLia.Util
             _map[key] = value;
         }
 
+        public void Add(string key, string value)
+        {
+            _map.Add(key, value);
+        }
+
         public void CopyFrom(IKVBag other)
         {
             if (other == null) return;

@@ -10,7 +10,7 @@ namespace JalsaLia.Util
         /// <summary>
         /// null、空、空白だけの文字列なら true
         /// </summary>
-        public static bool IsBlank(string s)
+        public static bool IsBlank(this string s)
         {
             return string.IsNullOrEmpty(s) || s.Trim().Length == 0;
         }
@@ -30,6 +30,15 @@ namespace JalsaLia.Util
         public static string Cannonicate(this string s)
         {
             return (s == null) ? string.Empty : s.Trim().ToLowerInvariant();
+        }
+
+        /// <summary>
+        /// 最初の区切り文字列より前の部分。区切りが無ければ元の文字列
+        /// </summary>
+        public static string LeftBefore(this string s, string delimiter)
+        {
+            int pos = s.IndexOf(delimiter, System.StringComparison.Ordinal);
+            return (pos < 0) ? s : s.Substring(0, pos);
         }
 
         /// <summary>

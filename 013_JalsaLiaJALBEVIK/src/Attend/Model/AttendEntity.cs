@@ -572,11 +572,11 @@ namespace JalsaLia.JALBEVIK.Attend.Model {
                 // A gender text outside these four leaves accs.Gender at its default.
                 case "男性":
                 case "男":
-                    accs.Gender = KanyosyaGender.Male;
+                    accs.Gender = KanyosyaGender.Man;
                     break;
                 case "女性":
                 case "女":
-                    accs.Gender = KanyosyaGender.Female;
+                    accs.Gender = KanyosyaGender.Woman;
                     break;
             }
 
@@ -674,10 +674,10 @@ namespace JalsaLia.JALBEVIK.Attend.Model {
                 }
                 //　　性別
                 switch (accs.Gender) {
-                    case KanyosyaGender.Male:
+                    case KanyosyaGender.Man:
                         Gender = "男性";
                         break;
-                    case KanyosyaGender.Female:
+                    case KanyosyaGender.Woman:
                         Gender = "女性";
                         break;
                 }

@@ -1,4 +1,5 @@
 using Legal.G2Bridge.G2Storage;
+using G2Serv = Legal.G2Bridge.G2Storage.G2Serv;
 using JalsaLia.Database;
 using JalsaLia.ExternalAccess.XmlAccessor.DoCmd;
 using JalsaLia.JALBEVIK.Attend.Model;

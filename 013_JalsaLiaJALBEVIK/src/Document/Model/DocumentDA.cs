@@ -7,6 +7,7 @@ using JalsaLia.Util.IO;
 using JalsaLia.Util.Logging;
 
 using Legal.G2Bridge.G2Storage;
+using G2Serv = Legal.G2Bridge.G2Storage.G2Serv;
 
 using JalsaLia.ExternalAccess.Anchor;
 using JalsaLia.ExternalAccess.XmlAccessor.DoCmd;

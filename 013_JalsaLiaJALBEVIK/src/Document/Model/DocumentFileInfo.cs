@@ -10,6 +10,7 @@ using JalsaLia.Util.Logging;
 using JalsaLia.JALBEVIK.Document.Model;
 
 using Legal.G2Bridge.G2ENV;
+using Legal.G2Bridge.G2Storage;
 
 namespace JalsaLia.JALBEVIK.Document.Model
 {
@@ -51,7 +52,7 @@ namespace JalsaLia.JALBEVIK.Document.Model
 		/// </summary>
 		public DocumentFileInfo( string documentid )
 		{
-			_basepath = Path.Combine(G2EnvPath.DataRootPath, @"USERDATA\FILES" );	//実ファイル保存場所・ベースパス
+			_basepath = Path.Combine(StorageSetting.LglDataPath, @"USERDATA\FILES" );	//実ファイル保存場所・ベースパス
 			_basepath = Path.Combine( _basepath, "Document" );	//ドキュメント用のサブフォルダ
 			_documentid = documentid;
 		}
