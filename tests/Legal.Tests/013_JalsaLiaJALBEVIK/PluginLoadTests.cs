@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using JalsaLia.ExternalAccess;
 using JalsaLia.ExternalAccess.Anchor;
 using JalsaLia.ExternalAccess.Driver;
-using JalsaLia.ExternalAccess.Driver.Provider;
 using JalsaLia.ExternalAccess.Service.DoCmd;
 using Xunit;
 
@@ -14,25 +13,9 @@ namespace Legal.Tests.JalsaLiaJALBEVIK
     public class PluginLoadTests : IDisposable
     {
         private readonly string _root = Path.Combine(Path.GetTempPath(), "LegalTests013_" + Guid.NewGuid().ToString("N"));
-        private readonly string _driverCache = Path.Combine(Path.GetTempPath(), "Legal", "Driver", "ExternalDriverConfig.xml");
-        private readonly bool _ownCache;
-
-        public PluginLoadTests()
-        {
-            _ownCache = !File.Exists(_driverCache);
-            if (_ownCache)
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(_driverCache));
-                new XElement("ExternalDriverConfig").Save(_driverCache);
-            }
-        }
 
         public void Dispose()
         {
-            if (_ownCache)
-            {
-                File.Delete(_driverCache);
-            }
             Directory.Delete(_root, true);
         }
 
@@ -55,18 +38,21 @@ namespace Legal.Tests.JalsaLiaJALBEVIK
             new XElement("AppStart", new XElement("AppFolderName", "App_2.0")).Save(appStart);
 
             var driver = new AppAccessDriver(AccessDriverInfoFactory.CreateByAppStartFile(appStart), null);
-            var provider = new DefaultExternalDriverProvider(driver);
-            ExternalDriverProviderManager.InitProvider(provider);
-            provider.AppUser = new AppUserInfo { AppId = "JALBEVIK", UserId = "taro", UserName = "太郎" };
 
             // A case is never deletable from outside: the plug-in's "jiken" service says so without the database.
-            var response = new ExternalAnchor("JALBEVIK", "jiken", new Dictionary<string, string> { { "baseid", "1" } }).DoCmdCanDeleteTarget();
+            var response = CanDelete(driver, "jiken", "baseid:1");
             Assert.Equal(ResponseStatus.OK, response.Status);
             Assert.False(response.GetBooleanStatusBody().Status);
 
             // The "document" service is there too; it serves streams only.
-            var doc = new ExternalAnchor("JALBEVIK", "document", new Dictionary<string, string> { { "documentid", "1" } }).DoCmdCanDeleteTarget();
-            Assert.Equal(ResponseStatus.NotImplemented, doc.Status);
+            Assert.Equal(ResponseStatus.NotImplemented, CanDelete(driver, "document", "documentid:1").Status);
+        }
+
+        private static IJalsaLiaDoCmdResponse CanDelete(AppAccessDriver driver, string serviceName, string key)
+        {
+            var parameter = new DoCmdParameter();
+            parameter.Items["anc-key"] = new ExternalAnchor("JALBEVIK", serviceName, key).ParamKey;
+            return ((IJalsaLiaDoCmdService)driver.GetService(serviceName)).DoCmd("Anchor/CanDeleteTarget", parameter, null);
         }
     }
 }
