@@ -74,10 +74,14 @@ namespace Legal.Tokinet.Anken.Oshirase
                 if (tempuFiles == null)
                 {
                     tempuFiles = new ObservableCollection<string>();
-                    SdsSubmitFolderInfo folder = this.trace.GetOshiraseTempuExpandDirInfo(this.oshirase.OshiraseTsuban);
-                    foreach (SdsSubmitFileInfo fileInfo in folder.GetAllFileInfo())
+                    // A notice without an attachment has no OshiraseTempu_N folder to read.
+                    if (this.IsTempuFileUmu)
                     {
-                        tempuFiles.Add(fileInfo.FullPath);
+                        SdsSubmitFolderInfo folder = this.trace.GetOshiraseTempuExpandDirInfo(this.oshirase.OshiraseTsuban);
+                        foreach (SdsSubmitFileInfo fileInfo in folder.GetAllFileInfo())
+                        {
+                            tempuFiles.Add(fileInfo.FullPath);
+                        }
                     }
                 }
                 return tempuFiles;
