@@ -231,9 +231,9 @@ namespace Legal.Tokinet.LTokinetCharset
             set
             {
                 _andSearch = value;
-                OnPropertyChanged("YomiOperant");
+                OnPropertyChanged("YomisOperant");
                 OnPropertyChanged("AndSearch");
-                OnPropertyChanged("ORSearch");
+                OnPropertyChanged("OrSearch");
             }
         }
         public bool OrSearch
@@ -242,9 +242,9 @@ namespace Legal.Tokinet.LTokinetCharset
             set
             {
                 _andSearch = !value;
-                OnPropertyChanged("YomiOperant");
+                OnPropertyChanged("YomisOperant");
                 OnPropertyChanged("AndSearch");
-                OnPropertyChanged("ORSearch");
+                OnPropertyChanged("OrSearch");
             }
         }
         public string Kakusu { get; set; }
