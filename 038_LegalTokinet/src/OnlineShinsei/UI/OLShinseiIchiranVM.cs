@@ -32,7 +32,7 @@ namespace Legal.Tokinet.OnlineShinsei.UI
 		private OLShinseiType _OLOLShinseiType;
 		private OLShinseiIchiranCtx _Ctx = null;
 		private OLShinseiUnit _CurrentUnit = null;
-		public OLShinseiUnit CurrentUnit { get { return _CurrentUnit; } private set { _CurrentUnit = value; } }
+		public OLShinseiUnit CurrentUnit { get { return _CurrentUnit; } set { _CurrentUnit = value; } }
 
 		private ListCollectionView _ShinseiList = null;
 		public ListCollectionView ShinseiList

@@ -42,6 +42,14 @@ namespace Legal.Tokinet.OnlineShinsei.UI {
             }
         }
 
+        /// <summary>
+        /// The masked box cannot be bound, so each change is copied into the plain box, whose binding
+        /// hands it to SoushinsyaPW.
+        /// </summary>
+        private void pwd_PasswordChanged(object sender, RoutedEventArgs e) {
+            pwdTxt.Text = pwd.Password;
+        }
+
         private void cmb_GotFocus(object sender, RoutedEventArgs e) {
             if (!_SetIsInputMethodSuspended) {
                 _SetIsInputMethodSuspended = true;
