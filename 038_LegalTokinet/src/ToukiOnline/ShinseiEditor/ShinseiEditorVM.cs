@@ -731,6 +731,7 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor
 
         private void OnShowCheckCodeCmd(object parameter)
         {
+            DoJis2004CodeCheck();
         }
 
         public ICommand ShowPreviewCmd
