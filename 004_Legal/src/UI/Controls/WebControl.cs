@@ -68,6 +68,28 @@ namespace Legal.UI.Controls
         }
 
         /// <summary>
+        /// The object the page's scripts reach as window.external.
+        /// </summary>
+        public static readonly DependencyProperty ObjectForScriptingProperty =
+            DependencyProperty.Register("ObjectForScripting", typeof(object), typeof(WebControl),
+                new PropertyMetadata(null, new PropertyChangedCallback(OnObjectForScriptingChanged)));
+
+        public object ObjectForScripting
+        {
+            get { return GetValue(ObjectForScriptingProperty); }
+            set { SetValue(ObjectForScriptingProperty, value); }
+        }
+
+        private static void OnObjectForScriptingChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
+        {
+            WebControl control = obj as WebControl;
+            if (control != null)
+            {
+                control.browser.ObjectForScripting = e.NewValue;
+            }
+        }
+
+        /// <summary>
         /// Calls a script function of the page; null while no page is loaded.
         /// </summary>
         public object InvokeScript(string scriptName, object[] args)
