@@ -11,8 +11,8 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.Create
     public partial class ToukiJohoCreateControl : UserControl
     {
         /// <summary>
-        /// Hosts only its XAML layout, which is an empty grid, so this control has no logic or
-        /// state of its own.
+        /// Hosts only its XAML layout, whose fields bind to the ToukiJohoFudousanVM of the window,
+        /// so this control has no logic or state of its own.
         /// </summary>
         public ToukiJohoCreateControl()
         {
