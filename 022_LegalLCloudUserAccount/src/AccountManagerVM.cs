@@ -144,8 +144,7 @@ namespace Legal.LCloud.UserAccount
         {
             get
             {
-                // Created on first access. OnLinkStaffCmd reads the backing field directly, so
-                // this getter must have run before that command is used.
+                // Created on first access.
                 if (staffmanagevm == null)
                 {
                     staffmanagevm = new StaffManagementVM();
@@ -474,9 +473,7 @@ namespace Legal.LCloud.UserAccount
 
             // 選択ダイアログ
             var dialog = new SentakuStaffDialog();
-            // This uses the field and not StaffManageVM, so it is null unless StaffManageVM has
-            // been read earlier.
-            dialog.DataContext = staffmanagevm;
+            dialog.DataContext = StaffManageVM;
             dialog.ShowDialog();
 
             if (dialog.DialogResult != null && dialog.DialogResult.Value)

@@ -123,6 +123,9 @@ namespace LTNextSyncHost
                             return;
                         onSyncLCloudStaff();
                         break;
+                    case "showaccountmanager":
+                        onShowAccountManager();
+                        break;
 
                     // 予定管理から呼び出す処理
                     case "sync_lcloud_schedule":
@@ -535,6 +538,20 @@ namespace LTNextSyncHost
 
             Guid uid = data.Uid;
             AccountManageUtil.ChangeLCloudUserPassword(uid, true);
+        }
+
+        /// <summary>
+        /// クラウド利用者設定（アカウント一覧）をログインしたアカウントで表示する
+        /// </summary>
+        static void onShowAccountManager()
+        {
+            var vm = new Legal.LCloud.UserAccount.AccountManagerVM();
+            if (!vm.InitializedCheck())
+                return;
+            vm.LoadAccountList();
+            var window = new Legal.LCloud.UserAccount.AccountManagerWindow();
+            window.DataContext = vm;
+            window.ShowDialog();
         }
 
         static void onSyncLCloudStaff()
