@@ -63,11 +63,15 @@ namespace Legal.FENROBEX.Tokinet.DataModel
         }
 
         /// <summary>
-        /// 展開フォルダ直下のフォルダをデータセットとして名前順に返す。
+        /// 展開フォルダ直下のフォルダをデータセットとして名前順に返す。展開フォルダが無ければ空。
         /// </summary>
         public static KobunshoDataSetInfoCollection GetKobunshoDataSetCollection(string expandDir)
         {
             KobunshoDataSetInfoCollection result = new KobunshoDataSetInfoCollection();
+            if (string.IsNullOrEmpty(expandDir) || !Directory.Exists(expandDir))
+            {
+                return result;
+            }
             string[] dirs = Directory.GetDirectories(expandDir);
             Array.Sort(dirs, StringComparer.Ordinal);
             foreach (string d in dirs)
