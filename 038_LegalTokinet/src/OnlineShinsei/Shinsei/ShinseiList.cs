@@ -1,8 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using JalsaLia.UI.Core.Util;
+using JalsaLia.Util.Logging;
 
 namespace Legal.Tokinet.OnlineShinsei.Shinsei
 {
@@ -11,6 +13,7 @@ namespace Legal.Tokinet.OnlineShinsei.Shinsei
     /// </summary>
     public class ShinseiList
     {
+        private static ILog Log = Logger.GetLog(typeof(ShinseiList));
         private const string ListFileName = "ShinseiList.xml";
         private const string UnitFileName = "OLShinseiUnit.xml";
         private string _dataFolder;
@@ -42,8 +45,11 @@ namespace Legal.Tokinet.OnlineShinsei.Shinsei
                 {
                     return XElement.Load(listFile);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    // A broken list is not taken as empty: that would be saved over it.
+                    Log.Write(ex);
+                    throw;
                 }
             }
             return new XElement("ShinseiList");

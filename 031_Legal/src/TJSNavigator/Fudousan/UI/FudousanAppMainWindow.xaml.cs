@@ -1,6 +1,8 @@
 namespace Legal.TJSNavigator.Fudousan.UI
 {
+	using System;
 	using System.Windows;
+	using JalsaLia.Util.Logging;
 	using System.Windows.Interop;
 
 	/// <summary>
@@ -8,6 +10,8 @@ namespace Legal.TJSNavigator.Fudousan.UI
 	/// </summary>
 	public partial class FudousanAppMainWindow : Window
 	{
+		static ILog Log = Logger.GetLog(typeof(FudousanAppMainWindow));
+
 		public FudousanAppMainWindow()
 		{
 			InitializeComponent();
@@ -28,7 +32,7 @@ namespace Legal.TJSNavigator.Fudousan.UI
 
 		/// <summary>
 		/// Asks the presenter of the hosted view; a refused close is cancelled, and an exception
-		/// lets the window close.
+		/// is logged and lets the window close.
 		/// </summary>
 		private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
@@ -47,7 +51,10 @@ namespace Legal.TJSNavigator.Fudousan.UI
 					}
 				}
 			}
-			catch { }
+			catch (Exception ex)
+			{
+				Log.Write(ex);
+			}
 		}
 	}
 }

@@ -1,12 +1,16 @@
 namespace Legal.TJSNavigator.Syougyou.UI
 {
+	using System;
 	using System.Windows;
+	using JalsaLia.Util.Logging;
 
 	/// <summary>
 	/// SyougyouAppMainWindow.xaml の相互作用ロジック
 	/// </summary>
 	public partial class SyougyouAppMainWindow : Window
 	{
+		static ILog Log = Logger.GetLog(typeof(SyougyouAppMainWindow));
+
 		public SyougyouAppMainWindow()
 		{
 			InitializeComponent();
@@ -19,7 +23,7 @@ namespace Legal.TJSNavigator.Syougyou.UI
 
 		/// <summary>
 		/// Asks the presenter of the hosted view; a refused close is cancelled, and an exception
-		/// lets the window close.
+		/// is logged and lets the window close.
 		/// </summary>
 		private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
@@ -38,7 +42,10 @@ namespace Legal.TJSNavigator.Syougyou.UI
 					}
 				}
 			}
-			catch { }
+			catch (Exception ex)
+			{
+				Log.Write(ex);
+			}
 		}
 	}
 }
