@@ -45,6 +45,15 @@ namespace Legal.G2Bridge.G2ENV
         }
 
         /// <summary>
+        /// Outside Windows the '\' of "SysConfig\Profile" and of relative paths such as
+        /// Sync\Session.ini become this system's separator, as SymbolMap does.
+        /// </summary>
+        private static string ToLocalPath(string path)
+        {
+            return (Path.DirectorySeparatorChar != '\\') ? path.Replace('\\', Path.DirectorySeparatorChar) : path;
+        }
+
+        /// <summary>
         /// プロファイルの内容を取得する
         /// </summary>
         /// <param name="relativePath">プロファイルファイルパス（%UserAppData%\Profile以下、または、<see cref="LglDataPath"/>\sysconfig\profile以下の相対パス）</param>
@@ -58,7 +67,7 @@ namespace Legal.G2Bridge.G2ENV
 
             //「$(LglOrgFilesDir)\Profile\relativePath」が存在した場合は読み込む
             string filePath = Path.Combine(LglOrgFilesPath, "Profile");
-            filePath = Path.Combine(filePath, relativePath);
+            filePath = ToLocalPath(Path.Combine(filePath, relativePath));
             if (File.Exists(filePath))
             {
                 IKVBag kvb = new KVBag();
@@ -68,7 +77,7 @@ namespace Legal.G2Bridge.G2ENV
 
             //「LglDataPath\sysconfig\profile\relativePath」が存在した場合は読み込む
             filePath = Path.Combine(LglDataPath, "SysConfig\\Profile");
-            filePath = Path.Combine(filePath, relativePath);
+            filePath = ToLocalPath(Path.Combine(filePath, relativePath));
             if (File.Exists(filePath))
             {
                 IKVBag kvb = new KVBag();
@@ -78,7 +87,7 @@ namespace Legal.G2Bridge.G2ENV
 
             //「%UserAppData%\Profile\relativePath」が存在した場合は読み込む
             filePath = Path.Combine(LglUserAppDataPath, "Profile");
-            filePath = Path.Combine(filePath, relativePath);
+            filePath = ToLocalPath(Path.Combine(filePath, relativePath));
             if (File.Exists(filePath))
             {
                 IKVBag kvb = new KVBag();
@@ -105,7 +114,7 @@ namespace Legal.G2Bridge.G2ENV
         public static void SaveProfile(string relativePath, string section, IKVBag kvb)
         {
             string filepath = Path.Combine(LglUserAppDataPath, "Profile");
-            filepath = Path.Combine(filepath, relativePath);
+            filepath = ToLocalPath(Path.Combine(filepath, relativePath));
             SaveProfileImpl(filepath, section, kvb);
         }
 
@@ -118,7 +127,7 @@ namespace Legal.G2Bridge.G2ENV
         public static void SaveSharedProfile(string relativePath, string section, IKVBag kvb)
         {
             string filepath = Path.Combine(LglDataPath, "SysConfig\\Profile");
-            filepath = Path.Combine(filepath, relativePath);
+            filepath = ToLocalPath(Path.Combine(filepath, relativePath));
             SaveProfileImpl(filepath, section, kvb);
         }
 

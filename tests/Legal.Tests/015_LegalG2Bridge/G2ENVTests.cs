@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using JalsaLia.Util;
 using Legal.G2Bridge.G2ENV;
+using Legal.G2Bridge.Tokinet.DataModel.DownloadResource;
 using Xunit;
 
 namespace Legal.Tests.LegalG2Bridge
@@ -62,22 +64,35 @@ namespace Legal.Tests.LegalG2Bridge
             IKVBag shared = new KVBag();
             shared.SetValue("Mode", "shared");
             shared.SetValue("Folder", "$(UsrDataDir)Sync");
-            G2ProfileService.SaveSharedProfile("Session.ini", "Jiken", shared);
+            G2ProfileService.SaveSharedProfile("Sync\\Session.ini", "Jiken", shared);
             IKVBag user = new KVBag();
             user.SetValue("Mode", "user");
-            G2ProfileService.SaveProfile("Session.ini", "Jiken", user);
+            G2ProfileService.SaveProfile("Sync\\Session.ini", "Jiken", user);
 
-            IKVBag loaded = G2ProfileService.LoadProfile("Session.ini", "jiken");
+            IKVBag loaded = G2ProfileService.LoadProfile("Sync\\Session.ini", "jiken");
+            Assert.True(File.Exists(Path.Combine(SymbolMap.Instance.GetEvalString("$(LglDataRootDir)"), "SysConfig", "Profile", "Sync", "Session.ini")));
             Assert.Equal("user", loaded["Mode"]);
             Assert.Equal(Path.Combine(_data, "Legal", "LglData", "UsrData", "Sync"), loaded["Folder"]);
 
             // Saving again replaces the user's whole section: the key it no longer has falls back.
             IKVBag again = new KVBag();
             again.SetValue("Count", "1");
-            G2ProfileService.SaveProfile("Session.ini", "Jiken", again);
-            loaded = G2ProfileService.LoadProfile("Session.ini", "Jiken");
+            G2ProfileService.SaveProfile("Sync\\Session.ini", "Jiken", again);
+            loaded = G2ProfileService.LoadProfile("Sync\\Session.ini", "Jiken");
             Assert.Equal("shared", loaded["Mode"]);
             Assert.Equal("1", loaded["Count"]);
+        }
+
+        [Fact]
+        public void HoshuID_IsReadFromTheWhatsNewIni_WithoutASystemFolder()
+        {
+            FieldInfo cached = typeof(UserLic).GetField("_hoshuID", BindingFlags.NonPublic | BindingFlags.Static);
+            cached.SetValue(null, null);
+            Directory.CreateDirectory(Path.GetDirectoryName(G2ConnectionPath.WhatsNewIniFilePath));
+            File.WriteAllText(G2ConnectionPath.WhatsNewIniFilePath, "[UserLicense]\r\nUID=123456\r\n");
+
+            Assert.Equal("123456", UserLic.HoshuID);
+            cached.SetValue(null, null);
         }
 
         [Fact]

@@ -66,8 +66,9 @@ namespace Legal.G2Bridge.Tokinet.DataModel.DownloadResource
                         }
 
                         // The parent of the System folder is the Windows directory, so the file is
-                        // looked for there.
-                        string filePath32 = Path.Combine(Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.System)), sys32OpLicIni);
+                        // looked for there. Without a system folder (outside Windows) there is none.
+                        string sysFolder = Environment.GetFolderPath(Environment.SpecialFolder.System);
+                        string filePath32 = (sysFolder.Length == 0) ? string.Empty : Path.Combine(Path.GetDirectoryName(sysFolder), sys32OpLicIni);
 
                         if (File.Exists(filePath32))
                         {
