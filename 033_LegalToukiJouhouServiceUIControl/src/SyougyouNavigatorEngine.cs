@@ -61,7 +61,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
                         myPage.PumpMessage += new EventHandler(PumpMessage);
                         switch (this.CurrentSeikyuuCtx.ServiceKubun)
                         {
-                            case TJSServiceKubun.ShougyouHoujin:
+                            case TJSServiceKubun.Syougyou:
                                 
                                 if (this._seikyuuzumi == true)
                                 {

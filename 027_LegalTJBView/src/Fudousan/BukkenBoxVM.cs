@@ -131,15 +131,15 @@ namespace Legal.TJBView.Fudousan
                 }
                 else
                 {
-                    runner.SeikyuuCtx.ServiceKubun = TJSServiceKubun.TOUKIJIKKOU;
+                    runner.SeikyuuCtx.ServiceKubun = TJSServiceKubun.WebFudousanShoumei_MitakuKiChizu;
                     // Any type other than the land value is sent as a building.
                     if (this.BukkenData.BukkenType == "土地")
                     {
-                        runner.SeikyuuCtx.FudousanJikou.FudousanKind = TJSFudousanKind.TOCHI;
+                        runner.SeikyuuCtx.FudousanJikou.FudousanKind = TJSFudousanKind.Tochi;
                     }
                     else
                     {
-                        runner.SeikyuuCtx.FudousanJikou.FudousanKind = TJSFudousanKind.TATEMONO;
+                        runner.SeikyuuCtx.FudousanJikou.FudousanKind = TJSFudousanKind.Tatemono;
                     }
                     runner.SeikyuuCtx.FudousanJikou.SyozaiCtx.SyozaiText = this.BukkenData.Hyoudaibu.Syozai;
                     runner.SeikyuuCtx.FudousanJikou.ChibanOrKaoku = MOJOPSRunner.RegulerChibanOrKaoku(this.BukkenData.Hyoudaibu.Bangou);

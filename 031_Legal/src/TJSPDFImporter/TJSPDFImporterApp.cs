@@ -72,7 +72,7 @@ namespace Legal.TJSPDFImporter
             switch (sessionFolder.SeikyuuSession.ServiceKubun)
             {
                 case TJSServiceKubun.Fudousan: _appCtx = new TJSFudousanPDFImporterAppCtx(); break;
-                case TJSServiceKubun.Syougou: _appCtx = new TJSSyougyouPDFImporterAppCtx(); break;
+                case TJSServiceKubun.Syougyou: _appCtx = new TJSSyougyouPDFImporterAppCtx(); break;
                 default: break;
             }
             _appCtx.SessionFolder = sessionFolder;

@@ -252,7 +252,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
 
                 //ラジオボタンの指し示す方があっているのか?
                 return HtUtil.GetElementChecked(shozaiTypeElems[0]) == true ?
-                    TJSFudousanKind.TOCHI : TJSFudousanKind.TATEMONO;
+                    TJSFudousanKind.Tochi : TJSFudousanKind.Tatemono;
             }
             set
             {
@@ -268,7 +268,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                             TJSNavigationFinishReason.NavigationError);
                     }
                     //操作対象のラジオボタンが返ってくることを期待
-                    HtmlElement target = (value == TJSFudousanKind.TATEMONO)
+                    HtmlElement target = (value == TJSFudousanKind.Tatemono)
                         ? shozaiTypeElems[1]
                         : shozaiTypeElems[0];
                     HtUtil.SetElementChecked(target, true);
@@ -534,7 +534,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                     SeikyuTypeShozai = false;
                     SeikyuTypeChieki = false;
                     SeikyuTypeZumen = false;
-                    return TJSFudousanSeikyuuSyurui.ZENBU;
+                    return TJSFudousanSeikyuuSyurui.ZenbuJikou;
                 }
                 if (SeikyuTypeShoyusha == true)
                 {
@@ -543,7 +543,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                     SeikyuTypeShozai = false;
                     SeikyuTypeChieki = false;
                     SeikyuTypeZumen = false;
-                    return TJSFudousanSeikyuuSyurui.SHOYUUSHA;
+                    return TJSFudousanSeikyuuSyurui.SyoyuusyaJikou;
                 }
                 if (SeikyuTypeChizu == true)
                 {
@@ -552,7 +552,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                     SeikyuTypeShozai = false;
                     SeikyuTypeChieki = false;
                     SeikyuTypeZumen = false;
-                    return TJSFudousanSeikyuuSyurui.TIZU;
+                    return TJSFudousanSeikyuuSyurui.Chizu;
                 }
                 if (SeikyuTypeShozai == true)
                 {
@@ -561,7 +561,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                     SeikyuTypeChizu = false;
                     SeikyuTypeChieki = false;
                     SeikyuTypeZumen = false;
-                    return TJSFudousanSeikyuuSyurui.SYOZAITIZU;
+                    return TJSFudousanSeikyuuSyurui.Syozaizu;
                 }
                 if (SeikyuTypeChieki == true)
                 {
@@ -570,7 +570,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                     SeikyuTypeChizu = false;
                     SeikyuTypeShozai = false;
                     SeikyuTypeZumen = false;
-                    return TJSFudousanSeikyuuSyurui.TIIKIZU;
+                    return TJSFudousanSeikyuuSyurui.ChiekikenZumen;
                 }
                 if (SeikyuTypeZumen == true)
                 {
@@ -579,7 +579,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                     SeikyuTypeChizu = false;
                     SeikyuTypeShozai = false;
                     SeikyuTypeChieki = false;
-                    return TJSFudousanSeikyuuSyurui.ZUMEN;
+                    return TJSFudousanSeikyuuSyurui.TatemonoZumen;
                 }
                 SeikyuTypeAll = false;
                 SeikyuTypeShoyusha = false;
@@ -607,22 +607,22 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
 
                 switch (value)
                 {
-                    case TJSFudousanSeikyuuSyurui.ZENBU:
+                    case TJSFudousanSeikyuuSyurui.ZenbuJikou:
                         SeikyuTypeAll = true;
                         break;
-                    case TJSFudousanSeikyuuSyurui.SHOYUUSHA:
+                    case TJSFudousanSeikyuuSyurui.SyoyuusyaJikou:
                         SeikyuTypeShoyusha = true;
                         break;
-                    case TJSFudousanSeikyuuSyurui.TIZU:
+                    case TJSFudousanSeikyuuSyurui.Chizu:
                         SeikyuTypeChizu = true;
                         break;
-                    case TJSFudousanSeikyuuSyurui.SYOZAITIZU:
+                    case TJSFudousanSeikyuuSyurui.Syozaizu:
                         SeikyuTypeShozai = true;
                         break;
-                    case TJSFudousanSeikyuuSyurui.TIIKIZU:
+                    case TJSFudousanSeikyuuSyurui.ChiekikenZumen:
                         SeikyuTypeChieki = true;
                         break;
-                    case TJSFudousanSeikyuuSyurui.ZUMEN:
+                    case TJSFudousanSeikyuuSyurui.TatemonoZumen:
                         SeikyuTypeZumen = true;
                         break;
                     default:
@@ -649,8 +649,8 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                 }
 
                 //ラジオボタンの指し示す方があっているのか?
-                return (HtUtil.GetElementChecked(kyoutanElems[1]) == true) ? TJSKyoutanSeikyuu.SEIKYU :
-                    (HtUtil.GetElementChecked(kyoutanElems[2]) == true) ? TJSKyoutanSeikyuu.HI_SEIKYU : TJSKyoutanSeikyuu.NO_SHUDAN;
+                return (HtUtil.GetElementChecked(kyoutanElems[1]) == true) ? TJSKyoutanSeikyuu.Yes :
+                    (HtUtil.GetElementChecked(kyoutanElems[2]) == true) ? TJSKyoutanSeikyuu.No : TJSKyoutanSeikyuu.NO_SHUDAN;
             }
             set
             {
@@ -666,7 +666,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                     //操作対象のラジオボタンが返ってくることを期待
                     HtmlElement target = (value == TJSKyoutanSeikyuu.NO_SHUDAN) ?
                         kyoutanElems[0] :
-                        (value == TJSKyoutanSeikyuu.SEIKYU) ?
+                        (value == TJSKyoutanSeikyuu.Yes) ?
                         kyoutanElems[1] : kyoutanElems[2];
                     HtUtil.ClickOrOnClick(target);
                 }
@@ -688,8 +688,8 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                 }
 
                 //ラジオボタンの指し示す方があっているのか?
-                return (HtUtil.GetElementChecked(shintakuElems[1]) == true) ? TJSShintakuSeikyuu.SEIKYU :
-                    (HtUtil.GetElementChecked(shintakuElems[2]) == true) ? TJSShintakuSeikyuu.HI_SEIKYU : TJSShintakuSeikyuu.NO_SHUDAN;
+                return (HtUtil.GetElementChecked(shintakuElems[1]) == true) ? TJSShintakuSeikyuu.Yes :
+                    (HtUtil.GetElementChecked(shintakuElems[2]) == true) ? TJSShintakuSeikyuu.No : TJSShintakuSeikyuu.NO_SHUDAN;
             }
             set
             {
@@ -705,7 +705,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                     //操作対象のラジオボタンが返ってくることを期待
                     HtmlElement target = (value == TJSShintakuSeikyuu.NO_SHUDAN) ?
                         shintakuElems[0] :
-                        (value == TJSShintakuSeikyuu.SEIKYU) ?
+                        (value == TJSShintakuSeikyuu.Yes) ?
                         shintakuElems[1] : shintakuElems[2];
                     HtUtil.ClickOrOnClick(target);
 

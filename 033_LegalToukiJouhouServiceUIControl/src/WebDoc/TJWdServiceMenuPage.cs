@@ -163,7 +163,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                 }
                 switch (srvType)
                 {
-                    case TJSServiceKubun.T400F01:
+                    case TJSServiceKubun.Fudousan:
                         // The label search ignores case, but this has no effect on Japanese text.
                         // The search succeeds only if the label text appears literally in the
                         // anchor markup.
@@ -172,7 +172,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                             return anchor;
                         }
                         break;
-                    case TJSServiceKubun.T400F07:
+                    case TJSServiceKubun.Syougyou:
                         if (outerHtml.IndexOf("商業・法人請求", StringComparison.OrdinalIgnoreCase) >= 0)
                         {
                             return anchor;

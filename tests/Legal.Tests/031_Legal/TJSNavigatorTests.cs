@@ -160,7 +160,7 @@ namespace Legal.Tests.Legal031
         public void SessionOfAnotherServiceHasNoImporter()
         {
             TJSSeikyuuSession session = new TJSSeikyuuSession();
-            session.ServiceKubun = TJSServiceKubun.MOJOPS;
+            session.ServiceKubun = TJSServiceKubun.WebFudousanShoumei_MitakuKiChizu;
             new TJSSeikyuuSessionFolder { RootDirectory = _dir }.SaveSeikyuuSession(session);
 
             Assert.Throws<NullReferenceException>(() => new TJSPDFImporterApp().Init(new[] { "/Folder=" + _dir }));

@@ -297,6 +297,7 @@ namespace Legal.Tests.ToukiJouhou
             session.ServiceKubun = TJSServiceKubun.Fudousan;
             TJSSeikyuuCtx ctx = new TJSSeikyuuCtx();
             ctx.SeikyuuID = "A1";
+            ctx.State = TJSSeikyuuCtxState.Fail;
             ctx.FudousanJikou = new TJSFudousanSeikyuuJikou();
             ctx.FudousanJikou.FudousanKind = TJSFudousanKind.Tatemono;
             ctx.FudousanJikou.Syurui = TJSFudousanSeikyuuSyurui.Chizu;
@@ -311,6 +312,10 @@ namespace Legal.Tests.ToukiJouhou
             // The launcher of the importer reads the data folder straight from the saved XML.
             XElement saved = XElement.Load(Path.Combine(dir, "SeikyuuSession.xml"));
             Assert.Equal(@"C:\tjs\data", saved.Descendants("KeyInfoBag").Single().Element("TJDataDir").Value);
+            // The enums are written under their own names, which 014's BukkenWriteIn compares.
+            XElement request = saved.Descendants("SeikyuuID").Single().Parent;
+            Assert.Equal(new[] { "Fail", "Tatemono", "Chizu" },
+                new[] { request.Element("State").Value, request.Descendants("FudousanKind").Single().Value, request.Descendants("Syurui").Single().Value });
 
             TJSSeikyuuSession loaded = new TJSSeikyuuSessionFolder { RootDirectory = dir }.SeikyuuSession;
             Assert.Equal(TJSSeikyuuCtxState.Success, loaded.State);

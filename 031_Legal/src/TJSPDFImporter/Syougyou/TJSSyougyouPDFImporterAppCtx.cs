@@ -24,7 +24,7 @@ namespace Legal.TJSPDFImporter.Syougyou
         public override bool CheckSeikyuuCtx(TJSSeikyuuCtx ctx)
         {
             // Only company requests are imported by this subclass.
-            if (ctx.ServiceKubun == TJSServiceKubun.Syougou) { return true; }
+            if (ctx.ServiceKubun == TJSServiceKubun.Syougyou) { return true; }
             return false;
         }
     }

@@ -196,7 +196,7 @@ namespace Legal.TokiGWAppLib.MOJOPS {
                 }
 
                 MOJOPSRunner runner = new MOJOPSRunner();
-                runner.SeikyuuCtx.ServiceKubun = TJSServiceKubun.MOJOPS;
+                runner.SeikyuuCtx.ServiceKubun = TJSServiceKubun.WebFudousanShoumei_MitakuKiChizu;
                 runner.SeikyuuCtx.FudousanJikou.FudousanKind = this.PropertyKind;
                 runner.SeikyuuCtx.FudousanJikou.Heisa = this.Heisa;
                 runner.SeikyuuCtx.FudousanJikou.SyozaiCtx.SyozaiText = this.GetSerarchSyozai();

@@ -15,8 +15,6 @@ namespace Legal.ToukiJouhouService.DataModel
         /// </summary>
         Tatemono,
 
-        TOCHI = Tochi,
-        TATEMONO = Tatemono,
         FudousanSoshiki,
         FudousanKatsujiki,
         Syuugouteki
@@ -60,21 +58,7 @@ namespace Legal.ToukiJouhouService.DataModel
         /// <summary>
         /// 登記情報提供制度による請求
         /// </summary>
-        登記情報提供制度,
-
-        // The navigators name the same six kinds in their own words.
-        AllJikou = ZenbuJikou,
-        SyoyuusyaInfo = SyoyuusyaJikou,
-        Tizu = Chizu,
-        RokuzuOrKeisoku = Syozaizu,
-        Kyakuten = ChiekikenZumen,
-        Tatemonzu = TatemonoZumen,
-        ZENBU = ZenbuJikou,
-        SHOYUUSHA = SyoyuusyaJikou,
-        TIZU = Chizu,
-        SYOZAITIZU = Syozaizu,
-        TIIKIZU = ChiekikenZumen,
-        ZUMEN = TatemonoZumen
+        登記情報提供制度
     };
 
     /// <summary>
@@ -97,10 +81,6 @@ namespace Legal.ToukiJouhouService.DataModel
         /// </summary>
         Present,
 
-        SEIKYU = Yes,
-        HI_SEIKYU = No,
-        Sitei = Yes,
-        SiteiGenzai = Present,
         /// <summary>
         /// 請求の有無を選んでいない
         /// </summary>
@@ -127,10 +107,6 @@ namespace Legal.ToukiJouhouService.DataModel
         /// </summary>
         Present,
 
-        SEIKYU = Yes,
-        HI_SEIKYU = No,
-        Sitei = Yes,
-        SiteiGenzai = Present,
         /// <summary>
         /// 請求の有無を選んでいない
         /// </summary>
@@ -157,20 +133,7 @@ namespace Legal.ToukiJouhouService.DataModel
         /// <summary>
         /// 不動産の登記事項証明書（オンライン）
         /// </summary>
-        WebFudousanShoumei_MitakuKiChizu = 3,
-        MOJOPS = WebFudousanShoumei_MitakuKiChizu,
-        TOUKIJIKKOU = WebFudousanShoumei_MitakuKiChizu,
-        法人 = WebFudousanShoumei_MitakuKiChizu,
-        Syougou = Syougyou,
-        ShougyouHoujin = Syougyou,
-        /// <summary>
-        /// サービスメニューの「不動産請求」
-        /// </summary>
-        T400F01 = Fudousan,
-        /// <summary>
-        /// サービスメニューの「商業・法人請求」
-        /// </summary>
-        T400F07 = Syougyou
+        WebFudousanShoumei_MitakuKiChizu = 3
     }
 
     /// <summary>
@@ -208,9 +171,7 @@ namespace Legal.ToukiJouhouService.DataModel
         Finish,
         OK,
         ResultStored,
-        WellDone,
-        None = Miseikyuu,
-        Failure = Fail
+        WellDone
     }
 
     /// <summary>

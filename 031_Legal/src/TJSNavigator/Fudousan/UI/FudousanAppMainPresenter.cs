@@ -93,16 +93,16 @@ namespace Legal.TJSNavigator.Fudousan.UI
             var ssn = AppCtx.SessionFolder.SeikyuuSession;
             if (ssn != null)
             {
-                // Results is rebuilt from Requests on every call. Only 法人 requests with
-                // FudousanJikou are taken, as clones reset to None, so the originals stay
+                // Results is rebuilt from Requests on every call. Only WebFudousanShoumei_MitakuKiChizu requests
+                // with FudousanJikou are taken, as clones reset to Miseikyuu, so the originals stay
                 // untouched. Items and Results share the same clone objects in the same order.
                 ssn.Results = new TJSSeikyuuCtxCollection();
                 foreach (TJSSeikyuuCtx ctx in ssn.Requests)
                 {
-                    if (ctx.ServiceKubun == TJSServiceKubun.法人 && ctx.FudousanJikou != null)
+                    if (ctx.ServiceKubun == TJSServiceKubun.WebFudousanShoumei_MitakuKiChizu && ctx.FudousanJikou != null)
                     {
                         TJSSeikyuuCtx ctx2 = ctx.MakeClone();
-                        ctx2.State = TJSSeikyuuCtxState.None;
+                        ctx2.State = TJSSeikyuuCtxState.Miseikyuu;
                         ssn.Results.Add(ctx2);
 
                         var ctxVM = new FudousanSeikyuuCtxVM();
@@ -452,7 +452,7 @@ namespace Legal.TJSNavigator.Fudousan.UI
                     catch (Exception ex)
                     {
                         Log.Write(ex);
-                        ctxVM.SetProgress(TJSSeikyuuCtxState.Failure);
+                        ctxVM.SetProgress(TJSSeikyuuCtxState.Fail);
                         this.ShowErrorMsg("取得データの保存に失敗しました");
                         autoNext = false;
 
@@ -468,7 +468,7 @@ namespace Legal.TJSNavigator.Fudousan.UI
                     if (e.Reason == TJSNavigationFinishReason.SeikyuuError)
                     {
                         // ユーザー確認が必要なケース
-                        ctxVM.SetProgress(TJSSeikyuuCtxState.Failure);
+                        ctxVM.SetProgress(TJSSeikyuuCtxState.Fail);
                     }
                     else
                     {
@@ -657,7 +657,7 @@ namespace Legal.TJSNavigator.Fudousan.UI
 
 
             MOJOPSRunner runner = new MOJOPSRunner();
-            runner.SeikyuuCtx.ServiceKubun = TJSServiceKubun.法人;
+            runner.SeikyuuCtx.ServiceKubun = TJSServiceKubun.WebFudousanShoumei_MitakuKiChizu;
             // Reads CurrentCtxVM, so this must be called while the finished request is still
             // current.
             runner.SeikyuuCtx.FudousanJikou.FudousanKind = this.CurrentCtxVM.Ctx.FudousanJikou.FudousanKind;

@@ -116,17 +116,17 @@ namespace Legal.TJSNavigator.Fudousan.UI {
                 // Values with no label here fall back to the enum name, so a new kind still shows
                 // something.
                 switch (Ctx.FudousanJikou.Syurui) {
-                    case TJSFudousanSeikyuuSyurui.AllJikou:
+                    case TJSFudousanSeikyuuSyurui.ZenbuJikou:
                         return "全部事項請求";
-                    case TJSFudousanSeikyuuSyurui.SyoyuusyaInfo:
+                    case TJSFudousanSeikyuuSyurui.SyoyuusyaJikou:
                         return "所有者事項請求";
-                    case TJSFudousanSeikyuuSyurui.Tizu:
+                    case TJSFudousanSeikyuuSyurui.Chizu:
                         return "地図";
-                    case TJSFudousanSeikyuuSyurui.RokuzuOrKeisoku:
+                    case TJSFudousanSeikyuuSyurui.Syozaizu:
                         return "土地所在図／地積測量図";
-                    case TJSFudousanSeikyuuSyurui.Kyakuten:
+                    case TJSFudousanSeikyuuSyurui.ChiekikenZumen:
                         return "地役権図面";
-                    case TJSFudousanSeikyuuSyurui.Tatemonzu:
+                    case TJSFudousanSeikyuuSyurui.TatemonoZumen:
                         return "建物図面／各階平面図";
                     default:
                         return Ctx.FudousanJikou.Syurui.ToString();
@@ -181,9 +181,9 @@ namespace Legal.TJSNavigator.Fudousan.UI {
         /// </summary>
         public String Kyoutan {
             get {
-                if (Ctx.FudousanJikou.Kyoutan == TJSKyoutanSeikyuu.Sitei) {
+                if (Ctx.FudousanJikou.Kyoutan == TJSKyoutanSeikyuu.Yes) {
                     return "共担あり";
-                } else if (Ctx.FudousanJikou.Kyoutan == TJSKyoutanSeikyuu.SiteiGenzai) {
+                } else if (Ctx.FudousanJikou.Kyoutan == TJSKyoutanSeikyuu.Present) {
                     return "共担（現在事項）";
                 } else { 
                     return "共担なし";
@@ -196,9 +196,9 @@ namespace Legal.TJSNavigator.Fudousan.UI {
         /// </summary>
         public String Shintaku {
             get {
-                if (Ctx.FudousanJikou.Shintaku == TJSShintakuSeikyuu.Sitei) {
+                if (Ctx.FudousanJikou.Shintaku == TJSShintakuSeikyuu.Yes) {
                     return "信託あり";
-                } else if (Ctx.FudousanJikou.Shintaku == TJSShintakuSeikyuu.SiteiGenzai) {
+                } else if (Ctx.FudousanJikou.Shintaku == TJSShintakuSeikyuu.Present) {
                     return "信託（現在事項）";
                 } else { 
                     return "信託なし";
