@@ -9,19 +9,20 @@ namespace Legal.TJBView
 {
     /// <summary>
     /// 登記情報BOXビューアの起動用クラス。
-    /// 引数：/Folder=登記情報BOXのフォルダ、/ReadOnly（読み取り専用）
+    /// 引数：/boxdir=登記情報BOXのフォルダ、/boxtype=BOXの種類（TJBox.xmlにないとき）、
+    /// /SelectedMaterial=初めに選ぶ資料の名前、/ReadOnly（読み取り専用）
     /// </summary>
     public class TJBViewApp
     {
         private TJBViewAppCtx _appCtx;
 
         /// <summary>
-        /// 初期化。BOXのTJBox.xmlのBoxTypeで商業か物件かを選ぶ（ないときは物件）。
+        /// 初期化。BOXのTJBox.xmlのBoxType（ないときは/boxtype、それもないときは物件）で商業か物件かを選ぶ。
         /// </summary>
         /// <param name="args">起動パラメータ</param>
         public void Init(string[] args)
         {
-            string dir = GetCommandLineValue(args, "/Folder");
+            string dir = GetCommandLineValue(args, "/boxdir");
             if (string.IsNullOrEmpty(dir))
             {
                 throw new ArgumentException("登記情報BOXのフォルダが指定されていません");
@@ -31,7 +32,7 @@ namespace Legal.TJBView
                 throw new DirectoryNotFoundException("登記情報BOXのフォルダがありません：" + dir);
             }
 
-            if (GetBoxType(dir) == Ltkb.ToukiJouhouBoxType.SyougyouBox)
+            if (GetBoxType(dir, GetCommandLineValue(args, "/boxtype")) == Ltkb.ToukiJouhouBoxType.SyougyouBox)
             {
                 _appCtx = new TJBViewSyougyouAppCtx();
             }
@@ -41,6 +42,7 @@ namespace Legal.TJBView
             }
             _appCtx.BoxDirectory = dir;
             _appCtx.ReadOnly = HasCommandLineKey(args, "/ReadOnly");
+            _appCtx.SelectedMaterial = GetCommandLineValue(args, "/SelectedMaterial");
         }
 
         /// <summary>
@@ -60,18 +62,19 @@ namespace Legal.TJBView
         }
 
         /// <summary>
-        /// TJBox.xmlに書かれたBOXの種類。ファイルや要素がないときは物件。
+        /// TJBox.xmlに書かれたBOXの種類。ファイルや要素がないときはboxType、それも商業でないときは物件。
         /// </summary>
-        public static Ltkb.ToukiJouhouBoxType GetBoxType(string dir)
+        public static Ltkb.ToukiJouhouBoxType GetBoxType(string dir, string boxType)
         {
             string path = Path.Combine(dir, "TJBox.xml");
-            if (File.Exists(path))
+            XElement type = File.Exists(path) ? XElement.Load(path).Element("BoxType") : null;
+            if (type != null)
             {
-                XElement type = XElement.Load(path).Element("BoxType");
-                if (type != null && type.Value.Trim().Equals(Ltkb.ToukiJouhouBoxType.SyougyouBox.ToString(), StringComparison.OrdinalIgnoreCase))
-                {
-                    return Ltkb.ToukiJouhouBoxType.SyougyouBox;
-                }
+                boxType = type.Value.Trim();
+            }
+            if (Ltkb.ToukiJouhouBoxType.SyougyouBox.ToString().Equals(boxType, StringComparison.OrdinalIgnoreCase))
+            {
+                return Ltkb.ToukiJouhouBoxType.SyougyouBox;
             }
             return Ltkb.ToukiJouhouBoxType.BukkenBox;
         }

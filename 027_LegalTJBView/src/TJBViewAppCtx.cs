@@ -34,6 +34,11 @@ namespace Legal.TJBView
         public string BoxDirectory { get; set; }
 
         /// <summary>
+        /// 初めに選ぶ資料の名前（全部事項、地図、取込PDFなど）
+        /// </summary>
+        public string SelectedMaterial { get; set; }
+
+        /// <summary>
         /// 終了コード：OKで閉じたとき0、キャンセル・閉じるで1、それ以外は-1
         /// </summary>
         public int ExitCode { get; protected set; }

@@ -25,6 +25,7 @@ namespace Legal.TJBView.Fudousan
                     _boxvm = new BukkenBoxVM(bukkenBox);
                     _boxvm.Parent = this;
                     _boxvm.IsReadOnly = this.ReadOnly;
+                    _boxvm.Materials.Select(this.SelectedMaterial);
                     win.DataContext = _boxvm;
 
                     _appWin = win;

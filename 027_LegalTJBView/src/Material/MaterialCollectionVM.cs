@@ -88,6 +88,17 @@ namespace Legal.TJBView.Material
         }
 
         /// <summary>
+        /// 名前がnameの資料を選ぶ（同じ名前が複数あるときは最後のもの）。ないときは選択を変えない。
+        /// </summary>
+        public void Select(string name)
+        {
+            foreach (MaterialVM vm in _items)
+            {
+                if (!string.IsNullOrEmpty(name) && vm.Name == name) SelectedItem = vm;
+            }
+        }
+
+        /// <summary>
         /// 作成日時が最も新しい全部事項の登記情報。ないときはnull。
         /// </summary>
         public MaterialVM GetLastToukiJouhouMaterial()

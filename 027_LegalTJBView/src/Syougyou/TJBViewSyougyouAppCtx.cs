@@ -24,6 +24,7 @@ namespace Legal.TJBView.Syougyou
                     syougyouBox.Load(this.BoxDirectory);
                     _boxvm = new SyougyouBoxVM(syougyouBox);
                     _boxvm.IsReadOnly = this.ReadOnly;
+                    _boxvm.Materials.Select(this.SelectedMaterial);
                     win.DataContext = _boxvm;
 
                     _appWin = win;

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Legal.Tests.ToukiJouhou;
+using Legal.TJBView;
 using Legal.TJBView.Material;
 using Legal.ToukiJouhouBox;
 using Legal.ToukiJouhouBox.Syougyou;
@@ -80,6 +81,33 @@ namespace Legal.Tests.TJBView
             vm.ImportFiles(new[] { NewFile("後.txt", "x") });
 
             Assert.Equal(new DateTime(2024, 1, 15, 10, 30, 0), vm.GetLastToukiJouhouMaterial().Contents.Created);
+        }
+
+        [Fact]
+        public void MaterialNamedAtStartIsSelected()
+        {
+            SyougyouBox box = NewBox();
+            string tjsDir = TjsPage.NewDir();
+            TjsPage.Write(tjsDir, "3", TjsPage.Kaisya, "20240115103000");
+            box.ImportTJSDataAction(tjsDir);
+            box.Materials.ImportNewUserContentsFile(NewFile("メモ.txt", "memo"));
+            MaterialCollectionVM vm = new MaterialCollectionVM(box);
+
+            vm.Select("全部事項");
+
+            Assert.Same(vm.Items[0], vm.SelectedItem);
+            Assert.True(vm.SelectedItem.IsToukiJouhou);
+        }
+
+        [Fact]
+        public void BoxTypeOfTJBoxXml_ElseOfTheStartArgument()
+        {
+            string dir = TjsPage.NewDir();
+            Directory.CreateDirectory(dir);
+            Assert.Equal(ToukiJouhouBoxType.SyougyouBox, TJBViewApp.GetBoxType(dir, "SyougyouBox"));
+            Assert.Equal(ToukiJouhouBoxType.BukkenBox, TJBViewApp.GetBoxType(dir, ""));
+            File.WriteAllText(Path.Combine(dir, "TJBox.xml"), "<ToukiJouhouBox><BoxType>BukkenBox</BoxType></ToukiJouhouBox>");
+            Assert.Equal(ToukiJouhouBoxType.BukkenBox, TJBViewApp.GetBoxType(dir, "SyougyouBox"));
         }
 
         [Fact]
