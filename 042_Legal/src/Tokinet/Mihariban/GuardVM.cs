@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using H.NotifyIcon;
 using H.NotifyIcon.Core;
+using JalsaLia.Util.Logging;
 using System.Windows;
 using System.Windows.Input;
 using Legal.G2Bridge.Tokinet.DataModel;
@@ -13,14 +14,20 @@ namespace Legal.Tokinet.Mihariban
     /// <summary>
     /// 見張り番のビューモデル. Start runs one check at once and then one every
     /// MiharibanOption.CommunicateTime (hh:mm): the processing-status inquiry
-    /// (MiharibanManager.RefreshWebInfo), then, when something new is there, a balloon tip of the
-    /// tray icon; clicking it, or the icon's menu 詳細, opens the What's New view (DetailCmd).
+    /// (MiharibanManager.RefreshWebInfo); and one download at once and then one every
+    /// SonotaCommunicateTime: the news and resources (MiharibanManager.DoWebInfoSonota). After
+    /// either, when something new is there, a balloon tip of the tray icon; clicking it, or the
+    /// icon's menu 詳細, opens the What's New view (DetailCmd).
     /// </summary>
     public class GuardVM
     {
+        private static ILog Log = Logger.GetLog(typeof(GuardVM));
         private readonly MiharibanManager _manager;
         private Timer _timer;
+        private Timer _sonotaTimer;
         private int _checking;
+        private int _sonotaChecking;
+        private readonly object _notifyLock = new object();
 
         public GuardVM(MiharibanManager manager)
         {
@@ -39,13 +46,19 @@ namespace Legal.Tokinet.Mihariban
 
         public void Start()
         {
+            _manager.IsStop = false;
+            _timer = new Timer(OnTimer, null, TimeSpan.Zero, GetPeriod(_manager.MiharibanOption.CommunicateTime));
+            _sonotaTimer = new Timer(OnSonotaTimer, null, TimeSpan.Zero, GetPeriod(_manager.MiharibanOption.SonotaCommunicateTime));
+        }
+
+        private static TimeSpan GetPeriod(string time)
+        {
             TimeSpan period;
-            if (!TimeSpan.TryParse(_manager.MiharibanOption.CommunicateTime, out period) || period <= TimeSpan.Zero)
+            if (!TimeSpan.TryParse(time, out period) || period <= TimeSpan.Zero)
             {
                 period = TimeSpan.FromHours(1);
             }
-            _manager.IsStop = false;
-            _timer = new Timer(OnTimer, null, TimeSpan.Zero, period);
+            return period;
         }
 
         public void Close()
@@ -55,6 +68,11 @@ namespace Legal.Tokinet.Mihariban
             {
                 _timer.Dispose();
                 _timer = null;
+            }
+            if (_sonotaTimer != null)
+            {
+                _sonotaTimer.Dispose();
+                _sonotaTimer = null;
             }
         }
 
@@ -69,34 +87,68 @@ namespace Legal.Tokinet.Mihariban
             {
                 _manager.RefreshWebInfo(new EventHandler(OnWebInfoRefreshed));
             }
-            catch
+            catch (Exception ex)
             {
+                Log.Write(ex, "RefreshWebInfo", LogSeverity.Error);
                 _checking = 0;
+            }
+        }
+
+        private void OnSonotaTimer(object state)
+        {
+            if (Interlocked.CompareExchange(ref _sonotaChecking, 1, 0) != 0)
+            {
+                return;
+            }
+            try
+            {
+                // 見張り番からの起動なのでパッチも取得する
+                _manager.DoWebInfoSonota(new EventHandler(OnSonotaRefreshed), null, true, IntPtr.Zero);
+            }
+            catch (Exception ex)
+            {
+                Log.Write(ex, "DoWebInfoSonota", LogSeverity.Error);
+                _sonotaChecking = 0;
             }
         }
 
         private void OnWebInfoRefreshed(object sender, EventArgs e)
         {
-            try
+            Notify();
+            _checking = 0;
+        }
+
+        private void OnSonotaRefreshed(object sender, EventArgs e)
+        {
+            Notify();
+            _sonotaChecking = 0;
+        }
+
+        /// <summary>
+        /// 確認情報を読み直し、未確認のものがあれば通知する（二つのタイマーから一つずつ）
+        /// </summary>
+        private void Notify()
+        {
+            lock (_notifyLock)
             {
-                _manager.RefreshInfo();
-                if (_manager.GetConfirmStatus(MiharibanManager.MiharibanConfirmType.Syorijokyo)
-                    || _manager.GetConfirmStatus(MiharibanManager.MiharibanConfirmType.JuyoOsirase)
-                    || _manager.GetConfirmStatus(MiharibanManager.MiharibanConfirmType.LegalNews))
+                try
                 {
-                    Window win = MainWindow;
-                    if (win != null)
+                    _manager.RefreshInfo();
+                    if (_manager.GetConfirmStatus(MiharibanManager.MiharibanConfirmType.Syorijokyo)
+                        || _manager.GetConfirmStatus(MiharibanManager.MiharibanConfirmType.JuyoOsirase)
+                        || _manager.GetConfirmStatus(MiharibanManager.MiharibanConfirmType.LegalNews))
                     {
-                        win.Dispatcher.Invoke(new Action(ShowNotice));
+                        Window win = MainWindow;
+                        if (win != null)
+                        {
+                            win.Dispatcher.Invoke(new Action(ShowNotice));
+                        }
                     }
                 }
-            }
-            catch
-            {
-            }
-            finally
-            {
-                _checking = 0;
+                catch (Exception ex)
+                {
+                    Log.Write(ex, "RefreshInfo", LogSeverity.Error);
+                }
             }
         }
 
