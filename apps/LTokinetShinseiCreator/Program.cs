@@ -1,5 +1,6 @@
 using System;
 using Legal.G2Bridge.LTokinetShinseiCreator;
+using Legal.G2Bridge.Tokinet.DataModel;
 
 namespace LTokinetShinseiCreator
 {
@@ -17,6 +18,7 @@ namespace LTokinetShinseiCreator
             {
                 if (arg.StartsWith(key, StringComparison.OrdinalIgnoreCase))
                 {
+                    G2TokinetResourceManager.Init();
                     new G2ShinseiAnkenCreator().Run(arg.Substring(key.Length).Trim('"'));
                     return 0;
                 }
