@@ -101,7 +101,13 @@ namespace Legal.Tests.Legal51
             string path = SignDig();
             File.WriteAllText(path, File.ReadAllText(path).Replace("登記 太郎", "登記 次郎"));
 
-            Assert.Equal("無効", Get(Validate(path), "ResultAll"));
+            object vm = Validate(path);
+            Assert.Equal("無効", Get(vm, "ResultAll"));
+            // The report says so and still shows the signature's block, with no signer certificate.
+            var report = new HtmlAgilityPack.HtmlDocument();
+            report.LoadHtml(Get(vm, "HtmlData"));
+            Assert.Equal("無効", HtmlAgilityPack.HtmlEntity.DeEntitize(report.DocumentNode.SelectSingleNode("//td[@class='DenshiShomeiKenshouKekka']").InnerText));
+            Assert.Equal("sha256RSA", report.DocumentNode.SelectSingleNode("//td[@class='SignatureMethod']").InnerText);
         }
 
         [Fact]

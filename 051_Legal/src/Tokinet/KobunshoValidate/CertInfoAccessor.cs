@@ -137,12 +137,14 @@ namespace Legal.Tokinet.KobunshoValidate
         }
 
         /// <summary>
-        /// Returns the display text for one key, or an empty string for any key not listed. Needs a
-        /// non-null certificate.
+        /// Returns the display text for one key, or an empty string for any key not listed and for
+        /// every key when there is no certificate (a signature that did not verify has no signer).
         /// </summary>
         public virtual string GetValue(string key)
         {
             string result = string.Empty;
+            if (_certificate == null)
+                return result;
 
             switch (key)
             {
