@@ -69,7 +69,7 @@ namespace Legal.Tokinet.Exchanger.DataModel.Exchange
                 // creates nothing on disk.
                 if (string.IsNullOrEmpty(this._workDirPath))
                 {
-                    string path = Path.Combine(Path.Combine(Path.GetTempPath(),"Legal\\LTApps\\ExchangerWork"), Guid.NewGuid().ToString("N"));
+                    string path = Path.Combine(Path.GetTempPath(), "Legal", "LTApps", "ExchangerWork", Guid.NewGuid().ToString("N"));
                     Directory.CreateDirectory(path);
                     _workDirPath = path;
                 }
@@ -240,8 +240,8 @@ namespace Legal.Tokinet.Exchanger.DataModel.Exchange
         public string TimeByFileName
         {
             get { 
-                var name = SrcFileName;
-                // Takes the 14 characters after the first underscore, e.g. "x_12345678901234.xml"
+                var name = Path.GetFileName(SrcFileName);
+                // Takes the 14 characters after the file name's first underscore, e.g. "x_12345678901234.xml"
                 // gives "12345678901234". With no underscore, IndexOf returns -1, so counting
                 // starts at the beginning. Fewer than 14 characters left throws
                 // ArgumentOutOfRangeException.
@@ -355,7 +355,7 @@ namespace Legal.Tokinet.Exchanger.DataModel.Exchange
                         {
                             if (exporter.KankeiYoshikiKubun == item.KankeiYoshikiKubun)
                             {
-                                var fname = Path.Combine(ShinseiFolder, item.SrcFileName);
+                                var fname = string.IsNullOrEmpty(ShinseiFolder) ? item.SrcFileName : Path.Combine(ShinseiFolder, item.SrcFileName);
                                 // A file missing from ShinseiFolder does not join this group.
                                 // Matching goes on with later groups, and if none takes it, it
                                 // starts a new group of its own.
