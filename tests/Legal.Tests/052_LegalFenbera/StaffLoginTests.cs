@@ -62,3 +62,35 @@ namespace Legal.Tests.LegalFenbera
         }
     }
 }
+
+namespace Legal.Tests.LegalFenbera
+{
+    /// <summary>
+    /// The remembered staff (Login.ini's StaffID, -1 on a first login) is looked up in the partner's staff
+    /// database MmrMain, configured here as an installed product configures it; it holds no such record (the
+    /// database does not open here), so no staff is found and EnterPassword goes to the staff picker.
+    /// </summary>
+    [Xunit.Collection("UserFolders")]
+    public class StaffLookupTests
+    {
+        private static void SaveShared(string file, string section, string key, string value)
+        {
+            var kvb = new KVBag();
+            kvb.SetValue(key, value);
+            Legal.G2Bridge.G2Storage.StorageSetting.SaveSharedProfile(file, section, kvb);
+        }
+
+        [Fact]
+        public void AStaffIDWithoutARecordFindsNoStaff()
+        {
+            Legal.Tests.LegalG2Bridge.G2Folders.Use();
+            SaveShared("DataSet\\Config.ini", "ActiveDA", "DAConfig", "AdoSQL70");
+            SaveShared("DataAccess\\DARouter.ini", "ProviderMap", "MmrMain", "DaoJet36");
+            SaveShared("DataAccess\\Provider\\DaoJet36.ini", "MmrMain", "path", "$(UsrDataDir)MmrMain.mdb");
+            Assert.IsType<Legal.G2Bridge.G2Storage.Provider.JetDBProvider>(Legal.G2Bridge.G2Storage.G2ConnectionPool.Instance.GetProvider("MmrMain"));
+
+            Assert.Null(new StaffDA().Get(-1));
+            Assert.Null(new StaffDA().Get(7));
+        }
+    }
+}

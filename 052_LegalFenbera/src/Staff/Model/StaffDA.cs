@@ -34,7 +34,8 @@ namespace Legal.Fenbera.Staff.Model
 
         var kvb = provider.GetSingleRecord(cond);
 
-        ret = new StaffEntity(kvb);
+        // GetSingleRecord gives null when no record matches: then there is no such staff.
+        ret = (kvb == null) ? null : new StaffEntity(kvb);
       }
       catch (Exception err)
       {
