@@ -133,19 +133,16 @@ internal static class HR
 {
 	public const int S_OK = 0;
 	public const int S_FALSE = 1;
-	public const int E_NOTIMPL = unchecked((int)0x80004001);
 	public const int E_NOINTERFACE = unchecked((int)0x80004002);
 	public const int E_POINTER = unchecked((int)0x80004003);
 	public const int E_FAIL = unchecked((int)0x80004005);
 	public const int E_INVALIDARG = unchecked((int)0x80070057);
 	public const int E_ACCESSDENIED = unchecked((int)0x80070005);
-	public const int E_FILENOTFOUND = unchecked((int)0x80070002);
 	/// <summary>HRESULT of ERROR_NOT_READY: the PKI kit device is not present.</summary>
 	public const int E_DEVICE_NOT_READY = unchecked((int)0x80070015);
 
 	public static int Of(Exception ex)
 	{
-		if (ex is System.IO.FileNotFoundException) return E_FILENOTFOUND;
 		if (ex is UnauthorizedAccessException || ex is System.Security.Cryptography.CryptographicException) return E_ACCESSDENIED;
 		if (ex is ArgumentException) return E_INVALIDARG;
 		return ex.HResult < 0 ? ex.HResult : E_FAIL;
