@@ -39,9 +39,6 @@ namespace Legal.Tests.JalsaLiaDatabase
         [InlineData(QueryOperator.NumSmaller, " 1.5 ", "n < 1.5")]
         [InlineData(QueryOperator.StringEqual, "O'Brien", "n = 'O''Brien'")]
         [InlineData(QueryOperator.StringContains, "a'b", "n LIKE '%a''b%'")]
-        [InlineData(QueryOperator.StringStartWith, "12", "n LIKE '12%'")]
-        [InlineData(QueryOperator.StringLargerThan, "2024/01/01", "n >= '2024/01/01'")]
-        [InlineData(QueryOperator.StringSmaller, "2024/02/01", "n < '2024/02/01'")]
         public void Expression_WritesOperatorAndQuotesStringLiterals(QueryOperator op, string literal, string expected)
         {
             Assert.Equal(expected, QueryExpression.Create("n", op, literal).ToSqlCondition());

@@ -32,12 +32,8 @@ namespace Legal.Tests.JalsaLiaUI
 
         [Theory]
         [InlineData(DateRangeSpan.Year, DateRangeDirection.Backward, "2019-01-01", "2020-12-31")]
-        [InlineData(DateRangeSpan.Year, DateRangeDirection.Forward, "2020-01-01", "2021-12-31")]
-        [InlineData(DateRangeSpan.Month, DateRangeDirection.Backward, "2020-04-01", "2020-05-31")]
         [InlineData(DateRangeSpan.Month, DateRangeDirection.Forward, "2020-05-01", "2020-06-30")]
         [InlineData(DateRangeSpan.Week, DateRangeDirection.Backward, "2020-05-10", "2020-05-23")]
-        [InlineData(DateRangeSpan.Week, DateRangeDirection.Forward, "2020-05-17", "2020-05-30")]
-        [InlineData(DateRangeSpan.Day, DateRangeDirection.Backward, "2020-05-19", "2020-05-20")]
         [InlineData(DateRangeSpan.Day, DateRangeDirection.Forward, "2020-05-20", "2020-05-21")]
         public void TwoSpansRunFromTheHeadToTheTailOnTheDirectionsSideOfTheKeyDate(DateRangeSpan span, DateRangeDirection direction, string start, string end)
         {

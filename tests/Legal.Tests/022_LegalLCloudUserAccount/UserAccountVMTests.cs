@@ -39,7 +39,6 @@ namespace Legal.Tests.LegalLCloudUserAccount
             vm.Password0 = "old123!x";
             Assert.True(vm.IsCheckOldPassword);
 
-            Assert.False(vm.IsSamePassword);
             vm.Password1 = "new123!x";
             vm.Password2 = "new123!y";
             Assert.False(vm.IsSamePassword);

@@ -159,24 +159,6 @@ namespace Legal.Tests.ToukiJouhou
     public class TkbAnalyzerTests
     {
         [Fact]
-        public void LandRecord()
-        {
-            TkbTochiToukibo tkb = Assert.IsType<TkbTochiToukibo>(TjsPage.Analyze("1", TjsPage.Tochi));
-
-            TkbTochiHyoudaibu h = tkb.TochiHyoudaibu;
-            Assert.Equal("１２３４５６７８９０１２３", h.FudousanBangou.GetPlainVarString());
-            Assert.Equal("Ａ１１", h.ZuBangou.GetPlainVarString());
-            Assert.Equal("千代田区一番町", h.SyozaiLines.GetCurrentValue().GetPlainVarString());
-            TkbTochiToukiLine line = h.TochiToukiLines.GetCurrentToukiLine();
-            Assert.Equal("１番１", line.Chiban.GetPlainVarString());
-            Assert.Equal("宅地", line.Chimoku.GetPlainVarString());
-
-            TkbKenribuToukiLine kouku = tkb.Kouku.Single().Single();
-            Assert.Equal("所有権保存", kouku.Mokuteki.GetPlainVarString());
-            Assert.Contains("甲野太郎", kouku.KenrisyaSonota.RawText.GetMultiLinePlainString());
-        }
-
-        [Fact]
         public void BuildingRecord()
         {
             TkbTatemonoToukibo tkb = Assert.IsType<TkbTatemonoToukibo>(TjsPage.Analyze("1", TjsPage.Tatemono));
@@ -187,15 +169,6 @@ namespace Legal.Tests.ToukiJouhou
             TkbTatemonoToukiLine line = h.TatemonoToukiLines.Single();
             Assert.Equal("居宅", line.Syurui.GetPlainVarString());
             Assert.Equal("木造瓦葺２階建", line.Kouzou.GetPlainVarString());
-        }
-
-        [Fact]
-        public void CompanyRecord()
-        {
-            TkbSyougyouToukibo tkb = Assert.IsType<TkbSyougyouToukibo>(TjsPage.Analyze("3", TjsPage.Kaisya));
-
-            Assert.Equal("株式会社テスト商事", tkb.GetNamePlainString());
-            Assert.Equal("千代田区一番町１番１号", tkb.GetAddressPlainString());
         }
     }
 

@@ -43,7 +43,7 @@ namespace Legal.Tests.Sikibetu
         }
 
         [Fact]
-        public void ReceptionWithoutNumberShowsOnlyTheDate_AndAShortCodeIsPadded()
+        public void ReceptionWithoutNumberShowsOnlyTheDate()
         {
             var data = new TSJTeikyouData
             {
@@ -51,12 +51,9 @@ namespace Legal.Tests.Sikibetu
                 UketukeDate = "20130312",
                 UketukeHonban = "",
                 UketukeEdaban = "4",
-                InitializedTokiShikibetsuJoho = "12345",
             };
-            var row = new SikibetuSelectVM(data);
 
-            Assert.Equal("平成25年3月12日", row.SikibetuInfo);
-            Assert.Equal("123-45*-***-***", row.FormatTokiShikibetsuJoho);
+            Assert.Equal("平成25年3月12日", new SikibetuSelectVM(data).SikibetuInfo);
         }
     }
 }

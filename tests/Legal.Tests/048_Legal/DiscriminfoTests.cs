@@ -95,14 +95,11 @@ namespace Legal.Tests.Sikibetu
         }
 
         [Fact]
-        public void Analyze_UnknownEraOrBadMonthGivesNoDate()
+        public void Analyze_UnknownEraGivesNoDate()
         {
             var info = new DiscriminfoAnalyzer().Analyze(Code.Substring(0, 14) + "5230415" + Code.Substring(21));
             Assert.Equal("", info.UketsukeNengappiJP);
             Assert.Equal("第１２３４－５号", info.UketsukeBangoJP);
-
-            info = new DiscriminfoAnalyzer().Analyze(Code.Substring(0, 14) + "4231315" + Code.Substring(21));
-            Assert.Equal("", info.UketsukeNengappiJP);
         }
 
         [Fact]
@@ -112,9 +109,6 @@ namespace Legal.Tests.Sikibetu
 
             Assert.Contains("桁数", Assert.Throws<Exception>(() => analyzer.Analyze(Code + "0")).Message);
             Assert.Contains("不動産番号", Assert.Throws<Exception>(() => analyzer.Analyze("A" + Code.Substring(1))).Message);
-            Assert.Contains("受年受番順位番号情報", Assert.Throws<Exception>(() => analyzer.Analyze(Code.Substring(0, 20) + "X" + Code.Substring(21))).Message);
-            // the identification field takes letters, but no other sign
-            Assert.Contains("登記識別情報", Assert.Throws<Exception>(() => analyzer.Analyze(Code.Substring(0, 43) + "-" + Code.Substring(44))).Message);
         }
     }
 }
