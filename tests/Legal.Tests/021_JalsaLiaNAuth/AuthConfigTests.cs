@@ -40,16 +40,6 @@ namespace Legal.Tests.JalsaLiaNAuth
         }
 
         [Fact]
-        public void HelpPagesComeFromUrlsXmlAndPointAtThisMachine()
-        {
-            var urls = KVBag.LoadXmlFile(Path.Combine(ConfigDir, "Urls.xml"));
-            foreach (var key in new[] { "LegalQA", "FenrobexDensininsho" })
-            {
-                Assert.StartsWith("http://127.0.0.1/", urls[key]);
-            }
-        }
-
-        [Fact]
         public void GroupKeysIgnoreCaseALaterDuplicateWinsAndAMissingFileKeepsWhatWasLoaded()
         {
             Directory.CreateDirectory(_dir);

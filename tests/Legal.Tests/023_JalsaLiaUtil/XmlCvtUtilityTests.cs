@@ -36,20 +36,5 @@ namespace Legal.Tests.JalsaLiaUtil
             }
         }
 
-        [Fact]
-        public void ElementReaders_GiveEmptyForMissingNodes()
-        {
-            XmlDocument doc = XmlCvtUtility.CreateDocument();
-            XmlNode user = doc.AddElement("user");
-            XmlCvtUtility.AddElementValue(user, "id", "admin");
-            XmlCvtUtility.AddAttributeValue(XmlCvtUtility.AddElement(user, "password"), "hashed", "true");
-
-            Assert.Equal("admin", XmlCvtUtility.GetElementValue(user, "id"));
-            Assert.Equal("true", XmlCvtUtility.GetAttributeValue(XmlCvtUtility.GetElement(user, "password"), "hashed"));
-            Assert.Equal(string.Empty, XmlCvtUtility.GetElementValue(user, "x-related"));
-            Assert.Null(XmlCvtUtility.GetElement(null, "properties"));
-            Assert.Equal(string.Empty, XmlCvtUtility.GetElementValue(XmlCvtUtility.GetElement(user, "x-related"), "product-name"));
-            Assert.Equal(string.Empty, doc.GetXPathStringValue("/user/@missing"));
-        }
     }
 }

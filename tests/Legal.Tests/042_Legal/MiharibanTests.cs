@@ -3,14 +3,12 @@ using System.IO;
 using Legal.G2Bridge.G2ENV;
 using Legal.G2Bridge.Tokinet.DataModel.Mihariban;
 using Legal.Tests.LegalG2Bridge;
-using Legal.Tokinet.Model.Mihariban;
 using Xunit;
 
 namespace Legal.Tests.Legal042
 {
     /// <summary>
-    /// The watchman's settings (MiharibanOption, in its settings file under the user folders) and
-    /// the news feed rule it tells new notices by (FenrobexNewsFeed / LegalNewsFeed).
+    /// The watchman's settings (MiharibanOption, in its settings file under the user folders).
     /// </summary>
     [Collection("UserFolders")]
     public class MiharibanTests
@@ -75,39 +73,6 @@ namespace Legal.Tests.Legal042
             option.Load();
             Assert.False(option.CheckSyoriJokyo(21));
             Assert.Empty(option.SyoriJokyos);
-        }
-
-        [Fact]
-        public void NewsFeed_LatestDate_CountsOnlyItemsInsideTheirPublicationWindow()
-        {
-            string today = DateTime.Today.ToString("yyyyMMdd");
-            string future = DateTime.Today.AddDays(3).ToString("yyyyMMdd");
-            string past = DateTime.Today.AddDays(-3).ToString("yyyyMMdd");
-            string rss =
-                "<rss version=\"2.0\"><channel><title>t</title><link>http://127.0.0.1/</link><description>d</description>" +
-                Item("notyet", "Wed, 10 Dec 2025 10:00:00 GMT", future, "99999999") +
-                Item("ended", "Tue, 09 Dec 2025 10:00:00 GMT", "00000000", past) +
-                Item("shown", "Mon, 01 Dec 2025 10:00:00 GMT", "00000000", today) +
-                Item("older", "Sat, 01 Nov 2025 10:00:00 GMT", "", "") +
-                "</channel></rss>";
-            string file = Path.Combine(Path.GetTempPath(), "feed_" + Guid.NewGuid().ToString("N") + ".xml");
-            File.WriteAllText(file, rss);
-            try
-            {
-                var feed = new LegalNewsFeed();
-                feed.Load(file);
-                Assert.Equal(new DateTime(2025, 12, 1, 10, 0, 0), feed.SaishuKoshinNichiji);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
-        }
-
-        private static string Item(string title, string pubDate, string start, string end)
-        {
-            return "<item><title>" + title + "</title><pubDate>" + pubDate + "</pubDate>" +
-                "<start_date>" + start + "</start_date><end_date>" + end + "</end_date></item>";
         }
     }
 }

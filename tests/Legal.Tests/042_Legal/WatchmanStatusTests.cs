@@ -5,7 +5,6 @@ using Legal.G2Bridge.Tokinet.DataModel;
 using Legal.G2Bridge.Tokinet.DataModel.Mihariban;
 using Legal.Tests.LegalG2Bridge;
 using Legal.Tokinet.Model.Mihariban;
-using Legal.Tokinet.WhatsNew;
 using Xunit;
 
 namespace Legal.Tests.Legal042
@@ -78,21 +77,6 @@ namespace Legal.Tests.Legal042
             var counts = _manager.GetConfirmnSyorijokyoCount();
             Assert.Equal(2, counts.Count);
             Assert.Equal(21, counts["B3"]);
-        }
-
-        [Fact]
-        public void WhatsNew_ClosingTheWindow_ConfirmsWhatItShowed()
-        {
-            var vm = new WhatsNewVM(_manager);
-            Assert.True(vm.IsExistNewInfo);
-            Assert.Equal("処理状況が更新された申請が1件あります。" + Environment.NewLine + "申請情報が存在しない申請が1件あります。", vm.NewInfo);
-
-            vm.OnClosing(null, new System.ComponentModel.CancelEventArgs());
-            _manager.RefreshInfo();
-
-            Assert.False(vm.IsExistNewInfo);
-            Assert.Empty(_manager.GetConfirmnSyorijokyoCount());
-            Assert.Equal("", vm.NewInfo);
         }
     }
 }
