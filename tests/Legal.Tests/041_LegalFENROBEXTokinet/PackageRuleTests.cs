@@ -2,50 +2,16 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Xml.Linq;
 using Legal.FENROBEX.Tokinet.DataModel;
+using Legal.G2Bridge.LTokinetSubmit;
+using Legal.G2Bridge.Tokinet.DataModel;
+using Legal.G2Bridge.Tokinet.DataModel.DownloadResource;
+using Legal.Tests.LegalG2Bridge;
 using Xunit;
 
 namespace Legal.Tests.FENROBEXTokinet
 {
-    /// <summary>
-    /// The resources the host (the model manager) hands to TokinetResources once per process: every procedure's
-    /// latest form has the package rule that the running test put in Rule.
-    /// </summary>
-    internal class FakeResources : ITokinetResources, IYoshikiManager
-    {
-        static readonly object _lock = new object();
-        public static ISdsPackageRule Rule;
-
-        public static void Install()
-        {
-            lock (_lock)
-            {
-                if (!TokinetResources.HasResources) TokinetResources.Resources = new FakeResources();
-            }
-        }
-
-        public IYoshikiManager YoshikiManager { get { return this; } }
-        public ITokishoSiteManager TokishoSiteManager { get { return null; } }
-        public ITokishoSiteManager FenrobexSCSiteManager { get { return null; } }
-
-        public IYoshiki GetLatestYoshikiByTetsuzukiID(string tetsuzukiID) { return new Yoshiki(tetsuzukiID, Rule); }
-        public string GetLatestTemplateVersionByTetsuzukiID(string tetsuzukiID) { return "1"; }
-        public string GetLastestResouceFolder() { return Path.GetTempPath(); }
-        public string GetLastestYoshikiFolder(string tetsuzukiID) { return Path.GetTempPath(); }
-
-        class Yoshiki : IYoshiki
-        {
-            public Yoshiki(string id, ISdsPackageRule rule) { TetsuzukiID = id; PackageRule = rule; }
-            public string TetsuzukiID { get; private set; }
-            public string TetsuzukiMeisho { get { return "テスト"; } }
-            public string TetsuzukiYoshikiMeisho { get { return "テスト"; } }
-            public string TemplateVersion { get { return "1"; } }
-            public void CopySubmitItems(string targetDir) { }
-            public ISdsPackageRule PackageRule { get; private set; }
-            public void ExtractTo(string destinationDir) { }
-        }
-    }
-
     /// <summary>
     /// A 申請 folder as the creator leaves it: index.rdf naming the form XML and the attachments, the form XML, and
     /// the attachment files.
@@ -83,48 +49,95 @@ namespace Legal.Tests.FENROBEXTokinet
         }
     }
 
+    /// <summary>
+    /// The form resource (様式) of one procedure as the downloader leaves it in the user folders: the shared and
+    /// the local feed name the same version, whose folder holds the form's index.rdf and its PackageRule.xml. The
+    /// program's own resource classes (015's G2TokinetResourceManager and YoshikiManager) read the rule from there.
+    /// </summary>
+    internal static class YoshikiResource
+    {
+        public static void Install(string tetsuzukiId, string ruleBody)
+        {
+            G2Folders.Use();
+            var info = ResourceInfo.Create(DownloadResourceType.Yoshiki);
+            var feed = new ResourceFeed { Title = "様式", Updated = new DateTime(2026, 1, 1), Link = "v1" };
+            feed.SaveTo(info.ShareFeedPath);
+            feed.SaveTo(info.LocalFeedPath);
+            string rule = ShinseiFolderMaker.Rule(ruleBody);
+            // The folder as ResourceUpdateManager names it, 様式\<kind>\<procedure> joined with '\'. Under Mono a
+            // '\' is part of a file name for the file calls, while the XML loaders read the path as a URI, where it
+            // separates folders: the form is written under both names (one and the same folder on Windows).
+            string named = Path.Combine(info.CurrentLocalResouceFolder, @"様式\不動産\" + tetsuzukiId);
+            string read = Path.Combine(info.LocalRootFolder.Replace('\\', Path.DirectorySeparatorChar), "v1", "様式", "不動産", tetsuzukiId);
+            foreach (string folder in named == read ? new[] { named } : new[] { named, read })
+            {
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
+                Directory.CreateDirectory(Path.GetDirectoryName(folder));
+                Directory.Move(ShinseiFolderMaker.Make(tetsuzukiId, ""), folder);
+                File.Copy(rule, Path.Combine(folder, "PackageRule.xml"));
+            }
+            G2TokinetResourceManager.Init();
+        }
+    }
+
+    [Collection("UserFolders")]
     public class PackageRuleTests
     {
         const string FudosanKenri = "HM0501200110001";
 
-        static IPkgCheckCtx Check(string ruleBody, WsTokinetEndPoint endPoint, string formText, params string[] annexes)
-        {
-            FakeResources.Install();
-            FakeResources.Rule = SdsPackageRule.Open(ShinseiFolderMaker.Rule(ruleBody));
-            var folder = SdsShinseiFolder.Open(ShinseiFolderMaker.Make(FudosanKenri, formText, annexes));
-            return new SdsPackageRuleChecker(folder, SdsPackageRuleCheckCtxStateType.BeforeSubmit, endPoint).DoCheck();
-        }
-
-        const string Rules =
+        internal const string Rules =
             "<SizeCheck check=\"true\">100000</SizeCheck>" +
             "<AnnexMarkCheck check=\"true\"><li>pdf</li><li>jpg</li></AnnexMarkCheck>" +
             "<CharCheck check=\"true\"/>" +
             "<Represent check=\"false\"/>" +
             "<PaymentFlag>9</PaymentFlag>";
 
-        [Fact]
-        public void A_package_that_keeps_the_rules_passes_the_check_before_sending()
+        /// <summary>
+        /// A case folder (案件) whose 申請 folder holds the form text and attachments, as LTokinetSubmit's
+        /// session names it.
+        /// </summary>
+        internal static string AnkenFolder(string formText, params string[] annexes)
         {
-            var ctx = Check(Rules, WsTokinetEndPoint.FenrobexHonbanSite, "東京都千代田区　山田太郎", "a.pdf");
+            string anken = Path.Combine(Path.GetTempPath(), "p041-anken-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(anken);
+            Directory.Move(ShinseiFolderMaker.Make(FudosanKenri, "<登記完了証の交付方法>送付</登記完了証の交付方法>" + formText, annexes),
+                Path.Combine(anken, "Shinsei"));
+            return anken;
+        }
 
-            Assert.Equal(PkgCheckItemResultStatus.Success, ctx.TotalResult);
-            Assert.Empty(ctx.GetErrorItemResults());
-            Assert.Equal(new[] { "SizeCheck", "AnnexMarkCheck", "CharCheck", "Represent", "PaymentFlag" },
-                ctx.GetItemResults().Select(r => r.TagName).ToArray());
-            Assert.Equal(3, ctx.SubmitItems.ItemsCount);
+        /// <summary>The session file that starts LTokinetSubmit: one single application to the given server.</summary>
+        internal static string Session(string serverType, string anken)
+        {
+            string file = Path.Combine(anken, "session.xml");
+            new XElement("Session",
+                new XElement("Header", new XElement("UserID", "user01"), new XElement("ServerType", serverType)),
+                new XElement("Requests", new XElement("Request", new XAttribute("Type", "単件"),
+                    new XElement("Anken", new XElement("AnkenFolder", anken), new XElement("AnkenID", "A-1"))))).Save(file);
+            return file;
         }
 
         [Fact]
-        public void Each_broken_rule_is_reported_with_its_name_and_message()
+        public void Each_broken_rule_stops_the_sending_with_its_name_and_message()
         {
-            var ctx = Check(Rules.Replace(">100000<", ">10<"), WsTokinetEndPoint.FenrobexDaikoSite, "山田髙太郎", "a.exe");
+            YoshikiResource.Install(FudosanKenri, Rules.Replace(">100000<", ">10<"));
+            string anken = AnkenFolder("山田髙太郎", "a.exe");
 
-            Assert.Equal(PkgCheckItemResultStatus.Fail, ctx.TotalResult);
-            var errors = ctx.GetErrorItemResults();
-            Assert.Equal(new[] { "SizeCheck", "AnnexMarkCheck", "CharCheck", "Represent" }, errors.Select(r => r.TagName).ToArray());
-            Assert.Contains(".exe", errors[1].Message);
-            Assert.Contains("髙", errors[2].Message);
-            Assert.Equal("受付代行", errors[3].JpName);
+            TokinetDownloaderTests.WithFeedSetting("http://127.0.0.1:9/feed.xml", () =>
+            {
+                using (var engine = new AnkenSubmitEngine())
+                {
+                    engine.LoadSessionFile(Session("代行", anken));
+                    var ex = Assert.Throws<Exception>(() => engine.PrepareSubmitters());
+
+                    string[] lines = ex.Message.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                    Assert.StartsWith("データチェックエラーがあります：", lines[0]);
+                    Assert.Equal(4, lines.Length);
+                    Assert.Contains(".exe", lines[1]);
+                    Assert.Contains("髙", lines[2]);
+                    Assert.StartsWith("受付代行(", lines[3]);
+                }
+            });
+            Assert.False(File.Exists(SdsAnkenFolder.Open(anken).SubmitZipFullPath));
         }
 
         [Fact]

@@ -3,9 +3,19 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
+using Xunit;
 
 namespace Legal.Tests.FENROBEXTokinet
 {
+    /// <summary>
+    /// Tests of the online-application client that need both the user folders (the applicants' safe, the
+    /// resources) and the test server's URL: a class joins one collection only, so these run apart from all others.
+    /// </summary>
+    [CollectionDefinition("Tokinet client", DisableParallelization = true)]
+    public class TokinetClientCollection
+    {
+    }
+
     /// <summary>
     /// A SOAP server on this machine at the test server's URL from the settings (code 12).
     /// It records the last request and answers each with the given body inside a SOAP 1.1 envelope

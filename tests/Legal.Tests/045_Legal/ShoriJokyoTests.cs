@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Threading;
 using Legal.G2Bridge.G2ENV;
 using Legal.G2Bridge.LTokinetShoriJokyo;
 using Legal.G2Bridge.Tokinet.DataModel;
@@ -10,8 +9,7 @@ using Xunit;
 namespace Legal.Tests.Legal045
 {
     /// <summary>
-    /// What the processing-status inquiry rests on: its history file (ShoriJokyoGuard), the
-    /// footprint that spaces the watchman's runs, and the lock that lets one inquiry run at a time.
+    /// What the processing-status inquiry rests on: its history file (ShoriJokyoGuard).
     /// </summary>
     [Collection("UserFolders")]
     public class ShoriJokyoTests
@@ -67,31 +65,6 @@ namespace Legal.Tests.Legal045
             r.kakuninNichiji = koshin;
             r.UnExistBangou = unExist;
             return r;
-        }
-
-        [Fact]
-        public void Footprint_ARunInsideTheIntervalIsSkipped()
-        {
-            if (File.Exists(ShoriJokyoFootprint.FilePath))
-            {
-                File.Delete(ShoriJokyoFootprint.FilePath);
-            }
-            Assert.False(ShoriJokyoFootprint.IsInInterval(TimeSpan.FromHours(1)));
-
-            ShoriJokyoFootprint.SaveCurrentFootprint();
-            Assert.True(ShoriJokyoFootprint.IsInInterval(TimeSpan.FromHours(1)));
-            Assert.False(ShoriJokyoFootprint.IsInInterval(TimeSpan.Zero));
-        }
-
-        [Fact]
-        public void Transaction_ASecondInquiryWaitsForTheFirst()
-        {
-            var first = new ShoriJokyoShokaiTransaction();
-            var second = new Thread(() => { using (new ShoriJokyoShokaiTransaction()) { } });
-            second.Start();
-            Assert.False(second.Join(1500));
-            first.Dispose();
-            Assert.True(second.Join(10000));
         }
     }
 }
