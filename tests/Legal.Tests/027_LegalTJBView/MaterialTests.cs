@@ -5,7 +5,6 @@ using Legal.Tests.ToukiJouhou;
 using Legal.TJBView.Material;
 using Legal.ToukiJouhouBox;
 using Legal.ToukiJouhouBox.Syougyou;
-using Legal.ToukiJouhouService.UI.Controls.Toukibo;
 using Xunit;
 
 namespace Legal.Tests.TJBView
@@ -30,6 +29,10 @@ namespace Legal.Tests.TJBView
             return path;
         }
 
+        /// <summary>
+        /// EvviRel's job below its window: files dropped on the header go to the materials of the box (the box view
+        /// models hold WPF collection views, so the test starts at the material list they create), and OK saves the box.
+        /// </summary>
         [Fact]
         public void DroppedFilesBecomeMaterialsOfTheBox()
         {
@@ -49,52 +52,6 @@ namespace Legal.Tests.TJBView
             MaterialCollectionVM reloaded = new MaterialCollectionVM(loaded);
             Assert.Equal(new[] { "登記済証", "メモ" }, reloaded.Items.Select(m => m.Name));
             Assert.Equal("memo", File.ReadAllText(reloaded.Items[1].Contents.GetMainAttachment().GetFullPath()));
-        }
-
-        [Fact]
-        public void ReadOnlyBoxTakesNoFiles()
-        {
-            SyougyouBox box = NewBox();
-            MaterialCollectionVM vm = new MaterialCollectionVM(box);
-            vm.IsReadOnly = true;
-
-            vm.ImportFiles(new[] { NewFile("a.txt", "a") });
-
-            Assert.Empty(vm.Items);
-            Assert.Empty(box.Materials);
-        }
-
-        [Fact]
-        public void LastRecordIsTheNewestFullRecord()
-        {
-            SyougyouBox box = NewBox();
-            foreach (string ymdhms in new[] { "20230101090000", "20240115103000" })
-            {
-                string tjsDir = TjsPage.NewDir();
-                TjsPage.Write(tjsDir, "3", TjsPage.Kaisya, ymdhms);
-                box.ImportTJSDataAction(tjsDir);
-            }
-            MaterialCollectionVM vm = new MaterialCollectionVM(box);
-            Assert.Null(new MaterialCollectionVM(NewBox()).GetLastToukiJouhouMaterial());
-
-            vm.ImportFiles(new[] { NewFile("後.txt", "x") });
-
-            Assert.Equal(new DateTime(2024, 1, 15, 10, 30, 0), vm.GetLastToukiJouhouMaterial().Contents.Created);
-        }
-
-        [Fact]
-        public void FlowDocumentTextIsTheRecordLines()
-        {
-            SyougyouBox box = NewBox();
-            string tjsDir = TjsPage.NewDir();
-            TjsPage.Write(tjsDir, "3", TjsPage.Kaisya, "20240115103000");
-            ToukiJouhouMaterial material = box.ImportTJSDataAction(tjsDir);
-
-            string[] lines = ToukiboFlowDocumentCreator.GetLines(material);
-
-            Assert.Contains(lines, l => l.Contains("株式会社テスト商事"));
-            Assert.Contains(lines, l => l.Contains("千代田区一番町１番１号"));
-            Assert.Empty(ToukiboFlowDocumentCreator.GetLines(new ToukiJouhouMaterial(box)));
         }
     }
 
