@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Legal.FENROBEX.Tokinet.DataModel;
+using Legal.FENROBEX.Tokinet.TestServer.Resources.Site;
+using Xunit;
+
+namespace Legal.Tests.FENROBEXTokinetTestServer
+{
+    /// <summary>
+    /// The test server's site lists (its Resource\Site_inf folder), the registry offices it hands to the client.
+    /// </summary>
+    public class SiteManagerTests
+    {
+        [Fact]
+        public void SiteManagerReadsTheOfficesOfTheKindsFolder()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "p043-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(root, "information_b"));
+            File.WriteAllText(Path.Combine(root, "information_b", "site_information.csv"),
+                "1,01,20260101,,,\r\n1,0101,東京都,東京法務局,20000101,99999999\r\n2,0102,東京都,板橋出張所,20000101,99999999\r\n",
+                Encoding.GetEncoding(932));
+            try
+            {
+                var set = new TokishoSiteManager(root).GetSiteSetByKubun(TokishoSiteSetKubun.Shogyo);
+                Assert.Equal("板橋出張所", set.GetTokishoName("0102"));
+                Assert.Equal(2, set.Count());
+                Assert.Equal(string.Empty, set.GetTokishoName("9999"));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+    }
+}
