@@ -14,6 +14,7 @@ namespace Legal.Tests.TokinetExchanger
     /// LTokinetExchanger /Action=OlShikibetsuExport: the exporter as 039's App sets it up (no ShinseiFolder, the
     /// work folder's files lower-cased), with the forms' style sheets in the latest resource folder.
     /// </summary>
+    [Collection("UserFolders")]
     public class ShikibetsuExportTests : IDisposable
     {
         // An underscore in the work folder, and 14 and more characters after it.
@@ -27,7 +28,7 @@ namespace Legal.Tests.TokinetExchanger
         [Fact]
         public void OffersOfOneTimeStampShareAZip_AnotherTimeStampGetsItsOwn()
         {
-            FakeResources.Install();
+            YoshikiResource.Install("HM0501200110001", PackageRuleTests.Rules);
             string sheets = Path.Combine(TokinetResources.Resources.YoshikiManager.GetLastestResouceFolder(), @"様式\登識");
             Directory.CreateDirectory(sheets);
             File.WriteAllText(Path.Combine(sheets, "ad0201Display.xsl"), "<xsl/>");
