@@ -8,6 +8,7 @@ using System.Threading;
 using Legal.FENROBEX.Tokinet.DataModel;
 using Legal.G2Bridge.Tokinet.DataModel;
 using Legal.G2Bridge.Tokinet.DataModel.DownloadResource;
+using JalsaLia.Util.Zip;
 using Xunit;
 
 namespace Legal.Tests.LegalG2Bridge
@@ -152,6 +153,24 @@ namespace Legal.Tests.LegalG2Bridge
                 });
                 listener.Stop();
             }
+        }
+
+        [Fact]
+        public void TheFormZipKeepsOnlyTheListedRealEstateFormsUnder様式()
+        {
+            string src = Path.Combine(_root, "src");
+            foreach (string id in new[] { "HM0500000100001", "HM0000000000000" })
+            {
+                Directory.CreateDirectory(Path.Combine(src, "不動産", id));
+                File.WriteAllText(Path.Combine(src, "不動産", id, "index.rdf"), "<a/>");
+            }
+            string zip = Path.Combine(_root, "Yoshiki.zip");
+            ZipUtil.CreateZipFile932(zip, src);
+
+            string dst = Path.Combine(_root, "dst");
+            ResourceUpdateEngine.ExtractYoushiki(zip, dst, true);
+
+            Assert.Equal(Path.Combine(dst, "様式", "不動産", "HM0500000100001"), Assert.Single(Directory.GetDirectories(Path.Combine(dst, "様式", "不動産"))));
         }
 
         [Fact]

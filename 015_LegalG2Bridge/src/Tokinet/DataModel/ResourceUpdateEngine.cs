@@ -415,7 +415,7 @@ namespace Legal.G2Bridge.Tokinet.DataModel
                 //書式フォルダ以外を削除
                 string childPath;
                 // A folder not on the list that cannot be deleted stays in place without error.
-                foreach (var child in Directory.GetDirectories(Path.Combine(dst, "様式\\不動産")))
+                foreach (var child in Directory.GetDirectories(Path.Combine(dst, "様式", "不動産")))
                 {
                     childPath = Path.GetFileName(child);
                     if (!select_folders.Contains(childPath))
