@@ -116,6 +116,17 @@ namespace Legal.Tests.ToukiJouhou
         }
 
         [Fact]
+        public void APageIsReadInTheCharsetItsMetaDeclares()
+        {
+            string path = TjsPage.Write(TjsPage.NewDir(), "1", TjsPage.Tochi, "20240115103000");
+            File.WriteAllText(path, File.ReadAllText(path).Replace("UTF-8", "EUC-JP"), Encoding.GetEncoding("euc-jp"));
+            ToukiJouhouData data = new ToukiJouhouData();
+            data.ParseHtmlDocument(path);
+
+            Assert.Equal("┃１番１│宅地│　　１００：００│平成１０年１月１日┃", data.Text.Lines[8].ToPlainVarLenString());
+        }
+
+        [Fact]
         public void GaijiInTextGetsItsGlyphBitmap()
         {
             ToukiJouhouData data = new ToukiJouhouData();

@@ -46,7 +46,10 @@ namespace Legal.ToukiJouhouService.DataModel
         /// <param name="path">HTMLファイルのパス</param>
         public void Load(string path)
         {
-            _hdoc.DetectEncodingAndLoad(path);
+            // The page's own charset (meta), which this HtmlAgilityPack's DetectEncodingAndLoad no longer reads.
+            Encoding enc;
+            using (System.IO.Stream st = System.IO.File.OpenRead(path)) enc = _hdoc.DetectEncoding(st, true);
+            _hdoc.Load(path, enc ?? Encoding.UTF8);
         }
 
         /// <summary>
