@@ -164,7 +164,7 @@ namespace Legal.G2Bridge.G2ENV
             // The second argument is relative, so Path.Combine appends it under the root and adds
             // a separator only if the root lacks one. A rooted second argument would discard the
             // root entirely.
-            get { return Path.Combine(DownloadResourceRootSharePath, "Fenrobex\\Site"); }
+            get { return Path.Combine(DownloadResourceRootSharePath, "Fenrobex", "Site"); }
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace Legal.G2Bridge.G2ENV
         /// </summary>
         public static string DownloadResourceYoshikiSharePath
         {
-            get { return Path.Combine(DownloadResourceRootSharePath, "Fenrobex\\Yoshiki"); }
+            get { return Path.Combine(DownloadResourceRootSharePath, "Fenrobex", "Yoshiki"); }
         }
 
         /// <summary>
@@ -180,7 +180,7 @@ namespace Legal.G2Bridge.G2ENV
         /// </summary>
         public static string DownloadResourceFenrobexNewsSharePath
         {
-            get { return Path.Combine(DownloadResourceRootSharePath, "Fenrobex\\News"); }
+            get { return Path.Combine(DownloadResourceRootSharePath, "Fenrobex", "News"); }
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace Legal.G2Bridge.G2ENV
         /// </summary>
         public static string DownloadResourceKoshoListSharePath
         {
-            get { return Path.Combine(DownloadResourceRootSharePath, "Fenrobex\\Kosho"); }
+            get { return Path.Combine(DownloadResourceRootSharePath, "Fenrobex", "Kosho"); }
         }
 
         /// <summary>
@@ -196,7 +196,7 @@ namespace Legal.G2Bridge.G2ENV
         /// </summary>
         public static string DownloadResourceLegalPatchSharePath
         {
-            get { return Path.Combine(DownloadResourceRootSharePath, "Legal\\Patch"); }
+            get { return Path.Combine(DownloadResourceRootSharePath, "Legal", "Patch"); }
         }
 
         /// <summary>
@@ -204,7 +204,7 @@ namespace Legal.G2Bridge.G2ENV
         /// </summary>
         public static string DownloadResourceLegalNewsSharePath
         {
-            get { return Path.Combine(DownloadResourceRootSharePath, "Legal\\News"); }
+            get { return Path.Combine(DownloadResourceRootSharePath, "Legal", "News"); }
         }
 
         /// <summary>
@@ -223,7 +223,7 @@ namespace Legal.G2Bridge.G2ENV
         /// </summary>
         public static string DownloadResourceSiteLocalPath
         {
-            get { return Path.Combine(DownloadResourceRootLocalPath, "Fenrobex\\Site"); }
+            get { return Path.Combine(DownloadResourceRootLocalPath, "Fenrobex", "Site"); }
         }
 
         /// <summary>
@@ -231,7 +231,7 @@ namespace Legal.G2Bridge.G2ENV
         /// </summary>
         public static string DownloadResourceYoshikiLocalPath
         {
-            get { return Path.Combine(DownloadResourceRootLocalPath, "Fenrobex\\Yoshiki"); }
+            get { return Path.Combine(DownloadResourceRootLocalPath, "Fenrobex", "Yoshiki"); }
         }
 
         /// <summary>
@@ -239,7 +239,7 @@ namespace Legal.G2Bridge.G2ENV
         /// </summary>
         public static string DownloadResourceFenrobexNewsLocalPath
         {
-            get { return Path.Combine(DownloadResourceRootLocalPath, "Fenrobex\\News"); }
+            get { return Path.Combine(DownloadResourceRootLocalPath, "Fenrobex", "News"); }
         }
 
         /// <summary>
@@ -247,7 +247,7 @@ namespace Legal.G2Bridge.G2ENV
         /// </summary>
         public static string DownloadResourceKoshoListLocalPath
         {
-            get { return Path.Combine(DownloadResourceRootLocalPath, "Fenrobex\\Kosho"); }
+            get { return Path.Combine(DownloadResourceRootLocalPath, "Fenrobex", "Kosho"); }
         }
 
         /// <summary>
@@ -255,7 +255,7 @@ namespace Legal.G2Bridge.G2ENV
         /// </summary>
         public static string DownloadResourceLegalPatchLocalPath
         {
-            get { return Path.Combine(DownloadResourceRootLocalPath, "Legal\\Patch"); }
+            get { return Path.Combine(DownloadResourceRootLocalPath, "Legal", "Patch"); }
         }
 
         /// <summary>
@@ -263,7 +263,7 @@ namespace Legal.G2Bridge.G2ENV
         /// </summary>
         public static string DownloadResourceLegalNewsLocalPath
         {
-            get { return Path.Combine(DownloadResourceRootLocalPath, "Legal\\News"); }
+            get { return Path.Combine(DownloadResourceRootLocalPath, "Legal", "News"); }
         }
 
         /// <summary>

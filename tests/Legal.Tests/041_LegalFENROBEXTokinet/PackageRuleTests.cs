@@ -64,18 +64,11 @@ namespace Legal.Tests.FENROBEXTokinet
             feed.SaveTo(info.ShareFeedPath);
             feed.SaveTo(info.LocalFeedPath);
             string rule = ShinseiFolderMaker.Rule(ruleBody);
-            // The folder as ResourceUpdateManager names it, 様式\<kind>\<procedure> joined with '\'. Under Mono a
-            // '\' is part of a file name for the file calls, while the XML loaders read the path as a URI, where it
-            // separates folders: the form is written under both names (one and the same folder on Windows).
-            string named = Path.Combine(info.CurrentLocalResouceFolder, @"様式\不動産\" + tetsuzukiId);
-            string read = Path.Combine(info.LocalRootFolder.Replace('\\', Path.DirectorySeparatorChar), "v1", "様式", "不動産", tetsuzukiId);
-            foreach (string folder in named == read ? new[] { named } : new[] { named, read })
-            {
-                if (Directory.Exists(folder)) Directory.Delete(folder, true);
-                Directory.CreateDirectory(Path.GetDirectoryName(folder));
-                Directory.Move(ShinseiFolderMaker.Make(tetsuzukiId, ""), folder);
-                File.Copy(rule, Path.Combine(folder, "PackageRule.xml"));
-            }
+            string folder = Path.Combine(info.CurrentLocalResouceFolder, "様式", "不動産", tetsuzukiId);
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            Directory.CreateDirectory(Path.GetDirectoryName(folder));
+            Directory.Move(ShinseiFolderMaker.Make(tetsuzukiId, ""), folder);
+            File.Copy(rule, Path.Combine(folder, "PackageRule.xml"));
             G2TokinetResourceManager.Init();
         }
     }

@@ -27,19 +27,14 @@ namespace Legal.Tests.G2BridgeShinseiCreator
             var feed = new ResourceFeed { Title = "様式", Published = DateTime.Today, Updated = DateTime.Today, Link = "1" };
             feed.SaveTo(info.ShareFeedPath);
             feed.SaveTo(info.LocalFeedPath);
-            string named = Path.Combine(info.CurrentLocalResouceFolder, @"様式\不動産\" + Kenri);
+            string folder = Path.Combine(info.CurrentLocalResouceFolder, "様式", "不動産", Kenri);
             string rule = ShinseiFolderMaker.Rule("<SizeCheck check=\"true\">100000</SizeCheck><AnnexMarkCheck check=\"true\"><li>pdf</li></AnnexMarkCheck><CharCheck check=\"true\"/>");
             string rdf = File.ReadAllText(Path.Combine(ShinseiFolderMaker.Make(Kenri, ""), "index.rdf")).Replace("<署名情報/>",
                 "<手数料情報><Resource><氏名フリガナ/><納付情報><Resource><手数料額/></Resource></納付情報></Resource></手数料情報><署名情報/>");
-            // Under Mono the folder's name holds '\' as ResourceUpdateManager joins it, while the XML readers take
-            // '\' for a separator: the form lies in both.
-            foreach (string folder in new[] { named, named.Replace('\\', Path.DirectorySeparatorChar) })
-            {
-                Directory.CreateDirectory(folder);
-                File.WriteAllText(Path.Combine(folder, "index.rdf"), rdf);
-                File.WriteAllText(Path.Combine(folder, "shinsei.xml"), "<登記申請書><制御情報><提出先コード/><提出先名称/><委任状有無/></制御情報><申請書情報/></登記申請書>");
-                File.Copy(rule, Path.Combine(folder, "PackageRule.xml"), true);
-            }
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "index.rdf"), rdf);
+            File.WriteAllText(Path.Combine(folder, "shinsei.xml"), "<登記申請書><制御情報><提出先コード/><提出先名称/><委任状有無/></制御情報><申請書情報/></登記申請書>");
+            File.Copy(rule, Path.Combine(folder, "PackageRule.xml"), true);
         }
 
         /// <summary>

@@ -177,7 +177,7 @@ namespace Legal.G2Bridge.Tokinet.DataModel
 
             // For example, an ID starting with HM06 resolves to <latest Yoshiki
             // folder>\様式\商業・法人\<tetsuzukiID>.
-            string folder = Path.Combine(GetLastestResouceFolder(DownloadResourceType.Yoshiki), @"様式\" + bunrui + @"\" + tetsuzukiID);
+            string folder = Path.Combine(GetLastestResouceFolder(DownloadResourceType.Yoshiki), "様式", bunrui, tetsuzukiID);
 
             // 様式のローカルが存在しない場合、ここで明示的に共有フォルダから取ってきてしまう
             if (!Directory.Exists(folder))
@@ -199,7 +199,7 @@ namespace Legal.G2Bridge.Tokinet.DataModel
 
                     // ファイルを解凍
                     ResourceUpdateEngine.ExtractYoushiki(localfile1, dir, false);
-                    var sourceFolder = Path.Combine(dir, @"様式\" + bunrui + @"\" + tetsuzukiID);
+                    var sourceFolder = Path.Combine(dir, "様式", bunrui, tetsuzukiID);
                     // If the archive does not contain this procedure, nothing is moved and the
                     // returned folder still does not exist.
                     if (Directory.Exists(sourceFolder))
