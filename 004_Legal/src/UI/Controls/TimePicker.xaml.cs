@@ -35,7 +35,7 @@ namespace Legal.UI.Controls
                 int minutesVal = 0;
                 // The new value is normalised to "HH:mm" first, so both comparisons below and the
                 // parse use the same form.
-                string time = GetFixTimeString(e.NewValue.ToString());
+                string time = GetFixTimeString(e.NewValue as string);
 
                 //「到着指定」
                 //　最低限着指定で設定した時刻を下回らないようにする。　Return用
@@ -151,13 +151,17 @@ namespace Legal.UI.Controls
                 int m = 0; //minutes
                 time = time.Trim().ToUpper();
                 bool isPm = false; //PM区分
+                bool isAm = false; //AM区分
 
                 // 午前・午後判定
                 if (time.IndexOf("AM") >= 0)
-                    time = time.Substring(time.IndexOf("AM") + 2);
+                {
+                    time = time.Remove(time.IndexOf("AM"), 2).Trim();
+                    isAm = true;
+                }
                 if (time.IndexOf("PM") >= 0)
                 {
-                    time = time.Substring(time.IndexOf("PM") + 2);
+                    time = time.Remove(time.IndexOf("PM"), 2).Trim();
                     isPm = true;
                 }
 
@@ -179,7 +183,8 @@ namespace Legal.UI.Controls
                 }
 
                 //時刻変換
-                if (isPm) h += 12;
+                if (isPm && h < 12) h += 12;
+                if (isAm && h == 12) h = 0;
                 // Hours wrap modulo 24, so 25 gives 01; any negative hour becomes 23.
                 while (h >= 24)
                 {
