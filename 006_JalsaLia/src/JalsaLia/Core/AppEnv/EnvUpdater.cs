@@ -383,6 +383,10 @@ namespace JalsaLia.Core.AppEnv
             else
             {
                 OnEnvUpdate(new EnvUpdateEventArgs(EnvUpdateEventType.FinishedSucess, "インストールが終了しました。"));
+                if (!string.IsNullOrEmpty(GetAppStartArgs()))
+                {
+                    ExecApp();
+                }
             }
         }
 
@@ -412,7 +416,7 @@ namespace JalsaLia.Core.AppEnv
             StringBuilder options = new StringBuilder();
             foreach (string arg in _appStartupArgs)
             {
-                options.Append(" ").Append(arg);
+                options.Append(" ").Append(arg.Contains(" ") ? "\"" + arg + "\"" : arg);
             }
             return options.ToString();
         }
@@ -499,13 +503,16 @@ namespace JalsaLia.Core.AppEnv
                     }
                     process.Start();
                     process.WaitForExit();
+                    // 3010, 1641: 再起動が必要 (Windows Installer の戻り値)
+                    if (process.ExitCode == 3010 || process.ExitCode == 1641)
+                    {
+                        _needRestart = true;
+                    }
+                    else if (process.ExitCode != 0)
+                    {
+                        _dotnetEnvFails.Add(dotnetEnv);
+                    }
                 }
-                if (!string.IsNullOrEmpty(GetAppStartArgs()))
-                {
-                    ExecApp();
-                }
-
-                Environment.Exit(0);
             }
             catch (Exception ex)
             {
