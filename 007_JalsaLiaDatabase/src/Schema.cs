@@ -126,7 +126,7 @@ namespace JalsaLia.Database
                     {
                         if (_fields == null)
                         {
-                            _fields = new List<SchemaField>();
+                            List<SchemaField> fields = new List<SchemaField>();
                             if (_element != null)
                             {
                                 XmlNodeList itemlist = _element.SelectNodes("fields/field");
@@ -136,13 +136,13 @@ namespace JalsaLia.Database
                                     {
                                         SchemaField i = new SchemaField();
                                         i.ReadFrom(n as XmlElement);
-                                        // Goes through the getter, which returns the half-built
-                                        // _fields because it is already set, so no second lock is
-                                        // taken.
-                                        Fields.Add(i);
+                                        // Built into a local list; _fields is set only once it is
+                                        // complete.
+                                        fields.Add(i);
                                     }
                                 }
                             }
+                            _fields = fields;
                         }
                     }
                 }
