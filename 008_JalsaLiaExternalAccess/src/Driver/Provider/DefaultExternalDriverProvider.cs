@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using System.Runtime.CompilerServices;
 using JalsaLia.ExternalAccess;
 using JalsaLia.ExternalAccess.Driver.Proxy;
 using JalsaLia.Util;
@@ -115,6 +116,7 @@ namespace JalsaLia.ExternalAccess.Driver.Provider
         /// </summary>
         /// <param name="appId">アプリ識別ID</param>
         /// <returns>指定アクセスドライバ</returns>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public IJalsaLiaAccessDriver GetDriver(string appId)
         {
             // appId must not be null.
@@ -169,6 +171,7 @@ namespace JalsaLia.ExternalAccess.Driver.Provider
         /// ドライバ識別文字列取得
         /// </summary>
         /// <returns>識別文字列配列</returns>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public string[] GetDriverNames()
         {
             if (_drivers == null)
@@ -215,6 +218,7 @@ namespace JalsaLia.ExternalAccess.Driver.Provider
         /// ドライバ用プロキシクラスの生成
         /// </summary>
         /// <param name="info">ドライバ情報</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void SetProxy(IJalsaLiaAccessDriverInfo info)
         {
             string _appId = info.AppId.ToLower();
@@ -241,6 +245,7 @@ namespace JalsaLia.ExternalAccess.Driver.Provider
         /// ドライバ識別文字列テーブルからの削除
         /// </summary>
         /// <param name="appId">アプリ識別コード</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void DeleteProxy(string appId)
         {
             // The parent entry is never disposed or removed here. The constructor keeps _appDriver
