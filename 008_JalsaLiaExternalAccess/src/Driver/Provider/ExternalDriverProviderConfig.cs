@@ -84,14 +84,14 @@ namespace JalsaLia.ExternalAccess.Driver.Provider
             XElement root = new XElement("ExternalDriverConfig");
             try
             {
-                // If an entry fails to serialise, the remaining entries are skipped, but the file
-                // is still written with those already added.
+                // If an entry fails to serialise, the file is not written and the error is passed
+                // to the caller.
                 foreach (IJalsaLiaAccessDriverInfo info in DriverInfos.Values)
                 {
                     root.Add(info.ToXml());
                 }
             }
-            catch { }
+            catch { throw; }
             root.SaveByTransactStream(DataFilePath);
         }
 
