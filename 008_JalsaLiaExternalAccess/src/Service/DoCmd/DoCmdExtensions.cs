@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows;
@@ -424,12 +425,29 @@ namespace JalsaLia.ExternalAccess.Service.DoCmd
         {
             public override Type BindToType(string assemblyName, string typeName)
             {
-                var type = Type.GetType(typeName + ", " + assemblyName, false);
+                var type = FindLoadedType(assemblyName, typeName);
                 if (type != null && IsAllowedType(type))
                 {
+                    if (typeof(Exception).IsAssignableFrom(type)
+                        && type.Assembly != typeof(Exception).Assembly
+                        && type.Assembly != typeof(DoCmdExtensions).Assembly)
+                    {
+                        return typeof(Exception);
+                    }
                     return type;
                 }
                 throw new SerializationException("Type not allowed: " + typeName);
+            }
+
+            private static Type FindLoadedType(string assemblyName, string typeName)
+            {
+                if (typeName.IndexOf("[[", StringComparison.Ordinal) >= 0)
+                {
+                    return null;
+                }
+                var name = new AssemblyName(assemblyName).Name;
+                var assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == name);
+                return assembly == null ? null : assembly.GetType(typeName, false);
             }
 
             private static bool IsAllowedType(Type type)
