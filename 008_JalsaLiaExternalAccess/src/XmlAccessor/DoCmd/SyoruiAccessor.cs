@@ -65,8 +65,11 @@ namespace JalsaLia.ExternalAccess.XmlAccessor.DoCmd
                 {
                     xe.Remove();
                 }
-                // A null value throws here, after the old anchor element has already been removed.
-                this.XmlContent.Add(value.XmlContent);
+                // A null value leaves the record without an anchor element.
+                if (value != null)
+                {
+                    this.XmlContent.Add(value.XmlContent);
+                }
                 _anchor = value;
             }
         }
