@@ -132,10 +132,15 @@ namespace JalsaLia.Tokinet
 
             TokinetShinseiUserID[] ids = null;
 
+            // GetShinseisyaIDsALL swallows its own errors and returns an empty array, so a stored
+            // document is loaded first and any failure to read it stops the add.
+            if (File.Exists(_filepath) && ShinseisyaSafeDocumentExists())
+            {
+                LoadShinseisyaSafeDocument();
+            }
+
             try
             {
-                // GetShinseisyaIDsALL swallows its own errors and returns an empty array, so an
-                // unreadable safe is rewritten with only the new entry.
                 ids = this.GetShinseisyaIDsALL();
             }
             catch { }
@@ -225,15 +230,20 @@ namespace JalsaLia.Tokinet
                             var temporaryPath = System.IO.Path.GetTempPath();
                             // The document is staged under a fixed name in the temp folder because
                             // the token is added from a file path. The file is deleted right after
-                            // it is added. If adding fails, the deletion is skipped and the
-                            // plaintext file stays on disk.
+                            // it is added, whether or not adding succeeds.
                             var temporaryFolder = System.IO.Path.Combine(temporaryPath, "Legal");
                             System.IO.Directory.CreateDirectory(temporaryFolder);
 
                             var tempFile = System.IO.Path.Combine(temporaryFolder, "idpassword.xml");
-                            xd.Save(tempFile);
-                            pkiFolder.addFileDataToken(tempFile, IntPtr.Zero);
-                            System.IO.File.Delete(tempFile);
+                            try
+                            {
+                                xd.Save(tempFile);
+                                pkiFolder.addFileDataToken(tempFile, IntPtr.Zero);
+                            }
+                            finally
+                            {
+                                System.IO.File.Delete(tempFile);
+                            }
                         }
                     }
                 }
@@ -246,6 +256,41 @@ namespace JalsaLia.Tokinet
             return true;
         }
 
+
+        // 申請者情報XMLトークンの有無
+        private bool ShinseisyaSafeDocumentExists()
+        {
+            try
+            {
+                using (com.PkiKeySafeMgr safeMgr = com.PkiKeySafeMgr.Instance)
+                using (com.PkiKeySafe pkiSafe = safeMgr.openKeySafeEz(false, _filepath, KEY_SAFE_USER_ID, KEY_SAFE_USER_PW, IntPtr.Zero))
+                using (var folder = pkiSafe.findKeySafeFolderByName("tokinet"))
+                {
+                    if (folder == null) { return false; }
+                    using (var enumtoken = folder.getEnumDataToken())
+                    {
+                        if (enumtoken == null) { return false; }
+                        while (!enumtoken.isEndData())
+                        {
+                            if ("idpassword".Equals(enumtoken.getNVStr("Title"), StringComparison.OrdinalIgnoreCase) &&
+                                "xml".Equals(enumtoken.getNVStr("Ext"), StringComparison.OrdinalIgnoreCase))
+                            {
+                                using (var data = enumtoken.getData())
+                                {
+                                    if (data.getDataTokenType() == KEYSAFE_DT_XML) { return true; }
+                                }
+                            }
+                            enumtoken.nextData();
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                throw new TokinetShinseiUserSafeException("オンライン申請利用者電子金庫アクセスエラー", ex);
+            }
+            return false;
+        }
 
         // 申請者情報XMLドキュメントのロード
         private XmlDocument LoadShinseisyaSafeDocument()
