@@ -12,14 +12,20 @@ namespace JalsaLia.UI.Core.Controls
         /// </summary>
         public static readonly DependencyProperty ExportContentsProperty =
             DependencyProperty.RegisterAttached("ExportContents", typeof(DataGridExportContents), typeof(DataGridExportHelper), 
-            new PropertyMetadata(new DataGridExportContents(), OnExportContentsChanged));
+            new PropertyMetadata(null, OnExportContentsChanged));
 
         /// <summary>
         /// エクスポート対象情報を取得します
         /// </summary>
         public static DataGridExportContents GetExportContents(DependencyObject dpo)
         {
-            return (DataGridExportContents)dpo.GetValue(ExportContentsProperty);
+            DataGridExportContents ec = (DataGridExportContents)dpo.GetValue(ExportContentsProperty);
+            if (ec == null)
+            {
+                ec = new DataGridExportContents();
+                dpo.SetValue(ExportContentsProperty, ec);
+            }
+            return ec;
         }
 
         /// <summary>
