@@ -13,14 +13,14 @@ namespace JalsaLia.UI.Core.Ledger
         private static string[] _rokkiName = { "", "大安", "赤口", "先勝", "友引", "先負", "仏滅" };
         /// <summary>
         /// Indexed by the codes HolidayChecker returns: 0 is no holiday, 1 is a substitute holiday,
-        /// 2 is the in-between national holiday, and 3 to 17 are named holidays.
+        /// 2 is the in-between national holiday, and 3 to 18 are named holidays.
         /// </summary>
         private static string[] _holidayName = {
                                                 "",
                                                 "振替休日", "国民の休日",
                                                 "元日", "成人の日", "建国記念の日", "春分の日", "昭和の日", "憲法記念日",
                                                 "みどりの日", "こどもの日", "海の日", "敬老の日", "秋分の日", "体育の日",
-                                                "文化の日", "勤労感謝の日", "天皇誕生日"
+                                                "文化の日", "勤労感謝の日", "天皇誕生日", "山の日"
                                                };
         /// <summary>
         /// Indexed by the era value from JapaneseCalendar. 0 is used for dates out of range.
@@ -266,6 +266,10 @@ namespace JalsaLia.UI.Core.Ledger
                         return 5;
                     if (dateTime.Day == 12 && dateTime.DayOfWeek == DayOfWeek.Monday)
                         return 1;
+                    if (dateTime.Day == 23 && dateTime.Year >= 2020)
+                        return 17;
+                    if (dateTime.Day == 24 && dateTime.DayOfWeek == DayOfWeek.Monday && dateTime.Year >= 2020)
+                        return 1;
                     break;
                 case 3:
                     if (dateTime.Day == _Syunbun[dateTime.Year - 2007])
@@ -301,6 +305,12 @@ namespace JalsaLia.UI.Core.Ledger
                         if ((dateTime.Day - 1) / 7 == 2)
                             return 11;
                     }
+                    break;
+                case 8:
+                    if (dateTime.Day == 11 && dateTime.Year >= 2016)
+                        return 18;
+                    if (dateTime.Day == 12 && dateTime.DayOfWeek == DayOfWeek.Monday && dateTime.Year >= 2016)
+                        return 1;
                     break;
                 case 9:
                     if (dateTime.DayOfWeek == DayOfWeek.Monday)
@@ -342,9 +352,9 @@ namespace JalsaLia.UI.Core.Ledger
                     }
                     break;
                 case 12:
-                    if (dateTime.Day == 23)
+                    if (dateTime.Day == 23 && dateTime.Year < 2019)
                         return 17;
-                    if (dateTime.Day == 24 && dateTime.DayOfWeek == DayOfWeek.Monday)
+                    if (dateTime.Day == 24 && dateTime.DayOfWeek == DayOfWeek.Monday && dateTime.Year < 2019)
                         return 1;
                     break;
             }
