@@ -119,13 +119,14 @@ namespace JalsaLia.UI.Core.Util
                             }
                         }
                     }
-                    // Per-user EUDC setting for code page 932. If the key is missing, registry is
-                    // null, GetValue throws, and the exception leaves this method.
+                    // Per-user EUDC setting for code page 932. If the key or its value is missing,
+                    // the theme's FontFamily is left as it is.
                     RegistryKey registry = Registry.CurrentUser.OpenSubKey(@"EUDC\932");
                     try
                     {
                         List<string> fonts = new List<string>() { orgFonts };
-                        string eUDC = (string)registry.GetValue("SystemDefaultEUDCFont");
+                        string eUDC = registry == null ? null : registry.GetValue("SystemDefaultEUDCFont") as string;
+                        if (string.IsNullOrEmpty(eUDC)) continue;
                         // The default file name means the EUDC font is in the Windows fonts
                         // folder. Any other value is a full path, turned into a file URI to the
                         // font's folder.
