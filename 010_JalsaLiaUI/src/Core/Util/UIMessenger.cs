@@ -123,7 +123,14 @@ namespace JalsaLia.UI.Core.Util
             Action<T> m = actionInfo.action as Action<T>;
 
             //該当処理を実行
-            m(message);
+            if (m != null)
+            {
+                m(message);
+            }
+            else
+            {
+                actionInfo.action.DynamicInvoke(message);
+            }
         }
 
 
