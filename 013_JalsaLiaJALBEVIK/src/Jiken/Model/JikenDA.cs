@@ -62,10 +62,14 @@ namespace JalsaLia.JALBEVIK.Jiken.Model
                 IKVBag data = _prov.GetSingleRecord(qCustExp);
 
                 //返却値の設定を行う
-                res = new JikenEntity();
-                // Any exception is logged and gives null, so callers cannot tell a missing record
-                // from a database error.
-                res.FromKVBag(data);
+                if (data != null)
+                {
+                    JikenEntity ent = new JikenEntity();
+                    // Any exception is logged and gives null, so callers cannot tell a missing record
+                    // from a database error.
+                    ent.FromKVBag(data);
+                    res = ent;
+                }
             }
             catch (Exception e)
             {
