@@ -35,7 +35,7 @@ namespace JalsaLia.QUABEVIK.Box
         public QuabevikBoxAccessService(string serviceName)
             : base()
         {
-            _serviceName = base.ServiceName;
+            _serviceName = serviceName;
         }
         #endregion
 
