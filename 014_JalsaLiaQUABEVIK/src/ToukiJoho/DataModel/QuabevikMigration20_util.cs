@@ -57,8 +57,8 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.DataModel
                 this.Clear();
                 foreach (var kv in kvbList)
                 {
-                    // Each bag becomes a ToukiJohoFudousan, not a ToukiJohoSyougyou.
-                    var fudo = new ToukiJohoFudousan();
+                    // Each bag becomes a ToukiJohoSyougyou.
+                    var fudo = new ToukiJohoSyougyou();
                     fudo.FromKVBag(kv);
                     this.Add(fudo);
                 }
@@ -74,7 +74,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.DataModel
             var kvbList = new KVBagList();
 
             // The cast throws if the list holds any item of another type.
-            foreach (ToukiJohoFudousan item in this)
+            foreach (ToukiJohoSyougyou item in this)
             {
                 kvbList.Add(item.ToKVBag());
             }
