@@ -41,6 +41,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.DataModel
             this.data = data;
 
             //初期化
+            this._isZenbuJikou = (this.ToukiJohoSyuruiKey == enumToukiJohoSyurui.ZenbuJikou);
             CheckEditableZenbuJikou();
         }
 
