@@ -500,12 +500,14 @@ namespace JalsaLia.QUABEVIK.ToukiJoho
                                 {
                                     try
                                     {
-                                        // The old zip is deleted before the new one is written, so
-                                        // a failure inside CreateZipFile932 leaves no archive at
-                                        // all. That failure is only logged, and true is still
-                                        // returned.
-                                        File.Delete(keyNoszipPath);
-                                        ZipUtil.CreateZipFile932(keyNoszipPath, input, string.Empty);
+                                        // The new zip is written to a temporary file first and
+                                        // only then replaces the old one, so a failure inside
+                                        // CreateZipFile932 keeps the old archive. That failure is
+                                        // only logged, and true is still returned.
+                                        string tmpZipPath = keyNoszipPath + ".tmp";
+                                        if (File.Exists(tmpZipPath)) File.Delete(tmpZipPath);
+                                        ZipUtil.CreateZipFile932(tmpZipPath, input, string.Empty);
+                                        File.Replace(tmpZipPath, keyNoszipPath, null);
                                     }
                                     catch (Exception exSave)
                                     {
@@ -1041,6 +1043,24 @@ namespace JalsaLia.QUABEVIK.ToukiJoho
                 }
                 finally
                 {
+                    // The kept work folder must not hold the login ID or password.
+                    try
+                    {
+                        string sessionPath = Path.Combine(workPath, "SeikyuuSession.xml");
+                        if (File.Exists(sessionPath))
+                        {
+                            XDocument saved = XDocument.Load(sessionPath);
+                            foreach (XElement ele in saved.Descendants("UserID").Concat(saved.Descendants("Password")))
+                            {
+                                ele.Value = string.Empty;
+                            }
+                            saved.Save(sessionPath);
+                        }
+                    }
+                    catch
+                    {
+                    }
+
                     //ロックを解除
                     foreach (IG2ResourceLock lockobj in lockObjs)
                     {
