@@ -99,7 +99,7 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.Util
             IKVBag profileObj = LoadProfile(profile, section);
             string result = string.Empty;
 
-            result = System.Environment.GetEnvironmentVariable("SystemDrive");
+            result = System.Environment.GetEnvironmentVariable("SystemDrive") + System.IO.Path.DirectorySeparatorChar;
             // Relative to the system drive taken from the environment; a missing key in the
             // profile feeds into Path.Combine.
             result = System.IO.Path.Combine(result, profileObj["path"]);
