@@ -406,7 +406,7 @@ namespace Legal.G2Bridge.G2Storage.G2Serv
 		}
 		private string MakeNoDeleteQueryStr(string objName, long revision, string no)
 		{
-			return string.Format("DELETE FROM {0} WHERE {1} = '{2}' AND {3} = {4} AND {5} = {6}", new object[]
+			return string.Format("DELETE FROM {0} WHERE {1} = '{2}' AND {3} = {4} AND {5} = {6} AND {7} = {8}", new object[]
 			{
 				"NoPool",
 				"strOwner",
@@ -414,7 +414,9 @@ namespace Legal.G2Bridge.G2Storage.G2Serv
 				"intRevision",
 				revision,
 				"lngNo",
-				ToSqlNumber(no)
+				ToSqlNumber(no),
+				"bytType",
+				1L
 			});
 		}
 		private string MakeNoPushBackQueryStr(string objName, long revision, string no)
