@@ -5,6 +5,7 @@ using JalsaLia.Util;
 using JalsaLia.Util.Logging;
 using JalsaLia.Database;
 using Legal.G2Bridge.G2Storage.Provider;
+using Legal.G2Bridge.G2Storage.ResourceLock;
 
 namespace Legal.G2Bridge.G2Storage.G2Serv
 {
@@ -85,39 +86,50 @@ namespace Legal.G2Bridge.G2Storage.G2Serv
         }
 
         /// <summary>
-        /// Read and update are separate statements with no transaction, so two callers can get the
-        /// same value.
+        /// Read and update are separate statements with no transaction, so they run under the
+        /// edit lock "ID-&lt;OWNER&gt;".
         /// </summary>
         private string GetNextIDStrNext(IDBProvider provider, string objName)
         {
             try
             {
                 string idKey = string.Format("ID-{0}", objName.ToUpper());
-                using (IDBRecordReader reader = provider.ExecuteQuery(MakeSelectQueryStr(objName)))
+                using (IG2ResourceLock lockObj = G2ResourceLockMgr.Instance.GetEditLockObject(idKey, "IDの更新"))
                 {
-                    if (reader.IsEnd)
+                    if (!lockObj.LockResource(100))
                     {
-                        throw new Exception(objName + "が登録されていない");
-                    }
-
-                    string idStr = reader.GetValue(_fieldName_Value);
-                    long idNo;
-                    if (long.TryParse(idStr, out idNo))
-                    {
-                        idNo++;
-                        // The increment is written before the old value is returned; a failed
-                        // update returns nothing rather than an ID that was never consumed.
-                        if (!provider.Execute(MakeUpdateQueryStr(objName, idNo.ToString())))
+                        if (lockObj.GetLastError() != null)
                         {
-                            throw new Exception(objName + "の登録に失敗しました");
+                            Log.Write(lockObj.GetLastError());
                         }
+                        return string.Empty;
                     }
-                    else
+                    using (IDBRecordReader reader = provider.ExecuteQuery(MakeSelectQueryStr(objName)))
                     {
-                        throw new Exception(objName + "の登録値が不正です");
-                    }
+                        if (reader.IsEnd)
+                        {
+                            throw new Exception(objName + "が登録されていない");
+                        }
 
-                    return idStr;
+                        string idStr = reader.GetValue(_fieldName_Value);
+                        long idNo;
+                        if (long.TryParse(idStr, out idNo))
+                        {
+                            idNo++;
+                            // The increment is written before the old value is returned; a failed
+                            // update returns nothing rather than an ID that was never consumed.
+                            if (!provider.Execute(MakeUpdateQueryStr(objName, idNo.ToString())))
+                            {
+                                throw new Exception(objName + "の登録に失敗しました");
+                            }
+                        }
+                        else
+                        {
+                            throw new Exception(objName + "の登録値が不正です");
+                        }
+
+                        return idStr;
+                    }
                 }
 
             }
