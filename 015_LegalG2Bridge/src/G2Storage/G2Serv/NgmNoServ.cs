@@ -70,7 +70,7 @@ namespace Legal.G2Bridge.G2Storage.G2Serv
             try
             {
                 IDBProvider provider = G2ConnectionPool.Instance.GetProvider(_connectionName);
-                using (IDBRecordReader reader = provider.ExecuteQuery(MakeNoQueryStr(className)))
+                using (IDBRecordReader reader = provider.ExecuteQuery(MakeNoSelectQueryStr(className, 255)))
                 {
                     if (reader.IsEnd)
                     {
