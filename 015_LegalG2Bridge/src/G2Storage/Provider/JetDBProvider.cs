@@ -293,9 +293,8 @@ namespace Legal.G2Bridge.G2Storage.Provider
                 }
             }
 
-            // When a connection exists, the result is never null. An error stops the loop but
-            // keeps the rows already read, so a failed query can look like an empty or partial
-            // result.
+            // When a connection exists, the result is null only if the query or reading fails.
+            // Rows already read are then discarded, so a failure never looks like a valid result.
             KVBagList bags = new KVBagList();
 
             try
@@ -311,8 +310,10 @@ namespace Legal.G2Bridge.G2Storage.Provider
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Log.Write(ex);
+                return null;
             }
 
             return bags;
