@@ -11,6 +11,7 @@ namespace LMSIELauncher
     {
         object nullVal = Type.Missing;
         private Legal.MS.TLB.IE.InternetExplorerClass _ieApp;
+        private bool _formSubmitted;
 
         [DllImport("user32.dll")]
         static extern bool SetForegroundWindow(IntPtr hWnd);
@@ -141,10 +142,11 @@ namespace LMSIELauncher
 
                 form.submit();
 
-                // Closing only after submit() has returned. FormClosing then runs Quit and
-                // releases _ieApp.
+                // Closing only after submit() has returned. FormClosing then releases _ieApp
+                // and leaves the browser open.
                 this.BeginInvoke(new Action(() =>
                 {
+                    this._formSubmitted = true;
                     Close();
                 }));
             }
@@ -170,7 +172,10 @@ namespace LMSIELauncher
                 // ReleaseComObject.
                 if (this._ieApp != null)
                 {
-                    this._ieApp.Quit();
+                    if (!this._formSubmitted)
+                    {
+                        this._ieApp.Quit();
+                    }
                     Marshal.ReleaseComObject(this._ieApp);
                     this._ieApp = null;
                 }
