@@ -38,10 +38,10 @@ namespace JalsaLia.NAuth.UI.Main.Controls
         }
         private void ResizeImage(double height, double width)
         {
-            // Starts from Width minus TitleSize minus 100, then caps at ImageMaxSize and floors at
-            // 20 when negative. Width 300 with TitleSize 24 gives 176, and with ImageMaxSize 150
-            // gives 150.
-            var maxTitleWidth = this.Width - TitleSize - 100;
+            // Starts from the laid-out width minus TitleSize minus 100, then caps at ImageMaxSize
+            // and floors at 20 when negative. Width 300 with TitleSize 24 gives 176, and with
+            // ImageMaxSize 150 gives 150.
+            var maxTitleWidth = width - TitleSize - 100;
             if (ImageMaxSize != null)
             {
                 if (ImageMaxSize.Value < maxTitleWidth)
@@ -54,9 +54,9 @@ namespace JalsaLia.NAuth.UI.Main.Controls
                 //あまりにも極端にWidthが異常値だった場合に調整を行う。
                 maxTitleWidth = 20;
             }
-            // Uses g1's last laid-out size. With g1 at 700 x 200, the image width becomes 100 and
-            // v1's height 40.
-            image.Width = g1.ActualWidth / 7;
+            // The image width takes the capped value above. v1 uses g1's last laid-out size; with
+            // g1 at 700 x 200, v1's height becomes 40.
+            image.Width = maxTitleWidth;
             v1.Height = g1.ActualHeight / 5;
         }
 
