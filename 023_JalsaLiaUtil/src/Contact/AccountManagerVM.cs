@@ -423,8 +423,9 @@ namespace JalsaLia.Util.Contact {
                     root.AppendChild(data);
                     doc.AppendChild(root);
 
-                    // The file is deleted before saving; the Legal\LTApps folder must already
-                    // exist or doc.Save throws.
+                    // The Legal\LTApps folder is created if missing, and the file is deleted
+                    // before saving.
+                    System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(CACHE_path));
                     if(System.IO.File.Exists(CACHE_path)) {
                         System.IO.File.Delete(CACHE_path);
                     }
