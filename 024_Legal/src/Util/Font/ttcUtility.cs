@@ -159,6 +159,7 @@ namespace Legal.Util.Font
                         ba_property = BitConverter.GetBytes(
                             (UInt32)(CalcTableChecksum(new_buffer,
                             current_offset, block_length)));
+                        Array.Reverse(ba_property);
                         for (int j = 0; j < 4; j++)
                         {
                             new_buffer[directory + (i * directory) + j]
@@ -189,13 +190,13 @@ namespace Legal.Util.Font
         {
             UInt64 checksum = 0;
             UInt64 n_longs = current_offset + ((length + 3) &
-                (UInt64)(0xFFFFFFFFFFFFFFFC)) / 8;
+                (UInt64)(0xFFFFFFFFFFFFFFFC));
 
             while (current_offset < n_longs)
             {
-                current_offset++;
                 checksum += ByteToUInt32(new_buffer,
                     (int)(current_offset));
+                current_offset += 4;
             }
             return checksum;
         }
