@@ -309,7 +309,17 @@ namespace Legal.Util.ToukiJouhouService
                                     case 'b':
                                         secondByte[secondByteCounter++] = 0x08;
                                         break;
-                                    // Any other escaped byte, including a backslash or a digit, is
+                                    // One to three octal digits give a single byte.
+                                    case '0': case '1': case '2': case '3':
+                                    case '4': case '5': case '6': case '7':
+                                        int oct = next - '0';
+                                        for (int k = 0; k < 2 && inputPointer + 1 < input.Length && input[inputPointer + 1] >= '0' && input[inputPointer + 1] <= '7'; k++)
+                                        {
+                                            oct = oct * 8 + (input[++inputPointer] - '0');
+                                        }
+                                        secondByte[secondByteCounter++] = (byte)oct;
+                                        break;
+                                    // Any other escaped byte, including a backslash, is
                                     // stored unchanged.
                                     default:
                                         secondByte[secondByteCounter++] = input[inputPointer];
@@ -379,6 +389,11 @@ namespace Legal.Util.ToukiJouhouService
                                     //====================================================
                                 }
 
+                                if (startPos == null)
+                                {
+                                    startPos2 = new PDFCoordinate();
+                                    startPos = new PDFCoordinate();
+                                }
                                 // Underlining is judged from the pen position before this glyph's
                                 // advance.
                                 if (lines.IsLinePosision(startPos))
@@ -482,12 +497,11 @@ namespace Legal.Util.ToukiJouhouService
             }
 
             /// <summary>
-            /// Expects exactly "x y" separated by single spaces. Extra spaces produce empty parts,
-            /// and decimal.Parse then throws.
+            /// Expects "x y" separated by spaces. Empty parts from extra spaces are ignored.
             /// </summary>
             public PDFCoordinate(string data)
             {
-                string[] nums = data.Split(new string[] { " " }, StringSplitOptions.None);
+                string[] nums = data.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
                 X = decimal.Parse(nums[0]);
                 Y = decimal.Parse(nums[1]);
             }
