@@ -247,7 +247,7 @@ namespace Legal.Util.iText
                 // hizuke*100 + number is computed before the range check, so a very large hizuke
                 // wraps in uint arithmetic before the throw.
                 uint nounYMD = (hizuke * 100) + number;
-                if (hizuke > 8191)
+                if (hizuke > 8191 || nounYMD > 8191)
                 {
                     throw new Exception("P81-91を超えている");
                 }
