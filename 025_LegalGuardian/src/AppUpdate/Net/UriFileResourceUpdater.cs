@@ -180,7 +180,7 @@ namespace Legal.Guardian.AppUpdate.Net {
                             // RFC2616準拠の書式でレスポンス文字列を生成する
                             StringBuilder sb = new StringBuilder();
                             sb.AppendFormat("HTTP/{0} {1} {2}\r\n", httpRes.ProtocolVersion, (Int32)httpRes.StatusCode, httpRes.StatusDescription);
-                            sb.Append(httpRes.ToString());
+                            sb.Append(httpRes.Headers.ToString());
                             this.mReponseHeaderString = sb.ToString();
                         } catch {
                         }
