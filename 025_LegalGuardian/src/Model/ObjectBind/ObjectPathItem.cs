@@ -44,6 +44,10 @@ namespace Legal.Guardian.Model.ObjectBind
                     {
                         parentObj = ((System.Data.DataTable)parentObj).Rows.Count;
                     }
+                    else if (parentObj is SDM.IBindableObjectCollection)
+                    {
+                        parentObj = ((SDM.IBindableObjectCollection)parentObj).GetObjectItemCount();
+                    }
                 }
 
                 SDM.IBindableObjectCollection oi = parentObj as SDM.IBindableObjectCollection;
