@@ -93,6 +93,7 @@ namespace Legal.Guardian.Model.SDM
         /// These numbers are compared against JapaneseCalendar.GetEra results; any era not listed
         /// here gives an empty Gengou.
         /// </summary>
+        private const int ReiwaEra = 5;
         private const int HeiseiEra = 4;
         private const int ShowaEra = 3;
         private const int TaishoEra = 2;
@@ -160,6 +161,8 @@ namespace Legal.Guardian.Model.SDM
                     JapaneseCalendar japanCal = new JapaneseCalendar();
                     switch (japanCal.GetEra(val.Value))
                     {
+                        case ReiwaEra:
+                            return "令和";
                         case HeiseiEra:
                             return "平成";
                         case ShowaEra:
