@@ -142,7 +142,7 @@ namespace Legal.TJSNavigator.Fudousan.UI
 
 
     /// <summary>
-    /// The window is created once and linked to this runner; later runs reuse the same window.
+    /// The window is created when needed and linked to this runner; once closed, the next run creates a new one.
     /// </summary>
     public override Window MainWindow
     {
@@ -152,6 +152,7 @@ namespace Legal.TJSNavigator.Fudousan.UI
         {
           _appWin = new MOJOPSNaviWindow();
           _appWin.GetPresenter().SetAppCtx(this);
+          _appWin.Closed += delegate { _appWin = null; };
         }
         return _appWin;
       }
