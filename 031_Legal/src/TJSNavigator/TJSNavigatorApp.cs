@@ -115,6 +115,10 @@ namespace Legal.TJSNavigator {
                 if (nextOption == "new" || nextOption == "navigating") // 有効期限切れパスワード変更後に、ナビゲーションの再開が必要。
                 {
                     String newPassword = GetAppStartupArgValue("/NewPassword");
+                    if (String.IsNullOrEmpty(newPassword) && "1".Equals(GetAppStartupArgValue("/StdInPassword")))
+                    {
+                        newPassword = Console.In.ReadLine();
+                    }
 
                     //モーダルダイアログ表示の為、アプリケーションシャットダウンの条件変更
                     Application.Current.ShutdownMode = ShutdownMode.OnExplicitShutdown;
@@ -300,15 +304,28 @@ namespace Legal.TJSNavigator {
                 // A child copy of this program is started in password change mode with
                 // "navigating", so it returns here when done.
                 var prm = QuoteArgument("/ID=" + firstCtx.UserAccount.UserID) + " /ChangePassword=navigating";
+                String stdinPassword = null;
 
                 if ((passConfig.Mode == PasswordChangeMode.AutoChange) && (autoModePassword != null))
                 {
-                    prm += " /PW=ok " + QuoteArgument("/NewPassword=" + autoModePassword.Password);
+                    prm += " /PW=ok /StdInPassword=1";
+                    stdinPassword = autoModePassword.Password;
                 }
 
-                // Blocks this start-up until the child exits, checking once a second.
-                using (var p = System.Diagnostics.Process.Start(targetPath, prm))
+                var psi = new System.Diagnostics.ProcessStartInfo(targetPath, prm)
                 {
+                    UseShellExecute = (stdinPassword == null),
+                    RedirectStandardInput = (stdinPassword != null)
+                };
+
+                // Blocks this start-up until the child exits, checking once a second.
+                using (var p = System.Diagnostics.Process.Start(psi))
+                {
+                    if (stdinPassword != null)
+                    {
+                        p.StandardInput.WriteLine(stdinPassword);
+                        p.StandardInput.Close();
+                    }
                     while (!p.WaitForExit(1000))
                     {
                     };
