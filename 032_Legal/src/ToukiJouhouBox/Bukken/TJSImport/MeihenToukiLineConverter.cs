@@ -57,7 +57,7 @@ namespace Legal.ToukiJouhouBox.Bukken.TJSImport
                 string name = string.Empty, address = string.Empty;
                 // A combined name-and-address change, or an owner item, is parsed as a party and
                 // only its first party is used; a single-field change takes the plain value.
-                if ((action.Contains("氏名") || action.Contains("商号")) && (action.Contains("住所") || action.Contains("本店")) || action.Contains("所有者"))
+                if ((action.Contains("氏名") || action.Contains("商号") || action.Contains("名称")) && (action.Contains("住所") || action.Contains("本店") || action.Contains("事務所")) || action.Contains("所有者"))
                 {
                     TkbKenribuPartyValues vals = tkVal.ParseAsParty();
                     if (vals != null && vals.Count > 0)
@@ -73,7 +73,7 @@ namespace Legal.ToukiJouhouBox.Bukken.TJSImport
                         }
                     }
                 }
-                else if (action.Contains("氏名") || action.Contains("商号"))
+                else if (action.Contains("氏名") || action.Contains("商号") || action.Contains("名称"))
                 {
                     if (tkVal.HasKoumokuValue)
                     {
