@@ -235,6 +235,7 @@ namespace Legal.ToukiJouhouBox.Bukken
                 XmlUtil.SetDisableTrue(elm);
             }
             rootElement.Add(new object[]{
+                elm
             });
             if (_kariTouki != null)
             {
