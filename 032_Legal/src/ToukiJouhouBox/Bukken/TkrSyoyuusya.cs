@@ -17,6 +17,7 @@ namespace Legal.ToukiJouhouBox.Bukken
         internal TkrSyoyuusya(TkrHitoProxy hito)
         {
             this._curPrx = hito;
+            _items.Add(hito);
             
             // An empty share means sole ownership, stored as "1".
             string mochi = _curPrx.Mochibun;
