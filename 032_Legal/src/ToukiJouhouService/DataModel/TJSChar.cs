@@ -956,8 +956,11 @@ namespace Legal.ToukiJouhouService.DataModel {
                         ulineStart = true;
                     }
                 }
-                // A run still underlined at the end is not closed here, unlike in ToDiffString.
+                // A run still underlined at the end is closed after the loop, as in ToDiffString.
                 sb.Append(ch.TJData);
+            }
+            if (ulineStart) {
+                sb.Append("</U>");
             }
             return sb.ToString();
         }
