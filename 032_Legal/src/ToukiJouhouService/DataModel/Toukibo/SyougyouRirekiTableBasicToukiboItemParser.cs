@@ -48,6 +48,14 @@ namespace Legal.ToukiJouhouService.DataModel.Toukibo {
             _curHizuke = null;
         }
         protected override void OnDelimTouki(Group item, Group content) {
+            TJSCharString tmp = Reader.CurrentLine.GetMatchGroupValue(content);
+            if (tmp != null && !tmp.IsEmptyContent()) {
+                if (_tkLine == null) {
+                    _tkLine = new TkbSyougyouToukiLine();
+                }
+                Reader.AddCurrentLineMatchGroupValue(
+                    content, _tkLine.Content);
+            }
             this.OnDelimItem(item);
         }
         /// <summary>
