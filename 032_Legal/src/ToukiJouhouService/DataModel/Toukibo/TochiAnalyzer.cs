@@ -201,7 +201,7 @@ namespace Legal.ToukiJouhouService.DataModel.Toukibo
 
                         "┃(?<chiban>.*)│(?<chimoku>.*)│(?<chiseki>.*)│(?<gennin>.*)│(?<tkhizuke>.*)┃",
 
-                        "\u3000┠.*┼.*┼.*┼.*┼.*┨"));
+                        "┠.*┼.*┼.*┼.*┼.*┨"));
 
             public TochiToukiLineParser(TkbFormat fmt, TkbTochiToukiLineCollection toukiLines)
                 : base(fmt, AltPattern)
