@@ -142,12 +142,12 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
                 {
                     if (string.IsNullOrEmpty(postData))
                     {
-                        // Keys and values are joined as they are, with no URL encoding.
-                        postData = (key + "=" + valueitem);
+                        // Keys and values are URL encoded before they are joined.
+                        postData = (Uri.EscapeDataString(key) + "=" + Uri.EscapeDataString(valueitem));
                     }
                     else
                     {
-                        postData += "&" + key + "=" + valueitem;
+                        postData += "&" + Uri.EscapeDataString(key) + "=" + Uri.EscapeDataString(valueitem);
                     }
                 }
             }
