@@ -102,6 +102,8 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
                 return;
             }catch(Exception e){
                 Log.Write(e);
+                this.FinishNavigation(new TJSNavigationFinishedEventArgs(TJSNavigationFinishReason.SaveFail, e.Message));
+                return;
             }
             if (tjsCmd != null)
             {
