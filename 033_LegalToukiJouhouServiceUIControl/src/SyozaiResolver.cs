@@ -26,8 +26,8 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
 
         #endregion
         /// <summary>
-        /// Set only by SetSyozaiCtx when a parcel code is given, and never cleared there, so a
-        /// later call with plain text still matches in exact mode on this instance.
+        /// Set by SetSyozaiCtx when a parcel code is given and cleared on each call, so a
+        /// later call with plain text matches in partial mode on this instance.
         /// </summary>
         bool _selTibanCodeMode ;
 
@@ -311,6 +311,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
             this._ctx = ctx;
             this._prefCode = null;
             this._remain = string.Empty;
+            this._selTibanCodeMode = false;
 
             PrefectureCode.SplitSyozaiResult r = null;
 
