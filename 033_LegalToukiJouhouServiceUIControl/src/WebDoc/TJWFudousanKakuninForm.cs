@@ -146,7 +146,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
 
             // A cell that already contains "済" means this was already done, so the dialog is not
             // opened again.
-            if (heisaCheckBox != null && heisaCheckBox.Parent.InnerText.IndexOf("済") < 0)
+            if (heisaCheckBox != null && (heisaCheckBox.Parent.InnerText ?? string.Empty).IndexOf("済") < 0)
             {
                 //出力有りを表示するためには表示ボタンをクリックしないといけない
                 HtUtil.ClickOrOnClick(heisaCheckBox);
@@ -223,7 +223,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
             }
 
             // "済" in the cell marks the case selection as already done.
-            if (jikenCheckBox != null && jikenCheckBox.Parent.InnerText.IndexOf("済") < 0)
+            if (jikenCheckBox != null && (jikenCheckBox.Parent.InnerText ?? string.Empty).IndexOf("済") < 0)
             {
                 //出力有りを表示するためには表示ボタンをクリックしないといけない
                 HtUtil.ClickOrOnClick(jikenCheckBox);
