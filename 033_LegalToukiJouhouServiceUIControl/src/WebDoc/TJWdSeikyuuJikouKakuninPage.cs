@@ -51,7 +51,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
         {
             foreach (HtmlElement ele in HtmlDocument.Forms)
             {
-                if (ele.Id.Equals("myPageRegistForm"))
+                if ("myPageRegistForm".Equals(ele.Id))
                 {
                     return new TJWMyPageRegistForm(ele);
 
