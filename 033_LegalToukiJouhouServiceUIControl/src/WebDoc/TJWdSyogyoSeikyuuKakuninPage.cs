@@ -106,7 +106,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
         {
             foreach (HtmlElement ele in HtmlDocument.Forms)
             {
-                if (ele.Id.Equals("shShogyoIchiranForm"))
+                if ("shShogyoIchiranForm".Equals(ele.Id))
                 {
                     return new TJWSyogyoKakuninForm(ele, this);
 
