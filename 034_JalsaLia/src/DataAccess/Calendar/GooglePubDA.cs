@@ -101,6 +101,7 @@ namespace JalsaLia.DataAccess.Calendar {
 			GooglePubStaffDA f = new GooglePubStaffDA();
 			bool rst = f.Delete( publication_id );
 			pub.XDisposed = true;
+			pub.StaffList.Clear();
 			rst &= Set( pub );
 			return rst;
 		}
