@@ -120,9 +120,9 @@ namespace JalsaLia.DataAccess.Calendar {
 			ISchedule schd = this.Get( id );
 			if( schd == null ) return false;
 			AttendLinkDA asDA = new AttendLinkDA();
-			bool rst = asDA.Delete( id );
 			schd.XDisposed = true;
-			rst &= this.Set( schd, lastModified );
+			bool rst = this.Set( schd, lastModified );
+			rst &= asDA.Delete( id );
 
 			return rst;
 		}
