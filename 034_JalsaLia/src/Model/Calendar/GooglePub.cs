@@ -326,9 +326,8 @@ namespace JalsaLia.Model.Calendar
 
             this.Clear();
 
-            // The XPath "//" searches the whole document, not just the children of nd, so passing
-            // a sub-node still picks up every icalexport element.
-            foreach (XmlNode node in nd.SelectNodes("//icalexport"))
+            // Only the icalexport elements under nd are read.
+            foreach (XmlNode node in nd.SelectNodes(".//icalexport"))
             {
                 IGooglePub obj = new GooglePub();
                 ( (IXmlConvert)obj ).FromXml(node);
