@@ -83,7 +83,9 @@ namespace JalsaLia.Model.Calendar
 			set
 			{
 				_status = value;
-				_xallday = true;
+				if (value == ScheduleStatus.Tentative) {
+					_xallday = true;
+				}
 			}
 		}
 		private bool _xallday = false;
@@ -214,9 +216,8 @@ namespace JalsaLia.Model.Calendar
 				case "tentative":	st = ScheduleStatus.Tentative; break;
 				case "cancelled":	st = ScheduleStatus.Cancelled; break;
 			}
-			// Status must be set before XAllday. Setting Status forces the stored all-day flag to
-			// true, and the next line then puts back the value read from the file unless the
-			// status is Tentative.
+			// Status must be set before XAllday. Setting Tentative forces the stored all-day flag to
+			// true, and the next line otherwise takes the value read from the file.
 			this.Status = st;
 
 			this.XAllday = CastUtility.ToBool(XmlCvtUtility.GetElementValue(nd, "x-allday"));
@@ -353,13 +354,16 @@ namespace JalsaLia.Model.Calendar
 			this.DtStart = other.DtStart;
 			this.DtEnd = other.DtEnd;
 			this.Attendee.CopyFrom(other.Attendee);
-			// Assigned through the XAllday setter, so it is forced true when this instance is
-			// already Tentative.
+			this.Status = other.Status;
+			// Assigned through the XAllday setter, so it is forced true when the copied status is
+			// Tentative.
 			this.XAllday = other.XAllday;
 			this.RelatedProductName = other.RelatedProductName;
 			this.RelatedSummary = other.RelatedSummary;
 			this.RelatedDescription = other.RelatedDescription;
 			this.XColorBackground = other.XColorBackground;
+			this.XScheduleType = other.XScheduleType;
+			this.XParentId = other.XParentId;
 			this.XEntityID = other.XEntityID;
 		}
 		#endregion
