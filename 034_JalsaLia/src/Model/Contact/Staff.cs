@@ -43,11 +43,11 @@ namespace JalsaLia.Model.Contact
             if (this.XHidden != other.XHidden)
                 return this.XHidden.CompareTo(other.XHidden);
             if (this.Name != other.Name)
-                return this.Name.CompareTo(other.Name);
+                return string.Compare(this.Name, other.Name);
             if (this.Created != other.Created)
                 return this.Created.CompareTo(other.Created);
             if (this.XEntityID != other.XEntityID)
-                return this.XEntityID.CompareTo(other.XEntityID);
+                return string.Compare(this.XEntityID, other.XEntityID);
             return this.LastModified.CompareTo(other.LastModified);
         }
 
