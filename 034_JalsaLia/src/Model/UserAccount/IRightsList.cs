@@ -42,9 +42,9 @@ namespace JalsaLia.Model.UserAccount
 		{
 			// Adding a right that was removed earlier cancels the pending deletion, so it is not
 			// sent as both added and deleted.
-			if (removeList.Contains(rights))
+			if (removeList.Exists(r => r.Type == rights.Type))
 			{
-				removeList.Remove(rights);
+				removeList.RemoveAll(r => r.Type == rights.Type);
 			}
 
 			this.Add(rights);
@@ -57,12 +57,12 @@ namespace JalsaLia.Model.UserAccount
 		public void RemoveRights(IRights rights)
 		{
 			// A right removed twice is recorded only once for deletion.
-			if (!removeList.Contains(rights))
+			if (!removeList.Exists(r => r.Type == rights.Type))
 			{
 				removeList.Add(rights);
 			}
 
-			this.Remove(rights);
+			this.RemoveAll(r => r.Type == rights.Type);
 		}
 
 		public void FromKVBagList(IKVBagList kvbList)
