@@ -161,11 +161,11 @@ namespace JalsaLia.Model.UserAccount
 				// ハッシュキーの生成状態 true/false とある
 				if (!string.IsNullOrEmpty(hashstate))
 				{
-					// Only an attribute beginning with "T" in any case is kept, and the attribute
-					// text itself is stored, not the password content.
+					// Only an attribute beginning with "T" in any case is kept, and the password
+					// content is stored.
 					if (hashstate.StartsWith("T", StringComparison.OrdinalIgnoreCase))
 					{
-						PasswordHash = hashstate;
+						PasswordHash = pswdnode.InnerText;
 					}
 				}
 			}
