@@ -90,9 +90,9 @@ namespace JalsaLia.Model.UserAccount
 			}
 
 			IUserAccount item;
-			// The "//" path picks up every useraccount element in the document, not only the
-			// children of nd. Items are appended without clearing the list first.
-			XmlNodeList nodes = nd.SelectNodes("//useraccount");
+			// Only the useraccount elements under nd are read. The list is cleared first.
+			this.Clear();
+			XmlNodeList nodes = nd.SelectNodes(".//useraccount");
 
 			foreach (XmlNode node in nodes)
 			{
