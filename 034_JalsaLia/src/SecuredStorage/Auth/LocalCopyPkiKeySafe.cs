@@ -165,6 +165,19 @@ namespace JalsaLia.SecuredStorage.Auth {
             Dispose();
         }
 
+        /// <summary>
+        /// Releases the lock and deletes the copy without writing it back to the original.
+        /// </summary>
+        public void Discard()
+        {
+            if (_transaction != null)
+            {
+                _transaction.Dispose();
+                _transaction = null;
+            }
+            Dispose();
+        }
+
 
         public void Dispose()
         {

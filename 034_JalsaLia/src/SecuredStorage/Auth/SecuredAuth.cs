@@ -114,10 +114,15 @@ namespace JalsaLia.SecuredStorage.Auth
 			{
 				// キーセーフの更新に失敗した.
 				Console.WriteLine(e.Message);
+				if(_safe != null)
+				{
+					_safe.Discard();
+					_safe = null;
+				}
 				return false;
 			}
 			// After a successful write the cached safe is closed and dropped, so the next access
-			// reopens the file and sees the new data. On failure it is kept.
+			// reopens the file and sees the new data. On failure its copy is discarded unwritten.
 			if(_safe != null)
 			{
 				_safe.Close();
