@@ -149,12 +149,22 @@ namespace JalsaLia.Sync.Account {
                     this.addSynchronizingCondition(retval);
                 }
 
-                // The remote-origin records go in a single submission with no size split.
-                if (localUpdate.Count > 0) {
+                // The remote-origin records are cut into batches the same way.
+                idx = 0;
+                while (idx < localUpdate.Count) {
                     XmlDocument docEmpXml = new XmlDocument();
                     XmlNode syncNode = docEmpXml.AddElement("sync");
                     XmlNode userAccountListNode = syncNode.AddElement("useraccountlist");
-                    localUpdate.ToXml(userAccountListNode);
+                    long usedLen = 0;
+                    while (idx < localUpdate.Count) {
+                        XmlNode userAccountNode = userAccountListNode.AddElement("useraccount");
+                        localUpdate[idx].ToXml(userAccountNode);
+                        idx++;
+                        usedLen += System.Text.Encoding.UTF8.GetBytes(userAccountNode.OuterXml).Length;
+                        if (usedLen > WebClientUtility.MaxSubmitSize) {
+                            break;
+                        }
+                    }
                     XmlDocument retval = _client.Submit(docEmpXml);
                     this.addSynchronizingCondition(retval);
                 }
