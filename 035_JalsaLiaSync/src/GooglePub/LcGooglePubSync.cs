@@ -147,8 +147,8 @@ namespace JalsaLia.Sync.GooglePub
         }
 
         /// <summary>
-        /// Batches are limited by MaxSubmitSize; remote winners applied locally go in one final
-        /// request. The sync time is saved only after all submits succeed.
+        /// Batches are limited by MaxSubmitSize; remote winners applied locally follow in batches
+        /// of the same limit. The sync time is saved only after all submits succeed.
         /// </summary>
         private void uploadRemoteUpdate(IGooglePubList list, IGooglePubList localUpdate)
         {
@@ -178,12 +178,23 @@ namespace JalsaLia.Sync.GooglePub
                     XmlDocument doc = _client.Submit(xmldoc);
                     addSynchronizingCondition(doc);
                 }
-                if (localUpdate.Count > 0)
+                for (int itr = 0; itr < localUpdate.Count; )
                 {
                     XmlDocument xmldoc = new XmlDocument();
                     XmlNode sync = XmlCvtUtility.AddElement(xmldoc, "sync");
                     XmlNode list_node = XmlCvtUtility.AddElement(sync, "icalexportlist");
-                    localUpdate.ToXml(list_node);
+                    long size = 0;
+                    for (; itr < localUpdate.Count; )
+                    {
+                        XmlNode node = XmlCvtUtility.AddElement(list_node, "icalexport");
+                        localUpdate[itr].ToXml(node);
+                        itr++;
+                        size += System.Text.Encoding.UTF8.GetBytes(node.OuterXml).Length;
+                        if (size > WebClientUtility.MaxSubmitSize)
+                        { // この値以上を送信要求するとサーバー側で例外エラーが発生してしまう
+                            break;
+                        }
+                    }
 
                     XmlDocument doc = _client.Submit(xmldoc);
                     addSynchronizingCondition(doc);
