@@ -60,8 +60,14 @@ namespace JalsaLia.Sync
                 if (Environment.MachineName == this.LockedMachineName && Environment.UserName == this.LockedUserName)
                 {// 前回の処理中にエラーが発生してしまってロックファイルが残ってしまったことを想定
                     // ロック解除可能
-                    this._fileName = string.Empty;
-                    IsLocked = true;
+                    try
+                    {
+                        // A file still open for writing by a live process cannot be opened here.
+                        using (new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read)) { }
+                        this._fileName = string.Empty;
+                        IsLocked = true;
+                    }
+                    catch { }
                 }
             }
             else
