@@ -493,13 +493,15 @@ namespace LTNextSyncHost
             {
                 try
                 {
-                    // If the cloud reset throws, the local reset is skipped, yet completion is
-                    // still reported.
+                    // If the cloud reset throws, the local reset is skipped and the error is
+                    // reported instead of completion.
                     WebClientUtility.ResetWebContents();
                     DBClientUtility.ResetDBContents();
                 }
-                catch
+                catch (Exception ex)
                 {
+                    reportError("データ削除中にエラーが発生しました", ex);
+                    return;
                 }
                 MessageBox.Show("削除処理が終了しました。");
             }
