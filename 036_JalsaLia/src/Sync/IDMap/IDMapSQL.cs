@@ -37,8 +37,7 @@ namespace JalsaLia.Sync.IDMap
 			_ctx.Catalog = catalog;
 			_ctx.User = user;
 			_ctx.Password = pwd;
-			// _con is created here but never opened, and execQuery only connects when _con is
-			// null, so commands run on an unopened connection.
+			// _con is created here but not opened; the first query opens a connection.
 			_con = new SqlConnection( _ctx.ToString() );
 		}
 
@@ -59,8 +58,7 @@ namespace JalsaLia.Sync.IDMap
 		}
 
 		/// <summary>
-		/// Closes but keeps the reference, so a later call reuses the closed connection instead of
-		/// reconnecting.
+		/// Closes but keeps the reference; a later call reconnects because the connection is not open.
 		/// </summary>
 		private void disconnectDatabase()
 		{
@@ -77,7 +75,7 @@ namespace JalsaLia.Sync.IDMap
 
 		private DataTable execQuery( string query )
 		{
-			if( _con == null )
+			if( _con == null || _con.State != ConnectionState.Open )
 				connectDatabasde();
 
 			SqlCommand cmd = new SqlCommand( query, _con );
@@ -91,7 +89,7 @@ namespace JalsaLia.Sync.IDMap
 
 		private bool execCommand( string cmdString )
 		{
-			if( _con == null )
+			if( _con == null || _con.State != ConnectionState.Open )
 				connectDatabasde();
 
 			SqlCommand cmd = new SqlCommand( cmdString, _con );
@@ -257,7 +255,7 @@ namespace JalsaLia.Sync.IDMap
 				+ " AND TableName=@tablename"
 				+ " AND EntityID=@entityid";
 
-			if( _con == null )
+			if( _con == null || _con.State != ConnectionState.Open )
 				connectDatabasde();
 
 			SqlCommand cmd = new SqlCommand( queryString, _con );
