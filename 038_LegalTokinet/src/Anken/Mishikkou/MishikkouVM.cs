@@ -39,7 +39,11 @@ namespace Legal.Tokinet.Anken.Mishikkou
         {
             if (!string.IsNullOrEmpty(_workFolder))
             {
-                Directory.Delete(_workFolder, true);
+                try
+                {
+                    Directory.Delete(_workFolder, true);
+                }
+                catch { }
             }
         }
 
