@@ -25,7 +25,11 @@ namespace Legal.Tokinet.Anken.Nofu
         {
             if (!string.IsNullOrEmpty(_workFolder))
             {
-                Directory.Delete(_workFolder, true);
+                try
+                {
+                    Directory.Delete(_workFolder, true);
+                }
+                catch { }
             }
         }
 
@@ -56,7 +60,7 @@ namespace Legal.Tokinet.Anken.Nofu
             }
             else
             {
-                _shinsei.SetShinseiValue("Nofugaku", (Nofu.Nofugaku.Value.ToString("#,##0") + "円").HankakuToZenkaku());
+                _shinsei.SetShinseiValue("Nofugaku", string.Empty);
             }
             _shinsei.SetShinseiValue("NofuJohoHakkoNichiji", Nofu.NofuJohoHakkoNichiji.GetDateTimeString("yyyy年MM月dd日HH時mm分"));
             _shinsei.SetShinseiValue("NofuJokyo", SyoriJokyoUtility.GetNofuJokyoString(Nofu.NofuJokyo));
