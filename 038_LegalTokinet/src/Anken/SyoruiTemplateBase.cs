@@ -66,8 +66,10 @@ namespace Legal.Tokinet.Anken
             // empty. For example, "Fee: 【amount】 yen" with amount = "500" gives "Fee: 500 yen".
             string line = this.Text;
 
-            // Each pass searches again from the start of the already substituted text.
+            // An inserted value is searched again once, so its own 【name】s are filled, but what
+            // those insert is not expanded again.
             int posh = line.IndexOf('【');
+            int nestEnd = -1;
             while (posh >= 0)
             {
                 int posm = line.IndexOf('】', posh);
@@ -87,7 +89,16 @@ namespace Legal.Tokinet.Anken
                 }
                 line = line.Substring(0, posh) + henk + line.Substring(posm + 1);
 
-                posh = line.IndexOf('【');
+                if (posh < nestEnd)
+                {
+                    nestEnd += henk.Length - (posm + 1 - posh);
+                    posh = line.IndexOf('【', posh + henk.Length);
+                }
+                else
+                {
+                    nestEnd = posh + henk.Length;
+                    posh = line.IndexOf('【', posh);
+                }
             }
 
             // Converting to \n first, then to \r\n, gives uniform CRLF without doubling existing
