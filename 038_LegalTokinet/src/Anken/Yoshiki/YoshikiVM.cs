@@ -43,7 +43,13 @@ namespace Legal.Tokinet.Anken.Yoshiki
         {
             if (string.IsNullOrEmpty(_workFolder) == false)
             {
-                System.IO.Directory.Delete(_workFolder, true);
+                try
+                {
+                    System.IO.Directory.Delete(_workFolder, true);
+                }
+                catch
+                {
+                }
             }
         }
 
@@ -538,6 +544,7 @@ namespace Legal.Tokinet.Anken.Yoshiki
             {
                 end_index = value.IndexOf(".bmp〕", start_index);
                 if (end_index < 0) { break; }
+                start_index = value.LastIndexOf('〔', end_index);
                 end_index += 4;
                 file_name = value.Substring(start_index + 1, end_index - (start_index + 1));
                 full_path = System.IO.Path.Combine(((SdsFolderObject)this._shinsei.ShinseiFolder).FolderPath, file_name);
