@@ -73,6 +73,7 @@ namespace Legal.Tokinet.LTokinetCharset
                             {
                                 var img = new BitmapImage();
                                 img.BeginInit();
+                                img.CacheOption = BitmapCacheOption.OnLoad;
                                 img.StreamSource = stream;
                                 img.EndInit();
                                 _BushuListOrg.Add(new RadicalGroupCodeUnit(kakusuu, gcode, name, img));
