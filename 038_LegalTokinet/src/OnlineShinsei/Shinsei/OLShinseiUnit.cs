@@ -513,6 +513,7 @@ namespace Legal.Tokinet.OnlineShinsei.Shinsei
 			{
 				msImg = new BitmapImage();
 				msImg.BeginInit();
+				msImg.CacheOption = BitmapCacheOption.OnLoad;
 				msImg.StreamSource = resStr;
 				msImg.EndInit();
 			}
