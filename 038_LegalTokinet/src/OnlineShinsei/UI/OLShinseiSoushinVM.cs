@@ -249,9 +249,13 @@ namespace Legal.Tokinet.OnlineShinsei.UI
                                         }
                                     }
                                 }
-                                catch
+                                catch (Exception ex)
                                 {
-
+                                    if (eA.Element("AnkenID") != null)
+                                    {
+                                        Log.Write(ex);
+                                        MessageBox.Show(ex.Message);
+                                    }
                                 }
 
                             }
