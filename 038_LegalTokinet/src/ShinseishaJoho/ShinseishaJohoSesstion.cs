@@ -108,7 +108,7 @@ namespace Legal.Tokinet.ShinseishaJoho
             }
             catch
             {
-
+                throw;
             }
         }
     }
