@@ -144,7 +144,7 @@ namespace Legal.Tokinet.ToukiOnline
 
         /// <summary>
         /// Updates the first child with this name or appends a new one. A null value gives an empty
-        /// new element, but assigning null to an existing element's Value throws.
+        /// element in both cases.
         /// </summary>
         private void SetAnkenInfoNodeValue(XElement node, string name, string value)
         {
@@ -154,7 +154,7 @@ namespace Legal.Tokinet.ToukiOnline
             }
             else
             {
-                node.Element( name ).Value = value;
+                node.Element( name ).Value = value ?? string.Empty;
             }
         }
 
@@ -398,7 +398,7 @@ namespace Legal.Tokinet.ToukiOnline
                                     string bi = string.Empty;
                                     try
                                     {
-                                        // Era code "0", or any code outside 0-4, adds no era name.
+                                        // Era code "0", or any code outside 0-5, adds no era name.
                                         // Example: 元号 "4", 年 "30", 月 "1", 日 "5" gives "平成30年1月5日".
                                         // If a child is missing, the concatenation throws before
                                         // assignment and bi keeps only the era.
@@ -409,6 +409,7 @@ namespace Legal.Tokinet.ToukiOnline
                                             case "2": bi += "大正"; break;
                                             case "3": bi += "昭和"; break;
                                             case "4": bi += "平成"; break;
+                                            case "5": bi += "令和"; break;
                                         }
                                         bi = bi + obj.Element("年").Value + "年" + obj.Element("月").Value + "月" + obj.Element("日").Value + "日";
                                     }
