@@ -276,8 +276,9 @@ namespace Legal.Tokinet.ToukiOnline
                     
                     // 外字は、法人でも地図作成以外は、MS明朝フォントの時だけ印刷するのをデフォルトにした仕様に合わせる
                     // 2018/9/18 地図は別フラグで登記所にあわせる
-                    if (!tetsudukiId.StartsWith("HM05", StringComparison.OrdinalIgnoreCase) &&
-                        !tetsudukiId.StartsWith("HM06", StringComparison.OrdinalIgnoreCase))
+                    if (String.IsNullOrEmpty(tetsudukiId) ||
+                        (!tetsudukiId.StartsWith("HM05", StringComparison.OrdinalIgnoreCase) &&
+                         !tetsudukiId.StartsWith("HM06", StringComparison.OrdinalIgnoreCase)))
                     {
                         // IDs starting with HM05 or HM06 (any case) leave both flags empty. Every
                         // other ID sends "0".
