@@ -395,7 +395,7 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor
                 {
                 }
             }
-            XElement newNode = new XElement(_bukkenNode);
+            XElement newNode = (_bukkenNode != null) ? new XElement(_bukkenNode) : null;
             // If the template could not be read, a built-in land/location skeleton with default
             // request values is used instead.
             if (_bukkenNode == null)
@@ -956,7 +956,7 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor
                 {
                 }
             }
-            XElement newNode = new XElement(_meiboNode);
+            XElement newNode = (_meiboNode != null) ? new XElement(_meiboNode) : null;
             if (_meiboNode == null)
             {
                 newNode = new XElement("申請対象"   
