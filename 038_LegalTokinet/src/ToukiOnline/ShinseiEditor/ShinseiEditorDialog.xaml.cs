@@ -50,6 +50,7 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor
                 if (vm != null && !vm.enableClose())
                 {
                     // ダイアログを閉じずに戻す
+                    this.isClosing = false;
                     this.DoChangeButtonsStatus(true);
                     e.Handled = true;
                     return;
@@ -77,6 +78,7 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor
 
                 // On failure DialogResult stays unset, so the dialog remains open for another
                 // attempt.
+                this.isClosing = false;
                 this.DoChangeButtonsStatus(true);
             }
         }
