@@ -366,7 +366,11 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor
                 }
                 File.Copy(path, addFilePath);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show("書類の追加に失敗しました\n" + ex.Message);
+                return string.Empty;
+            }
 
             //書類管理リストに登録
             ShoruiVM addshorui = new ShoruiVM();
@@ -695,7 +699,14 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor
                     string outPath = saveFileDialog.FileName;
                     // Overwrites the chosen target. The save dialog asks about overwriting before
                     // it returns.
-                    System.IO.File.Copy(shorui.Path, outPath, true);
+                    try
+                    {
+                        System.IO.File.Copy(shorui.Path, outPath, true);
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show("外部出力に失敗しました\n" + ex.Message);
+                    }
                 }
             }
         }
