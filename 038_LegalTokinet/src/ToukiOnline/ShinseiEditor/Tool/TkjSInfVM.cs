@@ -73,9 +73,8 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor.Tool
         /// </summary>
         public string Toukisho
         {
-            // Reads the name through the Toukisho object, so that object must be set as well as
-            // the informer.
-            get { return si.Toukisho.ToukisyoName; }
+            // Reads the name through the Toukisho object; an unset object gives an empty name.
+            get { return si.Toukisho == null ? string.Empty : si.Toukisho.ToukisyoName; }
         }
 
         /// <summary>
@@ -109,7 +108,7 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor.Tool
             // Depth counter shared by both span styles: '&' and '<' add one, while ';' and '>'
             // take one away.
             int mode = 0;
-            foreach (char c in value)
+            foreach (char c in value ?? string.Empty)
             {
                 if (c == ';')
                 {
