@@ -168,6 +168,7 @@ namespace Legal.Tokinet.ToukiOnline.ToukishoTool
                         }
 
                     }
+                    Directory.CreateDirectory(Path.GetDirectoryName(file));
                     xml.Save(file);
                 }
                 #endregion
