@@ -1206,8 +1206,8 @@ namespace Legal.Tokinet.ToukiOnline.YoshikiSelect
 
                 // ワークフォルダにデータを上書きコピー、XMLファイルパスを記録
                 string workfile = string.Empty;
-                // workfile is searched only in this overlay folder. A correction therefore finds
-                // it only if the earlier submission holds a file starting with the correction id.
+                // workfile is searched first in this overlay folder, then in the work folder when
+                // no overlay file starts with the correction or withdrawal id.
                 foreach (string resFile in Directory.GetFiles(hohoseiFilesFolder))
                 {
                     string resFileName = Path.GetFileName(resFile);
@@ -1221,6 +1221,12 @@ namespace Legal.Tokinet.ToukiOnline.YoshikiSelect
                     {
                         workfile = workFilePath;
                     }
+                }
+
+                if (string.IsNullOrEmpty(workfile))
+                {
+                    workfile = Directory.GetFiles(workFolder).LastOrDefault(f => Path.GetFileName(f).StartsWith(TetsudukiID, StringComparison.OrdinalIgnoreCase)
+                        && Path.GetExtension(f).StartsWith(".xml", StringComparison.OrdinalIgnoreCase)) ?? string.Empty;
                 }
 
                 //　添付ファイルのコピー
@@ -1376,6 +1382,7 @@ namespace Legal.Tokinet.ToukiOnline.YoshikiSelect
                     transformer.Load(xslPath, setting, new XmlUrlResolver());
 
                     transformer.Transform(doc, null, output);
+                    output.Close();
                     #endregion
 
                     try
@@ -1441,7 +1448,7 @@ namespace Legal.Tokinet.ToukiOnline.YoshikiSelect
                     bool start = false;
                     foreach (char c in value)
                     {
-                        if (c == '】')
+                        if (c == '】' && start)
                         {
                             break;
                         }
@@ -1522,6 +1529,10 @@ namespace Legal.Tokinet.ToukiOnline.YoshikiSelect
                         }
                     }
 
+                    if (!value.Contains("【" + tag + "】"))
+                    {
+                        break;
+                    }
                     value = value.Replace("【" + tag + "】", retValue);
                 }
 
