@@ -76,6 +76,11 @@ namespace Legal.Tokinet.Exchanger.DataModel.Exchange
                     }
                     catch { }
 
+                    if (string.IsNullOrEmpty(workDir))
+                    {
+                        break;
+                    }
+
                     // export.xmlの検索
                     expXmlPath = Path.Combine(workDir, "export.xml");
                     // フォルダ内のファイル数
