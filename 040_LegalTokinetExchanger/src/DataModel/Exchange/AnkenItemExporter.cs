@@ -193,14 +193,14 @@ namespace Legal.Tokinet.Exchanger.DataModel.Exchange {
 
                             string styleShoutakuPath = IO.Path.Combine(TokinetResources.Resources.YoshikiManager.GetLastestYoshikiFolder("信託目録"), "shintakuDisplay.xsl");
                             if (IO.File.Exists(styleShoutakuPath)) {
-                                IO.File.Copy(styleShoutakuPath, IO.Path.Combine(saveingTmpdir, IO.Path.GetFileName(styleShoutakuPath)));
+                                IO.File.Copy(styleShoutakuPath, IO.Path.Combine(saveingTmpdir, IO.Path.GetFileName(styleShoutakuPath)), true);
                             }
 
                             // Every BMP in the Shinsei folder is copied again on each pass of the
                             // loop, so with more than one catalogue file the second copy of the
-                            // same BMP throws.
+                            // same BMP overwrites the first.
                             foreach (string fileName in System.IO.Directory.GetFiles(rFolder, "*.bmp")) {
-                                System.IO.File.Copy(IO.Path.Combine(rFolder, IO.Path.GetFileName(fileName)), IO.Path.Combine(saveingTmpdir, IO.Path.GetFileName(fileName)));
+                                System.IO.File.Copy(IO.Path.Combine(rFolder, IO.Path.GetFileName(fileName)), IO.Path.Combine(saveingTmpdir, IO.Path.GetFileName(fileName)), true);
                             }
 
                             XDocument fileDoc = XDocument.Load(readPath);
