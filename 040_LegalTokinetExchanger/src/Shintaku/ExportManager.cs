@@ -265,10 +265,9 @@ namespace Legal.Tokinet.Exchanger.Shintaku
                 return DateTime.Now;
             }
             string datestrWk = datestr;
-            if (datestrWk.Length == 14)
+            DateTime dt;
+            if (datestrWk.Length == 14 && DateTime.TryParseExact(datestrWk, "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dt))
             {
-                var dt = new System.DateTime(int.Parse(datestrWk.Substring(0, 4)), int.Parse(datestrWk.Substring(4, 2)), int.Parse(datestrWk.Substring(6, 2)),
-                    int.Parse(datestrWk.Substring(8, 2)), int.Parse(datestrWk.Substring(10, 2)), int.Parse(datestrWk.Substring(12, 2)));
                 return dt;
             }
             if (datestrWk.Length > 8)
@@ -276,7 +275,11 @@ namespace Legal.Tokinet.Exchanger.Shintaku
                 datestrWk = datestrWk.Substring(0, 8);
             }
 
-            var dat = new System.DateTime(int.Parse(datestrWk.Substring(0, 4)), int.Parse(datestrWk.Substring(4, 2)), int.Parse(datestrWk.Substring(6, 2)));
+            DateTime dat;
+            if (!DateTime.TryParseExact(datestrWk, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dat))
+            {
+                return DateTime.Now;
+            }
             return  dat;
         }
 
