@@ -110,7 +110,7 @@ namespace Legal.FENROBEX.Tokinet.DataModel
 
         public bool IsReadOnly
         {
-            get { return true; }
+            get { return false; }
         }
 
         public bool Remove(KobunshoDataSetInfo item)
