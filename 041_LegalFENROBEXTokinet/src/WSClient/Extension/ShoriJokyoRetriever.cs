@@ -50,8 +50,8 @@ namespace Legal.FENROBEX.Tokinet.WSClient.Extension
 		{
 			foreach (var q in this._qsessions)
 			{
-				// Sessions are matched by endpoint and by user name, ignoring case.
-				if (q.EndPoint.Equals(ep) && q.UserName.Equals(userName, StringComparison.OrdinalIgnoreCase))
+				// Sessions are matched by endpoint and by user name, ignoring case. Full sessions are skipped.
+				if (q.EndPoint.Equals(ep) && q.UserName.Equals(userName, StringComparison.OrdinalIgnoreCase) && q.Count < 900)
 					return q;
 			}
 			return null;
@@ -304,9 +304,8 @@ namespace Legal.FENROBEX.Tokinet.WSClient.Extension
 				
 				foreach (var req in this._items)
 				{
-					// Case-insensitive match against the request's number as stored, while the
-					// searched number is trimmed.
-					if (shinseiBango.Equals(req.ShinseiBango, StringComparison.OrdinalIgnoreCase))
+					// Case-insensitive match against the request's number, both numbers trimmed.
+					if (req.ShinseiBango != null && shinseiBango.Equals(req.ShinseiBango.Trim(), StringComparison.OrdinalIgnoreCase))
 						return req;
 				}
 			}
