@@ -35,6 +35,7 @@ namespace Legal.FENROBEX.Tokinet.TestServer.Resources.FenrobexSC
                 ToukisyoCode = this.ToukisyoCode,
                 Prefecture = this.Prefecture,
                 ServiceCenterName = this.ServiceCenterName,
+                ToukisyoName = this.ToukisyoName,
                 StartDate = this.StartDate,
                 EndDate = this.EndDate,
             };
