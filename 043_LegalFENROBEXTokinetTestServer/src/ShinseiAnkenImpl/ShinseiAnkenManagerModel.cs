@@ -74,10 +74,10 @@ namespace Legal.FENROBEX.Tokinet.TestServer.ShinseiAnkenImpl
                 }
                 catch
                 {
-                    // When a job throws, a new drain is scheduled before rethrowing so the
+                    // When a job throws, a new drain is scheduled and this one ends so the
                     // remaining items still run, and the flag stays true for that drain.
                     ThreadPool.UnsafeQueueUserWorkItem(ProcessQueuedItems, null);
-                    throw;
+                    return;
                 }
             }
         }
