@@ -36,11 +36,11 @@ namespace Legal.FENROBEX.Tokinet.TestServer.ShinseiAnkenImpl
             if (ctx.Seq == 1)
             {
                 renk = new Renken();
-                _shikakariRenkens.Add(renk);
+                lock (_shikakariRenkens) _shikakariRenkens.Add(renk);
             }
             else
             {
-                renk = FindRenken(ctx);
+                lock (_shikakariRenkens) renk = FindRenken(ctx);
                 if (renk == null)
                 {
                     Log.Write(LogSeverity.Error, "連件ではない");
@@ -50,7 +50,7 @@ namespace Legal.FENROBEX.Tokinet.TestServer.ShinseiAnkenImpl
             try
             {
                 MtsShinseiAnken sa = CreateEntry(ctx, data);
-                renk.Add(sa);
+                lock (_shikakariRenkens) renk.Add(sa);
                 sa.RenkenID = renk.RenkenID;
 
                 // Only the last part registers the whole group with the manager and queues
@@ -59,7 +59,7 @@ namespace Legal.FENROBEX.Tokinet.TestServer.ShinseiAnkenImpl
                 {
                     _model.UketsukeAnkenManager.AddShinseiAnken(renk.ToArray());
                
-                    _shikakariRenkens.Remove(renk);
+                    lock (_shikakariRenkens) _shikakariRenkens.Remove(renk);
 
                     DoTotatsuShori(renk);
                     return renk.ToArray();
@@ -73,7 +73,7 @@ namespace Legal.FENROBEX.Tokinet.TestServer.ShinseiAnkenImpl
             {
                 if (renk != null)
                 {
-                    _shikakariRenkens.Remove(renk);
+                    lock (_shikakariRenkens) _shikakariRenkens.Remove(renk);
                 }
                 throw;
             }
@@ -86,7 +86,7 @@ namespace Legal.FENROBEX.Tokinet.TestServer.ShinseiAnkenImpl
             {
                 // A group is matched by its first part's session, user name and Total, so two
                 // groups with the same three values at once cannot be told apart.
-                if (e[0].ShinseiCtx.SessionId.Equals(ctx.SessionId) &&
+                if (e.Count > 0 && e[0].ShinseiCtx.SessionId.Equals(ctx.SessionId) &&
                     e[0].ShinseiCtx.UserName.Equals(ctx.UserName) && e[0].ShinseiCtx.Total == ctx.Total)
                 {
                     // A matching group whose next expected number is not this Seq rejects the part
@@ -319,8 +319,7 @@ namespace Legal.FENROBEX.Tokinet.TestServer.ShinseiAnkenImpl
         ShinseiAnkenManagerModel _model;
         ILog Log = Logger.GetLog(typeof(UketsukeProcessor));
         /// <summary>
-        /// Groups still waiting for further parts; not synchronized, so concurrent calls share this
-        /// list unguarded.
+        /// Groups still waiting for further parts; access is guarded by locking this list.
         /// </summary>
         System.Collections.Generic.List<Renken> _shikakariRenkens = new System.Collections.Generic.List<Renken>();
 
