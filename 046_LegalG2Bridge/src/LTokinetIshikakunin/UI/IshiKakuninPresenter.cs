@@ -161,6 +161,7 @@ namespace Legal.G2Bridge.LTokinetIshikakunin.UI
                 {
                     this.Items.Add(tmpList[i]);
                 }
+                this.OnPropertyChanged("NextCmdVisibility");
                 this.StartIshiKakunin();
             }
             else
@@ -283,6 +284,7 @@ namespace Legal.G2Bridge.LTokinetIshikakunin.UI
             // Advanced on failure too. The Next command therefore continues with the following
             // item, and the failed one is not retried.
             this._curRunIdx++;
+            this.OnPropertyChanged("NextCmdVisibility");
             if (nextStart)
             {
                 if (this._curRunIdx < this.Items.Count)
@@ -356,6 +358,10 @@ namespace Legal.G2Bridge.LTokinetIshikakunin.UI
         {
             try
             {
+                if (!this._canClose)
+                {
+                    return;
+                }
                 this.StartIshiKakunin();
             }
             catch (Exception x)
