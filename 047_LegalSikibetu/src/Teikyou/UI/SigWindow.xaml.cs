@@ -71,8 +71,8 @@ namespace Legal.Sikibetu.Teikyou.UI {
 
         private void worker_DoWork(object sender, DoWorkEventArgs e) {
 
-            // Becomes true if any one file's Sign returns 0; an empty list leaves it false.
-            Boolean resultFlag = false;
+            // Stays true only if every file's Sign returns 0; an empty list leaves it false.
+            Boolean resultFlag = FilePathList.Count > 0;
             foreach (String filePath in FilePathList) {
 
                 // Relative entries resolve against the current directory.
@@ -81,8 +81,8 @@ namespace Legal.Sikibetu.Teikyou.UI {
                 // v1.1.2: エディタの署名と違って、明示的な鍵にしか対応してないので、ここで制御する
                 SignFile signFile = new SignFile();
 
-                if (0 == signFile.Sign(fullPath, this._signerToken)) {
-                    resultFlag = true;
+                if (0 != signFile.Sign(fullPath, this._signerToken)) {
+                    resultFlag = false;
                 }
             }
             // Written on the worker thread and read later in Window_Closing.
