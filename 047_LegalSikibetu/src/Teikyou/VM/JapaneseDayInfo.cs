@@ -14,11 +14,11 @@ namespace Legal.Sikibetu.Teikyou.VM
         /// </summary>
         private static string[] _rokkiName = { string.Empty, "大安", "赤口", "先勝", "友引", "先負", "仏滅" };
         /// <summary>
-        /// The order must match the 1..17 codes returned by HolidayChecker.
+        /// The order must match the 1..18 codes returned by HolidayChecker.
         /// </summary>
         private static string[] _holidayName = { 
             string.Empty, "振替休日", "国民の休日", "元日", "成人の日", "建国記念の日", "春分の日", "昭和の日", "憲法記念日", "みどりの日", 
-            "こどもの日", "海の日", "敬老の日", "秋分の日", "体育の日", "文化の日", "勤労感謝の日", "天皇誕生日"
+            "こどもの日", "海の日", "敬老の日", "秋分の日", "体育の日", "文化の日", "勤労感謝の日", "天皇誕生日", "山の日"
         };
         private static string[] _eraName = { string.Empty, "明治", "大正", "昭和", "平成", "令和" };
         private static JapaneseCalendar _jc = new JapaneseCalendar();
@@ -323,6 +323,16 @@ namespace Legal.Sikibetu.Teikyou.VM
                     {
                         return 1;
                     }
+                    //天皇誕生日
+                    if (dateTime.Year >= 2020 && dateTime.Day == 23)
+                    {
+                        return 17;
+                    }
+                    //振替休日
+                    if (dateTime.Year >= 2020 && dateTime.Day == 24 && dateTime.DayOfWeek == DayOfWeek.Monday)
+                    {
+                        return 1;
+                    }
                     break;
                 case 3:
                     //春分の日
@@ -377,6 +387,18 @@ namespace Legal.Sikibetu.Teikyou.VM
                         return 11;
                     }
                     break;
+                case 8:
+                    //山の日
+                    if (dateTime.Year >= 2016 && dateTime.Day == 11)
+                    {
+                        return 18;
+                    }
+                    //振替休日
+                    if (dateTime.Year >= 2016 && dateTime.Day == 12 && dateTime.DayOfWeek == DayOfWeek.Monday)
+                    {
+                        return 1;
+                    }
+                    break;
                 case 9:
                     //敬老の日
                     if (dateTime.DayOfWeek == DayOfWeek.Monday && ((dateTime.Day - 1) / 7) == 2)
@@ -428,12 +450,12 @@ namespace Legal.Sikibetu.Teikyou.VM
                     break;
                 case 12:
                     //天皇誕生日
-                    if (dateTime.Day == 23)
+                    if (dateTime.Year <= 2018 && dateTime.Day == 23)
                     {
                         return 17;
                     }
                     //振替休日
-                    if (dateTime.Day == 24 && dateTime.DayOfWeek == DayOfWeek.Monday)
+                    if (dateTime.Year <= 2018 && dateTime.Day == 24 && dateTime.DayOfWeek == DayOfWeek.Monday)
                     {
                         return 1;
                     }
