@@ -179,10 +179,11 @@ namespace Legal.Sikibetu.Teikyou.VM
                         switch (cont)
                         {
                             case "←":
-                                // Removes the last character, not the one at the caret, and leaves
-                                // TextSelectionStart unchanged.
+                                // Removes the last character, not the one at the caret, and moves
+                                // TextSelectionStart back only when it would lie past the end.
                                 if (_InputValue.Length == 0) { break; }
                                 this._InputValue = _InputValue.Substring(0, _InputValue.Length - 1);
+                                if (this.TextSelectionStart > _InputValue.Length) { this.TextSelectionStart = _InputValue.Length; }
                                 break;
                         }
 
