@@ -68,7 +68,7 @@ namespace Legal.Sikibetu.Util.Private {
                         ret = false;
                     }
                     // A real-estate number must be exactly 13 characters long.
-                    if (data.HdoBangou.Length != 13) {
+                    if (data.HdoBangou != null && data.HdoBangou.Length != 13) {
                         errmsg += "　不動産番号の桁数が正しくありません。\n";
                         ret = false;
                     }
@@ -119,11 +119,11 @@ namespace Legal.Sikibetu.Util.Private {
                 }
 
 
-                if (data.GimusyaSimei.Contains("■") || IsIncludeFenrobexGaiji(data.GimusyaSimei)) {
+                if (data.GimusyaSimei != null && (data.GimusyaSimei.Contains("■") || IsIncludeFenrobexGaiji(data.GimusyaSimei))) {
                     errmsg += "　氏名に使用できない文字が含まれています\n";
                     ret = false;
                 }
-                if (data.GimusyaJuusyo.Contains("■") || IsIncludeFenrobexGaiji(data.GimusyaJuusyo)) {
+                if (data.GimusyaJuusyo != null && (data.GimusyaJuusyo.Contains("■") || IsIncludeFenrobexGaiji(data.GimusyaJuusyo))) {
                     errmsg += "　住所に使用できない文字が含まれています\n";
                     ret = false;
                 }
@@ -159,7 +159,7 @@ namespace Legal.Sikibetu.Util.Private {
                 // the reception type.
                 if (data.UketukeSyubetu == "順位番号") {
 
-                    if (data.UketukeJuniBangou.Contains("■") || IsIncludeFenrobexGaiji(data.UketukeJuniBangou)) {
+                    if (data.UketukeJuniBangou != null && (data.UketukeJuniBangou.Contains("■") || IsIncludeFenrobexGaiji(data.UketukeJuniBangou))) {
                         errmsg += "　順位番号に使用できない文字が含まれています\n";
                         ret = false;
                     }
