@@ -363,6 +363,8 @@ namespace Legal.Fenrobex.Tokinet.TokiShikibetsuJoho.Scan
                 // pile up; it is restarted on every path out.
                 this._webCamTimer.Stop();
 
+                try
+                {
                 // webカメラから画像をキャプチャ
                 using (Bitmap bm = this.view.GetSnapshot())
                 {
@@ -390,6 +392,11 @@ namespace Legal.Fenrobex.Tokinet.TokiShikibetsuJoho.Scan
                             vm.AnalyzeBarcode(result.Text);
                         }
                     }
+                }
+                }
+                catch
+                {
+                    /*no op.*/
                 }
 
                 // 常時入力可能な状態に戻す
