@@ -121,10 +121,11 @@ namespace Legal.Fenrobex.Tokinet.TokiShikibetsuJoho.Scan {
             if (_webCamTimer.Enabled) {
                 _webCamTimer.Stop();
                 using (Bitmap bmp = this.view.GetSnapshot()) {
-                    // The using block still runs on the early return, and because the timer stays
-                    // stopped, scanning halts until a refresh or selection change starts it again.
+                    // The using block still runs on the early return, and the timer is restarted
+                    // so the next tick tries again.
                     if (bmp == null) {
                         //次のTicketに期待する
+                        _webCamTimer.Start();
                         return;
                     }
                     var reader = new BarcodeReader();
