@@ -66,9 +66,10 @@ namespace Legal.Sikibetu.ExportData.Model
             // If the name has no underscore, IndexOf returns -1 and the whole name is kept.
             filename = filename.Substring(filename.IndexOf("_") + 1); // 20130409161312_0001.xml
             filename = filename.Replace(".xml", string.Empty); // 20130409161312_0001
-            // Throws when no second underscore is present, so a name without the "_0001" suffix
-            // stops Load.
-            filename = filename.Substring(0, filename.IndexOf("_")); // 20130409161312
+            // When no second underscore is present, the name without the "_0001" suffix is kept
+            // as it is.
+            if (filename.IndexOf("_") >= 0)
+                filename = filename.Substring(0, filename.IndexOf("_")); // 20130409161312
 
             // Any timestamp that is not 14 characters long is replaced by the current date and
             // time.
