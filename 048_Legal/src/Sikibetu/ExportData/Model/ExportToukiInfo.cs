@@ -67,8 +67,8 @@ namespace Legal.Sikibetu.ExportData.Model
             string filename = System.IO.Path.GetFileName(filepath).ToLower();
             filename = filename.Substring(filename.IndexOf("_") + 1); // 20130409161312_0001.xml
             filename = filename.Replace(".xml", string.Empty); // 20130409161312_0001
-            // Throws when the name lacks a second underscore after the timestamp.
-            filename = filename.Substring(0, filename.IndexOf("_")); // 20130409161312
+            // Keeps the whole name when it lacks a second underscore after the timestamp.
+            filename = filename.IndexOf("_") < 0 ? filename : filename.Substring(0, filename.IndexOf("_")); // 20130409161312
 
             if (14 != filename.Length)
                 filename = SikibetuUtil.GetDateTimeStrDateAndTime();
@@ -163,7 +163,7 @@ namespace Legal.Sikibetu.ExportData.Model
             string filename = System.IO.Path.GetFileName(filepath).ToLower();
             filename = filename.Substring(filename.IndexOf("_") + 1); // 20130409161312_0001.xml
             filename = filename.Replace(".xml", string.Empty); // 20130409161312_0001
-            filename = filename.Substring(0, filename.IndexOf("_")); // 20130409161312
+            filename = filename.IndexOf("_") < 0 ? filename : filename.Substring(0, filename.IndexOf("_")); // 20130409161312
 
             if (14 != filename.Length)
                 filename = SikibetuUtil.GetDateTimeStrDateAndTime();
