@@ -134,9 +134,10 @@ namespace Legal.Sikibetu.ExportData.Model
 								System.IO.Path.GetFileName(srcpath)
 							);
 
-							// File.Copy without overwrite throws if the name already exists in
-							// ExtSyorui. The empty catch then skips the remaining files of this
-							// entry, but the temp folder is still deleted.
+							// A form already in ExtSyorui was imported before and is kept; any
+							// other failure deletes the temp folders and passes the exception on
+							// to the caller.
+							if (System.IO.File.Exists(destpath)) { continue; }
 							System.IO.File.Copy(srcpath, destpath);
 
 							_ExtList.Add(destpath);
@@ -145,6 +146,9 @@ namespace Legal.Sikibetu.ExportData.Model
 				}
 				catch
 				{
+					System.IO.Directory.Delete(tmppath2, true);
+					System.IO.Directory.Delete(tmppath, true);
+					throw;
 				}
 				// 解凍したファイルの後始末
 				System.IO.Directory.Delete(tmppath2, true);
