@@ -725,8 +725,8 @@ namespace Legal.Sikibetu.Teikyou.Model
 
                 //ルートにある下の識別情報ノードで繰り返す
                 bool judge = false;
-                // Both kinds compare the same five fields. Any other kind never matches, so a new
-                // node is added.
+                // Each kind compares purpose, obligor, property type and its own location fields.
+                // Any other kind never matches, so a new node is added.
                 switch (item.BukkenKind.ToLower())
                 {
                     case "所在":
@@ -743,8 +743,7 @@ namespace Legal.Sikibetu.Teikyou.Model
                         if (SikibetuUtil.IsCompareStrInGaiji(item.Mokuteki, GetNodeValue(sikibetu, "Data/Mokuteki"))
                             && SikibetuUtil.IsCompareStrInGaiji(item.GimusyaSimei, GetNodeValue(sikibetu, "Data/Gimusya/Simei"))
                             && SikibetuUtil.IsCompareStrInGaiji(item.BukkenSyubetu, GetNodeValue(sikibetu, "Data/Bukken/Syubetu"))
-                            && SikibetuUtil.IsCompareStrInGaiji(item.Syozai, GetNodeValue(sikibetu, "Data/Bukken/Syozai"))
-                            && SikibetuUtil.IsCompareStrInGaiji(item.Tiban, GetNodeValue(sikibetu, "Data/Bukken/Tiban")))
+                            && SikibetuUtil.IsCompareStrInGaiji(item.HdoBangou, GetNodeValue(sikibetu, "Data/Bukken/HdoBangou")))
                         {
                             judge = true;
                         }
