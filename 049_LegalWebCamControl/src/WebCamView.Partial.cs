@@ -53,8 +53,8 @@ namespace Legal.WebCam.Control
             }
             set
             {
-                // Setting the current index again does nothing, so the camera is not reopened.
-                if (_selectedCameraIndex == value)
+                // Setting the current index again while the camera is open does nothing.
+                if (_selectedCameraIndex == value && this.cameraCtrl.CameraCreated)
                 {
                     return;
                 }
@@ -93,6 +93,7 @@ namespace Legal.WebCam.Control
             if (camChoice != null)
             {
                 camChoice.UpdateDeviceList();
+                _selectedCameraIndex = -1;
                 // With an empty device list, index 0 takes the out-of-range branch and leaves -1.
                 this.SelectedCameraIndex = 0;
             }
