@@ -55,7 +55,7 @@ namespace LXDSigValidator
             {
                 MessageBox.Show(ex.Message, "署名検証");
                 System.Windows.Application.Current.Shutdown();
-                
+                return;
             }
 
 
