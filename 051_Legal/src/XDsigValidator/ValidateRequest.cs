@@ -215,9 +215,9 @@ namespace Legal.XDsigValidator
             set
             {
                 decimal dec;
-                // Millimetres are stored as inches. For example 10 mm becomes about 0.3937007874,
-                // and the getter rounds that back up to 10.
-                dec=(decimal)((double)value/25.4); // to インチ
+                // Millimetres are stored as inches cut to five places. For example 10 mm becomes
+                // 0.3937, and the getter rounds that back up to 10.
+                dec=Math.Floor((decimal)value/(decimal)(25.4)*100000)/100000; // to インチ
                 this._marginBottom=dec.ToString();
                 OnPropertyChanged("MarginBottom");
             }
