@@ -86,7 +86,7 @@ namespace Legal.UI.Controls
             TimePicker control = (obj as TimePicker);
             if (control != null)
             {
-                string minTime = GetFixTimeString(e.NewValue.ToString());
+                string minTime = GetFixTimeString(e.NewValue as string);
                 if (!string.IsNullOrEmpty(minTime) && !string.IsNullOrEmpty(control.SelectedTime))
                 {
                     DateTime dt1 = DateTime.Parse(minTime);
