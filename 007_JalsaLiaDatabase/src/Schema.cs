@@ -167,7 +167,7 @@ namespace JalsaLia.Database
                     {
                         if (_unniqueKeys == null)
                         {
-                            _unniqueKeys = new List<SchemaKey>();
+                            List<SchemaKey> keys = new List<SchemaKey>();
 
                             if (_element != null)
                             {
@@ -178,10 +178,11 @@ namespace JalsaLia.Database
                                     {
                                         SchemaKey i = new SchemaKey();
                                         i.ReadFrom(n as XmlElement);
-                                        _unniqueKeys.Add(i);
+                                        keys.Add(i);
                                     }
                                 }
                             }
+                            _unniqueKeys = keys;
                         }
                     }
                 }
@@ -203,7 +204,7 @@ namespace JalsaLia.Database
                     {
                         if (_indexes == null)
                         {
-                            _indexes = new List<SchemaIndex>();
+                            List<SchemaIndex> indexes = new List<SchemaIndex>();
 
                             if (_element != null)
                             {
@@ -214,10 +215,11 @@ namespace JalsaLia.Database
                                     {
                                         SchemaIndex i = new SchemaIndex();
                                         i.ReadFrom(n as XmlElement);
-                                        _indexes.Add(i);
+                                        indexes.Add(i);
                                     }
                                 }
                             }
+                            _indexes = indexes;
                         }
                     }
                 }
