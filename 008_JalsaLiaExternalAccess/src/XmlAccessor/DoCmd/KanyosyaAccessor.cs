@@ -411,14 +411,16 @@ namespace JalsaLia.ExternalAccess.XmlAccessor.DoCmd
             }
             set
             {
-                // Replaces any existing kinmusaki element; a null value throws after the old
-                // element has been removed.
+                // Replaces any existing kinmusaki element; a null value leaves none.
                 XElement xe = GetElement("kinmusaki");
                 if (xe != null)
                 {
                     xe.Remove();
                 }
-                this.XmlContent.Add(value.XmlContent);
+                if (value != null)
+                {
+                    this.XmlContent.Add(value.XmlContent);
+                }
                 _kinmusaki = value;
             }
         }
