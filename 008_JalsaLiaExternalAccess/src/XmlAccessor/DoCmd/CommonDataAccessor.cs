@@ -87,13 +87,16 @@ namespace JalsaLia.ExternalAccess.XmlAccessor.DoCmd
             set
             {
                 // Any old summary element is removed before the new one is added, keeping at most
-                // one. A null value throws after the removal.
+                // one. A null value leaves none.
                 var el = GetElement("summary");
                 if (el != null)
                 {
                     el.Remove();
                 }
-                XmlContent.Add(value.XmlContent);
+                if (value != null)
+                {
+                    XmlContent.Add(value.XmlContent);
+                }
 
                 _summary = value;
             }
