@@ -329,8 +329,11 @@ namespace JalsaLia.ExternalAccess.XmlAccessor.DoCmd
                 {
                     el.Remove();
                 }
-                // A null value throws here, after the old element has already been removed.
-                XmlContent.Add(value.XmlContent);
+                // A null value leaves the record without an ittou element.
+                if (value != null)
+                {
+                    XmlContent.Add(value.XmlContent);
+                }
 
                 _ittou = value;
             }
