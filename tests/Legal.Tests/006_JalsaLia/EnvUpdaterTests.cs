@@ -52,6 +52,30 @@ namespace Legal.Tests.JalsaLia006
         }
 
         [Fact]
+        public void UpdateEnvRunsEveryInstallerAndReportsTheOneThatFails()
+        {
+            // Two installers, named by full path so they run where they are: the first succeeds,
+            // the second exits with 1.
+            string first = Path.Combine(_dir, "first.sh"), second = Path.Combine(_dir, "second.sh");
+            File.WriteAllText(first, "#!/bin/sh\nexit 0\n");
+            File.WriteAllText(second, "#!/bin/sh\nexit 1\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + first + " " + second).WaitForExit();
+            var updater = LoadUpdater("app.exe",
+                "<Env><Title>A</Title><DotnetType>Dotnet35</DotnetType><InstallerExe>" + first + "</InstallerExe></Env>"
+                + "<Env><Title>B</Title><DotnetType>Dotnet40Full</DotnetType><InstallerExe>" + second + "</InstallerExe></Env>");
+            var events = new System.Collections.Generic.List<EnvUpdateEventArgs>();
+            updater.EnvUpdateEvent += (s, e) => events.Add(e);
+
+            updater.UpdateEnv(updater.CheckEnv());
+
+            Assert.Equal(2, events.FindAll(e => e.EventType == EnvUpdateEventType.StartInstall).Count);
+            EnvUpdateEventArgs last = events[events.Count - 1];
+            Assert.Equal(EnvUpdateEventType.FinishedFail, last.EventType);
+            Assert.DoesNotContain("A", last.Messaage);
+            Assert.Contains("B", last.Messaage);
+        }
+
+        [Fact]
         public void CheckEnvPassesWhenTheManifestAsksForNothing()
         {
             Assert.True(LoadUpdater("app.exe", "").CheckEnv().Status);
