@@ -56,6 +56,26 @@ namespace Legal.Tests.JalsaLiaTokinet
         }
 
         [Fact]
+        public void AddLeavesAStoredListThatCannotBeReadAsItIs()
+        {
+            // The stored list is cut short, so it cannot be read back.
+            string staged = Path.Combine(_dir, "idpassword.xml");
+            File.WriteAllText(staged, "<IDPassword><Item id=\"shinsei01\" password=\"pass-01\"");
+            Directory.CreateDirectory(Path.GetDirectoryName(SafePath));
+            using (var mgr = PkiKeySafeMgr.Instance)
+            using (var keySafe = mgr.openKeySafeEz(true, SafePath, "KEY_SAFE_USER_ID_PLACEHOLDER", "KEY_SAFE_USER_PW_PLACEHOLDER", IntPtr.Zero))
+            using (var folder = keySafe.openKeySafeFolder("tokinet"))
+            {
+                folder.addFileDataToken(staged, IntPtr.Zero);
+            }
+            byte[] stored = File.ReadAllBytes(SafePath);
+
+            var safe = new TokinetUserSafe(SafePath);
+            Assert.Throws<TokinetShinseiUserSafeException>(() => safe.AddTokinetShinseiUserID(new TokinetShinseiUserID { id = "shinsei02", password = "pass-02" }));
+            Assert.Equal(stored, File.ReadAllBytes(SafePath));
+        }
+
+        [Fact]
         public void UnknownUserAndMissingSafeAreReportedApart()
         {
             var safe = new TokinetUserSafe(SafePath);
