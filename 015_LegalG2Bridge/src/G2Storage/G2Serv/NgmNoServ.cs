@@ -249,8 +249,8 @@ namespace Legal.G2Bridge.G2Storage.G2Serv
                     {
                         case "1": // PushBackNoテーブルから取得
                             no = reader.GetValue(FIELD_NO);
-                            // Deletes by class and value, so every duplicate row with that value
-                            // goes at once.
+                            // Deletes the returned rows of that class and value, never the
+                            // counter.
                             if (!provider.Execute(MakeNoDeleteQueryStr(className, no)))
                             {
                                 throw new Exception(className + "の削除に失敗しました");
@@ -311,8 +311,8 @@ namespace Legal.G2Bridge.G2Storage.G2Serv
         }
         private string MakeNoDeleteQueryStr(string className, string numberValue)
         {
-            string querySql = string.Format("DELETE FROM {0} WHERE {1} = '{2}' AND {3} = '{4}'",
-                                 _tableName, FIELD_CLASS, EscapeSql(className), FIELD_NO, EscapeSql(numberValue));
+            string querySql = string.Format("DELETE FROM {0} WHERE {1} = '{2}' AND {3} = '{4}' AND {5} = 1",
+                                 _tableName, FIELD_CLASS, EscapeSql(className), FIELD_NO, EscapeSql(numberValue), FIELD_VALUETYPE);
             return querySql;
         }
         private string MakeNoPushBackQueryStr(string className, string numberValue)
