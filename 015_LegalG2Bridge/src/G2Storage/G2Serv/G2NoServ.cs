@@ -154,15 +154,14 @@ namespace Legal.G2Bridge.G2Storage.G2Serv
 			});
 		}
 		/// <summary>
-		/// Returns the first row's number in bytType, lngNo order, or an empty string when there is
-		/// none.
+		/// Returns the counter (type 255) row's number, or an empty string when there is none.
 		/// </summary>
 		public string GetCurNoStr(string objName, long revision)
 		{
 			try
 			{
 				IDBProvider provider = G2ConnectionPool.Instance.GetProvider("TkrDB");
-				using (IDBRecordReader reader = provider.ExecuteQuery(this.MakeNoQueryStr(objName, revision)))
+				using (IDBRecordReader reader = provider.ExecuteQuery(this.MakeNoSelectQueryStr(objName, revision, 255L)))
 				{
 					if (reader.IsEnd)
 					{
