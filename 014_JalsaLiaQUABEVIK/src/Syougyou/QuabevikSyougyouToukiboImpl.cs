@@ -205,14 +205,16 @@ namespace JalsaLia.QUABEVIK.Syougyou
                     string syutuDir = string.Empty;
                     syutuDir = GetMeiboDir(retid);
                     string zipFile = Path.Combine(syutuDir, "TJSDATA.ZIP");
-                    // The old archive is removed first so the new one is not added to an existing
-                    // file.
-                    File.Delete(zipFile);
+                    // The new archive is written beside the old one, which it replaces only once
+                    // written.
+                    File.Delete(zipFile + ".tmp");
 
                     try
                     {
                         // A failed archive is ignored and the link is still recorded.
-                        ZipUtil.CreateZipFile932(zipFile, TargetDir, string.Empty);
+                        ZipUtil.CreateZipFile932(zipFile + ".tmp", TargetDir, string.Empty);
+                        File.Delete(zipFile);
+                        File.Move(zipFile + ".tmp", zipFile);
                     }
                     catch { }
 

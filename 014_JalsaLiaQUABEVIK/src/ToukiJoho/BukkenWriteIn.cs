@@ -266,12 +266,14 @@ namespace JalsaLia.QUABEVIK.ToukiJoho
                                     this.SetInformer(workDir, bukkenDir);
 
                                     string zipPath = Path.Combine(bukkenDir, "TJSData.zip");
-                                    if (System.IO.File.Exists(zipPath)) System.IO.File.Delete(zipPath);
+                                    if (System.IO.File.Exists(zipPath + ".tmp")) System.IO.File.Delete(zipPath + ".tmp");
                                     try
                                     {
-                                        // A zip failure is ignored, so the old zip may be gone
-                                        // with no new one in its place.
-                                        ZipUtil.CreateZipFile932(zipPath, workDir);
+                                        // A zip failure is ignored; the old zip is replaced only
+                                        // once the new one is written.
+                                        ZipUtil.CreateZipFile932(zipPath + ".tmp", workDir);
+                                        if (System.IO.File.Exists(zipPath)) System.IO.File.Delete(zipPath);
+                                        System.IO.File.Move(zipPath + ".tmp", zipPath);
                                     }
                                     catch
                                     {
@@ -791,12 +793,13 @@ namespace JalsaLia.QUABEVIK.ToukiJoho
 
                 //ZIP作成
                 var zipPath = Path.Combine(saveDir, "TJSData.zip");
-                if (System.IO.File.Exists(zipPath)) System.IO.File.Delete(zipPath);
+                if (System.IO.File.Exists(zipPath + ".tmp")) System.IO.File.Delete(zipPath + ".tmp");
                 try
                 {
-                    // As in NavigateWriteIn, a failed zip is ignored after the old zip has already
-                    // been deleted.
-                    ZipUtil.CreateZipFile932(zipPath, targetDir);
+                    // As in NavigateWriteIn, a failed zip is ignored and the old zip is kept.
+                    ZipUtil.CreateZipFile932(zipPath + ".tmp", targetDir);
+                    if (System.IO.File.Exists(zipPath)) System.IO.File.Delete(zipPath);
+                    System.IO.File.Move(zipPath + ".tmp", zipPath);
                 }
                 catch
                 {
