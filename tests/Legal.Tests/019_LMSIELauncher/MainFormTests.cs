@@ -64,12 +64,15 @@ namespace Legal.Tests.LMSIELauncherTests
                     + "<input type=\"hidden\" name=\"BILL\" value=\"a+b/c=\"><input type=\"hidden\" name=\"kind\" value=\"納付\"></form>");
 
                 MainForm form = new MainForm { StartHTMLFile = page };
+                int browsers = new Legal.MS.TLB.IE.ShellWindowsClass().Count;
                 bool closed = RunForm(form, 30000);
 
                 Assert.True(received.Wait(5000));
                 Assert.Equal("POST", method);
                 Assert.Equal("BILL=a%2bb%2fc%3d&kind=%e7%b4%8d%e4%bb%98", body);
                 Assert.True(closed);
+                // The browser stays open on the payment site that the form was posted to.
+                Assert.Equal(browsers + 1, new Legal.MS.TLB.IE.ShellWindowsClass().Count);
             }
         }
 
