@@ -220,6 +220,11 @@ namespace Legal.Util.ToukiJouhouService
                         {
                             // ここで改行
                             resultString += @"\r\n";
+                            if (startPos == null)
+                            {
+                                startPos2 = new PDFCoordinate();
+                                startPos = new PDFCoordinate();
+                            }
                             startPos.X = startPos2.X;                // 行初めに戻る
                             // T* and the quote operators drop Y by the last Tf size, or by 0.98 if
                             // none was seen.
