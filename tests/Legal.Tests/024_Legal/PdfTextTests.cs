@@ -27,7 +27,7 @@ namespace Legal.Tests.Legal024
 
         // A registry PDF as the service writes it: an embedded Identity-H font (with its ToUnicode
         // CMap), lines placed with Td, and an underline drawn 1 unit below the first glyph.
-        private string WritePdf(string firstLine, string secondLine)
+        private string WritePdf(string firstLine, string secondLine, Action<PdfContentByte> place = null)
         {
             string font = Directory.GetFiles("/usr/share/fonts", "DejaVuSans.ttf", SearchOption.AllDirectories)
                 .Concat(Directory.GetFiles("/usr/share/fonts", "*.ttf", SearchOption.AllDirectories)).First();
@@ -44,7 +44,7 @@ namespace Legal.Tests.Legal024
                 cb.Stroke();
                 cb.BeginText();
                 cb.SetFontAndSize(bf, 12);
-                cb.MoveText(72, 700);
+                (place ?? (c => c.MoveText(72, 700)))(cb);
                 cb.ShowText(firstLine);
                 cb.MoveText(0, -14);
                 cb.ShowText(secondLine);
@@ -70,6 +70,77 @@ namespace Legal.Tests.Legal024
             Assert.Equal("0123", param("p_tibancd"));
             Assert.Equal(@"&lt;DATA&gt;\r\n&lt;U&gt;A&lt;/U&gt;B\r\nC1&lt;/DATA&gt;", param("p_data"));
             Assert.Equal(@"&lt;UDC&gt;\r\n&lt;/UDC&gt;", param("p_udc"));
+        }
+
+        [Fact]
+        public void TextPlacedByTextMatrixWithoutTdIsRead()
+        {
+            PDFTextCreator creator = new PDFTextCreator(WritePdf("AB", "C1", cb => cb.SetTextMatrix(72, 700)));
+
+            creator.Create();
+
+            Assert.Equal(@"AB\r\nC1", creator.TextData.Replace("&lt;U&gt;", "").Replace("&lt;/U&gt;", ""));
+        }
+
+        [Fact]
+        public void TdOnTheLineOfTheFontKeepsItsPosition()
+        {
+            // "/F1 12 Tf 72 700 Td": the space before the operands must not lose the line start.
+            PDFTextCreator creator = new PDFTextCreator(WritePdf("AB", "C1", cb => cb.SetLiteral(" 72 700 Td\n")));
+
+            creator.Create();
+
+            Assert.Equal(@"&lt;U&gt;A&lt;/U&gt;B\r\nC1", creator.TextData);
+        }
+
+        [Fact]
+        public void OctalEscapedCodesAreOneByteEach()
+        {
+            string pdf = WritePdf("AB", "C1");
+            string octal = Path.Combine(_dir, "octal.pdf");
+            PdfReader reader = new PdfReader(pdf);
+            reader.SetPageContent(1, OctalStrings(reader.GetPageContent(1)));
+            using (FileStream fs = new FileStream(octal, FileMode.Create))
+            {
+                new PdfStamper(reader, fs).Close();
+            }
+            PDFTextCreator creator = new PDFTextCreator(octal);
+
+            creator.Create();
+
+            Assert.Equal(@"&lt;U&gt;A&lt;/U&gt;B\r\nC1", creator.TextData);
+        }
+
+        // Writes every byte of each literal string as a three-digit octal escape, as many PDF
+        // writers do.
+        private static byte[] OctalStrings(byte[] content)
+        {
+            StringBuilder sb = new StringBuilder();
+            bool inString = false;
+            for (int i = 0; i < content.Length; i++)
+            {
+                byte b = content[i];
+                if (!inString)
+                {
+                    inString = b == '(';
+                    sb.Append((char)b);
+                }
+                else if (b == ')')
+                {
+                    inString = false;
+                    sb.Append(')');
+                }
+                else
+                {
+                    if (b == '\\')
+                    {
+                        char e = (char)content[++i];
+                        b = e == 'n' ? (byte)10 : e == 'r' ? (byte)13 : e == 't' ? (byte)9 : e == 'b' ? (byte)8 : e == 'f' ? (byte)12 : (byte)e;
+                    }
+                    sb.Append('\\').Append(Convert.ToString(b, 8).PadLeft(3, '0'));
+                }
+            }
+            return Encoding.GetEncoding("iso-8859-1").GetBytes(sb.ToString());
         }
 
         [Fact]
