@@ -30,6 +30,16 @@ namespace Legal.Tests.LegalGuardianTests
             Assert.Equal("b.dll", ds.GetStringValue("【キット・KitResources〈２〉・Path】"));
             Assert.Equal("2.0", ds.GetStringValue("【キット・Version】"));
             Assert.Equal(3, ds.GetCollectionCount("【キット・KitResources】"));
+            Assert.Equal("3", ds.GetStringValue("【キット・KitResources〈数〉】"));
+        }
+
+        [Fact]
+        public void EraYearMonthOfAReiwaDateNamesItsEra()
+        {
+            var ds = new ObjectBindTEDataSource();
+            ds.AddObject("日付", new SDMDateTimeValue(new DateTime(2020, 5, 1)));
+
+            Assert.Equal("令和２年５月", ds.GetStringValue("【日付・元号年月】"));
         }
 
         [Fact]
