@@ -76,6 +76,8 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms
             catch (Exception e)
             {
                 Log.Write(e);
+                this.FinishNavigation(new TJSNavigationFinishedEventArgs(TJSNavigationFinishReason.NavigationError, e.Message));
+                return;
             }
             if (tjsCmd != null)
                 this.NavigatorControl.PostExecuteCmd(tjsCmd);
