@@ -285,7 +285,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
             foreach (HtmlElement element in this.HtmlDocument.Forms)
             {
                 // Matched by exact id, the same id GetFormID gives for the MyPage tab.
-                if (element.Id.Equals("myPageForm"))
+                if ("myPageForm".Equals(element.Id))
                 {
                     return new MyPageForm(element, this, seikyuData);
                 }
