@@ -92,7 +92,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
             foreach (HtmlElement ele in HtmlDocument.Forms)
             {
                 // Id is compared case-sensitively with Equals.
-                if (ele.Id.Equals("seikyuForm"))
+                if ("seikyuForm".Equals(ele.Id))
                 {
                     return new TJWCapacityOverForm(ele, this);
 
