@@ -152,7 +152,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                 {
                     // Matches by the exact form id; if none matches, null is returned and the
                     // lookup runs again next call.
-                    if (el.Id.Equals("fudosanIchiranForm"))
+                    if ("fudosanIchiranForm".Equals(el.Id))
                     {
                         _form = new TJWFudousanKakuninForm(el, this);
                         _form.Init();
