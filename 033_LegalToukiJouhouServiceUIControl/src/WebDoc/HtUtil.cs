@@ -45,7 +45,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                 // Matching is exact and case-sensitive against the trimmed inner text; the first
                 // button in document order wins.
                 foreach (HtmlElement ele in hdoc.GetElementsByTagName(TN_button)) {
-                    string txt = ele.InnerText.Trim();
+                    string txt = (ele.InnerText ?? string.Empty).Trim();
                     if (txt.Equals(innerText)) {
                         return ele;
                     }
