@@ -526,7 +526,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                 HtmlElementCollection cells = target.Parent.Parent.GetElementsByTagName("TD");
                 foreach (HtmlElement td in cells)
                 {
-                    if (td.OuterHtml.IndexOf("myPageStatusColumn") > 0)
+                    if (td.OuterHtml.IndexOf("myPageStatusColumn") > 0 && td.InnerText != null)
                     {
                         if (td.InnerText.IndexOf("取得中") >= 0)
                         {
