@@ -134,8 +134,8 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
             // Returns the first button whose text contains either label, or null when none does.
             foreach (HtmlElement button in HtUtil.GetButtonElements(this.Document))
             {
-                if (button.InnerText.IndexOf("次へ") >= 0
-                    || button.InnerText.IndexOf("登録") >= 0)
+                if (button.InnerText != null && (button.InnerText.IndexOf("次へ") >= 0
+                    || button.InnerText.IndexOf("登録") >= 0))
                 {
                     return button;
                 }
