@@ -181,6 +181,29 @@ namespace Legal.Tests.ToukiJouhou
             Assert.Equal("居宅", line.Syurui.GetPlainVarString());
             Assert.Equal("木造瓦葺２階建", line.Kouzou.GetPlainVarString());
         }
+
+        [Fact]
+        public void OldLandRecordKeepsEachLandLine()
+        {
+            string[] oldTochi = {
+                "┏━9┯━9┓",
+                "┃表題部（土地の表示）│調製余白│地図番号│Ａ１１┃",
+                "┠─9┼─9┨",
+                "┃所　在　│千代田区一番町│余白┃",
+                "┠─9┼─9┨",
+                "┃①地番│②地目│③地積　㎡│原因及びその日付│登記の日付┃",
+                "┠─┼─┼─┼─┼─┨",
+                "┃１番１│宅地│　　１００：００│余白│平成１０年１月１日┃",
+                "┠─┼─┼─┼─┼─┨",
+                "┃余白│余白│　　　５０：００│１番２を分筆│平成１１年１月１日┃",
+                "┗━9┷━9┛",
+            };
+            TkbTochiToukibo tkb = Assert.IsType<TkbTochiToukibo>(TjsPage.Analyze("1", oldTochi));
+
+            Assert.Equal(2, tkb.TochiHyoudaibu.TochiToukiLines.Count);
+            Assert.Equal("１番１", tkb.TochiHyoudaibu.TochiToukiLines[0].Chiban.GetPlainVarString());
+            Assert.Equal("１番２を分筆", tkb.TochiHyoudaibu.TochiToukiLines[1].GenninHizuke.ToSingleLine(TJSCharText.ConcatOptions.Trim).ToPlainVarLenString());
+        }
     }
 
     public class ToukiJouhouBoxTests
