@@ -110,6 +110,21 @@ namespace Legal.Tests.TJSNavigator
         }
 
         [Fact]
+        public void NextRequestWithLocationTextMatchesByNameAfterAParcelCode()
+        {
+            // The engine keeps one resolver and hands it each request's location in turn.
+            SyozaiResolver r = Resolver(null, "13101001000");
+            TJSSyozaiCtx next = new TJSSyozaiCtx();
+            next.SyozaiText = "東京都千代田区一番町";
+            r.SetSyozaiCtx(next);
+            Assert.Equal("東京都", r.GetPrefectureName());
+
+            TJSWdSyozaiLinkItem[] cities = { Link("102", "中央区"), Link("101", "千代田区") };
+            Assert.Equal(cities[1].HRef, r.GetSyozaiSentakuHref(cities, TJWdSyozaiSentakuMode.City, false));
+            Assert.Equal("一番町", r.RemainValue);
+        }
+
+        [Fact]
         public void AmbiguousOrUnknownLocationCancelsTheRequestWithoutASelector()
         {
             SyozaiResolver r = Resolver("東京都千代田区");
