@@ -57,5 +57,23 @@ namespace Legal.Tests.JalsaLia
                 Assert.Equal("other", auth.LoadAccount("syncapi").Password);
             }
         }
+
+        [Fact]
+        public void FailedSave_KeepsTheStoredEntryAndTheNextSaveStillWrites()
+        {
+            using (var auth = new SecuredAuth(_dir, "lcloud"))
+            {
+                Assert.True(auth.SaveOwner(new StorageOwnerAuthCtx { OwnerName = "O-1", UserName = "syncapi", Password = "secret" }));
+                // The save fails after the old entry was cleared in the working copy.
+                Assert.False(auth.SaveOwner(null));
+                Assert.True(auth.SaveAccount("yamada", new StorageOwnerAuthCtx { UserName = "yamada", Password = "pw" }));
+            }
+
+            using (var auth = new SecuredAuth(_dir, "lcloud"))
+            {
+                Assert.Equal("secret", auth.LoadOwner().Password);
+                Assert.Equal("pw", auth.LoadAccount("yamada").Password);
+            }
+        }
     }
 }
