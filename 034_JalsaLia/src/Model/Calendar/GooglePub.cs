@@ -105,7 +105,7 @@ namespace JalsaLia.Model.Calendar
 
         /// <summary>
         /// Orders by name, then created, then modified time; a null other sorts after this one, and
-        /// a null Name throws.
+        /// a null Name sorts first.
         /// </summary>
         public int CompareTo(IGooglePub other)
         {
@@ -114,7 +114,7 @@ namespace JalsaLia.Model.Calendar
                 return -1;
             }
 
-            int ret = Name.CompareTo(other.Name);
+            int ret = string.Compare(Name, other.Name);
             if (ret != 0)
             {
                 return ret;

@@ -50,10 +50,11 @@ namespace JalsaLia.Model.Calendar
         {
             if (nd == null) throw new ArgumentNullException("XmlNode nd");
 
+            this.Clear();
+
             Schedule schedule;
-            // "//schedule" matches every schedule element anywhere in the document, not only the
-            // direct children of nd. Items are added after whatever the list already holds.
-            foreach (XmlNode child in nd.SelectNodes("//schedule"))
+            // Only the schedule elements under nd are read.
+            foreach (XmlNode child in nd.SelectNodes(".//schedule"))
             {
                 schedule = new Schedule();
                 schedule.FromXml(child);

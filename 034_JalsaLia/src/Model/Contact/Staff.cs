@@ -199,9 +199,8 @@ namespace JalsaLia.Model.Contact
             this.Clear();
 
             IStaff staff;
-            // "//staff" matches every staff element anywhere in the document, not only the direct
-            // children of nd.
-            foreach (XmlNode child in nd.SelectNodes("//staff"))
+            // Only the staff elements under nd are read.
+            foreach (XmlNode child in nd.SelectNodes(".//staff"))
             {
                 staff = new Staff();
                 staff.FromXml(child);
