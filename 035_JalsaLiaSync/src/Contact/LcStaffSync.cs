@@ -205,13 +205,23 @@ namespace JalsaLia.Sync.Contact
                     XmlDocument doc = _client.Submit(xmldoc);
                     addSynchronizingCondition(doc);
                 }
-                // This request is not split by size.
-                if (localUpdate.Count > 0)
+                for (int itr = 0; itr < localUpdate.Count; )
                 {
                     XmlDocument xmldoc = new XmlDocument();
                     XmlNode sync = XmlCvtUtility.AddElement(xmldoc, "sync");
                     XmlNode staff_list_node = XmlCvtUtility.AddElement(sync, "stafflist");
-                    localUpdate.ToXml(staff_list_node);
+                    long size = 0;
+                    for (; itr < localUpdate.Count; )
+                    {
+                        XmlNode staff_node = XmlCvtUtility.AddElement(staff_list_node, "staff");
+                        localUpdate[itr].ToXml(staff_node);
+                        itr++;
+                        size += System.Text.Encoding.UTF8.GetBytes(staff_node.OuterXml).Length;
+                        if (size > WebClientUtility.MaxSubmitSize)
+                        {
+                            break;
+                        }
+                    }
 
                     XmlDocument doc = _client.Submit(xmldoc);
                     addSynchronizingCondition(doc);
