@@ -214,12 +214,22 @@ namespace JalsaLia.Sync.Calendar {
                     this.addSynchronizingCondition(retval);
                 }
 
-                // Web-newer schedules go in one unsplit submission after the new local ones.
-                if (localUpdate.Count > 0) {
+                // Web-newer schedules follow the new local ones, cut into batches the same way.
+                idx = 0;
+                while (idx < localUpdate.Count) {
                     XmlDocument docEmpXml = new XmlDocument();
                     XmlNode syncNode = docEmpXml.AddElement("sync");
                     XmlNode scheduleListNode = syncNode.AddElement("schedulelist");
-                    localUpdate.ToXml(scheduleListNode);
+                    long usedLen = 0;
+                    while (idx < localUpdate.Count) {
+                        XmlNode scheduleNode = scheduleListNode.AddElement("schedule");
+                        localUpdate[idx].ToXml(scheduleNode);
+                        idx++;
+                        usedLen += System.Text.Encoding.UTF8.GetBytes(scheduleNode.OuterXml).Length;
+                        if (usedLen > WebClientUtility.MaxSubmitSize) {
+                            break;
+                        }
+                    }
                     XmlDocument retval = _client.Submit(docEmpXml);
                     this.addSynchronizingCondition(retval);
                 }
