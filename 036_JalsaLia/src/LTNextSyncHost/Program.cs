@@ -455,12 +455,13 @@ namespace LTNextSyncHost
             {
                 try
                 {
-                    // Errors from the delete are swallowed, so the completion message is shown
-                    // even if nothing was deleted.
+                    // An error is reported instead of completion.
                     WebClientUtility.ResetWebContents();
                 }
-                catch
+                catch (Exception ex)
                 {
+                    reportError("データ削除中にエラーが発生しました", ex);
+                    return;
                 }
                 MessageBox.Show("削除処理が終了しました。");
             }
@@ -477,8 +478,10 @@ namespace LTNextSyncHost
 				{
 					DBClientUtility.ResetDBContents();
 				}
-				catch
+				catch (Exception ex)
 				{
+					reportError("データ削除中にエラーが発生しました", ex);
+					return;
 				}
 				MessageBox.Show("削除処理が終了しました。");
 			}
