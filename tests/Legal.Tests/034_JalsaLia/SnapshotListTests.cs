@@ -106,6 +106,28 @@ namespace Legal.Tests.JalsaLia
         }
 
         [Fact]
+        public void GooglePubList_ReadsOnlyThePublicationsUnderTheGivenNode()
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml("<sync><icalexportlist/><other><icalexportlist/></other></sync>");
+            var mine = new GooglePubList();
+            mine.Add(new GooglePub { Uid = Guid.NewGuid(), Name = "事務所" });
+            mine.ToXml(doc.SelectSingleNode("/sync/icalexportlist"));
+            var other = new GooglePubList();
+            other.Add(new GooglePub { Uid = Guid.NewGuid(), Name = "別" });
+            other.ToXml(doc.SelectSingleNode("/sync/other/icalexportlist"));
+
+            var loaded = new GooglePubList();
+            loaded.FromXml(doc.SelectSingleNode("/sync/icalexportlist"));
+            Assert.Single(loaded);
+            Assert.Equal("事務所", loaded[0].Name);
+
+            // The sync download hands over the root of the server's response.
+            loaded.FromXml(doc.DocumentElement);
+            Assert.Equal(2, loaded.Count);
+        }
+
+        [Fact]
         public void LinkLists_RoundTripUnderTheirOwnRoots()
         {
             string attendFile = Path.Combine(_dir, "attendee.xml");
