@@ -88,7 +88,7 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor.Tool
             // Nesting depth: '&' and '<' open a span, ';' and '>' close one, and only characters
             // at depth zero are copied.
             int mode = 0;
-            foreach (char c in value)
+            foreach (char c in value ?? string.Empty)
             {
                 if (c == ';')
                 {
