@@ -614,7 +614,10 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor
                             #region 2013/6/19　管轄登記所情報を改修
                             // Must run after any change to 請求種類 on this node, since the identifier
                             // derived inside depends on it.
-                            UpdateToukishoInfo(doc, bukkenNode, finf.Toukisho.ToukisyoName, finf.Toukisho.ToukisyoCode);
+                            if (finf.Toukisho != null)
+                            {
+                                UpdateToukishoInfo(doc, bukkenNode, finf.Toukisho.ToukisyoName, finf.Toukisho.ToukisyoCode);
+                            }
                             #endregion
                         }
                         else
