@@ -1436,17 +1436,18 @@ namespace Legal.Tokinet.ToukiOnline.YoshikiSelect
             {
                 // 終端節の場合
 
-                string value = parent.Value;
-                string old = value;
+                string old = parent.Value;
+                string rest = old;
+                string value = string.Empty;
 
-                while ((!string.IsNullOrEmpty(value)
-                    && value.Contains("【")
-                    && value.Contains("】")
+                while ((!string.IsNullOrEmpty(rest)
+                    && rest.Contains("【")
+                    && rest.Contains("】")
                     ))
                 {
                     string tag = string.Empty;
                     bool start = false;
-                    foreach (char c in value)
+                    foreach (char c in rest)
                     {
                         if (c == '】' && start)
                         {
@@ -1529,12 +1530,15 @@ namespace Legal.Tokinet.ToukiOnline.YoshikiSelect
                         }
                     }
 
-                    if (!value.Contains("【" + tag + "】"))
+                    int pos = rest.IndexOf("【" + tag + "】");
+                    if (pos < 0)
                     {
                         break;
                     }
-                    value = value.Replace("【" + tag + "】", retValue);
+                    value += rest.Substring(0, pos) + retValue;
+                    rest = rest.Substring(pos + tag.Length + 2);
                 }
+                value += rest;
 
                 // Assigning only on change leaves leaves without placeholders unassigned.
                 if (value != old)
