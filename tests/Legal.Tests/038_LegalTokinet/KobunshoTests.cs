@@ -134,5 +134,15 @@ namespace Legal.Tests.LegalTokinet
                 Assert.Contains("検証結果　無効", template.GetText(second.GetKenshouDataSet(template)));
             }
         }
+
+        [Fact]
+        public void KenshouSheet_ACheckerTextNamingItself_IsFilledOnce()
+        {
+            var template = new KenshouTemplate() { Kensyosya = "検証者　【検証者】" };
+            var data = new Dictionary<string, string>() { { "検証者", template.Kensyosya } };
+            var run = System.Threading.Tasks.Task.Run(() => template.GetText(data));
+            Assert.True(run.Wait(10000));
+            Assert.Contains("検証者　検証者　【検証者】", run.Result);
+        }
     }
 }
