@@ -89,6 +89,23 @@ namespace Legal.Tests.TokinetExchanger
         }
 
         [Fact]
+        public void Export_OfCatalogueWithoutDateInItsName_IsStampedNow()
+        {
+            string work = Combine("work", "目録A");
+            Directory.CreateDirectory(work);
+            File.WriteAllText(Path.Combine(work, "mokuroku.xml"), "<信託目録/>");
+
+            new ExportManager { Work = Combine("work"), Args = "添済" }.CreateExport();
+
+            string outer = Combine("outer"), inner = Combine("inner");
+            ZipUtil.ExtractZipAll(Combine("work", "export.zip"), outer);
+            ZipUtil.ExtractZipAll(Path.Combine(outer, "001信託目録.zip"), inner);
+            XElement mokuroku = XElement.Load(Path.Combine(inner, "info.xml")).Element("Mokuroku");
+            DateTime stamped = DateTime.ParseExact(mokuroku.Element("SakuseiNichiji").Value, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+            Assert.True(Math.Abs((DateTime.Now - stamped).TotalMinutes) < 5);
+        }
+
+        [Fact]
         public void Import_WithoutPackage_Throws()
         {
             var import = new ExportManager { Work = Combine("none.zip"), Result = _dir };
