@@ -308,6 +308,7 @@ namespace JalsaLia.Database.Provider
                 }
             }
             catch {
+                return null;
             }
 
             return list;
