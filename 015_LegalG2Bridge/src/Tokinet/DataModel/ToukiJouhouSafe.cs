@@ -541,11 +541,15 @@ namespace Legal.G2Bridge.Tokinet.DataModel
                 }
                 // The file token is added from a temporary file named after the user. Saving it
                 // assumes the VendorWork folder under the temp path already exists. The file is
-                // deleted after import, but it is left behind if addFileDataToken throws.
+                // deleted after import, whether or not adding succeeds.
                 var path = Path.Combine(Path.Combine(Path.GetTempPath(), "VendorWork"), username + ".xml");
-                doc.Save(path);
-                folder.addFileDataToken(path, IntPtr.Zero);
-                File.Delete(path);
+                try {
+                    doc.Save(path);
+                    folder.addFileDataToken(path, IntPtr.Zero);
+                }
+                finally {
+                    File.Delete(path);
+                }
             }
         }
 
