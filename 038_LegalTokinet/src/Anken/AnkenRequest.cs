@@ -284,10 +284,9 @@ namespace Legal.Tokinet.Anken
             }
             set
             {
-                // The stored inch value is not rounded, e.g. 15 mm becomes about 0.5905511811;
-                // reading it back rounds up with Math.Ceiling, so a round trip can come back one
-                // millimetre higher.
-                decimal inch = (decimal)(((double)(value)) / 25.4);
+                // The stored inch value is cut to five places, e.g. 15 mm becomes 0.59055, so
+                // reading it back with Math.Ceiling gives 15 again.
+                decimal inch = Math.Floor((decimal)value / (decimal)25.4 * 100000) / 100000;
                 // ToString and decimal.Parse both use the current culture, so the string and the
                 // getter's parse stay consistent on one machine.
                 _marginBottom = inch.ToString();
