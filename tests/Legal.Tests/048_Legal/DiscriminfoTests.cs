@@ -97,7 +97,7 @@ namespace Legal.Tests.Sikibetu
         [Fact]
         public void Analyze_UnknownEraGivesNoDate()
         {
-            var info = new DiscriminfoAnalyzer().Analyze(Code.Substring(0, 14) + "5230415" + Code.Substring(21));
+            var info = new DiscriminfoAnalyzer().Analyze(Code.Substring(0, 14) + "6230415" + Code.Substring(21));
             Assert.Equal("", info.UketsukeNengappiJP);
             Assert.Equal("第１２３４－５号", info.UketsukeBangoJP);
         }

@@ -402,7 +402,7 @@ namespace Legal.Fenrobex.Tokinet.TokiShikibetsuJoho
         };
 
         private static Dictionary<string, string> dicNengo = new Dictionary<string, string> {
-            {"1","明治"},{"2","大正"},{"3","昭和"},{"4","平成"}
+            {"1","明治"},{"2","大正"},{"3","昭和"},{"4","平成"},{"5","令和"}
         };
 
         /// <summary>
