@@ -760,7 +760,7 @@ namespace Legal.Sikibetu.Teikyou.Model
                         = GetNodeValue(sikibetu, "Data/Uketuke/Honban") + "."
                         + GetNodeValue(sikibetu, "Data/Uketuke/Edaban") + "."
                         + GetNodeValue(sikibetu, "Data/Uketuke/DoujuniHugou");
-                    string uketukedata4 = GetNodeValue(sikibetu, "Data/JuniBangou");
+                    string uketukedata4 = GetNodeValue(sikibetu, "Data/Uketuke/JuniBangou");
 
                     // A match on the combined receipt number or on the rank number, depending on
                     // the receipt type, selects this node.
