@@ -425,12 +425,14 @@ namespace Legal.Sikibetu.Util.Private
 
             string datestr8 = datestr;
 
-            // Exactly 14 characters are read as a full date and time. Any other length longer than
-            // 8 is cut to yyyyMMdd with time 00:00:00. Input shorter than 8, or with non-digits,
-            // throws.
+            // Exactly 14 characters are read as a full date and time, or as the current time when
+            // they are not one. Any other length longer than 8 is cut to yyyyMMdd with time
+            // 00:00:00. Input shorter than 8, or with non-digits, throws.
             if (datestr8.Length == 14)
             {
-                DateTime dt2 = new DateTime(int.Parse(datestr8.Substring(0, 4)), int.Parse(datestr8.Substring(4, 2)), int.Parse(datestr8.Substring(6, 2)), int.Parse(datestr8.Substring(8, 2)), int.Parse(datestr8.Substring(10, 2)), int.Parse(datestr8.Substring(12, 2)));
+                DateTime dt2;
+                if (!DateTime.TryParseExact(datestr8, "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dt2))
+                    dt2 = DateTime.Now;
                 return SikibetuUtil.GetGlobalDateTime(dt2, "yyyy/MM/dd HH:mm:ss");
             }
 
