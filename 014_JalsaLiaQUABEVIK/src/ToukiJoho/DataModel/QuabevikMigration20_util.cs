@@ -58,9 +58,9 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.DataModel
                 foreach (var kv in kvbList)
                 {
                     // Each bag becomes a ToukiJohoSyougyou.
-                    var fudo = new ToukiJohoSyougyou();
-                    fudo.FromKVBag(kv);
-                    this.Add(fudo);
+                    var syougyou = new ToukiJohoSyougyou();
+                    syougyou.FromKVBag(kv);
+                    this.Add(syougyou);
                 }
             }
         }
