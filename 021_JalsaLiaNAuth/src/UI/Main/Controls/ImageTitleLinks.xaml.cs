@@ -41,22 +41,22 @@ namespace JalsaLia.NAuth.UI.Main.Controls
             // Starts from the laid-out width minus TitleSize minus 100, then caps at ImageMaxSize
             // and floors at 20 when negative. Width 300 with TitleSize 24 gives 176, and with
             // ImageMaxSize 150 gives 150.
-            var maxTitleWidth = width - TitleSize - 100;
+            var imageWidth = width - TitleSize - 100;
             if (ImageMaxSize != null)
             {
-                if (ImageMaxSize.Value < maxTitleWidth)
+                if (ImageMaxSize.Value < imageWidth)
                 {
-                    maxTitleWidth = ImageMaxSize.Value;
+                    imageWidth = ImageMaxSize.Value;
                 }
             }
-            if (maxTitleWidth < 0)
+            if (imageWidth < 0)
             {
                 //あまりにも極端にWidthが異常値だった場合に調整を行う。
-                maxTitleWidth = 20;
+                imageWidth = 20;
             }
             // The image width takes the capped value above. v1 uses g1's last laid-out size; with
             // g1 at 700 x 200, v1's height becomes 40.
-            image.Width = maxTitleWidth;
+            image.Width = imageWidth;
             v1.Height = g1.ActualHeight / 5;
         }
 
