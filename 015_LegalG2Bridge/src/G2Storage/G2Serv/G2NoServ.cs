@@ -265,8 +265,8 @@ namespace Legal.G2Bridge.G2Storage.G2Serv
 			{
 				string text = string.Empty;
 				// One lock per owner and revision, with the owner upper-cased, e.g. "NO-ABC-3".
-				string text2 = string.Format("NO-{0}-{1}", objName.ToUpper(), revision.ToString().ToUpper());
-				using (IG2ResourceLock editLockObject = G2ResourceLockMgr.Instance.GetEditLockObject(text2, "Noの更新"))
+				string lockKey = string.Format("NO-{0}-{1}", objName.ToUpper(), revision.ToString().ToUpper());
+				using (IG2ResourceLock editLockObject = G2ResourceLockMgr.Instance.GetEditLockObject(lockKey, "Noの更新"))
 				{
 					// If the lock cannot be taken within the wait of 100, no number is issued and
 					// an empty string is returned.
