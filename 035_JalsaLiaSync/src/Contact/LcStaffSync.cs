@@ -173,7 +173,7 @@ namespace JalsaLia.Sync.Contact
 
         /// <summary>
         /// Sends local winners in size-limited batches, then the locally applied remote records in
-        /// one request. The sync time is saved only if every request succeeds.
+        /// batches of the same limit. The sync time is saved only if every request succeeds.
         /// </summary>
         private void uploadRemoteUpdate(IStaffList list, IStaffList localUpdate)
         {
