@@ -55,8 +55,9 @@ namespace JalsaLia.Sync
                     }
                 }
                 catch { }
-                // A leftover lock from this same machine and user is treated as held. _fileName
-                // stays empty, so Unlock leaves that file in place.
+                // A leftover lock from this same machine and user is treated as held unless a live
+                // process still has it open. _fileName stays empty, so Unlock leaves that file in
+                // place.
                 if (Environment.MachineName == this.LockedMachineName && Environment.UserName == this.LockedUserName)
                 {// 前回の処理中にエラーが発生してしまってロックファイルが残ってしまったことを想定
                     // ロック解除可能
