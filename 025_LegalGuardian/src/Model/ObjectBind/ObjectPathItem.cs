@@ -37,7 +37,8 @@ namespace Legal.Guardian.Model.ObjectBind
                     }
                 }
 
-                // A count request on a table resolves to its row count as a boxed int.
+                // A count request on a table or a bindable collection resolves to its item count as a
+                // boxed int.
                 if (objectIdx == -3)
                 {
                     if (parentObj is System.Data.DataTable)
