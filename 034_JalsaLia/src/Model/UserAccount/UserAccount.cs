@@ -161,8 +161,8 @@ namespace JalsaLia.Model.UserAccount
 				// ハッシュキーの生成状態 true/false とある
 				if (!string.IsNullOrEmpty(hashstate))
 				{
-					// Only an attribute beginning with "T" in any case is kept, and the password
-					// content is stored.
+					// The password content is stored only when the attribute begins with "T", in
+					// any case.
 					if (hashstate.StartsWith("T", StringComparison.OrdinalIgnoreCase))
 					{
 						PasswordHash = pswdnode.InnerText;
