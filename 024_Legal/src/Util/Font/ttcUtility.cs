@@ -196,7 +196,7 @@ namespace Legal.Util.Font
             {
                 checksum += ByteToUInt32(new_buffer,
                     (int)(current_offset));
-                current_offset += 4;
+                current_offset += sz;
             }
             return checksum;
         }
