@@ -35,7 +35,7 @@ namespace Legal.Guardian.Model.SDM
 				// writes it out.
 				foreach (string entId in this.RelatedEntityIDs)
 				{
-					using (IXExternalizeStreamElement elm2 = elm.CreateElement(SDMEntityReferenceRole.STREAM_ELEMENT_NAME_EntityID))
+					using (IXExternalizeStreamElement elm2 = elm.CreateElement(STREAM_ELEMENT_NAME_EntityID))
 					{
 						elm2.WriteString(entId);
 					}
