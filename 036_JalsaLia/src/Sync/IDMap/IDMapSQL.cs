@@ -43,7 +43,7 @@ namespace JalsaLia.Sync.IDMap
 
 		#region - database interface -
 
-		private void connectDatabasde()
+		private void connectDatabase()
 		{
 			// Open failures are swallowed; the next command reports the problem.
 			try
@@ -76,7 +76,7 @@ namespace JalsaLia.Sync.IDMap
 		private DataTable execQuery( string query )
 		{
 			if( _con == null || _con.State != ConnectionState.Open )
-				connectDatabasde();
+				connectDatabase();
 
 			SqlCommand cmd = new SqlCommand( query, _con );
 			DataTable tbl = new DataTable();
@@ -90,7 +90,7 @@ namespace JalsaLia.Sync.IDMap
 		private bool execCommand( string cmdString )
 		{
 			if( _con == null || _con.State != ConnectionState.Open )
-				connectDatabasde();
+				connectDatabase();
 
 			SqlCommand cmd = new SqlCommand( cmdString, _con );
 			try
@@ -256,7 +256,7 @@ namespace JalsaLia.Sync.IDMap
 				+ " AND EntityID=@entityid";
 
 			if( _con == null || _con.State != ConnectionState.Open )
-				connectDatabasde();
+				connectDatabase();
 
 			SqlCommand cmd = new SqlCommand( queryString, _con );
 			// Null arguments become empty strings, matching rows stored with empty values.
