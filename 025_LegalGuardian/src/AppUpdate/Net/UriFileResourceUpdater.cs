@@ -20,7 +20,7 @@ namespace Legal.Guardian.AppUpdate.Net {
         private FilePath mTargetFile;
         private UriConnection uriCon;
         private DateTime? mLastModified = null;
-        private String mReponseHeaderString = String.Empty;
+        private String mResponseHeaderString = String.Empty;
         private UriFileResourceUpdateResultStatus mResultStatus = UriFileResourceUpdateResultStatus.NotChange;
         private FilePath mTemp; // 一時ファイル
         private bool mCancel = false;
@@ -107,7 +107,7 @@ namespace Legal.Guardian.AppUpdate.Net {
         /// Http応答ヘッダ(status las)
         /// </summary>
         public string GetResponseHeaderString() {
-            return this.mReponseHeaderString;
+            return this.mResponseHeaderString;
         }
 
         private void Download(bool bForceUpdate) {
@@ -139,7 +139,7 @@ namespace Legal.Guardian.AppUpdate.Net {
                     try {
                         // Header capture is best effort: a failure here leaves the header string
                         // and last-modified value from before and does not stop the download.
-                        this.mReponseHeaderString = con.GetResponseHeaderAll();
+                        this.mResponseHeaderString = con.GetResponseHeaderAll();
                         this.mLastModified = con.LastModified;
                     } catch {
                     }
@@ -181,7 +181,7 @@ namespace Legal.Guardian.AppUpdate.Net {
                             StringBuilder sb = new StringBuilder();
                             sb.AppendFormat("HTTP/{0} {1} {2}\r\n", httpRes.ProtocolVersion, (Int32)httpRes.StatusCode, httpRes.StatusDescription);
                             sb.Append(httpRes.Headers.ToString());
-                            this.mReponseHeaderString = sb.ToString();
+                            this.mResponseHeaderString = sb.ToString();
                         } catch {
                         }
                         if (httpRes.StatusCode == HttpStatusCode.NotModified) {
