@@ -224,8 +224,8 @@ namespace Legal.Tokinet.OnlineShinsei.UI
                                 try
                                 {
                                     // A Result without an AnkenID element throws here, and the
-                                    // empty catch below skips just that result, so the rest are
-                                    // still matched.
+                                    // catch below skips just that result without a message, so
+                                    // the rest are still matched.
                                     string ankenid = eA.Element("AnkenID").Value ?? string.Empty;
                                     foreach (var x in SoushinList)
                                     {
