@@ -286,7 +286,7 @@ namespace Legal.Tokinet.Anken
             {
                 // The stored inch value is cut to five places, e.g. 15 mm becomes 0.59055, so
                 // reading it back with Math.Ceiling gives 15 again.
-                decimal inch = Math.Floor((decimal)value / (decimal)25.4 * 100000) / 100000;
+                decimal inch = Math.Floor(value / (decimal)25.4 * 100000) / 100000;
                 // ToString and decimal.Parse both use the current culture, so the string and the
                 // getter's parse stay consistent on one machine.
                 _marginBottom = inch.ToString();
