@@ -45,7 +45,7 @@ namespace Legal.Tokinet.Anken.Yoshiki
             {
                 try
                 {
-                    System.IO.Directory.Delete(_workFolder, true);
+                    Directory.Delete(_workFolder, true);
                 }
                 catch
                 {

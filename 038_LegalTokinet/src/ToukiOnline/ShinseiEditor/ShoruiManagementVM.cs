@@ -701,7 +701,7 @@ namespace Legal.Tokinet.ToukiOnline.ShinseiEditor
                     // it returns.
                     try
                     {
-                        System.IO.File.Copy(shorui.Path, outPath, true);
+                        File.Copy(shorui.Path, outPath, true);
                     }
                     catch (Exception ex)
                     {
