@@ -155,7 +155,7 @@ namespace Legal.Fenrobex.Tokinet.TokiShikibetsuJoho
                 }
                 var sb = new System.Text.StringBuilder();
                 string nengo = UketsukeJoho.Substring(0, 1);
-                // Only era digits 1 to 4 are known; any other leading digit gives an empty string
+                // Only era digits 1 to 5 are known; any other leading digit gives an empty string
                 // even though the pattern is 1.
                 if (!dicNengo.ContainsKey(nengo))
                 {
