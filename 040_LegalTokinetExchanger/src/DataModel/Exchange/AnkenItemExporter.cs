@@ -200,7 +200,7 @@ namespace Legal.Tokinet.Exchanger.DataModel.Exchange {
                             // loop, so with more than one catalogue file the second copy of the
                             // same BMP overwrites the first.
                             foreach (string fileName in System.IO.Directory.GetFiles(rFolder, "*.bmp")) {
-                                System.IO.File.Copy(IO.Path.Combine(rFolder, IO.Path.GetFileName(fileName)), IO.Path.Combine(saveingTmpdir, IO.Path.GetFileName(fileName)), true);
+                                IO.File.Copy(IO.Path.Combine(rFolder, IO.Path.GetFileName(fileName)), IO.Path.Combine(saveingTmpdir, IO.Path.GetFileName(fileName)), true);
                             }
 
                             XDocument fileDoc = XDocument.Load(readPath);
