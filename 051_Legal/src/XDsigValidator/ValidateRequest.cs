@@ -217,7 +217,7 @@ namespace Legal.XDsigValidator
                 decimal dec;
                 // Millimetres are stored as inches cut to five places. For example 10 mm becomes
                 // 0.3937, and the getter rounds that back up to 10.
-                dec=Math.Floor((decimal)value/(decimal)(25.4)*100000)/100000; // to インチ
+                dec=Math.Floor(value/(decimal)(25.4)*100000)/100000; // to インチ
                 this._marginBottom=dec.ToString();
                 OnPropertyChanged("MarginBottom");
             }
