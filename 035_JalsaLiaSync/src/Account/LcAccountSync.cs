@@ -126,47 +126,30 @@ namespace JalsaLia.Sync.Account {
             clearSynchronizingCondition();
             try {
 
-                int idx = 0;
-                // Batches are cut after the record that pushes the size past MaxSubmitSize, so a
-                // batch can exceed the limit by one record and always holds at least one.
-                while (idx < list.Count) {
-                    XmlDocument docEmpXml = new XmlDocument();
-                    XmlNode syncNode = docEmpXml.AddElement("sync");
-                    XmlNode userAccountListNode = syncNode.AddElement("useraccountlist");
-                    long usedLen = 0;
-                    while (idx < list.Count) {
-                        XmlNode userAccountNode = userAccountListNode.AddElement("useraccount");
-                        list[idx].ToXml(userAccountNode);
-                        idx++;
-                        usedLen += System.Text.Encoding.UTF8.GetBytes(userAccountNode.OuterXml).Length;
-                        if (usedLen > WebClientUtility.MaxSubmitSize) {
-                            break;
+                // The remote-origin records follow the local ones, cut into batches the same way.
+                foreach (IUserAccountList part in new IUserAccountList[] { list, localUpdate }) {
+                    int idx = 0;
+                    // Batches are cut after the record that pushes the size past MaxSubmitSize, so a
+                    // batch can exceed the limit by one record and always holds at least one.
+                    while (idx < part.Count) {
+                        XmlDocument docEmpXml = new XmlDocument();
+                        XmlNode syncNode = docEmpXml.AddElement("sync");
+                        XmlNode userAccountListNode = syncNode.AddElement("useraccountlist");
+                        long usedLen = 0;
+                        while (idx < part.Count) {
+                            XmlNode userAccountNode = userAccountListNode.AddElement("useraccount");
+                            part[idx].ToXml(userAccountNode);
+                            idx++;
+                            usedLen += System.Text.Encoding.UTF8.GetBytes(userAccountNode.OuterXml).Length;
+                            if (usedLen > WebClientUtility.MaxSubmitSize) {
+                                break;
+                            }
                         }
-                    }
-                    // Each accepted batch adds one id; a rejected batch throws and stops the rest.
-                    XmlDocument retval = _client.Submit(docEmpXml);
+                        // Each accepted batch adds one id; a rejected batch throws and stops the rest.
+                        XmlDocument retval = _client.Submit(docEmpXml);
 
-                    this.addSynchronizingCondition(retval);
-                }
-
-                // The remote-origin records are cut into batches the same way.
-                idx = 0;
-                while (idx < localUpdate.Count) {
-                    XmlDocument docEmpXml = new XmlDocument();
-                    XmlNode syncNode = docEmpXml.AddElement("sync");
-                    XmlNode userAccountListNode = syncNode.AddElement("useraccountlist");
-                    long usedLen = 0;
-                    while (idx < localUpdate.Count) {
-                        XmlNode userAccountNode = userAccountListNode.AddElement("useraccount");
-                        localUpdate[idx].ToXml(userAccountNode);
-                        idx++;
-                        usedLen += System.Text.Encoding.UTF8.GetBytes(userAccountNode.OuterXml).Length;
-                        if (usedLen > WebClientUtility.MaxSubmitSize) {
-                            break;
-                        }
+                        this.addSynchronizingCondition(retval);
                     }
-                    XmlDocument retval = _client.Submit(docEmpXml);
-                    this.addSynchronizingCondition(retval);
                 }
             } catch (Exception e) {
                 try {

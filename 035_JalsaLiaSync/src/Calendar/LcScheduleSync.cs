@@ -192,46 +192,29 @@ namespace JalsaLia.Sync.Calendar {
             clearSynchronizingCondition();
             try {
 
-                int idx = 0;
-                while (idx < list.Count) {
-                    XmlDocument docEmpXml = new XmlDocument();
-                    XmlNode syncNode = docEmpXml.AddElement("sync");
-                    XmlNode scheduleListNode = syncNode.AddElement("schedulelist");
-                    long usedLen = 0;
-                    while (idx < list.Count) {
-                        XmlNode scheduleNode = scheduleListNode.AddElement("schedule");
-                        list[idx].ToXml(scheduleNode);
-                        idx++;
-                        usedLen += System.Text.Encoding.UTF8.GetBytes(scheduleNode.OuterXml).Length;
-                        // A batch is closed after the record that passes MaxSubmitSize, so each
-                        // holds at least one record.
-                        if (usedLen > WebClientUtility.MaxSubmitSize) {
-                            break;
-                        }
-                    }
-                    XmlDocument retval = _client.Submit(docEmpXml);
-
-                    this.addSynchronizingCondition(retval);
-                }
-
                 // Web-newer schedules follow the new local ones, cut into batches the same way.
-                idx = 0;
-                while (idx < localUpdate.Count) {
-                    XmlDocument docEmpXml = new XmlDocument();
-                    XmlNode syncNode = docEmpXml.AddElement("sync");
-                    XmlNode scheduleListNode = syncNode.AddElement("schedulelist");
-                    long usedLen = 0;
-                    while (idx < localUpdate.Count) {
-                        XmlNode scheduleNode = scheduleListNode.AddElement("schedule");
-                        localUpdate[idx].ToXml(scheduleNode);
-                        idx++;
-                        usedLen += System.Text.Encoding.UTF8.GetBytes(scheduleNode.OuterXml).Length;
-                        if (usedLen > WebClientUtility.MaxSubmitSize) {
-                            break;
+                foreach (IScheduleList part in new IScheduleList[] { list, localUpdate }) {
+                    int idx = 0;
+                    while (idx < part.Count) {
+                        XmlDocument docEmpXml = new XmlDocument();
+                        XmlNode syncNode = docEmpXml.AddElement("sync");
+                        XmlNode scheduleListNode = syncNode.AddElement("schedulelist");
+                        long usedLen = 0;
+                        while (idx < part.Count) {
+                            XmlNode scheduleNode = scheduleListNode.AddElement("schedule");
+                            part[idx].ToXml(scheduleNode);
+                            idx++;
+                            usedLen += System.Text.Encoding.UTF8.GetBytes(scheduleNode.OuterXml).Length;
+                            // A batch is closed after the record that passes MaxSubmitSize, so each
+                            // holds at least one record.
+                            if (usedLen > WebClientUtility.MaxSubmitSize) {
+                                break;
+                            }
                         }
+                        XmlDocument retval = _client.Submit(docEmpXml);
+
+                        this.addSynchronizingCondition(retval);
                     }
-                    XmlDocument retval = _client.Submit(docEmpXml);
-                    this.addSynchronizingCondition(retval);
                 }
             } catch (Exception e) {
                 try {

@@ -180,51 +180,33 @@ namespace JalsaLia.Sync.Contact
             clearSynchronizingCondition();
             try
             {
-                // itr advances only in the inner loop, so each outer pass sends the next batch.
-                for (int itr = 0; itr < list.Count; )
+                foreach (IStaffList part in new IStaffList[] { list, localUpdate })
                 {
-                    XmlDocument xmldoc = new XmlDocument();
-                    XmlNode sync = XmlCvtUtility.AddElement(xmldoc, "sync");
-                    XmlNode staff_list_node = XmlCvtUtility.AddElement(sync, "stafflist");
-                    long size = 0;
-                    for (; itr < list.Count; )
+                    // itr advances only in the inner loop, so each outer pass sends the next batch.
+                    for (int itr = 0; itr < part.Count; )
                     {
-                        XmlNode staff_node = XmlCvtUtility.AddElement(staff_list_node, "staff");
-                        list[itr].ToXml(staff_node);
-                        itr++;
-                        // The record is already added before its size is checked, so a batch can
-                        // exceed MaxSubmitSize by one record. Example: with a 1000 limit and
-                        // records of 600 bytes, each batch holds two records, 1200 bytes.
-                        size += System.Text.Encoding.UTF8.GetBytes(staff_node.OuterXml).Length;
-                        if (size > WebClientUtility.MaxSubmitSize)
-                        { // この値以上を送信要求するとサーバー側で例外エラーが発生してしまう
-                            break;
-                        }
-                    }
-
-                    XmlDocument doc = _client.Submit(xmldoc);
-                    addSynchronizingCondition(doc);
-                }
-                for (int itr = 0; itr < localUpdate.Count; )
-                {
-                    XmlDocument xmldoc = new XmlDocument();
-                    XmlNode sync = XmlCvtUtility.AddElement(xmldoc, "sync");
-                    XmlNode staff_list_node = XmlCvtUtility.AddElement(sync, "stafflist");
-                    long size = 0;
-                    for (; itr < localUpdate.Count; )
-                    {
-                        XmlNode staff_node = XmlCvtUtility.AddElement(staff_list_node, "staff");
-                        localUpdate[itr].ToXml(staff_node);
-                        itr++;
-                        size += System.Text.Encoding.UTF8.GetBytes(staff_node.OuterXml).Length;
-                        if (size > WebClientUtility.MaxSubmitSize)
+                        XmlDocument xmldoc = new XmlDocument();
+                        XmlNode sync = XmlCvtUtility.AddElement(xmldoc, "sync");
+                        XmlNode staff_list_node = XmlCvtUtility.AddElement(sync, "stafflist");
+                        long size = 0;
+                        for (; itr < part.Count; )
                         {
-                            break;
+                            XmlNode staff_node = XmlCvtUtility.AddElement(staff_list_node, "staff");
+                            part[itr].ToXml(staff_node);
+                            itr++;
+                            // The record is already added before its size is checked, so a batch can
+                            // exceed MaxSubmitSize by one record. Example: with a 1000 limit and
+                            // records of 600 bytes, each batch holds two records, 1200 bytes.
+                            size += System.Text.Encoding.UTF8.GetBytes(staff_node.OuterXml).Length;
+                            if (size > WebClientUtility.MaxSubmitSize)
+                            { // この値以上を送信要求するとサーバー側で例外エラーが発生してしまう
+                                break;
+                            }
                         }
-                    }
 
-                    XmlDocument doc = _client.Submit(xmldoc);
-                    addSynchronizingCondition(doc);
+                        XmlDocument doc = _client.Submit(xmldoc);
+                        addSynchronizingCondition(doc);
+                    }
                 }
             }
             catch (Exception error)
