@@ -134,9 +134,9 @@ namespace JalsaLia.Tokinet
 
             // GetShinseisyaIDsALL swallows its own errors and returns an empty array, so a stored
             // document is loaded first and any failure to read it stops the add.
-            if (File.Exists(_filepath) && ShinseisyaSafeDocumentExists())
+            if (File.Exists(_filepath))
             {
-                LoadShinseisyaSafeDocument();
+                LoadShinseisyaSafeDocument(true);
             }
 
             try
@@ -257,43 +257,8 @@ namespace JalsaLia.Tokinet
         }
 
 
-        // 申請者情報XMLトークンの有無
-        private bool ShinseisyaSafeDocumentExists()
-        {
-            try
-            {
-                using (com.PkiKeySafeMgr safeMgr = com.PkiKeySafeMgr.Instance)
-                using (com.PkiKeySafe pkiSafe = safeMgr.openKeySafeEz(false, _filepath, KEY_SAFE_USER_ID, KEY_SAFE_USER_PW, IntPtr.Zero))
-                using (var folder = pkiSafe.findKeySafeFolderByName("tokinet"))
-                {
-                    if (folder == null) { return false; }
-                    using (var enumtoken = folder.getEnumDataToken())
-                    {
-                        if (enumtoken == null) { return false; }
-                        while (!enumtoken.isEndData())
-                        {
-                            if ("idpassword".Equals(enumtoken.getNVStr("Title"), StringComparison.OrdinalIgnoreCase) &&
-                                "xml".Equals(enumtoken.getNVStr("Ext"), StringComparison.OrdinalIgnoreCase))
-                            {
-                                using (var data = enumtoken.getData())
-                                {
-                                    if (data.getDataTokenType() == KEYSAFE_DT_XML) { return true; }
-                                }
-                            }
-                            enumtoken.nextData();
-                        }
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                throw new TokinetShinseiUserSafeException("オンライン申請利用者電子金庫アクセスエラー", ex);
-            }
-            return false;
-        }
-
         // 申請者情報XMLドキュメントのロード
-        private XmlDocument LoadShinseisyaSafeDocument()
+        private XmlDocument LoadShinseisyaSafeDocument(bool noneIsNull = false)
         {
             try
             {
@@ -303,9 +268,11 @@ namespace JalsaLia.Tokinet
                     {
                         var targetFolderName = "tokinet";
                         // The folder is looked up but never created here, so reading a safe
-                        // without a "tokinet" folder fails and is reported as an access error.
+                        // without a "tokinet" folder fails and is reported as an access error,
+                        // or gives null with noneIsNull.
                         using (var folder = pkiSafe.findKeySafeFolderByName(targetFolderName))
                         {
+                            if (folder == null && noneIsNull) { return null; }
                             using (var enumtoken = folder.getEnumDataToken())
                                 if (enumtoken != null)
                                 {
@@ -341,8 +308,9 @@ namespace JalsaLia.Tokinet
                     }
                 }
 
-                // Reached when no readable idpassword.xml token exists. It is wrapped by the catch
-                // below like any other failure.
+                // Reached when no readable idpassword.xml token exists. Unless noneIsNull asks for
+                // null, it is wrapped by the catch below like any other failure.
+                if (noneIsNull) { return null; }
                 throw new Exception("利用者情報XMLへアクセスできませんでした");
             }
             catch (Exception ex)
