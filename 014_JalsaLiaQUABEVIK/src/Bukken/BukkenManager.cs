@@ -519,11 +519,11 @@ namespace JalsaLia.QUABEVIK.Bukken
         /// <returns>判定結果</returns>
         private bool equalsWithSolronorShikaku(string val1, string val2)
         {
-            // Only val1's length is walked, so val2 must be at least as long; a shorter val2
-            // throws, and the callers' catch turns that into no match.
-            bool result = true;
+            // Values of different lengths never match, so a number that only begins another
+            // one is not taken for it.
+            bool result = val1.Length == val2.Length;
             // 比較文字数分の印が存在する事を確認する
-            for (int i = 0; i < val1.Length; i++)
+            for (int i = 0; result && i < val1.Length; i++)
             {
 
                 // １文字を取得する
