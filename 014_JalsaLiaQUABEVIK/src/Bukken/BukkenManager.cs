@@ -437,8 +437,9 @@ namespace JalsaLia.QUABEVIK.Bukken
         /// <returns>判定結果</returns>
         private bool CompareBukken(IKVBag acs, IKVBag kv)
         {
-            // The real-estate number decides the match; CompareBukkenHdoNo handles its own
-            // failures and returns false when either number is empty.
+            // The real-estate number decides the match; when either number is empty (a
+            // whole-building has none) CompareBukkenHdoNo throws and the type, location and
+            // number below decide.
             try
             {
                 // 不動産番号のみで判定処理を行う
@@ -495,8 +496,8 @@ namespace JalsaLia.QUABEVIK.Bukken
                 userValue = userValue.Replace("-", "");
                 dataValue = dataValue.Replace("-", "");
 
-                // An empty number on either side counts as no match rather than as a match of two
-                // blanks.
+                // An empty number on either side is no match of two blanks: the exception goes
+                // to the caller, which compares the other items instead.
                 if (string.IsNullOrEmpty(userValue) || string.IsNullOrEmpty(dataValue))
                 {
                     throw new Exception("不動産番号が未入力のために比較処理を中断します");
@@ -507,7 +508,7 @@ namespace JalsaLia.QUABEVIK.Bukken
                     return true;
                 }
             }
-            catch{}
+            catch { throw; }
             return false;
         }
 

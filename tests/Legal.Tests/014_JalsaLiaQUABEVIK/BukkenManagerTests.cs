@@ -31,5 +31,15 @@ namespace Legal.Tests.JalsaLiaQUABEVIK
             Assert.True(Compare(Bag("hdobango", "1234-5678"), Bag("hdobango", "12345678")));
             Assert.False(Compare(Bag("hdobango", "1234"), Bag("hdobango", "12345678")));
         }
+
+        [Fact]
+        public void AWholeBuildingWithoutNumberMatchesTheStoredOneByLocationAndNumber()
+        {
+            // As a unit's save builds the whole-building: no real-estate number, no type.
+            IKVBag stored = Bag("ittouid", "7", "syozai2", "東京都千代田区一番町", "bango", "Ａ棟");
+
+            Assert.True(Compare(Bag("syozai2", "千代田区1番町", "bango", "A棟"), stored));
+            Assert.False(Compare(Bag("syozai2", "千代田区1番町", "bango", "B棟"), stored));
+        }
     }
 }
