@@ -337,9 +337,9 @@ namespace JalsaLia.QUABEVIK.Bukken
                             result.Syurui = ToukiJohoXLinqUtil.Instance.GetXPathValue(doc, "/bukken/表題部/種類");
                             result.Kozo = ToukiJohoXLinqUtil.Instance.GetXPathValue(doc, "/bukken/表題部/構造");
                             result.Yukamenseki = ConvertToTYGaiji(ToukiJohoXLinqUtil.Instance.GetXPathValue(doc, "/bukken/表題部/床面積"));
-                            if ((doc.XPathSelectElement("附属建物") != null))
+                            if ((doc.XPathSelectElement("/bukken/表題部/附属建物リスト/附属建物") != null))
                             {
-                                foreach (XElement item in doc.XPathSelectElements("附属建物"))
+                                foreach (XElement item in doc.XPathSelectElements("/bukken/表題部/附属建物リスト/附属建物"))
                                 {
                                     FuzokuAccessor addAccessor = new FuzokuAccessor();
                                     result.FuzokuList.Add(addAccessor);
@@ -354,9 +354,9 @@ namespace JalsaLia.QUABEVIK.Bukken
                             result.Syurui = ToukiJohoXLinqUtil.Instance.GetXPathValue(doc, "/bukken/表題部/種類");
                             result.Kozo = ToukiJohoXLinqUtil.Instance.GetXPathValue(doc, "/bukken/表題部/構造");
                             result.Yukamenseki = ConvertToTYGaiji(ToukiJohoXLinqUtil.Instance.GetXPathValue(doc, "/bukken/表題部/床面積"));
-                            if ((doc.XPathSelectElement("附属建物") != null))
+                            if ((doc.XPathSelectElement("/bukken/表題部/附属建物リスト/附属建物") != null))
                             {
-                                foreach (XElement item in doc.XPathSelectElements("附属建物"))
+                                foreach (XElement item in doc.XPathSelectElements("/bukken/表題部/附属建物リスト/附属建物"))
                                 {
                                     FuzokuAccessor addAccessor = new FuzokuAccessor();
                                     result.FuzokuList.Add(addAccessor);
@@ -367,9 +367,9 @@ namespace JalsaLia.QUABEVIK.Bukken
                                     addAccessor.Hyokagaku = ConvertToMoneyDecimal(ConvertToTYGaiji(ToukiJohoXLinqUtil.Instance.GetXPathValue(item, "評価額")));
                                 }
                             }
-                            if (doc.XPathSelectElement("敷地権") != null)
+                            if (doc.XPathSelectElement("/bukken/表題部/敷地権リスト/敷地権") != null)
                             {
-                                foreach (XElement item in doc.XPathSelectElements("敷地権"))
+                                foreach (XElement item in doc.XPathSelectElements("/bukken/表題部/敷地権リスト/敷地権"))
                                 {
                                     SikitikenAccessor addAccessor = new SikitikenAccessor();
                                     result.SikitikenList.Add(addAccessor);
@@ -382,9 +382,9 @@ namespace JalsaLia.QUABEVIK.Bukken
                                     addAccessor.Hyokagaku = ConvertToMoneyDecimal(ConvertToTYGaiji(ToukiJohoXLinqUtil.Instance.GetXPathValue(item, "評価額")));
                                 }
                             }
-                            if (doc.XPathSelectElement("附属敷地権") != null)
+                            if (doc.XPathSelectElement("/bukken/表題部/附属敷地権リスト/附属敷地権") != null)
                             {
-                                foreach (XElement item in doc.XPathSelectElements("附属敷地権"))
+                                foreach (XElement item in doc.XPathSelectElements("/bukken/表題部/附属敷地権リスト/附属敷地権"))
                                 {
                                     FuzokuSikitikenAccessor addAccessor = new FuzokuSikitikenAccessor();
                                     result.FuzokuSikitikenList.Add(addAccessor);
