@@ -145,9 +145,9 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.Util
                 QueryCondition condition = new QueryCondition();
                 condition.TableName = tableName;
                 condition.AddExpression("SyoukaiNo", QueryOperator.StringEqual, shoukaiBango, false);
-                // Prefix match on the owner ID, so a record of another owner whose ID starts with
-                // the same digits can be reused.
-                condition.AddExpression(bukkenIDKeyword, QueryOperator.StringStartWith, g2Id, false);
+                // The owner ID must be equal, so a record of another owner whose ID starts with
+                // the same digits is not reused.
+                condition.AddExpression(bukkenIDKeyword, QueryOperator.NumEqual, g2Id, false);
                 var list = p.Get(condition);
 
                 if (list != null && list.Count > 0)
