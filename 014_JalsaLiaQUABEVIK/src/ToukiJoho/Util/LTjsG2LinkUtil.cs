@@ -230,8 +230,8 @@ namespace JalsaLia.QUABEVIK.ToukiJoho.Util
             List<QueryExpression> exps = new List<QueryExpression>();
             var exp = QueryExpression.Create(FIELD_Category, QueryOperator.StringEqual, getCategoryString(category));
             exps.Add(exp);
-            // StringStartWith matches by prefix, so g2id "12" also matches stored IDs 120 or 1234.
-            exp = QueryExpression.Create(FIELD_G2ID, QueryOperator.StringStartWith, g2id);
+            // The ID must be equal: g2id "12" does not match stored IDs 120 or 1234.
+            exp = QueryExpression.Create(FIELD_G2ID, QueryOperator.NumEqual, g2id);
             exps.Add(exp);
 
             foreach (var item in Get(exps))
