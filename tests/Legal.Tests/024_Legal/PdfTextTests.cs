@@ -5,6 +5,7 @@ using System.Text;
 using HtmlAgilityPack;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
+using Legal.Util.iText;
 using Legal.Util.PDF;
 using Legal.Util.ToukiJouhouService;
 using Xunit;
@@ -141,6 +142,38 @@ namespace Legal.Tests.Legal024
                 }
             }
             return Encoding.GetEncoding("iso-8859-1").GetBytes(sb.ToString());
+        }
+
+        // The registry PDF with a line in standard Helvetica stamped over it: a simple Type1 font
+        // with neither FontDescriptor nor ToUnicode.
+        private string WritePdfWithHelvetica()
+        {
+            string stamped = Path.Combine(_dir, "helvetica.pdf");
+            PdfReader reader = new PdfReader(WritePdf("AB", "C1"));
+            using (FileStream fs = new FileStream(stamped, FileMode.Create))
+            {
+                PdfStamper stamper = new PdfStamper(reader, fs);
+                PdfContentByte cb = stamper.GetOverContent(1);
+                cb.BeginText();
+                cb.SetFontAndSize(BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.WINANSI, BaseFont.NOT_EMBEDDED), 12);
+                cb.MoveText(72, 600);
+                cb.ShowText("xy");
+                cb.EndText();
+                stamper.Close();
+            }
+            return stamped;
+        }
+
+        [Fact]
+        public void FontWithoutDescriptor_GivesNoBytesAndAnEmptyName()
+        {
+            PdfReader reader = new PdfReader(WritePdfWithHelvetica());
+            string helvetica = iTextFontUti.GetPageFontNames(reader, 1).Select(n => n.Replace("/", ""))
+                .Single(n => reader.GetPageN(1).GetAsDict(PdfName.Resources).GetAsDict(PdfName.Font)
+                    .GetAsDict(new PdfName(n)).Get(PdfName.Basefont).ToString() == "/Helvetica");
+
+            Assert.Null(iTextFontUti.GetFontBytesFromName(reader, 1, helvetica));
+            Assert.Equal("", iTextFontUti.GetFontFileNameFromName(reader, 1, helvetica));
         }
 
         [Fact]

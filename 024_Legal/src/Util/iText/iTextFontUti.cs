@@ -135,7 +135,8 @@ namespace Legal.Util.iText
 
             // DescendantFonts の下にある FontDescriptor を得る
             PdfDictionary fontDescDic = GetFontDescriptor(fontDic);
-            PrStream fontStream = GetFontFileStream(fontDescDic);
+            // A standard Type1 font has no FontDescriptor, and so no font file.
+            PrStream fontStream = fontDescDic != null ? GetFontFileStream(fontDescDic) : null;
 
             if (fontStream != null)
             {
@@ -174,7 +175,7 @@ namespace Legal.Util.iText
             // FontFile2              = 563 0 R   length1            = 74588
 
             PdfObject obj;
-            obj = fontDescDic.Get(new PdfName("FontName"));
+            obj = fontDescDic != null ? fontDescDic.Get(new PdfName("FontName")) : null;
             if (obj != null)
             {
                 return obj.ToString();
