@@ -177,6 +177,18 @@ namespace Legal.Tests.Legal024
         }
 
         [Fact]
+        public void TextInAFontWithoutToUnicodeBecomesSquares()
+        {
+            PDFTextCreator creator = new PDFTextCreator(WritePdfWithHelvetica());
+
+            creator.Create();
+
+            // The font switch to Helvetica must not stop the reading; its two bytes "xy" are one
+            // code that no CMap maps.
+            Assert.Equal(@"&lt;U&gt;A&lt;/U&gt;B\r\nC1■", creator.TextData);
+        }
+
+        [Fact]
         public void Gaiji_WithoutItsBitmapBecomesASquare()
         {
             // U+014B has no Shift_JIS code, so it is a gaiji. No bitmap is had for it here: the

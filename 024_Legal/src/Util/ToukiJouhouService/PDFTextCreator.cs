@@ -339,10 +339,11 @@ namespace Legal.Util.ToukiJouhouService
                             // until two are present, then looked up as one code.
                             if (secondByteCounter == 2)
                             {
-                                string text = PageCMap.Lookup(secondByte,0,2);
+                                string text = PageCMap != null ? PageCMap.Lookup(secondByte,0,2) : null;
                                 if (text == null)
                                 {
-                                    // Codes missing from the CMap are shown as a filled square.
+                                    // Codes missing from the CMap, or in a font without one, are
+                                    // shown as a filled square.
                                     text = "■";
                                 }
 

@@ -102,6 +102,11 @@ namespace Legal.Util.iText
             PdfDictionary cmapDic = (PdfDictionary)PdfReader.GetPdfObject(fontRef);
             // ToUnicode sits on the Type0 font itself, not on its descendant font.
             PdfStream refStream = cmapDic.GetAsStream(PdfName.Tounicode);
+            // A font without ToUnicode (a simple font such as standard Helvetica) has no CMap.
+            if (refStream == null)
+            {
+                return null;
+            }
 
             //CMAPをハッシュテーブル化
             byte[] fontData = PdfReader.GetStreamBytes((PrStream)refStream);
