@@ -184,8 +184,10 @@ namespace JalsaLia.QUABEVIK.Box.OlAnkenSelect
                 //甲Ｆ通知ありのみ
                 condition.AddExpression("KobunsyoTuchi", QueryOperator.NumLargerThan, "1", false);
             }
-            // The shown query sets no date range, so the list does not depend on the selected
-            // period.
+            //対象期間（開始）
+            condition.AddExpression("lngCreateDate", QueryOperator.NumLargerThan, this.SelectDate.StartDate.ToString("yyyyMMdd"), false);
+            //対象期間（終了）
+            condition.AddExpression("lngCreateDate", QueryOperator.NumSmallerThan, this.SelectDate.EndDate.ToString("yyyyMMdd"), false);
             condition.AddOrder("AnkenID", SortDirection.Descending);
 
             IKVBagList retLst = dBProvider.Get(condition);
