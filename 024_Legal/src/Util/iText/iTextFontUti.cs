@@ -102,6 +102,11 @@ namespace Legal.Util.iText
             PdfDictionary cmapDic = (PdfDictionary)PdfReader.GetPdfObject(fontRef);
             // ToUnicode sits on the Type0 font itself, not on its descendant font.
             PdfStream refStream = cmapDic.GetAsStream(PdfName.Tounicode);
+            // A font without ToUnicode (a simple font such as standard Helvetica) has no CMap.
+            if (refStream == null)
+            {
+                return null;
+            }
 
             //CMAPをハッシュテーブル化
             byte[] fontData = PdfReader.GetStreamBytes((PrStream)refStream);
@@ -135,7 +140,8 @@ namespace Legal.Util.iText
 
             // DescendantFonts の下にある FontDescriptor を得る
             PdfDictionary fontDescDic = GetFontDescriptor(fontDic);
-            PrStream fontStream = GetFontFileStream(fontDescDic);
+            // A standard Type1 font has no FontDescriptor, and so no font file.
+            PrStream fontStream = fontDescDic != null ? GetFontFileStream(fontDescDic) : null;
 
             if (fontStream != null)
             {
@@ -174,7 +180,7 @@ namespace Legal.Util.iText
             // FontFile2              = 563 0 R   length1            = 74588
 
             PdfObject obj;
-            obj = fontDescDic.Get(new PdfName("FontName"));
+            obj = fontDescDic != null ? fontDescDic.Get(new PdfName("FontName")) : null;
             if (obj != null)
             {
                 return obj.ToString();
