@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Legal.FENROBEX.Tokinet.DataModel;
+using Legal.FENROBEX.Tokinet.TestServer.Resources.FenrobexSC;
 using Legal.FENROBEX.Tokinet.TestServer.Resources.Site;
 using Xunit;
 
@@ -27,6 +28,26 @@ namespace Legal.Tests.FENROBEXTokinetTestServer
                 Assert.Equal("板橋出張所", set.GetTokishoName("0102"));
                 Assert.Equal(2, set.Count());
                 Assert.Equal(string.Empty, set.GetTokishoName("9999"));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void ServiceCenterSetNamesTheCenterOfItsCode()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "p043-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(root, "information_sc"));
+            File.WriteAllText(Path.Combine(root, "information_sc", "service_center_information.csv"),
+                "2,01,20260101,,,,,\r\n1,S01,0101,東京都,東京サービスセンター,20000101,99999999\r\n",
+                Encoding.GetEncoding(932));
+            try
+            {
+                var set = new FenrobexSCSiteManager(root).GetSiteSetByKubun(TokishoSiteSetKubun.Fudosan);
+                Assert.Equal("東京サービスセンター", set.GetFenrobexSCName("S01"));
+                Assert.Equal(string.Empty, set.GetFenrobexSCName("S99"));
             }
             finally
             {

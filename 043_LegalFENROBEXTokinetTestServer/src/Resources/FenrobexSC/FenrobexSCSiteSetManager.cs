@@ -197,7 +197,7 @@ namespace Legal.FENROBEX.Tokinet.TestServer.Resources.FenrobexSC
             ISiteDataRecord key = GetDataByCode(CONST_CODETYPE_FenrobexSc, sccode);
             if (key != null)
             {
-                return key.ToukisyoName;
+                return key.ServiceCenterName;
             }
             return string.Empty;
         }
