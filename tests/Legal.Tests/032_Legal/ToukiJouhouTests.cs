@@ -255,6 +255,28 @@ namespace Legal.Tests.ToukiJouhou
         }
 
         [Fact]
+        public void AttachedEntriesSurvivePropertySaveAndLoad()
+        {
+            string dir = TjsPage.NewDir();
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "Bukken.xml");
+            File.WriteAllText(file, "<bukken><key><type>土地</type><id>7</id></key><表題部/><甲区履歴><登記><番号>1</番号><本登記>"
+                + "<登記内容><登記の目的>所有権移転</登記の目的></登記内容><付記リスト><登記><番号>1</番号><本登記>"
+                + "<登記内容><登記の目的>登記名義人住所変更</登記の目的></登記内容></本登記></登記></付記リスト>"
+                + "</本登記></登記></甲区履歴><乙区履歴/></bukken>");
+
+            var data = new Legal.ToukiJouhouBox.Bukken.TkrBukkenData();
+            data.LoadBukkenXml(file);
+            data.SaveBukkenXmlForTest(file);
+            var loaded = new Legal.ToukiJouhouBox.Bukken.TkrBukkenData();
+            loaded.LoadBukkenXml(file);
+
+            var fuki = loaded.Kouku[0].HonTouki.FukiList.Single();
+            Assert.Equal("1", fuki.JunniBangou);
+            Assert.Equal("登記名義人住所変更", fuki.HonTouki.ToukiNaiyou.Mokuteki);
+        }
+
+        [Fact]
         public void FolderWithoutRecordFallsBackToItsPdf()
         {
             string tjsDir = TjsPage.NewDir();

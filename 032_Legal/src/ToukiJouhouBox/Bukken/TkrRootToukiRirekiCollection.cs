@@ -612,6 +612,7 @@ namespace Legal.ToukiJouhouBox.Bukken
             }
 
             rootElement.Add(ToukiNaiyou.WriteBukkenXml(new XElement("登記内容")));
+            rootElement.Add(FukiList.WriteBukkenXml(new XElement("付記リスト")));
             return rootElement;
         }
         #endregion
