@@ -270,13 +270,13 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                 }
                 set
                 {
-                    // The checkbox is only touched when its state differs, since clicking it also
-                    // runs its onclick handler. Clicking twice would toggle it back.
+                    // The checkbox is only touched when its state differs. Its state is set and
+                    // only the click event is raised, since a click would toggle it back.
                     if (value != this.Heisa)
                     {
                         HtmlElement element = this.HeisaElement;
                         HtUtil.SetElementChecked(element, value);
-                        HtUtil.ClickOrOnClick(element);
+                        HtUtil.RaiseOnClick(element);
                     }
                 }
             }

@@ -340,14 +340,14 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
             }
             set
             {
-                // Clicking toggles the checkbox as well, so the value is set first and the click
-                // is sent only when the state differs.
+                // A click would toggle the checkbox back, so the value is set first and only the
+                // click event is raised, and only when the state differs.
                 if ( value != this.Heisa )
                 {
                     HtmlElement rb = this.HeisaElement;
 
                     HtUtil.SetElementChecked( rb, value );
-                    HtUtil.ClickOrOnClick( rb );
+                    HtUtil.RaiseOnClick( rb );
                 }
             }
         }

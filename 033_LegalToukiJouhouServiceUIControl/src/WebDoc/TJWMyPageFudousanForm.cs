@@ -207,8 +207,8 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
         private HtmlElement _heisaElement;
 
         /// <summary>
-        /// The setter sets the state first and then clicks, so the page's click handler runs with
-        /// the intended state.
+        /// The setter sets the state first and then raises the click event, which runs the page's
+        /// click handler with the intended state without toggling the box back.
         /// </summary>
         public bool Heisa
         {
@@ -219,7 +219,7 @@ namespace Legal.ToukiJouhouService.UI.Controls.TJSNavigator.WinForms.WebDoc
                 {
                     HtmlElement e = this.HeisaElement;
                     HtUtil.SetElementChecked(e, value);
-                    HtUtil.ClickOrOnClick(e);
+                    HtUtil.RaiseOnClick(e);
                 }
             }
         }
