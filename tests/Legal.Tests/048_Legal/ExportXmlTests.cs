@@ -2,16 +2,21 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Legal.G2Bridge.G2ENV;
+using Legal.LibComWrapper.PKI;
 using Legal.Sikibetu.ExportData.Model;
 using Legal.Sikibetu.Teikyou.Model;
+using Legal.Sikibetu.Util;
 using Xunit;
 
 namespace Legal.Tests.Sikibetu
 {
     /// <summary>
     /// export.xml of the identification export (one entry a form zip), and the rights-holder list of
-    /// the offer form.
+    /// the offer form, and the key pairs kept with the exported forms in the key safe (under the
+    /// user's folders, see G2ENVTests).
     /// </summary>
+    [Collection("UserFolders")]
     public class ExportXmlTests
     {
         [Fact]
@@ -68,6 +73,37 @@ namespace Legal.Tests.Sikibetu
             holders.Remove("いない人");
 
             Assert.Equal("甲野太郎,乙野次郎", holders.GetSummaryStr());
+        }
+
+        [Fact]
+        public void KeyPair_NotStoredOverAStoredListThatCannotBeRead()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "kinko048_" + Guid.NewGuid().ToString("N"));
+            string oldData = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", root);
+            try
+            {
+                // The stored list is cut short, so it cannot be read back.
+                string safePath = G2ConnectionPath.SikibetuKeyPairSafeFilePath;
+                Directory.CreateDirectory(Path.GetDirectoryName(safePath));
+                string staged = Path.Combine(root, "keypair.xml");
+                File.WriteAllText(staged, "<KeyPairCollection><KeyPair PublicKey=\"pub1\" PrivateKey=\"priv1\"");
+                using (var mgr = PkiKeySafeMgr.Instance)
+                using (var safe = mgr.openKeySafeEz(true, safePath, "<KEYSAFE_ID>", "<KEYSAFE_PASSWORD>", IntPtr.Zero))
+                using (var folder = safe.openKeySafeFolder("doc1"))
+                {
+                    folder.addFileDataToken(staged, IntPtr.Zero);
+                }
+                byte[] stored = File.ReadAllBytes(safePath);
+
+                Assert.ThrowsAny<Exception>(() => SikibetuUtility.SaveShikibetsuExportInfo("doc1", "pub2", "priv2", "甲野太郎"));
+                Assert.Equal(stored, File.ReadAllBytes(safePath));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldData);
+                if (Directory.Exists(root)) Directory.Delete(root, true);
+            }
         }
     }
 }

@@ -218,10 +218,11 @@ namespace Legal.Sikibetu.Util.Private
         /// <param name="folderName"></param>
         /// <param name="fileName"></param>
         /// <returns></returns>
-        private XmlDocument LoadSikibetuSafeDocument(string folderName, string fileName)
+        private XmlDocument LoadSikibetuSafeDocument(string folderName, string fileName, bool throwOnError = false)
         {
             // Every failure, malformed XML included, ends in the catch and returns null, so
-            // callers cannot tell a missing entry from a read error.
+            // callers cannot tell a missing entry from a read error; with throwOnError the
+            // failure is passed on instead.
             try
             {
                 string foldername = folderName;
@@ -317,7 +318,10 @@ namespace Legal.Sikibetu.Util.Private
             }
             catch
             {
-                // 処理なし
+                if (throwOnError)
+                {
+                    throw;
+                }
             }
 
             return null;
@@ -330,7 +334,8 @@ namespace Legal.Sikibetu.Util.Private
         public void SetKeyPair(KeyPairCtx pair)
         {
             // Merges the pair into this case's stored document, or into a new KeyPairCollection
-            // when none can be read, then writes the whole document back.
+            // when none is stored, then writes the whole document back. A stored document that
+            // cannot be read stops the add with its exception, so it is not replaced.
             XmlDocument xmldoc = null;
 
             try
@@ -340,10 +345,11 @@ namespace Legal.Sikibetu.Util.Private
                 {
                     string foldername = pair.DocsetID;
                     // An empty DocsetID reads and later writes the default "sikibetu" folder.
-                    xmldoc = LoadSikibetuSafeDocument(foldername);
+                    xmldoc = LoadSikibetuSafeDocument(foldername, "", true);
                 }
                 catch
                 {
+                    throw;
                 }
 
                 // 取得できない場合はKey.xml骨格を作成する
@@ -361,6 +367,7 @@ namespace Legal.Sikibetu.Util.Private
             }
             catch
             {
+                throw;
             }
 
             // 公開キーが一致するノードを検索する。
