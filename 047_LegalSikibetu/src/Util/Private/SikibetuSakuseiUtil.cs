@@ -165,10 +165,12 @@ namespace Legal.Sikibetu.Util.Private {
                     }
                 }
 
-                // The message is stored only when every check completes; if an exception is caught
-                // below, the result is false and the stored message is unchanged.
+                // The message is stored when every check completes; if an exception is caught
+                // below, the result is false and the message holds what was found so far and the
+                // exception's own message.
                 _ErrMessage = errmsg;
-            } catch {
+            } catch (System.Exception ex) {
+                _ErrMessage = errmsg + "　" + ex.Message + "\n";
                 ret = false;
             }
             return ret;
@@ -215,7 +217,7 @@ namespace Legal.Sikibetu.Util.Private {
         /// </summary>
         /// <returns></returns>
         public string ErrMessage() {
-            // Returns the message from the last validation that ran to the end.
+            // Returns the message from the last validation, except one of data already created.
             return _ErrMessage;
         }
         #endregion
