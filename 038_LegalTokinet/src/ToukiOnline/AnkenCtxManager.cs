@@ -133,12 +133,13 @@ namespace Legal.Tokinet.ToukiOnline
                 SetAnkenInfoNodeValue(shinseiXmlSetumeiData, "ShinseiBi",       ankenCtx.ShinseiXmlData.ShinseiBi);
 
                 // The save runs only after every value is set, so any earlier exception leaves the
-                // file on disk as it was. The caller is not told either way.
+                // file on disk as it was. A failure goes on to the caller.
                 ankenInfoDoc.Save(ankenInfoFilePath);
 
             }
             catch
             {
+                throw;
             }
         }
 
