@@ -972,8 +972,8 @@ namespace Legal.Tokinet.Anken.Shinsei
                             }
 
                             // Points the stylesheet instruction at a local copy taken from the
-                            // extracted stylesheet cache. The document is rewritten only when that
-                            // copy is first made.
+                            // extracted stylesheet cache. The copy is made once and shared, and each
+                            // document is rewritten to point at it.
                             XDocument xdoc = XDocument.Load(copypath);
                             var xmlheader = xdoc.FirstNode as XProcessingInstruction;
                             if (xmlheader != null)
@@ -999,10 +999,10 @@ namespace Legal.Tokinet.Anken.Shinsei
                                     if (!System.IO.File.Exists(copypath2))
                                     {
                                         System.IO.File.Copy(xslpath, copypath2, true);
-
-                                        xmlheader.Data = xmlheader.Data.Replace(fullhref, fname);
-                                        xdoc.Save(copypath);
                                     }
+
+                                    xmlheader.Data = xmlheader.Data.Replace(fullhref, fname);
+                                    xdoc.Save(copypath);
                                 }
 
                             }
