@@ -101,7 +101,9 @@ namespace JalsaLia.Util.Zip
                             input.CopyTo(output);
                         }
                     }
-                    catch (ZipException ex)
+                    // A wrong password passes the one-byte check of the encryption header now and then;
+                    // its garbage then fails to inflate instead.
+                    catch (Exception ex) when (ex is ICSharpCode.SharpZipLib.SharpZipBaseException || ex is IndexOutOfRangeException)
                     {
                         if (entry.IsCrypted)
                         {
