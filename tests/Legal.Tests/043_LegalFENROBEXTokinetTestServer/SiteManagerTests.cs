@@ -5,6 +5,7 @@ using System.Text;
 using Legal.FENROBEX.Tokinet.DataModel;
 using Legal.FENROBEX.Tokinet.TestServer.Resources.FenrobexSC;
 using Legal.FENROBEX.Tokinet.TestServer.Resources.Site;
+using Legal.Tests.JalsaLiaUtil;
 using Xunit;
 
 namespace Legal.Tests.FENROBEXTokinetTestServer
@@ -38,20 +39,15 @@ namespace Legal.Tests.FENROBEXTokinetTestServer
         [Fact]
         public void ServiceCenterSetNamesTheCenterOfItsCode()
         {
-            string root = Path.Combine(Path.GetTempPath(), "p043-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(root, "information_sc"));
-            File.WriteAllText(Path.Combine(root, "information_sc", "service_center_information.csv"),
-                "2,01,20260101,,,,,\r\n1,S01,0101,東京都,東京サービスセンター,20000101,99999999\r\n",
-                Encoding.GetEncoding(932));
-            try
+            using (var t = new TempDir())
             {
-                var set = new FenrobexSCSiteManager(root).GetSiteSetByKubun(TokishoSiteSetKubun.Fudosan);
+                Directory.CreateDirectory(t.Combine("information_sc"));
+                File.WriteAllText(t.Combine("information_sc", "service_center_information.csv"),
+                    "2,01,20260101,,,,,\r\n1,S01,0101,東京都,東京サービスセンター,20000101,99999999\r\n",
+                    Encoding.GetEncoding(932));
+                var set = new FenrobexSCSiteManager(t.Path).GetSiteSetByKubun(TokishoSiteSetKubun.Fudosan);
                 Assert.Equal("東京サービスセンター", set.GetFenrobexSCName("S01"));
                 Assert.Equal(string.Empty, set.GetFenrobexSCName("S99"));
-            }
-            finally
-            {
-                Directory.Delete(root, true);
             }
         }
     }
