@@ -772,7 +772,7 @@ namespace JalsaLia.QUABEVIK.Bukken
                         valueBag["ittouid"] = ittouid;
 
                         // 新規のリンク情報作成
-                        if (isAddMode && !string.IsNullOrEmpty(ittouid))
+                        if ((isAddMode || ittoulist.Count == 0) && !string.IsNullOrEmpty(ittouid))
                         {
                             IKVBag linkBag = new KVBag();
                             linkBag["ittouid"] = ittouid;
